@@ -1,0 +1,11 @@
+namespace ObdeVex.AutoTestTools.Enums
+{
+    /// <summary>
+    /// Action when the patient gives no response.
+    /// </summary>
+    public enum NoResponseBahaviour
+    {
+        SkipFrequency,
+        StopTest,
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObdeVex.AutoTestTools.Services
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class PatientResponseEventHandler
+    {
+    }
+}

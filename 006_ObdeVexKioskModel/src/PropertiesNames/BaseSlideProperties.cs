@@ -1,0 +1,12 @@
+namespace ObdeVex.Kiosk.Model.PropertiesNames
+{
+    /// <summary>
+    /// Header properties used by several screen types.
+    /// </summary>
+    public enum BaseSlideProperties
+    {
+        HeaderLeftText,
+        HeaderMiddleText,
+        HeaderLogo
+    }
+}

@@ -1,0 +1,16 @@
+using ObdeVex.Common.Tools;
+using ObdeVex.I18nResources.Properties;
+
+namespace ObdeVex.Model.Audiometry {
+    /// <summary>
+    /// Each value carries a localized short label from the resource file, which is used for
+    /// display.
+    /// </summary>
+    public enum ConductionType {
+        [LocalizedDescription( "ConductionType_short_AC", typeof( Resources ) )]  Air,
+        [LocalizedDescription( "ConductionType_short_BC", typeof( Resources ) )]  Bone,
+        [LocalizedDescription( "ConductionType_short_U", typeof( Resources ) )]  UThreshold,
+        [LocalizedDescription( "ConductionType_short_P", typeof( Resources ) )]  Phones,
+        [LocalizedDescription( "ConductionType_short_FF", typeof( Resources ) )]  FreeField
+    }
+}

@@ -1,0 +1,56 @@
+using Bralera.DataProvider.Abstract;
+using ObdeVex.Model.Audiometry;
+using ObdeVex.Modules.Audiometer.Models;
+using System;
+using System.Linq;
+using TeslaIntegration.DeviceController;
+using TeslaIntegration.DeviceController.Extensions;
+
+namespace ObdeVex.Modules.Audiometer.Services
+{
+    /// <summary>
+    /// Default configurator for automatic test device controllers.
+    /// </summary>
+    public class AutoTestDeviceConfigurator : IDeviceControllerConfigurator
+    {
+        /// <inheritdoc/>
+        public object ConfiguredDeviceId => DeviceControllersIds.AutoTestController;
+
+        /// <inheritdoc/>
+        public void Setup(DeviceController deviceController)
+        {
+            if (deviceController == null)
+                throw new ArgumentNullException(nameof(deviceController));
+
+            // The handler re-runs Setup once the device connects, so settings are applied even if
+            // the channels are not ready yet.
+            Action SetupLambda = null;
+            SetupLambda = () => Setup(deviceController);
+
+            if (deviceController.Channels != null)
+            {
+                var channels = deviceController.Channels.OfType<DeviceChannelController>().FirstOrDefault();
+                if (channels != null)
+                {
+                    channels.SetOutputLevel(-10);
+                    channels.SetToneSwitchType(TeslaIntegration.Interfaces.ToneSwitchType.Continous);
+                    channels.SetIsInverseMode(false);
+                    channels.SetToneSwitch(false);
+                    channels.SetSignal(TeslaIntegration.Interfaces.StimuliType.Sine);
+                    // A new delegate is made on each call, so the Contains check compares
+                    // delegates by target and method, not by instance.
+                    if (deviceController.IsConnectedChanged != null
+                        && deviceController.IsConnectedChanged.GetInvocationList().Contains(SetupLambda))
+                    {
+                        deviceController.IsConnectedChanged -= SetupLambda;
+                    }
+                    return;
+                }
+            }
+
+            // Reached only when no channel controller exists yet; setup retries on the next
+            // connection change.
+            deviceController.IsConnectedChanged += SetupLambda;
+        }
+    }
+}

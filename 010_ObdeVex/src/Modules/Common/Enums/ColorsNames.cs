@@ -1,0 +1,18 @@
+namespace ObdeVex.Modules.Common.Enums
+{
+    /// <summary>
+    /// The color scheme names we want to use throughout the tym and aud modules
+    /// </summary>
+    public enum ColorsNames
+    {
+        /// <summary>
+        /// The names are meant to match colour resource keys, so renaming one breaks the lookup.
+        /// </summary>
+        SecondaryTextColor,
+        SecondaryColor,
+        PrimaryTextColor,
+        PrimaryColor,
+        PaperColor,
+        BodyColor
+    }
+}

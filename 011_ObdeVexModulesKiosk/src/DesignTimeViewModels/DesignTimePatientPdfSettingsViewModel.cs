@@ -1,0 +1,15 @@
+using ObdeVex.Modules.Kiosk.ViewModels.Settings;
+
+namespace ObdeVex.Modules.Kiosk.DesignTimeViewModels
+{
+    /// <summary>
+    /// Null dependencies passed to the base. Shows the PDF settings with no data.
+    /// </summary>
+    internal class DesignTimePatientPdfSettingsViewModel : PatientPdfSettingsViewModel
+    {
+        public DesignTimePatientPdfSettingsViewModel()
+            : base(null, null)
+        {
+        }
+    }
+}

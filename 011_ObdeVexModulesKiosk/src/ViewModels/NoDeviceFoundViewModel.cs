@@ -1,0 +1,68 @@
+using Prism.Mvvm;
+using System;
+using TeslaIntegration.Connection;
+using TeslaIntegration.Interfaces;
+using System.Windows;
+
+namespace ObdeVex.Modules.Kiosk.ViewModels
+{
+    /// <summary>
+    /// Tracks whether a test device is connected; it starts as disconnected until a connected
+    /// device is found.
+    /// </summary>
+    public class NoDeviceFoundViewModel : BindableBase
+    {
+        private readonly TestDeviceService deviceService;
+        private bool isDeviceDisconnected = true;
+        private IDevice device;
+
+        public NoDeviceFoundViewModel(TestDeviceService deviceService)
+        {
+            this.deviceService = deviceService;
+            WireUpDevice();
+            // Subscribes after the first wire-up; each later DeviceConnected event fetches the
+            // device again.
+            deviceService.DeviceConnected += DeviceService_DeviceConnected;
+        }
+
+        public bool IsDeviceDisconnected
+        {
+            get { return isDeviceDisconnected; }
+            set { SetProperty(ref isDeviceDisconnected, value); }
+        }
+
+        private void Device_IsConnectedChanged()
+        {
+            if (device != null && device.IsConnected)
+            {
+                IsDeviceDisconnected = false;
+            }
+            else
+            {
+                IsDeviceDisconnected = true;
+            }
+        }
+
+        private void DeviceService_DeviceConnected(object sender, EventArgs e)
+        {
+            WireUpDevice();
+        }
+
+        /// <summary>
+        /// Earlier devices stay subscribed when a new one is fetched, but only the most recent
+        /// device's state is checked in the handler.
+        /// </summary>
+        private void WireUpDevice()
+        {
+            device = deviceService.GetDevice();
+            if (device != null)
+            {
+                device.IsConnectedChanged += Device_IsConnectedChanged;
+                if (device.IsConnected)
+                {
+                    IsDeviceDisconnected = false;
+                }
+            }
+        }
+    }
+}

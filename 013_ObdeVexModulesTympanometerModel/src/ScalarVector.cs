@@ -1,0 +1,52 @@
+using System;
+
+namespace ObdeVex.Modules.Tympanometer.Model
+{
+    /// <summary>
+    /// Vector stored as X and Y, so V and Theta are computed on each read. For example, (3, 4)
+    /// gives V = 5.
+    /// </summary>
+    public class ScalarVector : Vector
+    {
+        private double x;
+        private double y;
+        public ScalarVector(double _x, double _y)
+        {
+            x = _x;
+            y = _y;
+        }
+        public override double X
+        {
+            get
+            {
+                return x;
+            }
+        }
+
+        public override double Y
+        {
+            get
+            {
+                return y;
+            }
+        }
+
+        public override double V
+        {
+            get
+            {
+                return Math.Sqrt((x * x) + (y * y));
+            }
+        }
+
+        public override double Theta
+        {
+            get
+            {
+                // Atan of y/x only yields angles in (-π/2, π/2): (-1, 0) gives 0, and x = 0 gives
+                // ±π/2 or NaN.
+                return Math.Atan(y / x);
+            }
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using System.Linq;
+using System.Data.Entity;
+using Bralera.DataProvider.Abstract;
+using Bralera.DataProvider.TaldeTec.Extensions;
+using Bralera.DataProvider.TaldeTec.Infrastructure;
+using Bralera.DataProvider.TaldeTec.Model;
+using Bralera.DataProvider.TaldeTec.Providers;
+using System.Threading.Tasks;
+
+namespace Bralera.DataProvider.TaldeTec.Patient
+{
+    /// <summary>
+    /// Inserts patients and writes their non-empty custom field values as separate rows.
+    /// </summary>
+    public class PatientCreator : TaldeTecOperation, IPatientCreator
+    {
+        public PatientCreator(ConnectionStringProvider connectionStringProvider)
+            : base(connectionStringProvider)
+        {
+
+        }
+
+        public void Insert(params IPatient[] items)
+        {
+            if (IsCollectionNullOrEmpty(items))
+                return;
+
+            using (var dbContext = new TaldeTecContext(connectionStringProvider))
+            {
+                AddPatients(items, dbContext);
+                dbContext.SaveChanges();
+            }
+        }
+
+        public async Task InsertAsync(params IPatient[] items)
+        {
+            if (IsCollectionNullOrEmpty(items))
+                return;
+            using (var dbContext = new TaldeTecContext(connectionStringProvider))
+            {
+                AddPatients(items, dbContext);
+                await dbContext.SaveChangesAsync();
+            }
+        }
+
+        private void AddPatients(IPatient[] items, TaldeTecContext dbContext)
+        {
+            // OfType drops nulls and other IPatient types, so no item below is null.
+            foreach (var dbPatient in items.OfType<TaldeTecPatient>())
+            {
+                if (dbPatient != null)
+                {
+                    var tempTaldeTecPatient = dbPatient;
+                    dbContext.Patients.Add(tempTaldeTecPatient);
+                }
+
+                if (dbPatient.CustomAttributeValues != null)
+                {
+                    foreach (var customData in dbPatient.CustomAttributeValues)
+                    {
+                        if (!string.IsNullOrEmpty(customData.Value))
+                        {
+                            // The attribute must already exist; the value row references it by Id.
+                            var customDatum = dbContext.CustomPatientAttributes.Where(ca => ca.Id == customData.AttributeId).ToArray().FirstOrDefault();
+                            if (customDatum != null)
+                            {
+                                dbContext.CustomPatientAttributesValues.Add(new TaldeTecPatientCustomAttributeValue
+                                {
+                                    PatientId = dbPatient.Id,
+                                    AttributeId = customDatum.Id,
+                                    Value = customData.Value
+                                });
+                            }
+                            else
+                            {
+                                // One unknown attribute aborts the whole call before anything is
+                                // saved.
+                                throw new System.InvalidOperationException($"There is no custom field like {customData.Id}");
+                            }
+                        }
+                    }
+
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Bralera.DataProvider.Factories;
+
+namespace Bralera.DataProvider.CommonDB
+{
+    /// <summary>
+    /// Creates tests with no Source.
+    /// </summary>
+    public class TestFactory : ITestFactory
+    {
+        public DataProvider.Abstract.ITest CreateNewTest()
+        {
+            return new Test();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using Prism.Events;
+
+namespace Bralera.Common.Services
+{
+    public class OnAppExitBeforeDisposing : PubSubEvent {}
+}
