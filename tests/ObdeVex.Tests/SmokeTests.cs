@@ -1,0 +1,2 @@
+using Xunit;
+namespace ObdeVex.Tests { public class SmokeTests { [Fact] public void Runs() { Assert.True(true); } } }
