@@ -59,7 +59,7 @@ namespace ObdeVex.Common.Tools
 			}
 			else
 			{
-				return startDate.ToString() + Environment.NewLine + endDate.ToString();
+				return startDate?.ToString(dateFormat, CultureInfo.InvariantCulture) + separator + endDate?.ToString(dateFormat, CultureInfo.InvariantCulture);
 			}
 		}
 

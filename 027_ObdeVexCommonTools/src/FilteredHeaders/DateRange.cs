@@ -66,7 +66,7 @@ namespace ObdeVex.Common.Tools.FilteredHeaders
             }
 
             // When only one date is set, the missing side prints as an empty line.
-            return startDate.ToString() + Environment.NewLine + endDate.ToString();
+            return startDate.ToString() + separator + endDate.ToString();
         }
 
         /// <summary>
