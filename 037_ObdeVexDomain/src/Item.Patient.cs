@@ -27,6 +27,7 @@ namespace ObdeVex.Domain
             Sessions = new HashSet<Session>();
             Addresses = new HashSet<PatientAddress>();
             Employments = new HashSet<Employment>();
+            Tags = new HashSet<Tag>();
         }
         #region IExternalizable Members
 
@@ -44,8 +45,8 @@ namespace ObdeVex.Domain
         public virtual ICollection<PatientAddress> Addresses { get; set; }
         public virtual ContactDetails ContactDetails { get; set; }
         /// <summary>
-        /// Unlike the other collections, Tags is not set in the constructor. GetTag creates it when
-        /// first needed.
+        /// Set to an empty set in the constructor like the other collections. GetTag creates it
+        /// again if it has been set to null.
         /// </summary>
         public virtual ICollection<Tag> Tags { get; set; }
         /// <summary>
@@ -150,9 +151,9 @@ namespace ObdeVex.Domain
             Active = (Boolean)input.ReadObject();
             NHSNumber = (string)input.ReadObject();
             PatientNumber = (string)input.ReadObject();
-            // Gender is read with ReadUTF, yet WriteExternal sends it with WriteObject. An empty
+            // Gender comes as its enum name string, written with WriteObject. Null or an empty
             // string keeps the current value, and an unknown name makes Enum.Parse throw.
-            string g = input.ReadUTF();
+            string g = (string)input.ReadObject();
             if (!string.IsNullOrEmpty(g)) {
                 Gender = (Gender)Enum.Parse(typeof(Gender), g);
             }

@@ -99,7 +99,11 @@ namespace ObdeVex.Util
                     continue;
                 }
                 if (pi.PropertyType.IsEnum) {
+                    // Enums come as their name string. Null or "" leaves the property as it is.
                     string s = (string)input.ReadObject();
+                    if (!string.IsNullOrEmpty(s)) {
+                        pi.SetMethod.Invoke(o, new object[] { Enum.Parse(pi.PropertyType, s) });
+                    }
                 } else {
                     object propertyValue = input.ReadObject();
                     if (propertyValue is Domain.Placeholder.UnspecifiedList) {
