@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
+using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using ObdeVex.Common.Tools;
@@ -82,21 +82,29 @@ namespace ObdeVex.Tests
         [Fact]
         public void CertificateProvidersLoadAPfxAndACer()
         {
-            using (RSA key = RSA.Create(2048))
-            {
-                var request = new CertificateRequest("CN=Kiosk", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                using (X509Certificate2 made = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)))
-                {
-                    using (var privateKey = new PrivateKeyCertificateProvider(made.Export(X509ContentType.Pfx, "secret"), "secret"))
-                    {
-                        Assert.True(privateKey.GetCertificate().HasPrivateKey);
-                        Assert.Equal(made.Thumbprint, privateKey.GetCertificate().Thumbprint);
-                    }
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            OpenSsl(folder, "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 2 -subj /CN=Kiosk");
+            OpenSsl(folder, "pkcs12 -export -in cert.pem -inkey key.pem -out cert.pfx -passout pass:secret -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
+            OpenSsl(folder, "x509 -in cert.pem -outform der -out cert.cer");
 
-                    var publicKey = new PublicKeyCertificateProvider(made.Export(X509ContentType.Cert));
-                    Assert.False(publicKey.GetCertificate().HasPrivateKey);
-                    Assert.Equal(made.Thumbprint, publicKey.GetCertificate().Thumbprint);
-                }
+            var publicKey = new PublicKeyCertificateProvider(File.ReadAllBytes(Path.Combine(folder, "cert.cer")));
+            Assert.False(publicKey.GetCertificate().HasPrivateKey);
+            using (var privateKey = new PrivateKeyCertificateProvider(File.ReadAllBytes(Path.Combine(folder, "cert.pfx")), "secret"))
+            {
+                Assert.True(privateKey.GetCertificate().HasPrivateKey);
+                Assert.Equal(publicKey.GetCertificate().Thumbprint, privateKey.GetCertificate().Thumbprint);
+            }
+        }
+
+        private static void OpenSsl(string folder, string arguments)
+        {
+            var start = new ProcessStartInfo("openssl", arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardError = true };
+            using (Process process = Process.Start(start))
+            {
+                process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
             }
         }
     }
