@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Bralera.Common.Licensing.Model;
 
 namespace Bralera.Common.Licensing
 {
