@@ -181,7 +181,7 @@ namespace Bralera.CorityIntegration.Infrastructure.Consumer
             {
                 // The log path is put in the dialog so the user can find the full response.
                 var logFilePath = logger.GetFirstLogFilePath();
-                notificationService.ShowMessage(MessageBoxNotificationService.MessageType.Error,
+                notificationService.ShowMessage(MessageBoxNotificationService.MessageType.MoreInfoError,
                     RestResponseLoggerMessageProvider.GetMainNotificaitonMessage(result),
                     RestResponseLoggerMessageProvider.GetDetailedNotificationMessage(result, logFilePath));
                 logger.Log(LogType.Warning, RestResponseLoggerMessageProvider.GetLogErrorMessage(result));

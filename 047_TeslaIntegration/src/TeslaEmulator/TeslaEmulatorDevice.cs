@@ -44,14 +44,13 @@ namespace TeslaIntegration.TeslaEmulator
             {
                 switch (cce.connectionState)
                 {
-                    // Idle is treated as connected: channels are rebuilt, which also sets
-                    // IsConnected.
-                    case EConnectionState.Idle:
+                    // Channels are rebuilt, which also sets IsConnected.
+                    case EConnectionState.Connected:
                         ConnectToChannels(); break;
 
-                    case EConnectionState.NA:
+                    case EConnectionState.Disconnected:
                         // Channels are kept, so the Channels getter does not rebuild them until
-                        // the next Idle state.
+                        // the pipes are connected again.
                         IsConnected = false;
                         break;
 

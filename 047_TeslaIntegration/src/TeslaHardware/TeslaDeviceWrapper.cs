@@ -47,7 +47,7 @@ namespace TeslaIntegration.TeslaHardware
         public short? TotalRms { get; private set; }
         public EConnectionState ConnectionState 
         { 
-            get => IsConnected? EConnectionState.Idle : EConnectionState.NA;
+            get => IsConnected? EConnectionState.Connected : EConnectionState.Disconnected;
             // Ignored; the state is always derived from IsConnected.
             set { }
         }
