@@ -28,12 +28,12 @@ namespace Bralera.Common.Converters
                 {
                     // The first entry for the key decides when keys repeat.
                     var pair = coll.FirstOrDefault(x => x.Key == paramString);
-                    if (pair.Value)
+                    if (pair != null && pair.Value)
                     {
                         return Visibility.Visible;
                     }
 
-                    // A false flag collapses the element, so it takes no layout space.
+                    // A false flag or a missing key collapses the element, so it takes no layout space.
                     return Visibility.Collapsed;
                 }
             }

@@ -16,17 +16,15 @@ namespace Bralera.Hardware.Audiometer
         }
 
         /// <summary>
-        /// Reads at most the first 1024 bytes. The buffer is always 1024 long, so bytes past the
-        /// end of a shorter file stay zero and every block-presence check in Translate passes.
+        /// Reads at most the first 1024 bytes and hands Translate only the bytes read, so its
+        /// block-presence checks see where a shorter file ends.
         /// </summary>
         public static XmlDocument LoadFromFile(String filename)
         {
             byte[] data = new byte[1024];
             using (FileStream fs = File.OpenRead(filename))
             {
-                // A single Read call; its return value is not used, so the byte count read is not
-                // known to Translate.
-                fs.Read(data, 0, 1024);
+                Array.Resize(ref data, fs.Read(data, 0, 1024));
             }
             return Translate(data);
         }

@@ -59,11 +59,11 @@ namespace Bralera.Common.Controls.SuggestionTextBox
                 // One uppercase letter followed by four lowercase letters, for example "Kbqmt".
                 var chars = new char[]
                 {
-                (char)random.Next(65, 90),
-                (char)random.Next(97, 122),
-                (char)random.Next(97, 122),
-                (char)random.Next(97, 122),
-                (char)random.Next(97, 122)
+                (char)random.Next(65, 91),
+                (char)random.Next(97, 123),
+                (char)random.Next(97, 123),
+                (char)random.Next(97, 123),
+                (char)random.Next(97, 123)
                 };
                 var randomWord = new string(chars);
 
