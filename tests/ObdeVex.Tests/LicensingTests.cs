@@ -10,9 +10,16 @@ using Bralera.Common.Licensing;
 using Bralera.Common.Licensing.Activation;
 using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;
+using Bralera.Common.Licensing.Services;
 using Bralera.Modules.Licensing.Providers;
+using Bralera.Common.Logging;
 using Bralera.Modules.Licensing.Services;
+using Bralera.Modules.Licensing.ViewModels;
+using Notification.Wpf;
+using ObdeVex.Common.Tools.WPF.Toasts;
+using ObdeVex.I18nResources.Properties;
 using Xunit;
+using LicenseProvider = Bralera.Common.Licensing.Providers.LicenseProvider;
 
 namespace ObdeVex.Tests
 {
@@ -23,6 +30,35 @@ namespace ObdeVex.Tests
     public class LicensingTests
     {
         private const string TwentyCharacterKey = "ABCD1EFGH2IJKL3MNOP4";
+
+        /// <summary>A licence holding the features a test gives it.</summary>
+        private class GivenFeaturesLicense : LicenseInformation
+        {
+            private readonly HashSet<Feature> features;
+
+            public GivenFeaturesLicense(params Feature[] features)
+            {
+                this.features = new HashSet<Feature>(features);
+            }
+
+            public override HashSet<Feature> GetAllActiveFeatures() => features;
+        }
+
+        /// <summary>Keeps the title, type and message of each toast instead of opening a window.</summary>
+        private class RecordingNotificationManager : NotificationManager
+        {
+            public readonly List<string> Shown = new List<string>();
+            public readonly List<string> Messages = new List<string>();
+
+            public override void Show(string title, string message, NotificationType type, string areaName,
+                TimeSpan? expirationTime, Action onClick, Action onClose, Action leftButton, string leftButtonText,
+                Action rightButton, string rightButtonText, NotificationTextTrimType trim, uint rowsCountWhenTrim,
+                bool closeOnClick)
+            {
+                Shown.Add(title + "/" + type);
+                Messages.Add(message);
+            }
+        }
 
         [Fact]
         public void BasicLicenseTurnsOnBekesyNihlAndPhlOnly()
@@ -106,6 +142,63 @@ namespace ObdeVex.Tests
 
             Assert.Equal(new[] { "IsLicenseReminderEnabled=False", "ShowDontDisplayReminderCheckBox=True" }, written);
             Assert.False((bool)settings["IsLicenseReminderEnabled"]);
+        }
+
+        [Fact]
+        public void ExpiryCheckerRemindsOnlyAboutFeaturesStillOnButEndingWithinAMonth()
+        {
+            var manager = new RecordingNotificationManager();
+            var reminder = new LicenseFeatureExpirationReminder(new NotificationManagerWrapper(manager));
+            var soon = new LicenseProvider { LicenseInfo = new GivenFeaturesLicense(
+                new Feature(FeatureNames.Bekesy, DateTime.Today.AddDays(10)), new Feature(FeatureNames.Cority)) };
+            var notSoon = new LicenseProvider { LicenseInfo = new GivenFeaturesLicense(
+                new Feature(FeatureNames.NIHL, DateTime.Today.AddDays(40)), new Feature(FeatureNames.PHL, DateTime.Today.AddDays(-1))) };
+
+            using (var checker = new LicenseFeatureExpirationChecker(soon, new NotificationManagerWrapper(manager), null, reminder))
+            {
+                checker.Run();
+            }
+            using (var checker = new LicenseFeatureExpirationChecker(notSoon, new NotificationManagerWrapper(manager), null, reminder))
+            {
+                checker.Run();
+            }
+
+            Assert.Equal(new[] { Resources.License_Expiration + "/" + NotificationType.Warning }, manager.Shown);
+        }
+
+        private class RecordingLogger : ILogger
+        {
+            public readonly List<string> Lines = new List<string>();
+
+            public string GetFirstLogFilePath() => null;
+
+            public string[] GetLogFilePaths() => new string[0];
+
+            public void Log(LogType type, string message) => Lines.Add(type + ": " + message);
+
+            public void Logformat(LogType type, string message, params object[] args) => Log(type, string.Format(message, args));
+        }
+
+        [Fact]
+        public void SettingsPageShowsTheBasicLicenceAndKeepsItWhenActivationIsRefused()
+        {
+            var manager = new RecordingNotificationManager();
+            var logger = new RecordingLogger();
+            var provider = new ObdeVexBasicLicenseProvider();
+            LicenseInformation basic = provider.LicenseInfo;
+            var page = new LicenseActivationSettingsViewModel(new LicenseActivator(), provider, new Version(2, 3, 1, 4567),
+                new NotificationManagerWrapper(manager), new LicenseProgramDataPathProvider(), new ProductGuidProvider(), logger);
+
+            page.SerialKey = TwentyCharacterKey;
+            page.ActivateCommand.Execute(null);
+
+            Assert.Equal("Basic", page.License);
+            Assert.Equal("Bekesy/NIHL/PHL", page.Features);
+            Assert.Equal("2.3.1", page.Version);
+            Assert.Same(basic, provider.LicenseInfo);
+            Assert.Equal(new[] { Resources.License_not_valid }, manager.Messages);
+            Assert.Contains(typeof(LicenseActivationProperties).FullName, Assert.Single(logger.Lines));
+            Assert.False(page.ActivationInProgress);
         }
     }
 }

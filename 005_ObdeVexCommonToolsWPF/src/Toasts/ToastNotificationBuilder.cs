@@ -33,6 +33,14 @@ namespace ObdeVex.Common.Tools.WPF.Toasts
         }
 
         /// <summary>
+        /// Builds a toast from a new builder that <paramref name="configure"/> sets up.
+        /// </summary>
+        public static ToastNotification Build(Func<ToastNotificationBuilder, ToastNotificationBuilder> configure)
+        {
+            return configure(Init()).Build();
+        }
+
+        /// <summary>
         /// The area name where we want the message to be shown in. Default is MainWindowNotificationArea
         /// </summary>
         /// <param name="areaName"></param>

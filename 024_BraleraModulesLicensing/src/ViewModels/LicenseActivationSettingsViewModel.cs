@@ -1,6 +1,7 @@
 using ObdeVex.Common.Tools;
 using ObdeVex.Common.Tools.WPF.Toasts;
 using ObdeVex.I18nResources.Properties;
+using Bralera.Common.Licensing;
 using Bralera.Common.Licensing.Activation;
 using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;

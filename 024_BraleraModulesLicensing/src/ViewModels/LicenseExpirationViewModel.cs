@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using ObdeVex.I18nResources.Properties;
+using Bralera.Common.Licensing;
 using Bralera.Common.Licensing.Activation;
 using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;

@@ -5,6 +5,7 @@ using System.Timers;
 using ObdeVex.Common.Tools.WPF.Toasts;
 using ObdeVex.I18nResources.Properties;
 using Bralera.Common.Licensing.Model;
+using Bralera.Common.Licensing.Providers;
 using Bralera.Common.Services.Abstracts;
 using Bralera.Common.Licensing.Services;
 using Notification.Wpf;
@@ -31,6 +32,20 @@ public class LicenseFeatureExpirationChecker : IDisposable
     private static readonly double  m_reminderInterval;
     private static readonly double  m_restartDelay;
     private static HashSet<Feature> m_features;
+
+    /// <summary>
+    /// Watches the features of the licence the provider holds now; with no licence, none.
+    /// </summary>
+    public LicenseFeatureExpirationChecker(ILicenseProvider licenseProvider,
+        NotificationManagerWrapper notificationManagerWrapper,
+        IRestartApplicationService restartApplicationService,
+        ILicenseFeatureExpirationReminder remindersService)
+    {
+        m_notificationManagerWrapper = notificationManagerWrapper;
+        m_restartApplicationService = restartApplicationService;
+        m_remindersService = remindersService;
+        m_features = licenseProvider.LicenseInfo?.GetAllActiveFeatures() ?? new HashSet<Feature>();
+    }
 
     public void Run()
     {
@@ -134,7 +149,7 @@ public class LicenseFeatureExpirationChecker : IDisposable
                 .SetLeftButtonText(Resources.Restart_later)
                 .SetRightButtonText(Resources.Restart_now)
                 .SetOnRightClick(InitiateApplicationRestart)
-                .SetExpirationTime(NotificationExpiration.Never)
+                .SetExpirationTime(NotificationExpiration.Indefinite)
                 .SetCloseOnClick(false)
         );
     }
@@ -147,7 +162,7 @@ public class LicenseFeatureExpirationChecker : IDisposable
                 .SetNotificationType(NotificationType.Warning)
                 .SetRightButtonText(Resources.Restart_now)
                 .SetOnRightClick(InitiateApplicationRestart)
-                .SetExpirationTime(NotificationExpiration.Never)
+                .SetExpirationTime(NotificationExpiration.Indefinite)
                 .SetCloseOnClick(false)
         );
     }
