@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bralera.Common.Tools.Prism.PermanentService;
 using Prism.Ioc;
+using Prism.Unity;
 using Unity;
 using Xunit;
 
@@ -9,22 +10,6 @@ namespace ObdeVex.Tests
 {
     public class Part017PermanentServiceTests
     {
-        /// <summary>Test helper: the Prism container interfaces over the Unity container, as the program's container gives them.</summary>
-        private class UnityContainerRegistry : IContainerRegistry, IContainerProvider
-        {
-            public readonly IUnityContainer Container = new UnityContainer();
-
-            public UnityContainerRegistry() => Container.RegisterInstance<IContainerProvider>(this);
-
-            public void RegisterSingleton(Type from, Type to) => Container.RegisterSingleton(from, to);
-
-            public void RegisterSingleton<TFrom, TTo>() where TTo : TFrom => Container.RegisterSingleton<TFrom, TTo>();
-
-            public void RegisterInstance<T>(T instance, string name) => Container.RegisterInstance(name, instance);
-
-            public object Resolve(Type type) => Container.Resolve(type);
-        }
-
         private static readonly List<Type> created = new List<Type>();
 
         public class Watcher { public Watcher() => created.Add(GetType()); }
@@ -34,16 +19,16 @@ namespace ObdeVex.Tests
         [Fact]
         public void ResolverCreatesEachPermanentServiceOnceAsTheSharedSingleton()
         {
-            var registry = new UnityContainerRegistry();
+            var registry = new UnityContainerExtension(new UnityContainer());
             registry.RegisterPermanent<Watcher>();
             registry.RegisterPermanent(typeof(Monitor));
             registry.RegisterPermanent<Watcher>();
 
-            registry.Container.Resolve<PermanentServicesResolver>();
+            registry.Instance.Resolve<PermanentServicesResolver>();
 
             Assert.Equal(new[] { typeof(Watcher), typeof(Monitor) }, created);
-            registry.Container.Resolve<Watcher>();
-            registry.Container.Resolve<Monitor>();
+            registry.Instance.Resolve<Watcher>();
+            registry.Instance.Resolve<Monitor>();
             Assert.Equal(2, created.Count);
         }
     }
