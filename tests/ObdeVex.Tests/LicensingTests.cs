@@ -5,6 +5,7 @@ using System.Configuration;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using ActivationServer;
 using Bralera.Common.Licensing;
 using Bralera.Common.Licensing.Activation;
@@ -13,12 +14,16 @@ using Bralera.Common.Licensing.Providers;
 using Bralera.Common.Licensing.Services;
 using Bralera.Modules.Licensing.Providers;
 using Bralera.Common.Logging;
+using Bralera.Modules.Licensing.Logic;
 using Bralera.Modules.Licensing.Services;
 using Bralera.Modules.Licensing.ViewModels;
+using Microsoft.Extensions.Logging;
 using Notification.Wpf;
 using ObdeVex.Common.Tools.WPF.Toasts;
 using ObdeVex.I18nResources.Properties;
+using Prism.Services.Dialogs;
 using Xunit;
+using ILogger = Bralera.Common.Logging.ILogger;
 using LicenseProvider = Bralera.Common.Licensing.Providers.LicenseProvider;
 
 namespace ObdeVex.Tests
@@ -124,14 +129,59 @@ namespace ObdeVex.Tests
             Assert.Contains(typeof(ActivateLicenseMessages).FullName, license.Message);
         }
 
+        /// <summary>Settings and the service's constructor are internal: the module builds them.</summary>
+        private static SettingsService NewSettingsService(out ApplicationSettingsBase settings)
+        {
+            Type settingsType = typeof(SettingsService).Assembly.GetType("Bralera.Modules.Licensing.Properties.Settings");
+            settings = (ApplicationSettingsBase)Activator.CreateInstance(settingsType);
+            return (SettingsService)Activator.CreateInstance(typeof(SettingsService),
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { settings }, null);
+        }
+
+        private class RecordingDialogService : IDialogService
+        {
+            public readonly List<string> Shown = new List<string>();
+
+            public void ShowDialog(string name) => Shown.Add(name);
+        }
+
+        [Fact]
+        public async Task GuardAsksForActivationAndStaysUnlicensedWithARefusedLicence()
+        {
+            var provider = new LicenseProvider();
+            provider.LicenseInfo = await new LicenseActivator().ActivateLicenseAsync(TwentyCharacterKey, null, Guid.Empty);
+            var dialogs = new RecordingDialogService();
+            var guard = new FeatureBasedLicensedAppGuard(provider, new LoggerFactory(), NewSettingsService(out _), dialogs,
+                new AppFeatureNameService(FeatureNames.Bekesy));
+
+            Assert.False(guard.RunGuardAndGetIsLicensed());
+            Assert.Equal(new[] { "LicenseActivationView" }, dialogs.Shown);
+        }
+
+        [Fact]
+        public void ExpiryDialogFindsTheLicenceNotExtendedWhenReactivationIsRefusedAndCanTurnRemindersOff()
+        {
+            var provider = new LicenseProvider { LicenseInfo = new GivenFeaturesLicense(new Feature(FeatureNames.Bekesy, DateTime.Today.AddDays(10))) };
+            SettingsService settingsService = NewSettingsService(out _);
+            // The view model is internal: Prism builds it for its dialog view.
+            object dialog = Activator.CreateInstance(typeof(SettingsService).Assembly.GetType("Bralera.Modules.Licensing.ViewModels.LicenseExpirationViewModel"),
+                provider, settingsService, new LicenseActivator(), new ProductGuidProvider(), new LicenseProgramDataPathProvider(),
+                new AppFeatureNameService(FeatureNames.Bekesy));
+            Func<string, object> read = name => dialog.GetType().GetProperty(name).GetValue(dialog);
+
+            ((ICommand)read("CheckLicenseCommand")).Execute(null);
+            dialog.GetType().GetProperty("DoNotDisplayReminder").SetValue(dialog, true);
+
+            Assert.Equal(DateTime.Today.AddDays(10), read("ExpiringDate"));
+            Assert.Equal("License has not been extended", read("ErrorStatusMessage"));
+            Assert.Null(read("ValidStatusMessage"));
+            Assert.False(settingsService.IsLicenseReminderEnabled);
+        }
+
         [Fact]
         public void ReminderSettingsAreWrittenOnlyWhenAValueChanges()
         {
-            // Settings and the service's constructor are internal: the module builds them.
-            Type settingsType = typeof(SettingsService).Assembly.GetType("Bralera.Modules.Licensing.Properties.Settings");
-            var settings = (ApplicationSettingsBase)Activator.CreateInstance(settingsType);
-            var service = (SettingsService)Activator.CreateInstance(typeof(SettingsService),
-                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { settings }, null);
+            var service = NewSettingsService(out ApplicationSettingsBase settings);
             var written = new List<string>();
             settings.SettingChanging += (sender, e) => written.Add(e.SettingName + "=" + e.NewValue);
 

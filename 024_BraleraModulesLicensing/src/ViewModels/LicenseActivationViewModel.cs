@@ -64,7 +64,7 @@ namespace Bralera.Modules.Licensing.ViewModels
                 ErrorStatusMessage = ActivateLicenseMessages.FeatureLicenseExpired + Environment.NewLine + ActivateLicenseMessages.SupportContactMessage;
             }
 
-            Title = Resources.OHConnectTitle;
+            Title = Resources.AUX_OHConnectTitle;
             ActivateCommand = new DelegateCommand(async () =>
             {
                 // ConfigureAwait(false) here is harmless because ActivationMethod resumes on the

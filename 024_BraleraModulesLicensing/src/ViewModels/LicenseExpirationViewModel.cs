@@ -44,7 +44,7 @@ namespace Bralera.Modules.Licensing.ViewModels
             this.licenseProgramDataPathProvider = licenseProgramDataPathProvider;
             this.appFeatureNameService = appFeatureNameService;
             this.settingsService = settingsService;
-            Title = Resources.OHConnectTitle;
+            Title = Resources.AUX_OHConnectTitle;
             ShowDontDisplayReminderCheckBox = settingsService.ShowDontDisplayReminderCheckBox;
             InitializeCommand();
             SetExpringDate();

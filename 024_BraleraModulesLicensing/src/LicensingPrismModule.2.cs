@@ -1,0 +1,26 @@
+using Bralera.Common.Licensing.Providers;
+using Bralera.Modules.Licensing.Properties;
+using Bralera.Modules.Licensing.Providers;
+using Bralera.Modules.Licensing.Services;
+using Prism.Ioc;
+
+namespace Bralera.Modules.Licensing
+{
+    public partial class LicensingPrismModule
+    {
+        /// <summary>
+        /// Registers the licence services that the licensing views' view models take. The dialog views
+        /// are found by their class names. The application gives its AppFeatureNameService, ILogger,
+        /// NotificationManagerWrapper and Version.
+        /// </summary>
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<ILicenseProvider, ObdeVexBasicLicenseProvider>();
+            containerRegistry.RegisterSingleton<LicenseProvider>();
+            containerRegistry.RegisterSingleton<LicenseActivator>();
+            containerRegistry.RegisterSingleton<LicenseProgramDataPathProvider>();
+            containerRegistry.RegisterSingleton<ProductGuidProvider>();
+            containerRegistry.RegisterInstance(new SettingsService(Settings.Default));
+        }
+    }
+}
