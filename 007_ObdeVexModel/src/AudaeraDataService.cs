@@ -38,5 +38,15 @@ namespace ObdeVex.Model
         {
             return Call("storeDownload", new object[] { dl });
         }
+
+        public Task DeleteDownload(Guid downloadId)
+        {
+            return Call("deleteDownload", new object[] { downloadId });
+        }
+
+        public Task<AuditEntry> GetAuditEntry(Guid id)
+        {
+            return Call<AuditEntry>("getAuditEntry", new object[] { id });
+        }
     }
 }

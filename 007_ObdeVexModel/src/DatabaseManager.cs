@@ -4,9 +4,7 @@ using System.Linq;
 using ObdeVex.Domain;
 using NHibernate;
 using ObdeVex.Model.Filter;
-using ObdeVex.Common.Tools.Platform;
 using ObdeVex.Common.Tools;
-using ObdeVex.Common.Tools.Patterns;
 
 namespace ObdeVex.Model {
 	/// <summary>

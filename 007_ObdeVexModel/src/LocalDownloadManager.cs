@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ObdeVex.Domain;
-using ObdeVex.Common.Tools.Logging;
 
 namespace ObdeVex.Model {
 	public class LocalDownloadManager {

@@ -5,7 +5,6 @@ using NHibernate.Cfg;
 using ObdeVex.Domain;
 using ICallbackNHException = NHibernate.Cache.CacheException;
 using ObdeVex.I18nResources.Properties;
-using ObdeVex.Common.Tools.Logging;
 using ObdeVex.Model.NHibernate;
 
 namespace ObdeVex.Model {
@@ -24,9 +23,8 @@ namespace ObdeVex.Model {
 		private string ConnectionString {
 			get {
 				string ConnectionString = "Data Source=" + this.DatabaseFile;
-				// A null Password is not equal to an empty string, so null still appends
-				// ";Password=" with nothing after it.
-				if (!string.Empty.Equals(Password)) {
+				// No password (null or empty) leaves the database unencrypted.
+				if (!string.IsNullOrEmpty(Password)) {
 					ConnectionString += ";Password=" + Password;
 				}
 				return ConnectionString;
@@ -244,7 +242,7 @@ namespace ObdeVex.Model {
 			string appData_Dir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
  			// The database lives in the user's roaming application data folder unless DatabaseFile
  			// is changed before Init.
- 			DatabaseFile = appData_Dir + @"\AmpliView.sqlite";
+ 			DatabaseFile = System.IO.Path.Combine(appData_Dir, "AmpliView.sqlite");
 
 		}
 

@@ -6,7 +6,7 @@ namespace ObdeVex.Model
 	public class ServiceLocator
 	{
         public ICompanyDao CompanyService { get; set; }
-		public Services.DatabaseManager DatabaseManager { get; set; }
+		public DatabaseManager DatabaseManager { get; set; }
 		public IDownloadsDao DataService { get; set; }
         public IDeviceService DeviceService { get; set; }
         public IPatientDao PatientService { get; set; }
@@ -26,7 +26,7 @@ namespace ObdeVex.Model
 		{
             Instance = new ServiceLocator
             {
-                DatabaseManager = new Services.DatabaseManager()
+                DatabaseManager = new DatabaseManager()
             };
         }
     }

@@ -59,9 +59,8 @@ namespace ObdeVex.Model
         /// <param name="f">A function to run within the transaction.</param>
         public static void RequiresTransaction(Action f)
         {
-            // BeginTransaction(false) throws when no transaction data exists. That exception is
-            // caught here and the rollback also throws, so the caller sees a
-            // TransactionManagerException.
+            // BeginTransaction(false) throws a TransactionManagerException when no transaction
+            // data exists; the rollback then has nothing to do and that exception goes up.
             try
             {
                 Instance.BeginTransaction(false);
@@ -204,10 +203,13 @@ namespace ObdeVex.Model
 
 		/// <summary>
 		/// Any rollback, at any depth, ends the whole transaction and clears the data. A later
-		/// outer Commit or Rollback then finds no data and throws.
+		/// outer Rollback then has nothing left to roll back, so the exception that caused the
+		/// first one goes up unchanged.
 		/// </summary>
 		public void RollbackTransaction()
 		{
+			if (System.Runtime.Remoting.Messaging.CallContext.LogicalGetData(TRANSACTION_KEY) == null) return;
+
 			TxnData txnData = GetTransactionData(false);
 
 			txnData.depth--;

@@ -26,7 +26,9 @@ namespace ObdeVex.Tests
             logger.Log(LogType.Warning, "device lost");
             logger.Logformat(LogType.Error, "level {0}", 1.5);
 
-            LoggingEvent[] events = LogManager.GetRepository().GetAppenders().OfType<MemoryAppender>().Single().GetEvents();
+            // Only this logger's events: other libraries (NHibernate) log to the same root meanwhile.
+            LoggingEvent[] events = LogManager.GetRepository().GetAppenders().OfType<MemoryAppender>().Single().GetEvents()
+                .Where(e => e.LoggerName == "File").ToArray();
             Assert.Equal(new[] { Level.Warn, Level.Error }, events.Select(e => e.Level));
             Assert.Equal("level 1.5", events[1].RenderedMessage);
             Assert.Equal(file, logger.GetFirstLogFilePath());

@@ -107,10 +107,6 @@ namespace ObdeVex.Model.Filter
 		public OrganisationalItem Organisation { get; set; }
 		public Department Department { get; set; }
 		public string Position { get; set; }
-		/// <summary>
-		/// When is left out of Equals and GetHashCode, so a filter with only When set still counts
-		/// as empty.
-		/// </summary>
 		public DateTime? When { get; set; }
 
 		public bool IsEmpty
@@ -131,7 +127,7 @@ namespace ObdeVex.Model.Filter
 
             EmploymentFilter ef = (EmploymentFilter)obj;
             return Equals(Organisation, ef.Organisation) && Equals(Department, ef.Department) 
-                && Equals(Position, ef.Position);
+                && Equals(Position, ef.Position) && Equals(When, ef.When);
         }
 
         public override int GetHashCode() 
@@ -140,6 +136,7 @@ namespace ObdeVex.Model.Filter
             hash = hash.Hash(Organisation);
             hash = hash.Hash(Department);
             hash = hash.Hash(Position);
+            hash = hash.Hash(When);
             return hash;
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ObdeVex.Common.Tools.Logging;
 
 namespace ObdeVex.Model.TestDataParser
 {

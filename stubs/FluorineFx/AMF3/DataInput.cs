@@ -1,19 +1,22 @@
-// Stand-in for the FluorineFx library, written from its callers (part 037, ObdeVexDomain).
+// Stand-in for the FluorineFx library, written from its callers (parts 037, ObdeVexDomain, and 007, ObdeVexModel).
 
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using FluorineFx.Configuration;
 
 namespace FluorineFx.AMF3
 {
     /// <summary>
     /// Reads AMF3 from a stream: what DataOutput writes. An AMF3 array comes back as object[],
-    /// a ByteArray as ByteArray, a date as a local DateTime, and an externalizable object as a new
-    /// instance of the .NET type named by its class name, found in the loaded assemblies. The
-    /// object goes into the reference table before its ReadExternal runs, so links back to it
-    /// resolve.
+    /// a ByteArray as ByteArray, a date as a local DateTime, and an object as a new instance of the
+    /// .NET type named by its class name (mapped back through the class mappings of the FluorineFx
+    /// configuration), found in the loaded assemblies: an externalizable one reads its content, a
+    /// typed one gets its named properties set. The object goes into the reference table before its
+    /// content is read, so links back to it resolve.
     /// </summary>
     public class DataInput : IDataInput
     {
@@ -22,7 +25,7 @@ namespace FluorineFx.AMF3
         private readonly Stream _stream;
         private readonly List<string> _strings = new List<string>();
         private readonly List<object> _objects = new List<object>();
-        private readonly List<string> _traits = new List<string>();
+        private readonly List<Traits> _traits = new List<Traits>();
 
         public DataInput(Stream stream)
         {
@@ -123,25 +126,80 @@ namespace FluorineFx.AMF3
             {
                 return _objects[header >> 1];
             }
-            string className;
+            Traits traits;
             if ((header & 0x02) == 0)
             {
-                className = _traits[header >> 2];
+                traits = _traits[header >> 2];
             }
             else if ((header & 0x07) == 0x07)
             {
-                className = ReadString();
-                _traits.Add(className);
+                traits = new Traits { ClassName = ReadString(), Externalizable = true };
+                _traits.Add(traits);
+            }
+            else if ((header & 0x0F) == 0x03)
+            {
+                traits = new Traits { ClassName = ReadString(), Names = new string[header >> 4] };
+                for (int i = 0; i < traits.Names.Length; i++)
+                {
+                    traits.Names[i] = ReadString();
+                }
+                _traits.Add(traits);
             }
             else
             {
-                throw new NotSupportedException("Only externalizable AMF3 objects are supported");
+                throw new NotSupportedException("Dynamic AMF3 objects are not supported");
             }
-            Type type = FindType(className);
-            IExternalizable value = (IExternalizable)Activator.CreateInstance(type);
+            Type type = FindType(FluorineConfiguration.Instance.FluorineSettings.ClassMappings.GetType(traits.ClassName));
+            object value = Activator.CreateInstance(type);
             _objects.Add(value);
-            value.ReadExternal(this);
+            if (traits.Externalizable)
+            {
+                ((IExternalizable)value).ReadExternal(this);
+                return value;
+            }
+            foreach (string name in traits.Names)
+            {
+                object item = ReadObject();
+                PropertyInfo property = type.GetProperty(name);
+                if (property != null)
+                {
+                    property.SetValue(value, ToType(item, property.PropertyType));
+                }
+            }
             return value;
+        }
+
+        /// <summary>
+        /// A wire value as the type of the property it goes to: Guids come as strings, numbers may
+        /// come as another number type.
+        /// </summary>
+        private static object ToType(object value, Type type)
+        {
+            if (value == null || type.IsInstanceOfType(value))
+            {
+                return value;
+            }
+            Type target = Nullable.GetUnderlyingType(type) ?? type;
+            if (target == typeof(Guid))
+            {
+                return Guid.Parse((string)value);
+            }
+            if (target.IsEnum)
+            {
+                return Enum.ToObject(target, value);
+            }
+            if (target == typeof(byte[]) && value is ByteArray)
+            {
+                return ((ByteArray)value).ToArray();
+            }
+            return Convert.ChangeType(value, target);
+        }
+
+        private class Traits
+        {
+            public string ClassName;
+            public bool Externalizable;
+            public string[] Names;
         }
 
         private static Type FindType(string className)

@@ -1,19 +1,24 @@
-// Stand-in for the FluorineFx library, written from its callers (part 037, ObdeVexDomain).
+// Stand-in for the FluorineFx library, written from its callers (parts 037, ObdeVexDomain, and 007, ObdeVexModel).
 
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Reflection;
 using System.Text;
+using FluorineFx.Configuration;
 
 namespace FluorineFx.AMF3
 {
     /// <summary>
-    /// Writes AMF3 to a stream. WriteObject handles null, bool, int, double, string, DateTime,
-    /// byte[], arrays, other collections (sent as an ArrayCollection) and IExternalizable objects
-    /// (class name = .NET full type name). Strings, objects and traits go through the AMF3
-    /// reference tables of this output.
+    /// Writes AMF3 to a stream. WriteObject handles null, bool, int, double, string, Guid (as its
+    /// string), enums (as their int), DateTime, byte[], arrays, other collections (sent as an
+    /// ArrayCollection), IExternalizable objects and other objects (as typed objects with their
+    /// public read-write properties). The class name is the .NET full type name, or the name the
+    /// class mappings of the FluorineFx configuration give it. Strings, objects and traits go
+    /// through the AMF3 reference tables of this output.
     /// </summary>
     public class DataOutput : IDataOutput
     {
@@ -70,6 +75,14 @@ namespace FluorineFx.AMF3
                 _stream.WriteByte(0x05);
                 WriteDouble(Convert.ToDouble(value));
             }
+            else if (value is Guid)
+            {
+                WriteObject(value.ToString());
+            }
+            else if (value is Enum)
+            {
+                WriteObject(Convert.ToInt32(value));
+            }
             else if (value is string)
             {
                 _stream.WriteByte(0x06);
@@ -119,10 +132,54 @@ namespace FluorineFx.AMF3
             {
                 WriteObject(new ArrayCollection((IEnumerable)value));
             }
+            else if (value.GetType().IsClass)
+            {
+                _stream.WriteByte(0x0A);
+                AddReference(value);
+                PropertyInfo[] properties = GetProperties(value.GetType());
+                WriteSealedTraits(value.GetType(), properties);
+                foreach (PropertyInfo property in properties)
+                {
+                    WriteObject(property.GetValue(value));
+                }
+            }
             else
             {
                 throw new NotSupportedException("AMF3 cannot write " + value.GetType().FullName);
             }
+        }
+
+        /// <summary>
+        /// The properties a typed object is written with, in a fixed order.
+        /// </summary>
+        internal static PropertyInfo[] GetProperties(Type type)
+        {
+            return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0)
+                .OrderBy(p => p.Name, StringComparer.Ordinal)
+                .ToArray();
+        }
+
+        private void WriteSealedTraits(Type type, PropertyInfo[] properties)
+        {
+            int index;
+            if (_traits.TryGetValue(type, out index))
+            {
+                WriteU29((index << 2) | 0x01);
+                return;
+            }
+            _traits.Add(type, _traits.Count);
+            WriteU29((properties.Length << 4) | 0x03);
+            WriteString(ClassName(type));
+            foreach (PropertyInfo property in properties)
+            {
+                WriteString(property.Name);
+            }
+        }
+
+        private static string ClassName(Type type)
+        {
+            return FluorineConfiguration.Instance.FluorineSettings.ClassMappings.GetCustomClass(type.FullName);
         }
 
         private bool WriteReference(object value)
@@ -163,7 +220,7 @@ namespace FluorineFx.AMF3
             }
             _traits.Add(type, _traits.Count);
             WriteU29(0x07);
-            WriteString(type.FullName);
+            WriteString(ClassName(type));
         }
 
         private void WriteString(string value)

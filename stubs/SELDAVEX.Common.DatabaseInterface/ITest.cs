@@ -1,0 +1,18 @@
+// Stand-in for the SELDAVEX common database-interface library, written from its callers (parts 021 and 007).
+
+namespace SELDAVEX.Common.DatabaseInterface
+{
+    /// <summary>
+    /// One test record of a session.
+    /// </summary>
+    public interface ITest
+    {
+        string Name { get; set; }
+        byte[] Data { get; set; }
+        string PublicData { get; set; }
+        string Settings { get; set; }
+        string PathologyInfo { get; set; }
+        int EarSideId { get; }
+        int StatusId { get; }
+    }
+}

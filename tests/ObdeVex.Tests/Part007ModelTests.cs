@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ObdeVex.Domain;
+using ObdeVex.Model;
+using ObdeVex.Model.Filter;
+using Xunit;
+
+namespace ObdeVex.Tests
+{
+    /// <summary>
+    /// Opens the local NHibernate database once, in a temporary SQLite file, without a password.
+    /// </summary>
+    public class LocalDatabaseFixture : IDisposable
+    {
+        public LocalDatabaseFixture()
+        {
+            DatabaseFile = Path.Combine(Path.GetTempPath(), "obdevex-" + Guid.NewGuid() + ".sqlite");
+            NHibernateSessionManager.Instance.DatabaseFile = DatabaseFile;
+            NHibernateSessionManager.Instance.Init();
+        }
+
+        public string DatabaseFile { get; }
+
+        public void Dispose()
+        {
+            File.Delete(DatabaseFile);
+        }
+    }
+
+    public class Part007LocalDatabaseTests : IClassFixture<LocalDatabaseFixture>
+    {
+        private readonly DatabaseManager database = new DatabaseManager();
+
+        [Fact]
+        public void SeededDataIsFoundAndAudited()
+        {
+            TransactionManager.InTransaction(() => new TestDataGenerator().InitDb());
+
+            PatientFilter filter = new PatientFilter();
+            filter.Surname = "Twinge";
+            IList<object> found = TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "eri"));
+            PatientSummary summary = Assert.IsType<PatientSummary>(Assert.Single(found));
+            Assert.Equal("Eric", summary.FirstName);
+            Assert.Equal(new DateTime(2001, 5, 4), summary.DOB);
+
+            Company company = TransactionManager.InTransaction(() => database.GetCompanyAndDetails("Bananacorp"));
+            Assert.Equal("Head Office", Assert.Single(company.Sites).Name);
+            Assert.Equal("Crimefighting", Assert.Single(company.Departments).Name);
+
+            AuditEntry audit = TransactionManager.InTransaction(() => database.GetAuditEntry(company.AuditId));
+            Assert.Equal("me", audit.User);
+        }
+
+        [Fact]
+        public void EmploymentDateAloneFiltersPatients()
+        {
+            Patient patient = new Patient { FirstName = "Dora", LastName = "Dated" };
+            patient.AddEmployment(new Employment { StartDate = new DateTime(2010, 1, 1), EndDate = new DateTime(2012, 1, 1) });
+            TransactionManager.InTransaction(() => database.Save(patient));
+
+            PatientFilter filter = new PatientFilter();
+            filter.Employment.When = new DateTime(2020, 1, 1);
+            Assert.False(filter.IsEmpty);
+            Assert.Empty(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
+
+            filter.Employment.When = new DateTime(2011, 1, 1);
+            Assert.Single(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
+        }
+
+        [Fact]
+        public void TransactionErrorsReachTheCaller()
+        {
+            TransactionManagerException missing = Assert.Throws<TransactionManagerException>(() => database.GetPatients());
+            Assert.Equal("Could not get transaction (Create=False)", missing.Message);
+
+            // The failure inside the nested transaction, not a follow-up one, reaches the caller.
+            Assert.Throws<ArgumentNullException>(() => TransactionManager.InTransaction(() => database.Save(null)));
+            Assert.NotNull(TransactionManager.InTransaction(() => database.GetPatients()));
+        }
+    }
+}
