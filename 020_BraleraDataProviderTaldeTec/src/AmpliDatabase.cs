@@ -146,7 +146,7 @@ namespace Bralera.DataProvider.TaldeTec
         /// <summary>
         /// Gets the database type.
         /// </summary>
-        public DatabaseType DatabaseType => DatabaseType.TaldeTec;
+        public DatabaseType DatabaseType => DatabaseType.Standalone;
 
         /// <summary>
         /// Event raised when the examiner is changed.

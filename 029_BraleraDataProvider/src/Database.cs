@@ -1,4 +1,3 @@
-using Bralera.DataProvider.Model.EventArgs;
 using System;
 
 namespace Bralera.DataProvider
@@ -10,7 +9,12 @@ namespace Bralera.DataProvider
         NOAH,
         MIA,
         Echo,
-        Temporary
+        Temporary,
+        SQLite,
+        SQL,
+        HAT,
+        IApp,
+        AmpliFit
     }
 
     public interface IDatabase
@@ -19,7 +23,10 @@ namespace Bralera.DataProvider
 
         event Action<IExaminer> ExaminerChanged;
 
-        event Action<PatientChangedEventArgs> PatientChanged;
+        /// <summary>
+        /// Raised with the previous and the new selected patient.
+        /// </summary>
+        event Action<IPatient, IPatient> PatientChanged;
 
         event Action<ISession> SessionChanged;
 

@@ -7,9 +7,9 @@ namespace Bralera.DataProvider
     /// </summary>
     public interface ICustomAttributeValue
     {
-        Guid AttributeGuid { get; set; }
+        int AttributeId { get; set; }
         int Id { get; set; }
-        Guid PatientGuid { get; set; }
+        int PatientId { get; set; }
         string Value { get; set; }
     }
 }

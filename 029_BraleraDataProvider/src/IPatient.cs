@@ -61,10 +61,6 @@ namespace Bralera.DataProvider
         
         DateTime CreateDate { get; set; }
 
-        DateTime? DateOfJoin { get; set; }
-
-        DateTime? DateOfLeft { get; set; }
-
         /// <summary>
         /// This was used in HTW. Removed for VT
         /// </summary>
@@ -98,7 +94,7 @@ namespace Bralera.DataProvider
         string Initials { get; set; }
 
         /// <summary>
-        /// Annotated nullable, like BillingNumber and ReasonForLeaving.
+        /// Annotated nullable, like BillingNumber.
         /// </summary>
         string? InsuranceNumber { get; set; }
 
@@ -106,8 +102,6 @@ namespace Bralera.DataProvider
         /// This was used in HTW. Removed for VT
         /// </summary>
         string Insurer { get; set; }
-
-        string? ReasonForLeaving { get; set; }
 
         /// <summary>
         /// This was used in HTW. Removed for VT

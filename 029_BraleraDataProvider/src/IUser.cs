@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Bralera.DataProvider
 {
@@ -29,5 +30,7 @@ namespace Bralera.DataProvider
         public string PasswordHash { get; set; }
 
         public string Salt { get; set; }
+
+        IEnumerable<IExaminer> Examiners { get; }
     }
 }

@@ -60,7 +60,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                 // HAT databases identify the module by the ModuleId guid, all others by the fixed
                 // module guid string.
                 sessionContext.ModuleId = database.DatabaseType == DatabaseType.HAT
-                    ? ModuleId.Audiometry.ToGuid()
+                    ? ModuleId.AUD.ToGuid()
                     : new Guid(ModulesGuidProvider.AudiometryModuleGuid);
                 // For example, a source type named Automatic_Audiogram appears as Automatic
                 // Audiogram in the session name.

@@ -65,7 +65,7 @@ namespace ObdeVex.Modules.Audiometer.Services
             // The module id depends on the database type, so tests from either database are linked
             // to the audiometry module.
             session.ModuleId = this.database.DatabaseType == DatabaseType.AmpliFit
-                                   ? ModuleId.Audiometry.ToGuid()
+                                   ? ModuleId.AUD.ToGuid()
                                    : new Guid(ModulesGuidProvider.AudiometryModuleGuid);
 
             var test = this.stagingTestBuilder.Build(emptyAudiometryTest, patient, session, this.database.SelectedExaminer);
@@ -96,7 +96,7 @@ namespace ObdeVex.Modules.Audiometer.Services
 
             var session = this.sessionFactory.CreateNewSession();
             session.ModuleId = this.database.DatabaseType == DatabaseType.AmpliFit
-                                   ? ModuleId.Audiometry.ToGuid()
+                                   ? ModuleId.AUD.ToGuid()
                                    : new Guid(ModulesGuidProvider.AudiometryModuleGuid);
 
             test = this.stagingTestBuilder.Build(emptyAudiometryTest, patient, session, this.database.SelectedExaminer);

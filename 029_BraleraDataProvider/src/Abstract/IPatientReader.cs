@@ -16,6 +16,6 @@ namespace Bralera.DataProvider.Abstract
         /// Paged read: skips offset rows, takes take rows, and applies orders in sequence. The
         /// filter is a string here, not an expression, and there is no async form.
         /// </summary>
-        Dictionary<int, IPatient> Get(int offset, int take, string predicate, params (string property, bool isAscending)[] orders);
+        Dictionary<int, IPatient> Get(int offset, int take, string predicate, params (string name, bool asc)[] orders);
     }
 }

@@ -7,6 +7,6 @@ namespace Bralera.DataProvider.Factories
         /// <summary>
         /// timeOfTest is optional. Passing null leaves the test time to the implementation.
         /// </summary>
-        ITest CreateNewTest(DateTime? timeOfTest = null);
+        ITest CreateNewTest();
     }
 }

@@ -22,12 +22,12 @@ namespace Bralera.DataProvider.Resolvers
             ResolverToCommonDb = new ValueResolver<PublicGender, InternalGender>();
             ResolverToCommonDb.Register(PublicGender.Female).AddRule(t => t == InternalGender.Female);
             ResolverToCommonDb.Register(PublicGender.Male).AddRule(t => t == InternalGender.Male);
-            ResolverToCommonDb.Register(PublicGender.None).AddRule(t => t == InternalGender.None);
+            ResolverToCommonDb.Register(PublicGender.None).AddRule(t => t == InternalGender.NotSpecified);
 
             ResolverToAmpliObdeVex = new ValueResolver<InternalGender, PublicGender>();
             ResolverToAmpliObdeVex.Register(InternalGender.Female).AddRule(t => t == PublicGender.Female);
             ResolverToAmpliObdeVex.Register(InternalGender.Male).AddRule(t => t == PublicGender.Male);
-            ResolverToAmpliObdeVex.Register(InternalGender.None).AddRule(t => t == PublicGender.None);
+            ResolverToAmpliObdeVex.Register(InternalGender.NotSpecified).AddRule(t => t == PublicGender.None);
         }
 
         public static InternalGender Resolve(PublicGender gender)

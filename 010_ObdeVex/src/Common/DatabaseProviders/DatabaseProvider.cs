@@ -203,7 +203,7 @@ namespace ObdeVex.Common.DatabaseProviders
 
             // This decision follows the type the created database reports, not which factory was
             // chosen.
-            if (databaseType == DatabaseType.TaldeTec)
+            if (databaseType == DatabaseType.Standalone)
             {
                 containerRegistry.Register<IPatientFactory, AmpliPatientFactory>();
                 // Uses a delegate, so the session factory captures this provider and its cached

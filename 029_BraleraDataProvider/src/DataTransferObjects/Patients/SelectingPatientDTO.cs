@@ -69,6 +69,8 @@ namespace Bralera.DataProvider.DataTransferObjects.Patients
 
         public string ReasonForLeaving { get; set; }
 
+        public bool IsSelected { get => isSelected; set => isSelected = value; }
+
         public DateTime? RecallDate { get; set; }
 
         public IEnumerable<ISession> Sessions { get; set; }

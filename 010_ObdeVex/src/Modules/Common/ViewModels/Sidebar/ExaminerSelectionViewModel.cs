@@ -107,7 +107,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
                                                                    passwordEncoder,
                                                                    userPasswordValidator));
                 },
-                () => this.database.DatabaseType == DatabaseType.Bralera);
+                () => this.database.DatabaseType == DatabaseType.Standalone);
         }
 
         public string ExaminerName

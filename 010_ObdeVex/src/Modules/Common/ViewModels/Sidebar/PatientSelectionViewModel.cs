@@ -49,7 +49,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
                 () =>
                 {
                     openPatientCommandRuns = true;
-                    if (this.database.DatabaseType == DatabaseType.Bralera)
+                    if (this.database.DatabaseType == DatabaseType.Standalone)
                     {
                         patientDetailsPresenter.PopPatientDetailsView();
                     }
@@ -120,7 +120,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
 
         private static void CheckForCommonDatabasese(IDatabase database)
         {
-            if (database.DatabaseType != DatabaseType.Noah && database.DatabaseType != DatabaseType.Atlas)
+            if (database.DatabaseType != DatabaseType.NOAH && database.DatabaseType != DatabaseType.Atlas)
             {
                 throw new Exception(ObdeVex.ErrorMessages.Properties.Resources.This_constructor_should_not_be_call_for_databases_other_than_Noah_or_Atlas);
             }
