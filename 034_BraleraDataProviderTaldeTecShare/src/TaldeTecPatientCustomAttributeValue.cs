@@ -10,8 +10,10 @@ namespace Bralera.DataProvider.TaldeTec.Shared.Model
     public class TaldeTecPatientCustomAttributeValue : TaldeTecObject, ICustomAttributeValue
     {
         public Guid AttributeGuid { get; set; }
+        public int AttributeId { get; set; }
         public virtual TaldeTecPatient Patient { get; set; }
         public Guid PatientGuid { get; set; }
+        public int PatientId { get; set; }
         /// <summary>
         /// Stored as text whatever the attribute holds.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Bralera.DataProvider.TaldeTec.Shared.Helpers.DataAnnotation;
 using Newtonsoft.Json;
 
@@ -13,6 +14,11 @@ namespace Bralera.DataProvider.TaldeTec.Shared.Model
         public string Email { get; set; }
         public Guid? ExaminerGuid { get; set; }
         public TaldeTecExaminer Examiner { get; set; }
+        /// <summary>
+        /// The user's one examiner, as the list the data provider contract asks for.
+        /// </summary>
+        [JsonIgnore]
+        public IEnumerable<IExaminer> Examiners => Examiner == null ? new IExaminer[0] : new IExaminer[] { Examiner };
         public bool IsAdmin { get; set; }
         public bool IsEnabled { get; set; }
         public DateTime? LastLogin { get; set; }
