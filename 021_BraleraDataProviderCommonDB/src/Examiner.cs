@@ -7,7 +7,7 @@ namespace Bralera.DataProvider.CommonDB
     /// Examiner data copied from the common database by ExaminerBuilder. Country and Id have
     /// internal setters, so only this assembly can set them.
     /// </summary>
-    internal class Examiner : Abstract.IExaminer
+    internal class Examiner : Bralera.DataProvider.IExaminer
     {
         public string Address { get; set; }
         public string Address2 { get; set; }

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 namespace Bralera.DataProvider.CommonDB
 {
     /// <summary>
-    /// Patient model filled by PatientBuilder. Id can only be set from within this assembly.
+    /// Patient model filled by PatientBuilder.
     /// </summary>
-    internal class Patient : Abstract.IPatient
+    internal class Patient : Bralera.DataProvider.IPatient
     {
         /// <summary>
         /// Active is never set by PatientBuilder, so it stays null after mapping.
@@ -37,7 +37,7 @@ namespace Bralera.DataProvider.CommonDB
         public string Fax { get; set; }
         public string FirstName { get; set; }
         public Gender Gender { get; set; }
-        public int Id { get; internal set; }
+        public int Id { get; set; }
         public string ImportSource { get; set; }
         public string Initials { get; set; }
         public string InsuranceNumber { get; set; }

@@ -16,7 +16,7 @@ namespace Bralera.DataProvider.CommonDB
         /// NullReferenceException, so a patient with unloaded nested data still maps. Any other
         /// getter failure is rethrown.
         /// </summary>
-        private static T GetOrDefault<T>(IPatient patient, string property)
+        private static T GetOrDefault<T>(SELDAVEX.Common.DatabaseInterface.IPatient patient, string property)
         {
             try
             {
@@ -47,7 +47,7 @@ namespace Bralera.DataProvider.CommonDB
         /// Property names come from Patient but are looked up on the source object's runtime type,
         /// so both models must keep matching names.
         /// </summary>
-        public static Abstract.IPatient FromCommonDbPatient(IPatient patient)
+        public static Bralera.DataProvider.IPatient FromCommonDbPatient(SELDAVEX.Common.DatabaseInterface.IPatient patient)
         {
 
             // Active, CustomData, IsInsured and SelectedSession are not copied and stay at their
@@ -68,7 +68,7 @@ namespace Bralera.DataProvider.CommonDB
                 ExpectedBirthDate = GetOrDefault<DateTime>(patient, nameof(Patient.ExpectedBirthDate)),
                 Fax = GetOrDefault<string>(patient, nameof(Patient.Fax)),
                 FirstName = GetOrDefault<string>(patient, nameof(Patient.FirstName)),
-                Gender = CommonDbGenderResolver.Resolve(GetOrDefault<Gender>(patient, nameof(Patient.Gender))),
+                Gender = CommonDbGenderResolver.Resolve(GetOrDefault<SELDAVEX.Common.DatabaseInterface.Gender>(patient, nameof(Patient.Gender))),
                 Id = GetOrDefault<int>(patient, nameof(Patient.Id)),
                 ImportSource = GetOrDefault<string>(patient, nameof(Patient.ImportSource)),
                 Initials = GetOrDefault<string>(patient, nameof(Patient.Initials)),

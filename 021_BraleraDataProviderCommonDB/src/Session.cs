@@ -7,14 +7,14 @@ namespace Bralera.DataProvider.CommonDB
     /// Lets a session expose its tests directly. TestReader.Get(ISession, ...) casts to this
     /// interface.
     /// </summary>
-    public interface IDynamicTestsGetter : Abstract.ISession
+    public interface IDynamicTestsGetter : Bralera.DataProvider.ISession
     {
-        Abstract.ITest[] Tests { get; }
+        Bralera.DataProvider.ITest[] Tests { get; }
     }
 
     public class Session : IDynamicTestsGetter
     {
-        Abstract.ITest[] tests;
+        Bralera.DataProvider.ITest[] tests;
 
         internal Session()
         {
@@ -29,7 +29,7 @@ namespace Bralera.DataProvider.CommonDB
         /// Loaded lazily on first access and then cached. TestGetter must be set before the first
         /// read, or this throws.
         /// </summary>
-        public Abstract.ITest[] Tests
+        public Bralera.DataProvider.ITest[] Tests
         {
             get
             {

@@ -7,7 +7,7 @@ namespace Bralera.DataProvider.CommonDB
     /// </summary>
     public class SessionFactory : Factories.ISessionFactory
     {
-        public Abstract.ISession CreateNewSession()
+        public Bralera.DataProvider.ISession CreateNewSession()
         {
             return new Session();
         }

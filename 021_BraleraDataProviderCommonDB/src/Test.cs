@@ -5,7 +5,7 @@ namespace Bralera.DataProvider.CommonDB
     /// <summary>
     /// Test mapped from the common database. Source links it to the stored record.
     /// </summary>
-    public class Test : Abstract.ITest
+    public class Test : Bralera.DataProvider.ITest
     {
         internal Test()
         {
@@ -18,7 +18,7 @@ namespace Bralera.DataProvider.CommonDB
         public string PublicData { get; set; }
         public string Settings { get; set; }
         public int StatusId { get; set; }
-        public ITest Source { get; internal set; }
+        public SELDAVEX.Common.DatabaseInterface.ITest Source { get; internal set; }
 
         /// <summary>
         /// Tests that have a Source compare equal when their Source is the same object; tests

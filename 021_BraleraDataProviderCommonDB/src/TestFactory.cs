@@ -7,7 +7,7 @@ namespace Bralera.DataProvider.CommonDB
     /// </summary>
     public class TestFactory : ITestFactory
     {
-        public DataProvider.Abstract.ITest CreateNewTest()
+        public Bralera.DataProvider.ITest CreateNewTest()
         {
             return new Test();
         }

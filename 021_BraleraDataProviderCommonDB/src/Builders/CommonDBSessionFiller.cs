@@ -6,19 +6,19 @@ namespace Bralera.DataProvider.CommonDB.Builders
     /// <summary>
     /// Copies session fields from the provider model onto a common-database session.
     /// </summary>
-    class CommonDBSessionFiller : CommonDBItemFiller<ISession ,DataProvider.Abstract.ISession>
+    class CommonDBSessionFiller : CommonDBItemFiller<SELDAVEX.Common.DatabaseInterface.ISession ,Bralera.DataProvider.ISession>
     {
         public CommonDBSessionFiller(SELDAVEX.Common.DatabaseInterface.ISession target)
         {
             this.target = target;
         }
 
-        public static CommonDBSessionFiller Fill(ISession target) => new CommonDBSessionFiller(target);
+        public static CommonDBSessionFiller Fill(SELDAVEX.Common.DatabaseInterface.ISession target) => new CommonDBSessionFiller(target);
 
         /// <summary>
         /// Timestamps are copied as they are, without being updated.
         /// </summary>
-        protected override void FillTarget(ref ISession target, DataProvider.Abstract.ISession source)
+        protected override void FillTarget(ref SELDAVEX.Common.DatabaseInterface.ISession target, Bralera.DataProvider.ISession source)
         {
             target.Name = source.Name;
             target.Description = source.Description;

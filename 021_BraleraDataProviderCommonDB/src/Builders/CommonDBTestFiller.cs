@@ -6,11 +6,11 @@ namespace Bralera.DataProvider.CommonDB.Builders
     /// <summary>
     /// Copies test fields onto a common-database test. EarSideId and StatusId are not written.
     /// </summary>
-    class CommonDBTestFiller : CommonDBItemFiller<ITest, DataProvider.Abstract.ITest>
+    class CommonDBTestFiller : CommonDBItemFiller<SELDAVEX.Common.DatabaseInterface.ITest, Bralera.DataProvider.ITest>
     {
-        public static CommonDBTestFiller Fill(ITest target) => new CommonDBTestFiller(target);
+        public static CommonDBTestFiller Fill(SELDAVEX.Common.DatabaseInterface.ITest target) => new CommonDBTestFiller(target);
 
-        protected override void FillTarget(ref ITest target, DataProvider.Abstract.ITest source)
+        protected override void FillTarget(ref SELDAVEX.Common.DatabaseInterface.ITest target, Bralera.DataProvider.ITest source)
         {
             target.Name = source.Name;
             target.Data = source.Data;
@@ -19,7 +19,7 @@ namespace Bralera.DataProvider.CommonDB.Builders
             target.PathologyInfo = source.PathologyInfo;
         }
 
-        private CommonDBTestFiller(ITest target)
+        private CommonDBTestFiller(SELDAVEX.Common.DatabaseInterface.ITest target)
         {
             this.target = target;
         }

@@ -11,7 +11,7 @@ namespace Bralera.DataProvider.CommonDB.Builders
         /// <summary>
         /// A null examiner throws NullReferenceException at the first property read.
         /// </summary>
-        public static DataProvider.Abstract.IExaminer FromCommonDbExaminer(SELDAVEX.Common.DatabaseInterface.IExaminer patient)
+        public static Bralera.DataProvider.IExaminer FromCommonDbExaminer(SELDAVEX.Common.DatabaseInterface.IExaminer patient)
         {
 
             return new Examiner()

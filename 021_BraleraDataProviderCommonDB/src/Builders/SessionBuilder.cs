@@ -5,7 +5,7 @@ namespace Bralera.DataProvider.CommonDB.Builders
 {
     interface ISessionBuilderFinalizer
     {
-        Bralera.DataProvider.Abstract.ISession Build();
+        Bralera.DataProvider.ISession Build();
     }
 
     /// <summary>
@@ -13,9 +13,9 @@ namespace Bralera.DataProvider.CommonDB.Builders
     /// </summary>
     class SessionBuilder : ISessionBuilderFinalizer
     {
-        private DataProvider.Abstract.ISession target { get; set; }
+        private Bralera.DataProvider.ISession target { get; set; }
 
-        public DataProvider.Abstract.ISession Build()
+        public Bralera.DataProvider.ISession Build()
         {
             return target;
         }

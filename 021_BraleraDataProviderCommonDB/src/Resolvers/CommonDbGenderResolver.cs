@@ -27,7 +27,7 @@ namespace Bralera.DataProvider.CommonDB.Resolvers
                 .AddRule(t => t == SELDAVEX.Common.DatabaseInterface.Gender.Male);
 
             ResolverToCommonDb
-                .Register(Gender.Unknown)
+                .Register(Gender.None)
                 .AddRule(t => t == SELDAVEX.Common.DatabaseInterface.Gender.Unknown);
 
             ResolverToAmpliObdeVex = new ValueResolver<SELDAVEX.Common.DatabaseInterface.Gender, Gender>();
@@ -41,23 +41,23 @@ namespace Bralera.DataProvider.CommonDB.Resolvers
 
             ResolverToAmpliObdeVex
                 .Register(SELDAVEX.Common.DatabaseInterface.Gender.Unknown)
-                .AddRule(t => t == Gender.Unknown);
+                .AddRule(t => t == Gender.None);
         }
 
         /// <summary>
         /// Converts a provider gender into the common-database enum.
         /// </summary>
-        public static SELDAVEX.Common.DatabaseInterface.Gender Resolve(DataProvider.Abstract.Gender gender)
+        public static SELDAVEX.Common.DatabaseInterface.Gender Resolve(Bralera.DataProvider.Gender gender)
         {
-            return ResolverToAmpliObdeVex.Resolve(gender);
+            return ResolverToAmpliObdeVex.ResolveFirstMatch(gender);
         }
 
         /// <summary>
         /// Converts a common-database gender into the provider enum.
         /// </summary>
-        public static DataProvider.Abstract.Gender Resolve(SELDAVEX.Common.DatabaseInterface.Gender gender)
+        public static Bralera.DataProvider.Gender Resolve(SELDAVEX.Common.DatabaseInterface.Gender gender)
         {
-            return ResolverToCommonDb.Resolve(gender);
+            return ResolverToCommonDb.ResolveFirstMatch(gender);
         }
     }
 }
