@@ -5,9 +5,16 @@ namespace ObdeVex.Model
 {
     public class Audaera
     {
+        /// <summary>
+        /// host:port of the Audaera server. The product's server was at a fixed private address
+        /// (192.168.111.50:8080); this setting points the client at 127.0.0.1, where the
+        /// stand-in server answers.
+        /// </summary>
+        public static string ServerAddress { get; set; } = "127.0.0.1:8080";
+
         public static void InitializeServices(string username, string password)
         {
-            string url = "192.168.111.50:8080";
+            string url = ServerAddress;
 
             ConfigureFluorine();
 

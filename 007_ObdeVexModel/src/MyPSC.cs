@@ -1,6 +1,7 @@
 using FluorineFx.Messaging.Api.Service;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace ObdeVex.Model
@@ -49,7 +50,8 @@ namespace ObdeVex.Model
         public static MyPSC<IList<T>> ListCaster(AMFConnection c, string m, object[] p)
         {
             return new MyPSC<IList<T>>(c, m, p, (result) => {
-                var list = (IList<T>)result;
+                // A list arrives as an AMF3 array of objects.
+                var list = ((System.Collections.IEnumerable)result).Cast<T>().ToList();
                 return list;
             });
         }

@@ -23,7 +23,8 @@ namespace ObdeVex.Model
 
         protected Task<T> Call<T>(string v1, object[] v2)
         {
-            return new MyPSC<T>(Connection, v1, v2, o => (T)o).Call();
+            // A byte array arrives as an AMF3 ByteArray.
+            return new MyPSC<T>(Connection, v1, v2, o => o is FluorineFx.AMF3.ByteArray bytes ? (T)(object)bytes.ToArray() : (T)o).Call();
         }
 
         protected Task<System.Collections.Generic.IList<T>> CallList<T>(string f, object[] parameters)
