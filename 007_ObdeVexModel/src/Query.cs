@@ -84,7 +84,7 @@ namespace ObdeVex.Model
 			if(string.IsNullOrWhiteSpace(value))
 				return;
 
-			AddTerm("p.Id in (select t.Item.id from Tag t where t.TagType = :tt" + fv + " and t.TagData = :" + fv+")", fv, value);
+			AddTerm("p.Id in (select t.Item_Id from AVX_TAG t where t.TypeId = :tt" + fv + " and t.TagData = :" + fv+")", fv, value);
 			AddValue("tt" + fv, tagId);
 		}
 

@@ -53,17 +53,22 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
-        public void EmploymentDateAloneFiltersPatients()
+        public void TagAndEmploymentDateFilterPatients()
         {
-            Patient patient = new Patient { FirstName = "Dora", LastName = "Dated" };
+            Patient patient = new Patient { FirstName = "Dora", LastName = "Dated", Tag1 = "night shift" };
             patient.AddEmployment(new Employment { StartDate = new DateTime(2010, 1, 1), EndDate = new DateTime(2012, 1, 1) });
             TransactionManager.InTransaction(() => database.Save(patient));
 
             PatientFilter filter = new PatientFilter();
+            filter.Tag1 = "night shift";
+            Assert.Single(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
+            filter.Tag1 = "day shift";
+            Assert.Empty(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
+
+            filter = new PatientFilter();
             filter.Employment.When = new DateTime(2020, 1, 1);
             Assert.False(filter.IsEmpty);
             Assert.Empty(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
-
             filter.Employment.When = new DateTime(2011, 1, 1);
             Assert.Single(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
         }
