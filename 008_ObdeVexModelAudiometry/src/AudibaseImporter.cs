@@ -3,7 +3,6 @@ using ObdeVex.Domain;
 using ObdeVex.Model.Audiometry;
 using ObdeVex.Model.Audiometry.Factories;
 using ObdeVex.Model.Services;
-using CommonDb;
 using CsvHelper;
 using System;
 using System.Collections.Generic;
@@ -218,7 +217,7 @@ namespace ObdeVex.Model.Audiometry
                     c.WithCalibrationDate(cdate);
                 });
 
-            builder.HavingToneReadingSet(Ear.LEFT, ConductionType.Air, c =>
+            builder.HavingToneReadingSet(Ear.Left, ConductionType.Air, c =>
             {
                 c.HavingReading(ToneSpeechReadingType.AC, 250, r => r.WithDecibels(leftairconduction250))
                     .HavingReading(ToneSpeechReadingType.AC, 500, r => r.WithDecibels(leftairconduction500))
@@ -231,7 +230,7 @@ namespace ObdeVex.Model.Audiometry
                     .HavingReading(ToneSpeechReadingType.AC, 8000, r => r.WithDecibels(leftairconduction8000));
             });
 
-            builder.HavingToneReadingSet(Ear.RIGHT, ConductionType.Air, c =>
+            builder.HavingToneReadingSet(Ear.Right, ConductionType.Air, c =>
             {
                 c.HavingReading(ToneSpeechReadingType.AC, 250, r => r.WithDecibels(rightairconduction250))
                     .HavingReading(ToneSpeechReadingType.AC, 500, r => r.WithDecibels(rightairconduction500))

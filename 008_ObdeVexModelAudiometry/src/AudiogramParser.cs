@@ -30,7 +30,7 @@ namespace ObdeVex.Model.Audiometry
             set => throw new NotSupportedException();
         }
 
-        public TestType TestType => TestType.Tone;
+        public TestType TestType => TestType.Audiometry;
 
         #endregion Public Properties
 

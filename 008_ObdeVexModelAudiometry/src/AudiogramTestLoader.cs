@@ -304,7 +304,7 @@ namespace ObdeVex.Model.Audiometry
             var builder = new AudiometryTestBuilder()
                 .WithDateOfTest(DateTime.Today)
                 .WithExaminer("Test")
-                .WithTestSourceType(TestSourceType.DualComm)
+                .WithTestSourceType(TestSourceType.Bekesy)
                 .WithAudiogramTestType(AudiogramTestType.Bekesy)
                 .HavingDeviceSettingsFromCustomData(c => c
                     .WithPhoneTypes(new[] { deviceSettingsStr, deviceSettingsStr })

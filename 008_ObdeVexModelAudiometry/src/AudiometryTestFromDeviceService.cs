@@ -40,7 +40,7 @@ namespace ObdeVex.Model.Audiometry
             if (download != null)
             {
                 // Decodes the downloaded binary using the importer's current device settings.
-                adtest = AudiogramTestLoader.LoadFromBinary(download.Test.Data, series270Importer.GetDeviceSettings(), TestSourceType.Series270);
+                adtest = AudiogramTestLoader.LoadFromBinary(download.Test.Data, series270Importer.GetDeviceSettings(), TestSourceType.Download);
             }
 
             return (result, message, adtest);

@@ -36,16 +36,16 @@ namespace ObdeVex.Modules.Tympanometer.Model
             var refVector = reference.Vector;
             var thisVector = this.Vector;
 
-            // Magnitude and Yaeger subtract only the V components and pass 0 as the first
-            // argument. Taylor modes subtract the whole vectors. Any other mode returns this
+            // The scalar (magnitude) modes subtract only the V components and pass 0 as the first
+            // argument. The vector modes subtract the whole vectors. Any other mode returns this
             // vector without the reference.
             switch (mode)
             {
-                case BaselineMode.Magnitude:
-                case BaselineMode.Yaeger:
+                case BaselineMode.BASELINE_200_SCALAR:
+                case BaselineMode.BASELINE_400_SCALAR:
                     return new PolarVector(0.0d, thisVector.V - refVector.V);
-                case BaselineMode.Taylor_McCandless:
-                case BaselineMode.Taylor_Hunter:
+                case BaselineMode.BASELINE_200_VECTOR:
+                case BaselineMode.BASELINE_400_VECTOR:
                     return thisVector - refVector;
                 default:
                     return this.Vector;

@@ -102,7 +102,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
                     // Index 4 exists only when there are 5 tones, in records older than version
                     // 12.
                     impMeasCond.signalType = (short)(toneIndex == 4 ? 1 : 4);
-                    impMeasCond.signalOutput = (short)(reflexType == ReflexType.IPSILATERAL ? 1 : 2);
+                    impMeasCond.signalOutput = (short)(reflexType == ReflexType.Ipsilateral ? 1 : 2);
                     impMeasCond.frequency = (short)StapToneFrequenciesUsed[toneIndex];
                     impMeasCond.pressure = currentLevelDataSet.ActualPressureAtWhichReflexWasPerformed;
                     impMeasCond.probeFreq = 226;
@@ -146,7 +146,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
                     reflexTest.Result = (short)(currentLevelDataSet.ReflexDetected != 0 ? 0 : 1);
                     impMeasCond.signalLevel = (short)StapToneDbLevelsUsed[levelIndex];
                     impMeasCond.signalType = (short)(toneIndex == 4 ? 1 : 4);
-                    impMeasCond.signalOutput = (short)(reflexType == ReflexType.IPSILATERAL ? 1 : 2);
+                    impMeasCond.signalOutput = (short)(reflexType == ReflexType.Ipsilateral ? 1 : 2);
                     impMeasCond.frequency = (short)StapToneFrequenciesUsed[toneIndex];
                     impMeasCond.pressure = currentLevelDataSet.ActualPressureAtWhichReflexWasPerformed;
                     impMeasCond.probeFreq = 226;

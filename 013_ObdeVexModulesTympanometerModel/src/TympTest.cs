@@ -274,7 +274,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
             {
                 ReflexTest reflexTest = GetReflexTest(freq, StimDB, type);
                 if (reflexTest != null)
-                    if (reflexTest.Result != ReflexResult.ReflexAbsent)
+                    if (reflexTest.Result != ReflexTestResult.NotFound)
                         return reflexTest;
             }
             return null;
@@ -392,6 +392,26 @@ namespace ObdeVex.Modules.Tympanometer.Model
         public XmlSchema GetSchema()
         {
             return null;
+        }
+
+        /// <summary>
+        /// Writes only the content that the XmlReader constructor reads back: the result name, the
+        /// middle-ear pressure and resonance frequency, and the peak compliance. The caller opens
+        /// and closes the enclosing element. The multi-mode tests write their full record.
+        /// </summary>
+        public virtual void WriteXml(XmlWriter xtw)
+        {
+            xtw.WriteAttributeString("version", this.GetType().Name);
+            xtw.WriteAttributeString("result", result.ToString());
+            xtw.WriteAttributeString("midEarPressure", pressure.ToString());
+            xtw.WriteAttributeString("midEarResonanceFrequency", resFreq.ToString());
+
+            if (maxCompl != null)
+            {
+                xtw.WriteStartElement("MaxCompl");
+                maxCompl.WriteXml(xtw);
+                xtw.WriteEndElement();
+            }
         }
 
         /// <summary>

@@ -349,7 +349,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
         /// Writes only the content: the caller opens and closes the enclosing element. The version
         /// attribute holds the runtime type name.
         /// </summary>
-        public void WriteXml(XmlWriter xtw)
+        public override void WriteXml(XmlWriter xtw)
         {
             // write basic attributes
             xtw.WriteAttributeString("version", this.GetType().Name);

@@ -324,7 +324,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
             reader.ReadEndElement();
         }
 
-        public void WriteXml(XmlWriter xtw)
+        public override void WriteXml(XmlWriter xtw)
         {
             // Written for reference only; ReadXml does not read it.
             xtw.WriteAttributeString("version", GetType().Name);

@@ -1,11 +1,11 @@
 namespace ObdeVex.Modules.Tympanometer.Model
 {
     /// <summary>
-    /// Values start at 1, so default(TympTestResult) is no named result; Result is nullable for
-    /// that.
+    /// The named results start at 1; Invalid (0) is a result text that names none of them.
     /// </summary>
     public enum TympTestResult
     {
+        Invalid=0,
         A=1,
         AD=2,
         AS=3,

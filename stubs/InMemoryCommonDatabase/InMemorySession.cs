@@ -43,7 +43,7 @@ namespace InMemoryCommonDatabase
             {
                 throw new NotSupportedException("A session makes tests only, not " + typeof(T).Name);
             }
-            InMemoryTest test = new InMemoryTest();
+            InMemoryTest test = new InMemoryTest { Session = this };
             tests.Add(test);
             return test as T;
         }
@@ -51,6 +51,8 @@ namespace InMemoryCommonDatabase
 
     public class InMemoryTest : ITest
     {
+        public int Id { get; set; }
+        public ISession Session { get; set; }
         public string Name { get; set; }
         public byte[] Data { get; set; }
         public string PublicData { get; set; }

@@ -1,4 +1,4 @@
-// Stand-in for the SELDAVEX common database-interface library, written from its callers (parts 021 and 007).
+// Stand-in for the SELDAVEX common database-interface library, written from its callers (parts 021, 007 and 008).
 
 namespace SELDAVEX.Common.DatabaseInterface
 {
@@ -7,6 +7,8 @@ namespace SELDAVEX.Common.DatabaseInterface
     /// </summary>
     public interface ITest
     {
+        int Id { get; }
+        ISession Session { get; }
         string Name { get; set; }
         byte[] Data { get; set; }
         string PublicData { get; set; }

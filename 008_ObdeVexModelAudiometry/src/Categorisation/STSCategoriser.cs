@@ -1,6 +1,7 @@
 using System;
 using ObdeVex.Domain;
 using SELDAVEX.Common.DatabaseInterface;
+using Gender = ObdeVex.Domain.Gender;
 
 namespace ObdeVex.Model.Audiometry.Categorisation {
     public class STSCategoriser : CategoriserBase, ICategoriser {

@@ -49,7 +49,7 @@ namespace ObdeVex.Model.Audiometry.Interfacing
 
             // The hash bytes are reversed before conversion so they compare with the decimal value
             // sent.
-            var receivedBytes = hash.Reverse().ToArray();
+            var receivedBytes = Enumerable.Reverse(hash).ToArray();
             uint crcHash = BitConverter.ToUInt32(receivedBytes, 0);
 
             if (crcReceived != crcHash)

@@ -1,4 +1,3 @@
-using CommonDb.DTO;
 using System.IO.Ports;
 
 namespace ObdeVex.Model.Audiometry.Interfacing

@@ -52,12 +52,12 @@ namespace ObdeVex.Model.Audiometry.ReadingTypesTranslations
 
         public static ConductionType ResolveForTone(ToneSpeechReadingType toneSpeechReading)
         {
-            return resolver.Resolve(toneSpeechReading);
+            return resolver.ResolveFirstMatch(toneSpeechReading);
         }
 
         public static ConductionType ResolveForSpeech(ToneSpeechReadingType toneSpeechReading)
         {
-            return speechResolver.Resolve(toneSpeechReading);
+            return speechResolver.ResolveFirstMatch(toneSpeechReading);
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace ObdeVex.Model.Audiometry.ReadingTypesTranslations
         internal static ConductionType Resolve(TestConditions testConditions)
         {
             ConductionType conductionType;
-            if (TestConditionsResolver.TryResolve(testConditions, out conductionType))
+            if (TestConditionsResolver.TryResolveFirstMatch(testConditions, out conductionType))
             {
                 return conductionType;
             }

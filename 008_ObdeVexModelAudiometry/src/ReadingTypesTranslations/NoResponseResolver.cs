@@ -19,7 +19,7 @@ namespace ObdeVex.Model.Audiometry.ReadingTypesTranslations
 
         public static bool Resolve(ToneSpeechReadingType speechReadingType)
         {
-            return resolver.Resolve(speechReadingType);
+            return resolver.ResolveFirstMatch(speechReadingType);
         }
     }
 }

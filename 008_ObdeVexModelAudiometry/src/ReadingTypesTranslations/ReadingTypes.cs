@@ -42,7 +42,7 @@ namespace ObdeVex.Model.Audiometry.ReadingTypesTranslations
 
         public static ToneSpeechReadingType Resolve(ReadingType readingType)
         {
-            return valueResolver.Resolve(readingType);
+            return valueResolver.ResolveFirstMatch(readingType);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace ObdeVex.Model.Tympanometer
         private System.Runtime.Serialization.DataContractSerializer dataContractSerializer = new System.Runtime.Serialization.DataContractSerializer(typeof(TympFile));
         public Type ParsedTestType { get => typeof(TympFile); set => throw new NotSupportedException(); }
 
-        public TestType TestType => TestType.Tympanogram;
+        public TestType TestType => TestType.Tympanometry;
 
         // ------------------------------------------------------------------------------------
         public bool CanParse(byte[] data)
@@ -88,7 +88,7 @@ namespace ObdeVex.Model.Tympanometer
 
             // The source type is constant; parsing only confirms that the data is a tympanometer
             // record.
-            testSourceType = TestSourceType.TympanometerRecord;
+            testSourceType = TestSourceType.Download;
             return true;
         }
 
