@@ -23,10 +23,8 @@ namespace ObdeVex.Model.Audiometry
         public void ImportFromFile(string fileName, Progress<int> prog)
         {
             var sr = new StreamReader(fileName);
-            // The header line is read and thrown away before CsvHelper sees the stream, so the
-            // reader never treats it as a header; mapping has to come from the class map by
-            // position or configuration.
-            sr.ReadLine(); // just pass over header row
+            // The first line is the header: CsvHelper reads it and the class map binds the
+            // columns by their header names.
             using (var _csv = new CsvReader(sr, System.Globalization.CultureInfo.InvariantCulture))
             {
                 _csv.Configuration.RegisterClassMap<AudibaseRecord>();
@@ -252,18 +250,9 @@ namespace ObdeVex.Model.Audiometry
                 return null;
             }
 
-            // The audiogram is kept as DataContract XML encoded in UTF-8; anything that reads
-            // Test.Data has to deserialize it as AudiometryTest.
-            var ser = new DataContractSerializer(typeof(AudiometryTest));
-            StringBuilder sb = new StringBuilder();
-            using (XmlWriter writer = XmlWriter.Create(sb))
-            {
-                ser.WriteObject(writer, test);
-            }
-            string xml = sb.ToString();
-
+            // The audiogram is kept as the DataContract XML that AudiogramParser reads back.
             tr.Title = "Audiogram";
-            tr.Data = Encoding.UTF8.GetBytes(xml);
+            tr.Data = new AudiogramParser().Serialize(test);
             tr.TypeId = StaticData.TEST_ID;
 
             return tr;

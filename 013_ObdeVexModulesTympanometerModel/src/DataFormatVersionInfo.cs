@@ -10,6 +10,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
     [System.Runtime.Serialization.DataContract(Name = "DataFormatVersionInfo", Namespace = "https://www.bralera.com/")]
     public class DataFormatVersionInfo
     {
+		[System.Runtime.Serialization.DataMember]
 		public int version;
 
         public int NO_OF_STAP_LEVELS { get { return 4; } }

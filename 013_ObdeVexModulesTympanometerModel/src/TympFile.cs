@@ -264,9 +264,9 @@ namespace ObdeVex.Modules.Tympanometer.Model
             }
             else
             {
-			    // An invalid left block is skipped as 428 16-bit words (856 bytes), without
-			    // building a session.
-			    reader.ReadUInt16Array(428);
+			    // An invalid left block is skipped without building a session: 428 16-bit words in
+			    // the version 6 layout, 685 in the version 8 layout that version 9 uses.
+			    reader.ReadUInt16Array(dataFormat == 6 ? 428 : 685);
             }
         
             if (rightIsValid != 0)

@@ -182,7 +182,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
 
             writer.Write(pressure);
             writer.Write(resFreq);
-            writer.Write((int) result);
+            writer.Write((short) result);
 
             measCond.NoahSave(writer);
 

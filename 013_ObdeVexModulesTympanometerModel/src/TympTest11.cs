@@ -17,6 +17,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
         [DataMember] public TympSummary[] tympSummaries;
         [DataMember] private ComplCrv[][] allCurves;
 
+        [DataMember]
         public BaselineMode BaselineModeUsed { get; set; }
 
         public TympTest11(XmlReader xtr) : base(xtr)
@@ -228,7 +229,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
         {
             reader.MoveToContent();
 
-            result = (TympTestResult) Int16.Parse(reader.GetAttribute("result"));
+            result = (TympTestResult) ResultValue(reader.GetAttribute("result"));
             pressure = Int16.Parse(reader.GetAttribute("midEarPressure"));
             resFreq = Int16.Parse(reader.GetAttribute("midEarResonanceFrequency"));
             reader.GetAttribute("midEarPressure");

@@ -228,7 +228,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
         public new void ReadXml(XmlReader reader)
         {
             reader.MoveToContent();
-            result = (TympTestResult?) short.Parse(reader.GetAttribute("result"));
+            result = (TympTestResult?) ResultValue(reader.GetAttribute("result"));
             pressure = short.Parse(reader.GetAttribute("midEarPressure"));
             resFreq = short.Parse(reader.GetAttribute("midEarResonanceFrequency"));
             var mecUsedPressure = reader.GetAttribute("midEarPressure");         

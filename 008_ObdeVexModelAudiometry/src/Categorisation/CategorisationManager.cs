@@ -7,7 +7,8 @@ using SELDAVEX.Common.DatabaseInterface;
 namespace ObdeVex.Model.Audiometry.Categorisation
 {
     /// <summary>
-    /// AudiometryTest is never set by this constructor, so it stays null unless assigned elsewhere.
+    /// AudiometryTest is the audiogram stored in the test's data; it stays null when the data holds
+    /// none.
     /// </summary>
     public class Record : IRecord
     {
@@ -15,6 +16,10 @@ namespace ObdeVex.Model.Audiometry.Categorisation
         {
             this.Patient = p;
             this.Test = t;
+            if (t != null && new AudiogramParser().TryParse(t.Data, out AudiometryTest audiometryTest))
+            {
+                this.AudiometryTest = audiometryTest;
+            }
         }
 
         public ITest Test { get; }

@@ -98,8 +98,8 @@ namespace ObdeVex.Model.Audiometry.Interfacing
                     idx_right++;
                 }
 
-                rsleft.Build();
-                rsright.Build();
+                atb.HavingReadingSet(rsleft.Build());
+                atb.HavingReadingSet(rsright.Build());
 
                 var x = atb.Build();
 

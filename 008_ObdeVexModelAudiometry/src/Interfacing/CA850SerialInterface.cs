@@ -197,10 +197,9 @@ namespace ObdeVex.Model.Audiometry.Interfacing
             {
                 if (buffer[i] == '\n')
                 {
-                    // The copy omits the byte before the newline (assumed to be CR), so the last
-                    // array byte stays zero. Trim in CA850Record removes it.
+                    // The line is copied with its CR; Trim in CA850Record removes it.
                     byte[] bytes = new byte[i];
-                    Buffer.BlockCopy(buffer, 0, bytes, 0, i - 1);
+                    Buffer.BlockCopy(buffer, 0, bytes, 0, i);
                     string str = Encoding.UTF8.GetString(bytes);
                     ProcessString(str);
 
@@ -208,8 +207,8 @@ namespace ObdeVex.Model.Audiometry.Interfacing
                     // bufferOffset then marks the real end.
                     Buffer.BlockCopy(buffer, i + 1, buffer, 0, buffer.Length - (i + 1));
                     bufferOffset -= i + 1;
-                    // Setting i to 0 restarts the scan, but the i++ step then skips buffer[0].
-                    i = 0;
+                    // The scan restarts at buffer[0] after the i++ step.
+                    i = -1;
                 }
             }
         }

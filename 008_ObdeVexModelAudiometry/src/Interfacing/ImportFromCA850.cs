@@ -4,18 +4,33 @@ using System.Text;
 using System.Xml.Serialization;
 using ObdeVex.Domain;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace ObdeVex.Model.Audiometry.Interfacing
 {
     public class ImportFromCA850
     {
         /// <summary>
-        /// Records is read after Dispose, so the interface must keep its records readable once
-        /// disposed.
+        /// How long the audiometer may send nothing before its records are taken as complete, the
+        /// read timeout of the port.
+        /// </summary>
+        private const int QuietTimeout = 30000;
+
+        /// <summary>
+        /// The audiometer sends its records once the port is open. They are gathered until it has
+        /// sent nothing for QuietTimeout, then the port is closed; Records stays readable after
+        /// Dispose.
         /// </summary>
         public ICollection<CA850Record> Import(string portName)
         {
             var audiometer = new CA850SerialInterface(portName);
+            using (var dataRead = new AutoResetEvent(false))
+            {
+                audiometer.DataRead += controller => dataRead.Set();
+                while (dataRead.WaitOne(QuietTimeout))
+                {
+                }
+            }
             audiometer.Dispose();
             return audiometer.Records;
         }
@@ -47,16 +62,8 @@ namespace ObdeVex.Model.Audiometry.Interfacing
                 download.DownloadedAt = DateTime.Now;
 
                 var test = record.Test;
-                // The test is stored as UTF-8 bytes of its XML form, so the reader of Test.Data
-                // must deserialize it as AudiometryTest.
-                var serializer = new XmlSerializer(typeof(AudiometryTest));
-                var writer = new StringWriter();
-                serializer.Serialize(writer, test);
-                writer.Close();
-
-                var dataString = writer.ToString();
-
-                t.Data = Encoding.UTF8.GetBytes(dataString);
+                // The test is stored as the DataContract XML that AudiogramParser reads back.
+                t.Data = new AudiogramParser().Serialize(test);
 
                 // The title embeds DateOfTest in the current culture's default text format.
                 download.Title = "Audiogram @" + test.DateOfTest;
