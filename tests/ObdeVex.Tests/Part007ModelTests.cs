@@ -28,7 +28,16 @@ namespace ObdeVex.Tests
         }
     }
 
-    public class Part007LocalDatabaseTests : IClassFixture<LocalDatabaseFixture>
+    /// <summary>
+    /// The tests that use the local database share it, one at a time.
+    /// </summary>
+    [CollectionDefinition("Local database")]
+    public class LocalDatabaseCollection : ICollectionFixture<LocalDatabaseFixture>
+    {
+    }
+
+    [Collection("Local database")]
+    public class Part007LocalDatabaseTests
     {
         private readonly DatabaseManager database = new DatabaseManager();
 
