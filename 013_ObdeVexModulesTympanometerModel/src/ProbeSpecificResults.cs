@@ -5,6 +5,15 @@ namespace ObdeVex.Modules.Tympanometer.Model
 {
     public class ProbeSpecificResults
     {
+        /// <summary>
+        /// The kind of measurement stored in ImpMeasCond.testType; a reflex test is stored as 3, as
+        /// TympTest6 writes it.
+        /// </summary>
+        private enum TestType
+        {
+            REFLEX = 3
+        }
+
         private short[][] StapedialProcessedDataArray;
 
         private ReflexResultsPerTone[] reflexResultsPerTone;
@@ -97,7 +106,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
                     ImpMeasCond impMeasCond = new ImpMeasCond();
                     reflexTest.ImpMeasCond = impMeasCond;
                     // A nonzero ReflexDetected maps to Result 0, and zero maps to 1.
-                    reflexTest.Result = (short)(currentLevelDataSet.ReflexDetected != 0 ? 0 : 1);
+                    reflexTest.result = (short)(currentLevelDataSet.ReflexDetected != 0 ? 0 : 1);
                     impMeasCond.signalLevel = (short)StapToneDbLevelsUsed[levelIndex];
                     // Index 4 exists only when there are 5 tones, in records older than version
                     // 12.
@@ -143,7 +152,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
                     ReflexTestsForThis.Add(reflexTest);
                     ImpMeasCond impMeasCond = new ImpMeasCond();
                     reflexTest.ImpMeasCond = impMeasCond;
-                    reflexTest.Result = (short)(currentLevelDataSet.ReflexDetected != 0 ? 0 : 1);
+                    reflexTest.result = (short)(currentLevelDataSet.ReflexDetected != 0 ? 0 : 1);
                     impMeasCond.signalLevel = (short)StapToneDbLevelsUsed[levelIndex];
                     impMeasCond.signalType = (short)(toneIndex == 4 ? 1 : 4);
                     impMeasCond.signalOutput = (short)(reflexType == ReflexType.Ipsilateral ? 1 : 2);

@@ -48,7 +48,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
                     reflex.ImpMeasCond = condition;
                     // A non-zero stored result maps to 0 and zero maps to 1, so the stored flag is
                     // inverted here.
-                    reflex.Result = (short) (reflectResult != 0 ? 0 : 1);
+                    reflex.result = (short)(reflectResult != 0 ? 0 : 1);
                     condition.signalLevel = (short) contraLevel[instance];
                     condition.signalType = 1;
                     condition.signalOutput = 1;
@@ -93,7 +93,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
 
                     ImpMeasCond condition = new ImpMeasCond();
                     reflex.ImpMeasCond = condition;
-                    reflex.Result = (short)(reflectResult != 0 ? 0 : 1);
+                    reflex.result = (short)(reflectResult != 0 ? 0 : 1);
                     condition.signalLevel = (short) contraLevel[instance];
                     condition.signalType = 4; // Acoustic reflex
                     condition.signalOutput = 1;
