@@ -11,20 +11,22 @@ namespace Bralera.Common.Tools.Html
         private object dataModel;
         private System.Type dataModelType;
         private string htmlTemplate;
-        private IRazorEngineService razorEngineService;
+        private ITemplateService razorEngineService;
         private string uniqueTemplateKey;
 
         public HtmlFromTemplateBuilder()
         {
             var config = new HtmlToolsTemplateServiceConfiguration();
-            razorEngineService = RazorEngineService.Create(config);
+            razorEngineService = new TemplateService(config);
         }
 
         public string Build()
         {
             // The template is compiled on the first call for a key and cached under it, so reusing
             // a key for different template text is not intended.
-            return razorEngineService.RunCompile(htmlTemplate, uniqueTemplateKey, dataModelType, dataModel);
+            if (!razorEngineService.HasTemplate(uniqueTemplateKey))
+                razorEngineService.Compile(htmlTemplate, dataModelType, uniqueTemplateKey);
+            return razorEngineService.Run(uniqueTemplateKey, dataModel, null);
         }
 
         public void Dispose()

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace Bralera.Common.Tools.Html
 {
     /// <summary>
-    /// Engine settings for template compilation: the custom reference resolver plus namespaces
-    /// imported into every template.
+    /// Engine settings for template compilation: the namespaces imported into every template. The
+    /// engine references the loaded assemblies itself.
     /// </summary>
     class HtmlToolsTemplateServiceConfiguration : TemplateServiceConfiguration
     {
@@ -14,8 +14,6 @@ namespace Bralera.Common.Tools.Html
             var namespaces = new List<string>();
             namespaces.Add("Bralera.Common.Tools.Html");
             namespaces.Add("Bralera.Kiosk.HtmlBasedPrinting");
-
-            ReferenceResolver = new HtmlToolsReferenceResolver();
 
             foreach (var ns in namespaces)
             {

@@ -74,7 +74,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
 
             var productResultsFileName = System.IO.Path.GetFileName(resultsFileFullPath);
 
-            await TaskQueue.EnqueueAsync<bool>(ct =>
+            return await TaskQueue.EnqueueAsync<bool>(ct =>
             {
                 ProcessStartInfo startInformation = new ProcessStartInfo();
                 // Arguments are the letters for StartTest and IgnorePreviousData.
@@ -85,8 +85,8 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 var tempFilePath = Path.Combine(directory, "Ampdata.tmp");
 
                 // Kept in the static field so TryBringLoadItToFront can find the tool's windows
-                // while it runs. The process is disposed when the block exits, which is why the
-                // window methods catch ObjectDisposedException.
+                // while it runs. The process is disposed when the block exits, after which its Id
+                // throws InvalidOperationException, which the window methods catch.
                 using (process = Process.Start(startInformation))
                     process.WaitForExit();
 
@@ -104,8 +104,6 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 }
                 return false;
             });
-
-            return true;
         }
 
         public static async Task DownloadUnsentTestAsync(string downloadDirectory)
@@ -176,7 +174,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 }
                 return result;
             }
-            catch (ObjectDisposedException)
+            catch (InvalidOperationException)
             {
                 return false;
             }

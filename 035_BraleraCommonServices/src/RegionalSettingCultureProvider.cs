@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Runtime.InteropServices;
 
@@ -8,10 +9,16 @@ namespace Bralera.Common.Services
         [DllImport("kernel32.dll")]
         static extern int GetUserDefaultLCID();
 
+        /// <summary>
+        /// The culture of the user's Windows regional settings; off Windows, the current culture.
+        /// </summary>
         static public CultureInfo CurrentCulture
         {
             get
             {
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    return CultureInfo.CurrentCulture;
+
                 return new CultureInfo(GetUserDefaultLCID());
             }
         }

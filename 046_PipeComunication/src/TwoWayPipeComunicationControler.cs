@@ -49,7 +49,7 @@ namespace PipeComunication
             }
             // Removing the receiver keeps finished requests from collecting later messages.
             pipeMessenger.RemoveMessageReceiver(interpreter.OnMessageReceived);
-            logger.Log(LogType.Information, "Application: " + Assembly.GetEntryAssembly().GetName().Name + "Response for : " + message + " is :" + interpreter.Message);
+            logger.Log(LogType.Info, "Application: " + Assembly.GetEntryAssembly().GetName().Name + "Response for : " + message + " is :" + interpreter.Message);
             return interpreter.Message;
         }
 

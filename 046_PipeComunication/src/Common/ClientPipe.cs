@@ -47,12 +47,12 @@ namespace PipeComunication.Common
             Console.WriteLine("Application: " + appName + ". Close client");
             ((NamedPipeClientStream)clientServerStream)?.Close();
             clientServerStream?.Dispose();
-            ConnectionState = EConnectionState.NotConnected;
+            ConnectionState = EConnectionState.Disconnected;
         }
 
         /// <summary>
         /// Waits up to 1 second for the peer's server; on any failure the stream is released and
-        /// the state set to NotConnected.
+        /// the state set to Disconnected.
         /// </summary>
         internal bool TryConnect()
         {

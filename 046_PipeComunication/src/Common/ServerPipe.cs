@@ -23,7 +23,7 @@ namespace PipeComunication.Common
             log.Debug("Application: " + appName + ". Close server");
             ((NamedPipeServerStream)clientServerStream).Close();
             clientServerStream.Dispose();
-            ConnectionState = EConnectionState.NotConnected;
+            ConnectionState = EConnectionState.Disconnected;
             // Announces the drop through the message path so the messenger can reconnect.
             MessageReceived?.Invoke(CommonMessages.ServerDisabled);
         }

@@ -19,7 +19,7 @@ namespace PipeComunication.Components
         /// </summary>
         public PipeMessenger(string serverName, string clientName)
         {
-            ConnectionState = EConnectionState.NotConnected;
+            ConnectionState = EConnectionState.Disconnected;
             messageReceiver = new ServerPipe(serverName);
             messageReceiver.SetReady();
             messageReceiver.MessageReceived += MessageReceiver_MessageReceived;
@@ -93,13 +93,13 @@ namespace PipeComunication.Components
 
         /// <summary>
         /// Connected only while both directions are connected; either pipe dropping reports
-        /// NotConnected.
+        /// Disconnected.
         /// </summary>
         private void OnPipesConnectionStateChanged(object sender, EventArgs e)
         {
             ConnectionState = (messageReceiver.ConnectionState == EConnectionState.Connected) &&
                 (messageSender.ConnectionState == EConnectionState.Connected) ?
-                EConnectionState.Connected : EConnectionState.NotConnected;
+                EConnectionState.Connected : EConnectionState.Disconnected;
         }
     }
 }
