@@ -57,14 +57,12 @@ namespace Bralera.Azure.BeepMailApi.Client
             // whitespace-only addresses.
             if (!string.IsNullOrEmpty(ownerMail))
             {
-                // Addresses are appended without URL encoding, so characters such as '&' or '+' in
-                // an address change the query.
-                sb.Append("&owner=").Append(ownerMail);
+                sb.Append("&owner=").Append(System.Uri.EscapeDataString(ownerMail));
             }
 
             if (!string.IsNullOrWhiteSpace(patientMail))
             {
-                sb.Append("&to=").Append(patientMail);
+                sb.Append("&to=").Append(System.Uri.EscapeDataString(patientMail));
             }
 
             try

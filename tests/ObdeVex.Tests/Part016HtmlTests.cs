@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using Bralera.Common.Tools.Html;
+using PdfSharp.Fonts;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using Xunit;
+
+namespace ObdeVex.Tests
+{
+    public class Part016HtmlTests
+    {
+        static Part016HtmlTests()
+        {
+            // PDFsharp's GDI build reads fonts through Win32; off Windows it takes them from a
+            // font resolver, here the DejaVu fonts.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT && GlobalFontSettings.FontResolver == null)
+                GlobalFontSettings.FontResolver = new DejaVuFontResolver();
+        }
+
+        [Fact]
+        public void TemplateIsFilledWithTheModel()
+        {
+            using (var builder = new HtmlFromTemplateBuilder())
+            {
+                string html = builder.FromTemplate("<h1>@Model.Name</h1><p>@Model.Score dB</p>")
+                    .WithUniqueTemplateKey("result-" + Guid.NewGuid().ToString("N"))
+                    .WithData(new Bralera.Kiosk.HtmlBasedPrinting.TestResultModel { Name = "Ann & Bob", Score = 25 })
+                    .Build();
+
+                Assert.Equal("<h1>Ann &amp; Bob</h1><p>25 dB</p>", html);
+            }
+        }
+
+        [Fact]
+        public void PdfHoldsEveryHtmlAndOverwritesTheFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".pdf");
+            File.WriteAllText(path, "old content that is longer than nothing");
+
+            FileInfo file = new PdfFromHtmlBuilder()
+                .FromHtmls(new[] { "<h1>Page one</h1>", "<h1>Page two</h1>" })
+                .ToOutputFile(path)
+                .WithPageSize("a5")
+                .Build();
+
+            using (PdfDocument pdf = PdfReader.Open(file.FullName, PdfDocumentOpenMode.ReadOnly))
+            {
+                Assert.Equal(2, pdf.PageCount);
+            }
+            Assert.Throws<ArgumentException>(() => new PdfFromHtmlBuilder().FromHtml("").ToOutputFile(path).Build());
+            Assert.Throws<ArgumentException>(() => new PdfFromHtmlBuilder().FromHtml("<p>x</p>").Build());
+        }
+
+        /// <summary>
+        /// Gives every font family as DejaVu Sans, in its bold and oblique faces.
+        /// </summary>
+        private class DejaVuFontResolver : IFontResolver
+        {
+            private const string Folder = "/usr/share/fonts/truetype/dejavu/";
+
+            public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
+            {
+                return new FontResolverInfo("DejaVuSans" + (isBold || isItalic ? "-" : "") + (isBold ? "Bold" : "") + (isItalic ? "Oblique" : ""));
+            }
+
+            public byte[] GetFont(string faceName)
+            {
+                return File.ReadAllBytes(Folder + faceName + ".ttf");
+            }
+        }
+    }
+}
+
+namespace Bralera.Kiosk.HtmlBasedPrinting
+{
+    /// <summary>
+    /// A template model for the tests. The templates' own models live in this namespace (part 023),
+    /// which every template imports.
+    /// </summary>
+    public class TestResultModel
+    {
+        public string Name { get; set; }
+        public int Score { get; set; }
+    }
+}
