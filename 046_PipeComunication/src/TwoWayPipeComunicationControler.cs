@@ -37,11 +37,10 @@ namespace PipeComunication
         public string EnqueueMessageWaitForResponse(string message)
         {
             ResponseInterpreter interpreter = new ResponseInterpreter();
-            // The receiver is registered before sending so a fast reply is not lost; the request
-            // text is set only after sending, so a reply arriving in between is ignored.
+            // The receiver and the request text are set before sending so a fast reply is not lost.
             pipeMessenger.AddMessageReceiver(interpreter.OnMessageReceived);
-            EnqueueMessage(message);
             interpreter.SetRequestMessage(message);
+            EnqueueMessage(message);
             for (int i = 0; i < 60; i++)
             {
                 if (!String.IsNullOrEmpty(interpreter.Message)) break;
@@ -49,7 +48,7 @@ namespace PipeComunication
             }
             // Removing the receiver keeps finished requests from collecting later messages.
             pipeMessenger.RemoveMessageReceiver(interpreter.OnMessageReceived);
-            logger.Log(LogType.Info, "Application: " + Assembly.GetEntryAssembly().GetName().Name + "Response for : " + message + " is :" + interpreter.Message);
+            logger.Log(LogType.Info, "Application: " + Assembly.GetEntryAssembly()?.GetName().Name + "Response for : " + message + " is :" + interpreter.Message);
             return interpreter.Message;
         }
 

@@ -18,7 +18,7 @@ namespace PipeComunication.Common
 
         public ClientPipe(string pipeName) : base(pipeName)
         {
-            appName = Assembly.GetEntryAssembly().GetName().Name;
+            appName = Assembly.GetEntryAssembly()?.GetName().Name;
         }
 
         /// <summary>

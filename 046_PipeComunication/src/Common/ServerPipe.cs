@@ -15,7 +15,7 @@ namespace PipeComunication.Common
 
         public ServerPipe(string pipeName) : base(pipeName)
         {
-            appName = Assembly.GetEntryAssembly().GetName().Name;
+            appName = Assembly.GetEntryAssembly()?.GetName().Name;
         }
 
         internal void Disconnect()

@@ -30,8 +30,13 @@ namespace PipeComunication.Common
                 len = ioStream.ReadByte() * 256;
                 len += ioStream.ReadByte();
                 var inBuffer = new byte[len];
-                // A single Read is assumed to return the whole message.
-                ioStream.Read(inBuffer, 0, len);
+                for (int read = 0; read < len; )
+                {
+                    int count = ioStream.Read(inBuffer, read, len - read);
+                    if (count == 0)
+                        throw new EndOfStreamException();
+                    read += count;
+                }
 
                 return streamEncoding.GetString(inBuffer);
             }

@@ -42,7 +42,7 @@ namespace PipeComunication.Components
                 if (value == connectionState) return;
                 connectionState = value;
                 ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(ConnectionState));
-                log.Debug(Assembly.GetEntryAssembly().GetName().Name + ": " + connectionState.ToString());
+                log.Debug(Assembly.GetEntryAssembly()?.GetName().Name + ": " + connectionState.ToString());
             }
         }
 
