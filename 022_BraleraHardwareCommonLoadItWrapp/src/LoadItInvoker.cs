@@ -81,7 +81,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 startInformation.Arguments = "S B";
                 if (!string.IsNullOrEmpty(directory))
                     startInformation.WorkingDirectory = directory;
-                startInformation.FileName = AppDomain.CurrentDomain.BaseDirectory + "Loadit.exe";
+                startInformation.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loadit.exe");
                 var tempFilePath = Path.Combine(directory, "Ampdata.tmp");
 
                 // Kept in the static field so TryBringLoadItToFront can find the tool's windows
@@ -121,7 +121,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 // 'R' asks for unsent tests only. Results land in the working folder.
                 startInformation.Arguments = "R  ";
                 startInformation.WorkingDirectory = downloadDirectory;
-                startInformation.FileName = AppDomain.CurrentDomain.BaseDirectory + "Loadit.exe";
+                startInformation.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loadit.exe");
 
                 using (var loaditProcess = Process.Start(startInformation))
                 {
@@ -146,7 +146,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 // 'P' is the default download of all stored tests.
                 startInformation.Arguments = "P  ";
                 startInformation.WorkingDirectory = downloadDirectory;
-                startInformation.FileName = AppDomain.CurrentDomain.BaseDirectory + "Loadit.exe";
+                startInformation.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loadit.exe");
 
                 using (var loaditProcess = Process.Start(startInformation))
                 {
