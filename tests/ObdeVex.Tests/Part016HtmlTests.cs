@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Bralera.Common.Tools.Html;
 using PdfSharp.Fonts;
@@ -18,16 +19,28 @@ namespace ObdeVex.Tests
                 GlobalFontSettings.FontResolver = new DejaVuFontResolver();
         }
 
+        /// <summary>
+        /// The template is filled by tests/TemplateRunner in a process of its own (it says why).
+        /// </summary>
         [Fact]
         public void TemplateIsFilledWithTheModel()
         {
-            using (var builder = new HtmlFromTemplateBuilder())
+            string template = Path.GetTempFileName();
+            File.WriteAllText(template, "<h1>@Model.Name</h1><p>@Model.Score dB</p>");
+            var start = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TemplateRunner.exe"), "\"" + template + "\" \"Ann & Bob\" 25")
             {
-                string html = builder.FromTemplate("<h1>@Model.Name</h1><p>@Model.Score dB</p>")
-                    .WithUniqueTemplateKey("result-" + Guid.NewGuid().ToString("N"))
-                    .WithData(new Bralera.Kiosk.HtmlBasedPrinting.TestResultModel { Name = "Ann & Bob", Score = 25 })
-                    .Build();
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                StandardOutputEncoding = System.Text.Encoding.UTF8
+            };
+            using (Process runner = Process.Start(start))
+            {
+                string html = runner.StandardOutput.ReadToEnd();
+                string errors = runner.StandardError.ReadToEnd();
+                runner.WaitForExit();
 
+                Assert.True(runner.ExitCode == 0, errors);
                 Assert.Equal("<h1>Ann &amp; Bob</h1><p>25 dB</p>", html);
             }
         }
@@ -69,18 +82,5 @@ namespace ObdeVex.Tests
                 return File.ReadAllBytes(Folder + faceName + ".ttf");
             }
         }
-    }
-}
-
-namespace Bralera.Kiosk.HtmlBasedPrinting
-{
-    /// <summary>
-    /// A template model for the tests. The templates' own models live in this namespace (part 023),
-    /// which every template imports.
-    /// </summary>
-    public class TestResultModel
-    {
-        public string Name { get; set; }
-        public int Score { get; set; }
     }
 }

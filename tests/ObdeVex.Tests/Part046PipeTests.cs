@@ -12,6 +12,8 @@ using Xunit;
 
 namespace ObdeVex.Tests
 {
+    // Not beside the logging test: the pipes log to its "File" logger.
+    [Collection("File logger")]
     public class Part046PipeTests
     {
         /// <summary>

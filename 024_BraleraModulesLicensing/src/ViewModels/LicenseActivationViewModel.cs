@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Input;
 using ObdeVex.I18nResources.Properties;
+using Bralera.Common.Licensing;
 using Bralera.Common.Licensing.Activation;
 using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;
@@ -63,7 +64,7 @@ namespace Bralera.Modules.Licensing.ViewModels
                 ErrorStatusMessage = ActivateLicenseMessages.FeatureLicenseExpired + Environment.NewLine + ActivateLicenseMessages.SupportContactMessage;
             }
 
-            Title = Resources.OHConnectTitle;
+            Title = Resources.AUX_OHConnectTitle;
             ActivateCommand = new DelegateCommand(async () =>
             {
                 // ConfigureAwait(false) here is harmless because ActivationMethod resumes on the

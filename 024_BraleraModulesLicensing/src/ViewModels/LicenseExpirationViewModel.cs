@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using ObdeVex.I18nResources.Properties;
+using Bralera.Common.Licensing;
 using Bralera.Common.Licensing.Activation;
 using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;
@@ -43,7 +44,7 @@ namespace Bralera.Modules.Licensing.ViewModels
             this.licenseProgramDataPathProvider = licenseProgramDataPathProvider;
             this.appFeatureNameService = appFeatureNameService;
             this.settingsService = settingsService;
-            Title = Resources.OHConnectTitle;
+            Title = Resources.AUX_OHConnectTitle;
             ShowDontDisplayReminderCheckBox = settingsService.ShowDontDisplayReminderCheckBox;
             InitializeCommand();
             SetExpringDate();
