@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace ObdeVex.Modules.Common.Events
+{
+    /// <summary>
+    /// The open dialog host closes.
+    /// </summary>
+    public class CloseMaterialDesignDialog : PubSubEvent
+    {
+    }
+}

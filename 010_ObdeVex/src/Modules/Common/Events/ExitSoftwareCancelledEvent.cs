@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace ObdeVex.Modules.Common.Events
+{
+    /// <summary>
+    /// The user cancelled leaving the program.
+    /// </summary>
+    public class ExitSoftwareCancelledEvent : PubSubEvent
+    {
+    }
+}

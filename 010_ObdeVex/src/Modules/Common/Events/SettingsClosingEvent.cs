@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace ObdeVex.Modules.Common.Events
+{
+    /// <summary>
+    /// The settings dialog is closing.
+    /// </summary>
+    public class SettingsClosingEvent : PubSubEvent
+    {
+    }
+}
