@@ -13,5 +13,8 @@ namespace Prism.Regions
 
         /// <summary>Removes a view; removing a view that is not in the region throws.</summary>
         void Remove(object view);
+
+        /// <summary>Makes the view active; in a one-view region the other active view is deactivated.</summary>
+        void Activate(object view);
     }
 }

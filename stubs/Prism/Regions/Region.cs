@@ -78,7 +78,7 @@ namespace Prism.Regions
         }
 
         /// <summary>Makes the view active; in a one-view region the other active view is deactivated.</summary>
-        internal void Activate(object view)
+        public void Activate(object view)
         {
             if (!views.Contains(view))
             {

@@ -9,7 +9,6 @@ using Bralera.DataProvider.TaldeTec.Providers;
 using Bralera.DataProvider.Factories;
 using Bralera.DataProvider.CommonDB;
 using Bralera.DataProvider.Validators;
-using ObdeVex.Modules.Common.DatabaseProviders;
 using AutoMapper;
 using NoahDatabaseZalnoria;
 using Prism.Ioc;

@@ -14,9 +14,9 @@ namespace ObdeVex.Common.Providers
         public CustomLogoProvider(IPrintoutSettingsService settings, IEventAggregator eventAggregator)
         {
             this.settings = settings;
-            // Rebuilds the logo whenever settings are saved, so printouts pick up a changed logo
-            // without a restart.
-            eventAggregator.GetEvent<SettingsSaveEvent>().Subscribe(this.RefreshLogo);
+            // Rebuilds the logo once the settings pages have stored their values, so printouts pick
+            // up a changed logo without a restart.
+            eventAggregator.GetEvent<SettingsSaveCompletedEvent>().Subscribe(this.RefreshLogo);
             this.RefreshLogo();
         }
 

@@ -52,5 +52,17 @@ namespace ObdeVex.Modules.Common.Properties
       get => ((bool)(this["ShowUpdaterNotifications"]));
       set => this["ShowUpdaterNotifications"] = value;
     }
+
+    /// <summary>
+    /// Where the update check reads the update descriptor (the newest version and its installer).
+    /// </summary>
+    [global::System.Configuration.UserScopedSettingAttribute()]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/ObdeVex/update.xml")]
+    public string UpdaterUrl
+    {
+      get => ((string)(this["UpdaterUrl"]));
+      set => this["UpdaterUrl"] = value;
+    }
   }
 }

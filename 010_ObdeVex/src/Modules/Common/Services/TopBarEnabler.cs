@@ -1,6 +1,5 @@
 using System;
 using ObdeVex.Modules.Common.Popup.Abstract;
-using ObdeVex.Modules.Common.Popup.Abstract.Model;
 
 namespace ObdeVex.Modules.Common.Services
 {

@@ -35,7 +35,16 @@ namespace ObdeVex.Modules.Common.ViewModels
             {
                 eventAggregator.GetEvent<ExitSoftwareCancelledEvent>().Subscribe(this.ExitSoftwareCancelled);
             }
+
+            // The dialog's answers: No tells everyone that the exit was cancelled, which also
+            // closes the dialog; Yes closes the program.
+            this.CancelExitCommand = new DelegateCommand(() => eventAggregator?.GetEvent<ExitSoftwareCancelledEvent>().Publish());
+            this.ExitCommand = new DelegateCommand(() => System.Windows.Application.Current?.Shutdown());
         }
+
+        public ICommand CancelExitCommand { get; }
+
+        public ICommand ExitCommand { get; }
 
         private void ExitSoftwareCancelled()
         {

@@ -26,7 +26,7 @@ namespace ObdeVex.Modules.Common.ViewModels
             CommentsSettingsViewModel commentsSettingsViewModel,
             UpdaterSettingsViewModel updaterSettingsViewModel)
         {
-            this.Title = Resources.General;
+            this.Title = ObdeVex.I18nResources.Properties.Resources.General;
 
             this.PrintoutSettingsVM = printoutSettingsViewModel;
             this.CommentsSettingsVM = commentsSettingsViewModel;
@@ -83,7 +83,7 @@ namespace ObdeVex.Modules.Common.ViewModels
                 {
                     // The warning is fetched in the newly selected culture, so the user reads it
                     // in the language being chosen.
-                    this.Message = Resources.ResourceManager.GetString("Language_change_warning", value);
+                    this.Message = ObdeVex.I18nResources.Properties.Resources.ResourceManager.GetString("Language_change_warning", value);
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace ObdeVex.Modules.Common.ViewModels
 
         public HelpSettingsViewModel()
         {
-            this.Title = Resources.Help;
+            this.Title = ObdeVex.I18nResources.Properties.Resources.Help;
             // The command takes no parameter and is always executable.
             this.OpenManual = new DelegateCommand(() =>
             {

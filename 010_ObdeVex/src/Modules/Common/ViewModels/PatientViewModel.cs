@@ -13,6 +13,7 @@ using ObdeVex.Modules.Common.Popup.Abstract;
 using ObdeVex.Modules.Common.Services;
 using ObdeVex.Modules.Common.ViewModels.Popups;
 using Prism.Events;
+using ModuleType = ObdeVex.Modules.Common.Events.ModuleType;
 using Prism.Mvvm;
 using Prism.Regions;
 
@@ -78,7 +79,7 @@ namespace ObdeVex.Modules.Common.ViewModels {
 
 		private void ChangeModuleHandler( ModuleType obj ) {
 			// Indicators show only in the two audiometry modules.
-			IsIndicatorsVisible = ( obj == ModuleType.Audiometry ) || ( obj == ModuleType.AudiometrySpeech );
+			IsIndicatorsVisible = ( obj == ModuleType.AudiometryTone ) || ( obj == ModuleType.AudiometrySpeech );
 		}
 
 		private void OnAutoTestRunningChanged( bool running ) {
@@ -97,13 +98,13 @@ namespace ObdeVex.Modules.Common.ViewModels {
 				// A test arriving right after a patient change is not navigated to; the flag is
 				// cleared afterwards whatever the test type.
 				if( !isPatientChanged ) {
-					if( type == TestType.Audiometric ) {
+					if( type == TestType.Audiometry ) {
 						// The region name must match the one registered for the module presenter,
 						// spelling included.
 						regionManager.RequestNavigate( "ModulePesenter", new Uri( "AudiometryView", UriKind.Relative ) );
 
 						IsIndicatorsVisible = true;
-					} else if( type == TestType.Tympanometric ) {
+					} else if( type == TestType.Tympanometry ) {
 						regionManager.RequestNavigate( "ModulePesenter", new Uri( "ImmitanceView", UriKind.Relative ) );
 						// The tympanometry view reads its test from TympTest, so it is set along
 						// with navigation.

@@ -18,6 +18,7 @@ using ObdeVex.Modules.Common.Resources;
 using ObdeVex.Modules.Common.ViewModels.Popups;
 using AutoMapper;
 using Prism.Commands;
+using Gender = ObdeVex.Domain.Gender;
 
 namespace ObdeVex.Modules.Common.ViewModels {
 	/// <summary>

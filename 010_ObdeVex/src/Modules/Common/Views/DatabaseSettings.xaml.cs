@@ -23,7 +23,7 @@ namespace ObdeVex.Modules.Common.Views
         private void buttonChange_Click(object sender, RoutedEventArgs e)
         {
             //Verify whether entered password is valid
-            if (passwordBox.Password != Model.NHibernateSessionManager.Instance.Password)
+            if (passwordBox.Password != ObdeVex.Model.NHibernateSessionManager.Instance.Password)
             {
                 MessageBox.Show("Current Password is not correct", "Error");
                 return;
@@ -37,7 +37,7 @@ namespace ObdeVex.Modules.Common.Views
             }
 
             // Reached only when the current password matches and both new entries agree.
-            Model.NHibernateSessionManager.Instance.ChangePassword(passwordNew.Password);
+            ObdeVex.Model.NHibernateSessionManager.Instance.ChangePassword(passwordNew.Password);
             MessageBox.Show("Password changed successfully", "Password Change");
 
             // Clearing the new-password boxes raises PasswordChanged, leaving the button enabled

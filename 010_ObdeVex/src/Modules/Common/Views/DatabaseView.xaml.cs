@@ -7,7 +7,6 @@ using Bralera.Common.Services;
 using ObdeVex.Model;
 using Bralera.DataProvider;
 using ObdeVex.Domain;
-using ObdeVex.Model.Events;
 using ObdeVex.Model.Filter;
 using ObdeVex.Model.Services;
 using MahApps.Metro.Controls;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using ObdeVex.Modules.Common.Views.Dialog.Interfaces;
 using Prism.Regions;
 
 namespace ObdeVex.Modules.Common.Views

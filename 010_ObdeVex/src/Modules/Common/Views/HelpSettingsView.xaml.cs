@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ObdeVex.Modules.Common.Views.Dialog.Interfaces;
 using Prism.Ioc;
 using Prism.Regions;
 

@@ -8,6 +8,7 @@ using ObdeVex.Domain;
 using ObdeVex.Model;
 using ObdeVex.Modules.Common.Printing;
 using Bralera.DataProvider.CommonDB;
+using Session = ObdeVex.Domain.Session;
 
 namespace ObdeVex.Modules.Common.Views
 {

@@ -140,9 +140,9 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
 
         private void PresentedTestService_MainTestChangedEvent(object sender, StagingTest e)
         {
-            // Exported data and an empty selection show the current database examiner instead of
+            // Downloaded data and an empty selection show the current database examiner instead of
             // the test's examiner.
-            if (e == null || e.TestSourceType == TestSourceType.ExportedData)
+            if (e == null || e.TestSourceType == TestSourceType.Download)
             {
 
                 this.ExaminerName = this.database?.SelectedExaminer?.Name;

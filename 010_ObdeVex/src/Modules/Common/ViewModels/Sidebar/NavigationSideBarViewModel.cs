@@ -76,7 +76,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
 
                 // Module types without a view get a popup naming the type instead of navigation.
                 default:
-                    this.popupController.Pop(new MessagePopupViewModel(Resources.Could_not_open_view + moduleType.ToString()));
+                    this.popupController.Pop(new MessagePopupViewModel(ObdeVex.I18nResources.Properties.Resources.Could_not_open_view + moduleType.ToString()));
                     break;
             }
         }

@@ -162,10 +162,10 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
                 // only for the TaldeTec patient type.
                 if (string.IsNullOrEmpty(patient.FirstName) && string.IsNullOrEmpty(patient.LastName))
                 {
-                    this.Firstname = Resources.No_name;
+                    this.Firstname = ObdeVex.I18nResources.Properties.Resources.No_name;
                     // Surname is not reset in this branch, so the previous patient's surname stays
                     // on display.
-                    this.Id = patient is Bralera.DataProvider.TaldeTec.Model.TaldeTecPatient ? Resources.Unknown : string.Empty;
+                    this.Id = patient is Bralera.DataProvider.TaldeTec.Model.TaldeTecPatient ? ObdeVex.I18nResources.Properties.Resources.Unknown : string.Empty;
                 }
                 else
                 {

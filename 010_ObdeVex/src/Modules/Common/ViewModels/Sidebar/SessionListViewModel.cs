@@ -13,6 +13,7 @@ using ObdeVex.Modules.Common.Providers;
 using ObdeVex.Modules.Common.Services;
 using Prism.Commands;
 using Prism.Events;
+using ModuleType = ObdeVex.Modules.Common.Events.ModuleType;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -51,7 +52,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
         private PresentedTestService presentedTestService;
         private DelegateCommand saveAllTests;
         private DelegateCommand saveSelectedTest;
-        private TestType selectedModule = TestType.Immittance;
+        private TestType selectedModule = TestType.Tympanometry;
         private SingleTestInSessionListViewModel selectedTest;
         private SidebarCommands sidebarCommands;
         private StorageService storageService;
@@ -251,7 +252,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
 
 
         /// <summary>
-        /// Database module leaves the selection alone. Both immittance modules map to Immittance
+        /// Database module leaves the selection alone. Both immittance modules map to Tympanometry
         /// and every other module maps to Audiometry.
         /// </summary>
         private void ChangeModuleHandler(ModuleType moduleType)
@@ -264,7 +265,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
             var testType = TestType.Audiometry;
             if (moduleType == ModuleType.ImmitanceTymp || moduleType == ModuleType.ImmitanceReflex)
             {
-                testType = TestType.Immittance;
+                testType = TestType.Tympanometry;
             }
 
             if (selectedTestForEachModule.ContainsKey(testType))
@@ -531,10 +532,10 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
             var isCopySelectedRuns = true;
             try
             {
-                // The scratch target is the first test whose source type is TuningFork. Without
+                // The scratch target is the first test whose source type is Temporary. Without
                 // one, or without a selection, nothing is copied.
                 SingleTestInSessionListViewModel temporaryTest = TestsViewModels
-                    .FirstOrDefault(x => x.TestSourceType == TestSourceType.TuningFork);
+                    .FirstOrDefault(x => x.TestSourceType == TestSourceType.Temporary);
                 
                 if (temporaryTest != null && SelectedTest != null)
                 {

@@ -156,11 +156,11 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
 
         /// <summary>
         /// Called after a save so the row shows the source type and date the stored data now holds.
-        /// Unknown data shows Other.
+        /// Unknown data keeps the source type shown.
         /// </summary>
         public void RefreshView()
         {
-            TestSourceType testSourceType = TestSourceType.Other;
+            TestSourceType testSourceType = stagingTest.TestSourceType;
             testLoader.TryGetTestSourceType(stagingTest.Data, ref testSourceType);
             TestSourceType = testSourceType;
             Date = stagingTest.Date;

@@ -142,7 +142,7 @@ namespace ObdeVex.Modules.Common.Views.Dialog
         {
             get
             {
-                return new Gender[] { Gender.Unknown, Gender.Male, Gender.Female };
+                return new Gender[] { Gender.NotSpecified, Gender.Male, Gender.Female };
             }
         }
         /// <summary>

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ObdeVex.Model;
 using Prism.Events;
-using System.Printing;
 
 namespace ObdeVex.Modules.Common.Views.Sidebar
 {

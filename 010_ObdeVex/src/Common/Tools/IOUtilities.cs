@@ -1,0 +1,16 @@
+using System.Diagnostics;
+
+namespace ObdeVex.Common.Tools
+{
+    public static class IOUtilities
+    {
+        /// <summary>
+        /// Hands an address (a web page, a "mailto:" address) to the program the system opens it
+        /// with: the browser, the mail client.
+        /// </summary>
+        public static void OpenInternetResourceInExternalApp(string address)
+        {
+            Process.Start(new ProcessStartInfo(address) { UseShellExecute = true });
+        }
+    }
+}
