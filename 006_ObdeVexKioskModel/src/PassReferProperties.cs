@@ -4,5 +4,9 @@
 public enum PassReferProperties
 {
     MainText,
-    ButtonForwardText
+    ButtonForwardText,
+
+    // Names the kiosk (011) and its editor (012) store values under as well.
+    ButtonForward,
+    Text
 }

@@ -53,6 +53,16 @@ namespace Bralera.DataProvider.CommonDB
             source.PatientChanged += Source_PatientChanged;
         }
 
+        /// <summary>
+        /// For a host whose kind the source does not report (Atlas, Noah): the adapter reports
+        /// <paramref name="databaseType"/>.
+        /// </summary>
+        public CommonDBDatabaseAdapter(SELDAVEX.Common.DatabaseInterface.IDatabase source, DatabaseType databaseType)
+            : this(source)
+        {
+            this.databaseType = databaseType;
+        }
+
         public bool IsSelectedUserAdmin() => false;
 
         public bool ShowPatientSelector() => source.ShowPatientSelector();

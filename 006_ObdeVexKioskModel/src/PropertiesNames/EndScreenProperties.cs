@@ -9,6 +9,10 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         MainText,
         FinishButtonText,
         HeaderLogo,
-        HeaderMiddleText
+        HeaderMiddleText,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        ButtonText,
+        MainScreenText
     }
 }

@@ -7,6 +7,11 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
     {
         Id,
         ForwardId,
-        BackId
+        BackId,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        Current,
+        Next,
+        Previous
     }
 }

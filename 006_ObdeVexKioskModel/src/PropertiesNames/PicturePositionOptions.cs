@@ -16,6 +16,9 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         Center,
 
         [LocalizedDescription("right", typeof(Resources))]
-        Right
+        Right,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        BeforeText
     }
 }

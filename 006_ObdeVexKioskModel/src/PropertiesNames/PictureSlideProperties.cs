@@ -13,6 +13,11 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         PicturePostitionOption,
         MainPicture,
         PictureHeight,
-        PictureWidth
+        PictureWidth,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        MainPictureHeight,
+        MainPictureWidth,
+        PicturePosition
     }
 }

@@ -12,6 +12,9 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         Horizontal,
 
         [LocalizedDescription("Vertical", typeof(Resources))]
-        Vertical
+        Vertical,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        Centered
     }
 }

@@ -9,6 +9,14 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         AnswerFirst,
         AnswerSecond,
         AnswerThird,
-        AllignmentOption
+        AllignmentOption,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        AnserSecond,
+        Answer1,
+        Answer2,
+        Answer3,
+        AnswerAreaAllignment,
+        MainUpText
     }
 }

@@ -12,6 +12,10 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         HeaderLogo,
         HeaderMiddleText,
         MainLogoWidth,
-        MainLogoHeight
+        MainLogoHeight,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        MainScreenLogo,
+        MainScreenText
     }
 }

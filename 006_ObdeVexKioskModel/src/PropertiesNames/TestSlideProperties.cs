@@ -9,6 +9,10 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         HeaderLeftText,
         HeaderMiddleText,
         MainText,
-        HeaderLogo
+        HeaderLogo,
+
+        // Names the kiosk (011) and its editor (012) store values under as well.
+        ButtonForwardText,
+        MainScreenText
     }
 }

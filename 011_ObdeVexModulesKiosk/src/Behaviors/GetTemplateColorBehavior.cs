@@ -2,6 +2,7 @@ using ObdeVex.Common.Tools.WPF;
 using System.Windows.Controls;
 using ObdeVex.I18nResources.Properties;
 using System;
+using ObdeVex.Kiosk.Model;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Kiosk.Model.ApplicationDefinition;
 using ObdeVex.Modules.Common.Enums;

@@ -24,7 +24,8 @@ namespace ObdeVex.Common.DatabaseProviders
                 CommonDbDatabase.ShowPatientSelector();
             }
             
-            return new CommonDBDatabaseAdapter(CommonDbDatabase);
+            // The host does not report itself as Atlas, so the adapter is told.
+            return new CommonDBDatabaseAdapter(CommonDbDatabase, Bralera.DataProvider.DatabaseType.Atlas);
         }
     }
 }

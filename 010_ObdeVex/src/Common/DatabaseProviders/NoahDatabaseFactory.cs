@@ -31,7 +31,8 @@ namespace ObdeVex.Common.DatabaseProviders
             }
 
             // Wraps the hub database so callers see the shared IDatabase contract.
-            return new CommonDBDatabaseAdapter(CommonDbDatabase);
+            // The hub does not report itself as Noah, so the adapter is told.
+            return new CommonDBDatabaseAdapter(CommonDbDatabase, Bralera.DataProvider.DatabaseType.NOAH);
         }
 
         private bool IsPatientSelected(IDatabase database)

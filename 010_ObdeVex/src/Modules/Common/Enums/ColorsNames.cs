@@ -13,6 +13,27 @@ namespace ObdeVex.Modules.Common.Enums
         PrimaryTextColor,
         PrimaryColor,
         PaperColor,
-        BodyColor
+        BodyColor,
+
+        // The names the kiosk theme service (006), the kiosk's template colours (011) and the
+        // kiosk editor's sample definition (012) store their colours under.
+        ActionsBody,
+        ActionsPaper,
+        ButtonPrimary,
+        ButtonPrimaryText,
+        ButtonSecondary,
+        ButtonSecondaryText,
+        HeaderContent,
+        HeaderBackground,
+        BannerContent,
+        BannerBackground,
+        InnerSlideBackground,
+        InnerSlideBorder,
+        PageBackground,
+        ButtonsFillColor,
+        TextColor,
+        ButtonBorder,
+        DarkContrastingColor,
+        ContrastingTextColor
     }
 }

@@ -1,0 +1,34 @@
+// Stand-in for the Atlas database SDK (the link to the Atlas host program, which is not here),
+// written from its callers: the host's database is the in-memory common database stand-in.
+
+using InMemoryCommonDatabase;
+using SELDAVEX.Common.DatabaseInterface;
+
+namespace IA.Database.AtlasDatabase
+{
+    /// <summary>
+    /// The program's connection to Atlas: <see cref="Create"/> connects for an application id and
+    /// <see cref="Instance"/> is the host's database. The first Create makes the connection; a
+    /// later one keeps it.
+    /// </summary>
+    public static class AtlasDatabase
+    {
+        public static IDatabase Instance { get; private set; }
+
+        /// <summary>
+        /// The application id the connection was made for.
+        /// </summary>
+        public static string AppGuid { get; private set; }
+
+        public static void Create(string appGuid)
+        {
+            if (Instance != null)
+            {
+                return;
+            }
+
+            AppGuid = appGuid;
+            Instance = new InMemoryDatabase(DatabaseType.SQL);
+        }
+    }
+}
