@@ -28,7 +28,7 @@ namespace Bralera.CorityIntegration.Infrastructure.Consumer
                 .OrResult<IRestResponse<T>>(x => !x.IsSuccessful || x.StatusCode == HttpStatusCode.BadRequest)
                 .Retry(maxRetryCount, (e, i) =>
                     {
-                        var message = $"Retry #{i}. Exception: '{e.Exception}'. Result status code: '{e.Result.StatusCode}'";
+                        var message = $"Retry #{i}. Exception: '{e.Exception}'. Result status code: '{e.Result?.StatusCode}'";
                         logger.Log(LogType.Warning, message);
                     });
 
@@ -41,11 +41,18 @@ namespace Bralera.CorityIntegration.Infrastructure.Consumer
             // Retry is the outer policy, so every attempt passes through the breaker. Swapping the
             // order would let the breaker see only the final result.
             var mergedPoly = retryPolicy.Wrap(circuitBreakerPolicy);
-            var result = mergedPoly.Execute(() => restClient.Execute<T>(restRequest));
-            return result;
+            try
+            {
+                return mergedPoly.Execute(() => restClient.Execute<T>(restRequest));
+            }
+            catch (BrokenCircuitException<IRestResponse<T>> e)
+            {
+                // The retries left after a 503 find the circuit open; the call ends with that 503.
+                return e.Result;
+            }
         }
 
-        public static Task<IRestResponse<T>> ExecuteWithPolicyAsync<T>(this RestClient restClient, RestRequest restRequest,
+        public static async Task<IRestResponse<T>> ExecuteWithPolicyAsync<T>(this RestClient restClient, RestRequest restRequest,
             ILogger logger)
         {
             var retryPolicy =
@@ -53,7 +60,7 @@ namespace Bralera.CorityIntegration.Infrastructure.Consumer
                 .OrResult<IRestResponse<T>>(x => !x.IsSuccessful || x.StatusCode == HttpStatusCode.BadRequest)
                 .RetryAsync(maxRetryCount, (e, i) =>
                 {
-                    var message = $"Retry #{i}. Exception: '{e.Exception}'. Result status code: '{e.Result.StatusCode}'";
+                    var message = $"Retry #{i}. Exception: '{e.Exception}'. Result status code: '{e.Result?.StatusCode}'";
                     logger.Log(LogType.Warning, message);
                 });
 
@@ -62,10 +69,14 @@ namespace Bralera.CorityIntegration.Infrastructure.Consumer
                 .CircuitBreakerAsync(maxRetryWhenServiceUnavailable, TimeSpan.FromSeconds(timeoutWhenServiceUnavailableSeconds));
 
             var mergedPoly = retryPolicy.WrapAsync(circuitBreakerPolicy);
-            // The task is returned without awaiting, so exceptions surface where the caller awaits
-            // it.
-            var result = mergedPoly.ExecuteAsync(() => restClient.ExecuteAsync<T>(restRequest));
-            return result;
+            try
+            {
+                return await mergedPoly.ExecuteAsync(() => restClient.ExecuteAsync<T>(restRequest));
+            }
+            catch (BrokenCircuitException<IRestResponse<T>> e)
+            {
+                return e.Result;
+            }
         }
     }
 }
