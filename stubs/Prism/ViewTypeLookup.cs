@@ -56,6 +56,15 @@ namespace Prism
             return matches[0];
         }
 
+        /// <summary>Makes the name stand for that class (a navigation registration).</summary>
+        public static void Add(string name, Type type)
+        {
+            lock (found)
+            {
+                found[name] = type;
+            }
+        }
+
         /// <summary>The type of that full name in the given assembly, else in any loaded assembly.</summary>
         public static Type FindByFullName(string fullName, Assembly preferred)
         {

@@ -1,5 +1,6 @@
 // Stand-in for Prism's ViewModelLocator (the Prism library is not served here), written from its callers.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 
@@ -9,7 +10,8 @@ namespace Prism.Mvvm
     /// Gives a view its view model by naming convention: the view <c>X.Views.FooView</c> gets
     /// <c>X.ViewModels.FooViewModel</c>, a view whose name does not end in "View" (<c>X.MainWindow</c>)
     /// gets <c>...MainWindowViewModel</c>; when the ".ViewModels." namespace holds no such class, the
-    /// view's own namespace is tried. The view model is resolved from the application's container.
+    /// view's own namespace is tried. A view registered with a view model (RegisterForNavigation) gets
+    /// that one. The view model is resolved from the application's container.
     /// The shell, region views and dialog views are wired this way when their XAML leaves
     /// AutoWireViewModel unset and they have no DataContext of their own.
     /// </summary>
@@ -45,9 +47,28 @@ namespace Prism.Mvvm
             }
         }
 
+        private static readonly Dictionary<Type, Type> registered = new Dictionary<Type, Type>();
+
+        /// <summary>Gives the view class that view model class instead of the convention's.</summary>
+        internal static void Register(Type viewType, Type viewModelType)
+        {
+            lock (registered)
+            {
+                registered[viewType] = viewModelType;
+            }
+        }
+
         /// <summary>The view model class for a view class; null when the convention finds none.</summary>
         internal static Type GetViewModelType(Type viewType)
         {
+            lock (registered)
+            {
+                if (registered.TryGetValue(viewType, out Type viewModelType))
+                {
+                    return viewModelType;
+                }
+            }
+
             string viewName = viewType.FullName;
             string viewModelName = viewName.EndsWith("View", StringComparison.Ordinal)
                 ? viewName + "Model"
