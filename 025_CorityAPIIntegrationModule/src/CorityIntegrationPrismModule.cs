@@ -1,11 +1,11 @@
 using Bralera.Common.Licensing;
+using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;
 using Bralera.Common.Logging;
 using Bralera.Common.Services;
 using Bralera.CorityIntegration.Infrastructure.Providers;
 using CorityAPI.Integration.Module.Configuration;
 using Bralera.CorityIntegration.Services.CorityConnection;
-using Bralera.CorityIntegration.Services.CorityIntegration;
 using ObdeVex.Common.Tools;
 using CorityAPI.Integration.Module.Views.Control.CorityIntegration;
 using Prism.Ioc;
@@ -77,7 +77,7 @@ namespace CorityAPI.Integration.Module
 
             // Any argument that merely contains "GetTokenMode" counts. A failed connection check
             // also lands here, so the user can supply a token.
-            if (appArgumentsService.GetAppArguments().Any(x => x.Contains("GetTokenMode")) || !connected)
+            if (appArgumentsService.Arguments.Any(x => x.Contains("GetTokenMode")) || !connected)
             {
                 regionManager.RequestNavigate("ContentRegion", nameof(GetApiTokenView));
 

@@ -48,24 +48,12 @@ namespace CorityAPI.Integration.Module.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {
-        ///  &quot;model&quot;: &quot;A&quot;,
-        ///  &quot;audiogram_configuration&quot;: {
-        ///    &quot;hide_units_from_columns&quot;: false,
-        ///    &quot;use_mdasi_rescaled_values&quot;: false,
-        ///    &quot;auto_analysis&quot;: false,
-        ///    &quot;auto_manual_opamp&quot;: false,
-        ///    &quot;separate_master&quot;: false,
-        ///    &quot;show_thresholds_in_tableview&quot;: true
-        ///  },
-        ///  &quot;behavior_with_results&quot;: {
-        ///    &quot;warn_when_results_are_to_be_overwritten&quot;: true,
-        ///    &quot;display_results_upon_connection&quot;: false,
-        ///    &quot;auto_cleaning&quot;: false,
-        ///    &quot;require_preliminary_otoscopy&quot;: false
-        ///  },
-        ///  &quot;frequencies&quot;: {
-        ///    &quot;mand [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to &lt;?xml version=&quot;1.0&quot; encoding=&quot;utf-8&quot;?&gt;
+        ///&lt;configuration&gt;
+        ///  &lt;configSections&gt;
+        ///    &lt;sectionGroup name=&quot;userSettings&quot;&gt;
+        ///      &lt;section name=&quot;TokenSection&quot; type=&quot;CorityAPI.Integration.Module.Configuration.CorityConfigurationSection, ObdeVex&quot; /&gt;
+        ///      [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string InitialConfiguration {
             get {

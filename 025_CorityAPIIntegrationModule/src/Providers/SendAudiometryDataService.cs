@@ -65,6 +65,11 @@ namespace CorityAPI.Integration.Module.Providers
             var service = new AudiometricTestCorityWebRequest(new CorityAPIConsumer<AudiometricTestModel, AudiometricTestResponse>(tokenProvider, corityUrlProvider, logger, notificationService));
             var result = service.Post(audiometricTestModel);
 
+            if (result == null)
+            {
+                return new SendDataResult(ESendDataResultType.Warning, "Can't send data");
+            }
+
             return new SendDataResult(ESendDataResultType.Success, "Data has been sent!");
         }
 

@@ -89,7 +89,7 @@ namespace CorityAPI.Integration.Module.ViewModels
                     IsDataSendInProgress = true;
                     // A null result means nothing was downloaded. Nothing is sent and no message
                     // is shown.
-                    var result = await audiometyTestFromDeviceService.TryGetDownloadResultsAsAudiometryTest();
+                    var result = (await audiometyTestFromDeviceService.TryGetDownloadResultsAsAudiometryTest()).test;
 
                     if (result != null)
                     {

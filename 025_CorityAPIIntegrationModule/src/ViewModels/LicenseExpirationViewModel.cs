@@ -1,6 +1,7 @@
 using Bralera.CorityIntegration.Infrastructure.Providers;
 using Bralera.CorityIntegration.Services.CorityConnection;
 using Bralera.Common.Licensing;
+using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;
 using CorityAPI.Integration.Module.Configuration;
 using Prism.Commands;
