@@ -18,7 +18,7 @@ namespace Bralera.CorityIntegration.Services
         /// format. Frequencies the record has no field for, and readings without a level, are left
         /// out; a later reading of a frequency replaces an earlier one.
         /// </summary>
-        public static AudiometricTestModel ConvertToAudiometricTest(AudiometryTest audiometryTest, string dotNetDateFormat)
+        public static AudiometricTestModel ConvertToAudiometricTest(ObdeVex.Model.Audiometry.AudiometryTest audiometryTest, string dotNetDateFormat)
         {
             var model = new AudiometricTestModel
             {

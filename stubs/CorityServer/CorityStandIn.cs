@@ -12,9 +12,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.Json;
-using System.Text.Json.Nodes;
 using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace CorityServer
 {
@@ -24,9 +24,9 @@ namespace CorityServer
         private readonly object store = new object();
         private readonly HashSet<string> apiTokens = new HashSet<string>();
         private readonly Dictionary<string, DateTime> accessTokens = new Dictionary<string, DateTime>();
-        private readonly List<JsonObject> employees = new List<JsonObject>();
-        private readonly List<JsonObject> users = new List<JsonObject>();
-        private readonly List<JsonObject> tests = new List<JsonObject>();
+        private readonly List<JObject> employees = new List<JObject>();
+        private readonly List<JObject> users = new List<JObject>();
+        private readonly List<JObject> tests = new List<JObject>();
         private readonly List<string> requests = new List<string>();
         private readonly Queue<HttpStatusCode> failures = new Queue<HttpStatusCode>();
 
@@ -62,7 +62,7 @@ namespace CorityServer
         }
 
         /// <summary>The audiometric tests received, each with the id it was given.</summary>
-        public List<JsonObject> ReceivedTests
+        public List<JObject> ReceivedTests
         {
             get { lock (store) { return tests.ToList(); } }
         }
@@ -75,13 +75,13 @@ namespace CorityServer
         /// <summary>Holds an employee record (its JSON fields are the object's properties).</summary>
         public void AddEmployee(object record)
         {
-            lock (store) { employees.Add(ToJsonObject(record)); }
+            lock (store) { employees.Add(ToJObject(record)); }
         }
 
         /// <summary>Holds a user record (an examiner).</summary>
         public void AddUser(object record)
         {
-            lock (store) { users.Add(ToJsonObject(record)); }
+            lock (store) { users.Add(ToJObject(record)); }
         }
 
         /// <summary>The next requests, one per status given, are answered with that error status.</summary>
@@ -107,9 +107,9 @@ namespace CorityServer
             listener.Close();
         }
 
-        private static JsonObject ToJsonObject(object record)
+        private static JObject ToJObject(object record)
         {
-            return JsonSerializer.SerializeToNode(record)?.AsObject() ?? throw new ArgumentNullException(nameof(record));
+            return JObject.FromObject(record ?? throw new ArgumentNullException(nameof(record)));
         }
 
         private void Serve()
@@ -174,12 +174,12 @@ namespace CorityServer
                 string accessToken = Guid.NewGuid().ToString("N");
                 DateTime expiry = DateTime.UtcNow.Add(AccessTokenLifetime);
                 accessTokens[accessToken] = expiry;
-                reply = new JsonObject
+                reply = new JObject
                 {
                     ["AccessToken"] = accessToken,
                     ["RefreshToken"] = null,
                     ["AccessTokenExpiryDateTime"] = expiry.ToString("yyyy-MM-ddTHH:mm:ssZ")
-                }.ToJsonString();
+                }.ToString(Formatting.None);
                 return 200;
             }
 
@@ -200,16 +200,16 @@ namespace CorityServer
             if (method == "GET" && path != "/api/audiometrictest")
             {
                 var records = path == "/api/employee" ? employees : users;
-                reply = new JsonObject { ["records"] = Search(records, request) }.ToJsonString();
+                reply = new JObject { ["records"] = Search(records, request) }.ToString(Formatting.None);
                 return 200;
             }
 
             if (method == "POST" && path == "/api/audiometrictest")
             {
-                JsonObject test;
+                JObject test;
                 try
                 {
-                    test = JsonNode.Parse(body)?.AsObject();
+                    test = JObject.Parse(body);
                 }
                 catch (Exception)
                 {
@@ -231,7 +231,7 @@ namespace CorityServer
 
                 test["id"] = tests.Count + 1;
                 tests.Add(test);
-                reply = new JsonObject { ["record"] = new JsonObject { ["id"] = tests.Count } }.ToJsonString();
+                reply = new JObject { ["record"] = new JObject { ["id"] = tests.Count } }.ToString(Formatting.None);
                 return 200;
             }
 
@@ -243,7 +243,7 @@ namespace CorityServer
         /// Records whose fields equal every filter (text compared without case), each reduced to the
         /// asked fields when there are any.
         /// </summary>
-        private static JsonArray Search(List<JsonObject> records, HttpListenerRequest request)
+        private static JArray Search(List<JObject> records, HttpListenerRequest request)
         {
             var filters = (request.QueryString["Filters"] ?? string.Empty)
                 .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
@@ -252,16 +252,16 @@ namespace CorityServer
             var fields = (request.QueryString["Fields"] ?? string.Empty)
                 .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-            var result = new JsonArray();
+            var result = new JArray();
             foreach (var record in records)
             {
                 if (filters.All(filter => filter.Length == 2
                     && string.Equals(record[filter[0]]?.ToString(), filter[1], StringComparison.OrdinalIgnoreCase)))
                 {
-                    var copy = JsonNode.Parse(record.ToJsonString()).AsObject();
+                    var copy = (JObject)record.DeepClone();
                     if (fields.Length > 0)
                     {
-                        foreach (var name in copy.Select(field => field.Key).Where(name => !fields.Contains(name)).ToList())
+                        foreach (var name in copy.Properties().Select(field => field.Name).Where(name => !fields.Contains(name)).ToList())
                         {
                             copy.Remove(name);
                         }
@@ -274,7 +274,7 @@ namespace CorityServer
 
         private static string Error(int status, string message)
         {
-            return new JsonObject { ["Code"] = status.ToString(), ["Message"] = message }.ToJsonString();
+            return new JObject { ["Code"] = status.ToString(), ["Message"] = message }.ToString(Formatting.None);
         }
     }
 }
