@@ -5,6 +5,15 @@ namespace ObdeVex.Model.Audiometry {
     public enum BsaMaskingRuleType {
         Regular,
         Incorrect,
-        Adjusted
+        Adjusted,
+        /// <summary>
+        /// No masking rule applies; the chart (part 004) leaves such readings out of its
+        /// per-frequency values.
+        /// </summary>
+        NA,
+        /// <summary>
+        /// The chart (part 004) draws such readings apart, not joined to the trace.
+        /// </summary>
+        Relative
     }
 }

@@ -11,6 +11,9 @@ namespace ObdeVex.Model.Audiometry {
         [LocalizedDescription( "ConductionType_short_BC", typeof( Resources ) )]  Bone,
         [LocalizedDescription( "ConductionType_short_U", typeof( Resources ) )]  UThreshold,
         [LocalizedDescription( "ConductionType_short_P", typeof( Resources ) )]  Phones,
-        [LocalizedDescription( "ConductionType_short_FF", typeof( Resources ) )]  FreeField
+        [LocalizedDescription( "ConductionType_short_FF", typeof( Resources ) )]  FreeField,
+        // Kinds the chart (part 004) places its symbols for.
+        NA,
+        Impedance
     }
 }

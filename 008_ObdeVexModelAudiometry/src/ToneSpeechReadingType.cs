@@ -11,5 +11,9 @@ namespace ObdeVex.Model.Audiometry
         BCNoResponse,
         UThreshold,
         FreeField,
+        // Kinds the chart (part 004) draws without joining them to the trace.
+        Absent,
+        Unchecked,
+        LimitOfInstrumentation,
     }
 }

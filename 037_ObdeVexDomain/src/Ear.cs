@@ -22,6 +22,10 @@ namespace ObdeVex.Domain
         [LocalizedDescription("None", typeof(Resources))]
         None,
         [LocalizedDescription("Binaural", typeof(Resources))]
-        Binaural
+        Binaural,
+        /// <summary>
+        /// The chart of binaural high-frequency readings (part 004).
+        /// </summary>
+        BinauralHighFrequency
     }
 }

@@ -59,13 +59,13 @@ public class TonePointStyleCreator(Canvas? targetCanvas, Ear ear, DomainIconReso
 
         if (basedOn is ToneReadingViewModel toneReadingViewModel)
         {
-            // Masking and the substitute-uncomfortably-loud rule apply only to maskable readings;
+            // Masking and the incorrect-masking rule apply only to maskable readings;
             // other tone readings resolve as unmasked with that rule off.
             var maskedToneReading = basedOn as MaskableToneReadingViewModel;
             result.ImageSource = domainIconResolver.Resolve(ear, toneReadingViewModel.SpeechReadingType,
                 maskedToneReading != null && maskedToneReading.Masked, toneReadingViewModel.AidedType,
                 maskedToneReading != null &&
-                maskedToneReading.BsaMaskingRuleType == BsaMaskingRuleType.SubstituteToneUncomfortablyLoud);
+                maskedToneReading.BsaMaskingRuleType == BsaMaskingRuleType.Incorrect);
             result.OriginalBounds = result.ImageSource.Bounds;
 
             // Without a canvas no effect is applied, since the resource lookup needs an element to
@@ -107,7 +107,7 @@ public class ToneTraceStyleCreator(Effect? traceEffect) : ITraceStyleCreator
 
         // Both points are the same type
         if (type1 == type2) return type2 switch {
-            ConductionType.Air or ConductionType.SoundField => Line(strokeBrush), 
+            ConductionType.Air or ConductionType.FreeField => Line(strokeBrush), 
             ConductionType.Bone => DottedLine(strokeBrush),
             _ => NoLineStyle
         };

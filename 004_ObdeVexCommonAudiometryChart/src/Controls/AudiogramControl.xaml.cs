@@ -360,7 +360,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls
                                           typeof(AudiogramControl));
 
         /// <summary>
-        /// Gets an ear on click, and NotSelected when a chart that owns the selection loses focus.
+        /// Gets an ear on click, and None when a chart that owns the selection loses focus.
         /// </summary>
         public static readonly DependencyProperty RequestEarSelectionCommandProperty
             = DependencyProperty.Register(nameof(RequestEarSelectionCommand),
@@ -839,9 +839,9 @@ namespace ObdeVex.Common.AudiometryChart.Controls
             if (SelectedEar == Ear && (RequestEarSelectionCommand?.CanExecute(Ear) ?? false)
                                    && SelectedEar != Ear.Binaural)
             {
-                // NotSelected is sent as the new selection. CanExecute was checked with Ear, not
-                // with NotSelected.
-                RequestEarSelectionCommand.Execute(Ear.NotSelected);
+                // None is sent as the new selection. CanExecute was checked with Ear, not
+                // with None.
+                RequestEarSelectionCommand.Execute(Ear.None);
             }
 
             // Only the high-frequency chart stops the playing tone when it loses focus. The
@@ -885,7 +885,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls
             // requests this chart's own ear.
             RequestEarSelectionCommand.Execute(
                                                Ear == Ear.BinauralHighFrequency &&
-                                               SelectedEar == Ear.NotSelected
+                                               SelectedEar == Ear.None
                                                    ? audiogramRect.LastSelectedEar
                                                    : Ear);
             // Editing is set after the command runs, so it stays on even if the SelectedEar

@@ -59,42 +59,42 @@ namespace ObdeVex.Common.AudiometryChart.Layers
         {
             if (HeadphonesRange != null)
             {
-                // Ear.none clears the shape and returns early. For Ear.both with binaural
+                // Ear.None clears the shape and returns early. For Ear.Both with binaural
                 // playback, the selected ear picks the color. Any case that matches none of these
                 // keeps the previous Fill.
                 switch (AudiogramsLayout)
                 {
-                    case Ear.left:
+                    case Ear.Left:
                         myPolygon.Fill = leftBrush;
                         break;
-                    case Ear.right:
+                    case Ear.Right:
                         myPolygon.Fill = rightBrush;
                         break;
-                    case Ear.none:
+                    case Ear.None:
                         myPolygon.Points = null;
                         return;
-                    case Ear.both:
-                        if (PlaybackEar == Ear.binaural)
+                    case Ear.Both:
+                        if (PlaybackEar == Ear.Binaural)
                         {
-                            if (SelectedEar == Ear.left)
+                            if (SelectedEar == Ear.Left)
                             {
                                 myPolygon.Fill = leftBrush;
                             }
-                            else if (SelectedEar == Ear.right)
+                            else if (SelectedEar == Ear.Right)
                             {
                                 myPolygon.Fill = rightBrush;
                             }
-                            else if (SelectedEar == Ear.none)
+                            else if (SelectedEar == Ear.None)
                             {
                                 myPolygon.Points = null;
                                 return;
                             }
                         }
-                        else if (PlaybackEar == Ear.left)
+                        else if (PlaybackEar == Ear.Left)
                         {
                             myPolygon.Fill = leftBrush;
                         }
-                        else if (PlaybackEar == Ear.right)
+                        else if (PlaybackEar == Ear.Right)
                         {
                             myPolygon.Fill = rightBrush;
                         }

@@ -19,8 +19,8 @@ namespace ObdeVex.Common.AudiometryChart.Model
         {
             switch (ear)
             {
-                case Ear.LeftEar: return ampliLeftEarColor;
-                case Ear.RightEar: return ampliRightEarColor;
+                case Ear.Left: return ampliLeftEarColor;
+                case Ear.Right: return ampliRightEarColor;
                 case Ear.Binaural: return ampliBinauralColor;
                 default: return Brushes.Black;
             }

@@ -22,54 +22,54 @@ namespace ObdeVex.Common.AudiometryChart.Model
 
         /// <summary>
         /// Every combination that can get an icon. Each entry needs a resource named after it, for
-        /// example LeftEar, Right, masked, aided gives "LeftEarRightMaskedAided".
+        /// example Left, AC, masked, aided gives "LeftACMaskedAided".
         /// </summary>
         private readonly IEnumerable<IconData> iconsData = new List<IconData>
         {
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right, true),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right, false, AidedType.Unaided, true),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Left),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Left, true),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right, false, AidedType.Aided),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right, true, AidedType.Aided),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Left, false, AidedType.Aided),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Left, true, AidedType.Aided),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right2),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right2, true),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right2, false, AidedType.Unaided, true),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right3Fasttalker),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right3Fasttalker, true),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right4),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right4, false, AidedType.Aided),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right5),
-            new IconData(Ear.LeftEar, ToneSpeechReadingType.Right5, false, AidedType.Aided),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right, true),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right, false, AidedType.Unaided, true),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Left),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Left, true),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right, false, AidedType.Aided),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right, true, AidedType.Aided),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Left, false, AidedType.Aided),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Left, true, AidedType.Aided),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right2),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right2, true),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right2, false, AidedType.Unaided, true),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right3Fasttalker),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right3Fasttalker, true),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right4),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right4, false, AidedType.Aided),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right5),
-            new IconData(Ear.RightEar, ToneSpeechReadingType.Right5, false, AidedType.Aided),
-            new IconData(Ear.None, ToneSpeechReadingType.Right5),
-            new IconData(Ear.None, ToneSpeechReadingType.Right5, false, AidedType.Aided),
-            new IconData(Ear.Binaural, ToneSpeechReadingType.Right),
-            new IconData(Ear.Binaural, ToneSpeechReadingType.Right, false, AidedType.Aided),
-            new IconData(Ear.Binaural, ToneSpeechReadingType.Left),
-            new IconData(Ear.Binaural, ToneSpeechReadingType.Left, false, AidedType.Aided),
-            new IconData(Ear.Binaural, ToneSpeechReadingType.Right4),
-            new IconData(Ear.Binaural, ToneSpeechReadingType.Right4, false, AidedType.Aided)
+            new IconData(Ear.Left, ToneSpeechReadingType.AC),
+            new IconData(Ear.Left, ToneSpeechReadingType.AC, true),
+            new IconData(Ear.Left, ToneSpeechReadingType.AC, false, AidedType.Unaided, true),
+            new IconData(Ear.Left, ToneSpeechReadingType.BC),
+            new IconData(Ear.Left, ToneSpeechReadingType.BC, true),
+            new IconData(Ear.Left, ToneSpeechReadingType.AC, false, AidedType.Aided),
+            new IconData(Ear.Left, ToneSpeechReadingType.AC, true, AidedType.Aided),
+            new IconData(Ear.Left, ToneSpeechReadingType.BC, false, AidedType.Aided),
+            new IconData(Ear.Left, ToneSpeechReadingType.BC, true, AidedType.Aided),
+            new IconData(Ear.Left, ToneSpeechReadingType.ACNoResponse),
+            new IconData(Ear.Left, ToneSpeechReadingType.ACNoResponse, true),
+            new IconData(Ear.Left, ToneSpeechReadingType.ACNoResponse, false, AidedType.Unaided, true),
+            new IconData(Ear.Left, ToneSpeechReadingType.BCNoResponse),
+            new IconData(Ear.Left, ToneSpeechReadingType.BCNoResponse, true),
+            new IconData(Ear.Left, ToneSpeechReadingType.UThreshold),
+            new IconData(Ear.Left, ToneSpeechReadingType.UThreshold, false, AidedType.Aided),
+            new IconData(Ear.Left, ToneSpeechReadingType.FreeField),
+            new IconData(Ear.Left, ToneSpeechReadingType.FreeField, false, AidedType.Aided),
+            new IconData(Ear.Right, ToneSpeechReadingType.AC),
+            new IconData(Ear.Right, ToneSpeechReadingType.AC, true),
+            new IconData(Ear.Right, ToneSpeechReadingType.AC, false, AidedType.Unaided, true),
+            new IconData(Ear.Right, ToneSpeechReadingType.BC),
+            new IconData(Ear.Right, ToneSpeechReadingType.BC, true),
+            new IconData(Ear.Right, ToneSpeechReadingType.AC, false, AidedType.Aided),
+            new IconData(Ear.Right, ToneSpeechReadingType.AC, true, AidedType.Aided),
+            new IconData(Ear.Right, ToneSpeechReadingType.BC, false, AidedType.Aided),
+            new IconData(Ear.Right, ToneSpeechReadingType.BC, true, AidedType.Aided),
+            new IconData(Ear.Right, ToneSpeechReadingType.ACNoResponse),
+            new IconData(Ear.Right, ToneSpeechReadingType.ACNoResponse, true),
+            new IconData(Ear.Right, ToneSpeechReadingType.ACNoResponse, false, AidedType.Unaided, true),
+            new IconData(Ear.Right, ToneSpeechReadingType.BCNoResponse),
+            new IconData(Ear.Right, ToneSpeechReadingType.BCNoResponse, true),
+            new IconData(Ear.Right, ToneSpeechReadingType.UThreshold),
+            new IconData(Ear.Right, ToneSpeechReadingType.UThreshold, false, AidedType.Aided),
+            new IconData(Ear.Right, ToneSpeechReadingType.FreeField),
+            new IconData(Ear.Right, ToneSpeechReadingType.FreeField, false, AidedType.Aided),
+            new IconData(Ear.None, ToneSpeechReadingType.FreeField),
+            new IconData(Ear.None, ToneSpeechReadingType.FreeField, false, AidedType.Aided),
+            new IconData(Ear.Binaural, ToneSpeechReadingType.AC),
+            new IconData(Ear.Binaural, ToneSpeechReadingType.AC, false, AidedType.Aided),
+            new IconData(Ear.Binaural, ToneSpeechReadingType.BC),
+            new IconData(Ear.Binaural, ToneSpeechReadingType.BC, false, AidedType.Aided),
+            new IconData(Ear.Binaural, ToneSpeechReadingType.UThreshold),
+            new IconData(Ear.Binaural, ToneSpeechReadingType.UThreshold, false, AidedType.Aided)
         };
 
         private Canvas targetCanvas;
@@ -148,7 +148,7 @@ namespace ObdeVex.Common.AudiometryChart.Model
                 CreateResolver();
             }
 
-            return iconResolver.Resolve(new IconData(ear, speechReadingType, masked, aidedType, incorrect));
+            return iconResolver.ResolveFirstMatch(new IconData(ear, speechReadingType, masked, aidedType, incorrect));
         }
 
         private void CreateResolver()

@@ -47,10 +47,10 @@ namespace ObdeVex.Common.AudiometryChart.SpeechControl
             var traceColor = start.Brush;
 
             // Only two readings of the same conduction type are joined, and only when that type is
-            // Bone or Conduction; every other pairing gets no line.
+            // Bone or Phones; every other pairing gets no line.
             if (startConductionType == endConductionType)
             {
-                if (startConductionType == ConductionType.Bone || startConductionType == ConductionType.Conduction)
+                if (startConductionType == ConductionType.Bone || startConductionType == ConductionType.Phones)
                 {
                     return Line(traceColor);
                 }

@@ -19,7 +19,7 @@ namespace ObdeVex.Common.AudiometryChart.ViewModels
     /// </summary>
     public abstract class BaseReadingSetViewModel : BindableBase
     {
-        public abstract ToneReadingViewModel CreateReading(uint freq, double? db, AidedType aidedType = AidedType.NoAided);
+        public abstract ToneReadingViewModel CreateReading(uint freq, double? db, AidedType aidedType = AidedType.Unaided);
         protected ReadingTypeHolder ReadingTypeHolder;
 
         public abstract ToneReadingViewModel CreateReading(uint freq, double? db);

@@ -7,7 +7,6 @@ using ObdeVex.Model.Audiometry;
 using ObdeVex.Model.Audiometry.Factories;
 using ObdeVex.Model.Audiometry.ReadingTypesTranslations;
 using ObdeVex.Common.AudiometryChart.Model;
-using ObdeVex.Domain.Extensions;
 using WPFUtils = ObdeVex.Common.Tools.Utils;
 
 #endregion

@@ -41,6 +41,8 @@ namespace ObdeVex.Common.AudiometryChart.ViewModels
 			};
 		}
 
+		public override ToneReadingViewModel CreateReading(uint freq, double? db) => CreateReading(freq, db, AidedType.Unaided);
+
 		private void WireUpReadingSet(ReadingSet readingSet)
 		{
 			var toneReadings = readingSet.Readings.OfType<ToneReading>();

@@ -11,6 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
+using Vector = System.Windows.Vector;
 
 namespace ObdeVex.Common.AudiometryChart.Controls.Traces
 {

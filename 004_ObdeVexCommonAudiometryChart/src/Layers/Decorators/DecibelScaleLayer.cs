@@ -25,18 +25,18 @@ namespace ObdeVex.Common.AudiometryChart.Layers.Decorators
             // 73.
             decibelRects.AddRange(new List<DecibelScaleImgDefinition>
             {
-                new DecibelScaleImgDefinition(new Point(225,58), new Point(325, 73), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Dog.png"),
-                new DecibelScaleImgDefinition(new Point(4700,-5), new Point(7500, 13), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Hummingbird.png"),
-                new DecibelScaleImgDefinition(new Point(2520,111), new Point(6140, 122), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Airplane.png"),
-                new DecibelScaleImgDefinition(new Point(740,24), new Point(1400, 42), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Talking.png"),
-                new DecibelScaleImgDefinition(new Point(580,44), new Point(910,64), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Baby.png"),
-                new DecibelScaleImgDefinition(new Point(240,106), new Point(480,124), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Digger.png"),
-                new DecibelScaleImgDefinition(new Point(230,85), new Point(360,105), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/LawnMower.png"),
-                new DecibelScaleImgDefinition(new Point(6200,94), new Point(8900,106), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Motorbike.png"),
-                new DecibelScaleImgDefinition(new Point(2500,71), new Point(3600, 82), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Phone.png"),
-                new DecibelScaleImgDefinition(new Point(750,71), new Point(1350,88), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Piano.png"),
-                new DecibelScaleImgDefinition(new Point(130,13), new Point(210,24), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/Tap.png"),
-                new DecibelScaleImgDefinition(new Point(2450,47), new Point(3550,65), @"pack://application:,,,/ObdeVex.Common.AudiometryChart;component/Resources/decibelScaleImages/VacuumCleaner.png"),
+                new DecibelScaleImgDefinition(new Point(225,58), new Point(325, 73), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Dog.png"),
+                new DecibelScaleImgDefinition(new Point(4700,-5), new Point(7500, 13), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Hummingbird.png"),
+                new DecibelScaleImgDefinition(new Point(2520,111), new Point(6140, 122), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Airplane.png"),
+                new DecibelScaleImgDefinition(new Point(740,24), new Point(1400, 42), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Talking.png"),
+                new DecibelScaleImgDefinition(new Point(580,44), new Point(910,64), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Baby.png"),
+                new DecibelScaleImgDefinition(new Point(240,106), new Point(480,124), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Digger.png"),
+                new DecibelScaleImgDefinition(new Point(230,85), new Point(360,105), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/LawnMower.png"),
+                new DecibelScaleImgDefinition(new Point(6200,94), new Point(8900,106), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Motorbike.png"),
+                new DecibelScaleImgDefinition(new Point(2500,71), new Point(3600, 82), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Phone.png"),
+                new DecibelScaleImgDefinition(new Point(750,71), new Point(1350,88), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Piano.png"),
+                new DecibelScaleImgDefinition(new Point(130,13), new Point(210,24), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/Tap.png"),
+                new DecibelScaleImgDefinition(new Point(2450,47), new Point(3550,65), @"pack://application:,,,/ObdeVex;component/004_ObdeVexCommonAudiometryChart/src/Resources/decibelScaleImages/VacuumCleaner.png"),
 
             });
             foreach(var item in decibelRects)

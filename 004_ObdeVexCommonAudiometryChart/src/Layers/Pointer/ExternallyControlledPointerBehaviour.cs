@@ -1,4 +1,3 @@
-using ObdeVex.Common.AudiometryChart.Helpers;
 using System;
 using System.Windows;
 

@@ -14,7 +14,7 @@ namespace ObdeVex.Common.AudiometryChart.ViewModels.Speech
 
         private double? level;
 
-        private Ear presentedSrt = Ear.NotApplicable;
+        private Ear presentedSrt = Ear.None;
 
 
         public double? DisplayLevel
