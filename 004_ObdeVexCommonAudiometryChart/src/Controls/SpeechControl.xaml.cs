@@ -164,13 +164,9 @@ namespace ObdeVex.Common.AudiometryChart.Controls
 					}
 				}));
 
-		/// <summary>
-		/// The delegate type here is Func&lt;bool, INotifyPropertyChanged&gt;, while the registered
-		/// type and the value handed to speechRect is Func&lt;INotifyPropertyChanged, bool&gt;.
-		/// </summary>
-		public Func<bool, INotifyPropertyChanged> RemovedReadingFilter
+		public Func<INotifyPropertyChanged, bool> RemovedReadingFilter
 		{
-			get { return (Func<bool, INotifyPropertyChanged>)GetValue(RemovedReadingFilterProperty); }
+			get { return (Func<INotifyPropertyChanged, bool>)GetValue(RemovedReadingFilterProperty); }
 			set { SetValue(RemovedReadingFilterProperty, value); }
 		}
 

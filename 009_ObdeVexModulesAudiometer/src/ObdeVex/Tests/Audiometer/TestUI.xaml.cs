@@ -339,11 +339,11 @@ namespace ObdeVex.Tests.Audiometer
                 image.BeginInit();
                 if (this.TestManager.Present)
                 {
-                    image.UriSource = new Uri("pack://application:,,,/ObdeVex.Modules.Audiometer;component/Resources/present_on.bmp");
+                    image.UriSource = new Uri("pack://application:,,,/ObdeVex;component/009_ObdeVexModulesAudiometer/src/Resources/present_on.bmp");
                 }
                 else
                 {
-                    image.UriSource = new Uri("pack://application:,,,/ObdeVex.Modules.Audiometer;component/Resources/present_off.bmp");
+                    image.UriSource = new Uri("pack://application:,,,/ObdeVex;component/009_ObdeVexModulesAudiometer/src/Resources/present_off.bmp");
                 }
 
                 image.EndInit();
@@ -357,11 +357,11 @@ namespace ObdeVex.Tests.Audiometer
                 image.BeginInit();
                 if (this.TestManager.Response)
                 {
-                    image.UriSource = new Uri("pack://application:,,,/ObdeVex.Modules.Audiometer;component/Resources/response_on.bmp");
+                    image.UriSource = new Uri("pack://application:,,,/ObdeVex;component/009_ObdeVexModulesAudiometer/src/Resources/response_on.bmp");
                 }
                 else
                 {
-                    image.UriSource = new Uri("pack://application:,,,/ObdeVex.Modules.Audiometer;component/Resources/response_off.bmp");
+                    image.UriSource = new Uri("pack://application:,,,/ObdeVex;component/009_ObdeVexModulesAudiometer/src/Resources/response_off.bmp");
                 }
 
                 image.EndInit();
