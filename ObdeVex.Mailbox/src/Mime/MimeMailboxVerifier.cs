@@ -1,0 +1,9 @@
+using ObdeVex.Mailbox.Interfaces;
+
+namespace ObdeVex.Mailbox.Mime
+{
+	/// <inheritdoc />
+	public class MimeMailboxVerifier : IMailboxVerifier
+	{
+	}
+}
