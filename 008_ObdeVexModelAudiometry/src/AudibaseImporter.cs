@@ -3,7 +3,6 @@ using ObdeVex.Domain;
 using ObdeVex.Model.Audiometry;
 using ObdeVex.Model.Audiometry.Factories;
 using ObdeVex.Model.Services;
-using CommonDb;
 using CsvHelper;
 using System;
 using System.Collections.Generic;
@@ -24,10 +23,8 @@ namespace ObdeVex.Model.Audiometry
         public void ImportFromFile(string fileName, Progress<int> prog)
         {
             var sr = new StreamReader(fileName);
-            // The header line is read and thrown away before CsvHelper sees the stream, so the
-            // reader never treats it as a header; mapping has to come from the class map by
-            // position or configuration.
-            sr.ReadLine(); // just pass over header row
+            // The first line is the header: CsvHelper reads it and the class map binds the
+            // columns by their header names.
             using (var _csv = new CsvReader(sr, System.Globalization.CultureInfo.InvariantCulture))
             {
                 _csv.Configuration.RegisterClassMap<AudibaseRecord>();
@@ -218,7 +215,7 @@ namespace ObdeVex.Model.Audiometry
                     c.WithCalibrationDate(cdate);
                 });
 
-            builder.HavingToneReadingSet(Ear.LEFT, ConductionType.Air, c =>
+            builder.HavingToneReadingSet(Ear.Left, ConductionType.Air, c =>
             {
                 c.HavingReading(ToneSpeechReadingType.AC, 250, r => r.WithDecibels(leftairconduction250))
                     .HavingReading(ToneSpeechReadingType.AC, 500, r => r.WithDecibels(leftairconduction500))
@@ -231,7 +228,7 @@ namespace ObdeVex.Model.Audiometry
                     .HavingReading(ToneSpeechReadingType.AC, 8000, r => r.WithDecibels(leftairconduction8000));
             });
 
-            builder.HavingToneReadingSet(Ear.RIGHT, ConductionType.Air, c =>
+            builder.HavingToneReadingSet(Ear.Right, ConductionType.Air, c =>
             {
                 c.HavingReading(ToneSpeechReadingType.AC, 250, r => r.WithDecibels(rightairconduction250))
                     .HavingReading(ToneSpeechReadingType.AC, 500, r => r.WithDecibels(rightairconduction500))
@@ -253,18 +250,9 @@ namespace ObdeVex.Model.Audiometry
                 return null;
             }
 
-            // The audiogram is kept as DataContract XML encoded in UTF-8; anything that reads
-            // Test.Data has to deserialize it as AudiometryTest.
-            var ser = new DataContractSerializer(typeof(AudiometryTest));
-            StringBuilder sb = new StringBuilder();
-            using (XmlWriter writer = XmlWriter.Create(sb))
-            {
-                ser.WriteObject(writer, test);
-            }
-            string xml = sb.ToString();
-
+            // The audiogram is kept as the DataContract XML that AudiogramParser reads back.
             tr.Title = "Audiogram";
-            tr.Data = Encoding.UTF8.GetBytes(xml);
+            tr.Data = new AudiogramParser().Serialize(test);
             tr.TypeId = StaticData.TEST_ID;
 
             return tr;
