@@ -28,7 +28,7 @@ namespace Bralera.Kiosk.HtmlBasedPrinting
             // Only the first air-conduction set per ear is used; a later set for the same ear is
             // ignored. readingSets must have been supplied through WithThresolds, or this line
             // throws on null.
-            var lac_toneSet = readingSets.FirstOrDefault(e => e.ConductionType == ConductionType.AC && e.Ear == Domain.Ear.Left);
+            var lac_toneSet = readingSets.FirstOrDefault(e => e.ConductionType == ConductionType.Air && e.Ear == Domain.Ear.Left);
             if(lac_toneSet != null && lac_toneSet.Readings != null)
             {
                 foreach (var r in lac_toneSet?.Readings)
@@ -43,7 +43,7 @@ namespace Bralera.Kiosk.HtmlBasedPrinting
                 }
             }
 
-            var rac_toneSet = readingSets.FirstOrDefault(e => e.ConductionType == ConductionType.AC && e.Ear == Domain.Ear.Right);
+            var rac_toneSet = readingSets.FirstOrDefault(e => e.ConductionType == ConductionType.Air && e.Ear == Domain.Ear.Right);
             if (rac_toneSet != null && rac_toneSet.Readings != null)
             {
                 foreach (var r in rac_toneSet?.Readings)

@@ -30,7 +30,7 @@ namespace Bralera.Kiosk.HtmlBasedPrinting
             // yields a blank row rather than a dropped one.
             htmlBasedInfoBoxesModel.DeviceData = new KeyValuePair<string, string>[]
             {
-                new KeyValuePair<string, string>(Resources.Calibration_date, calibrationDate.HasValue ? calibrationDate.Value.ToString("d", RegionalSettingCultureProvider.CurrentCulture) : string.Empty),
+                new KeyValuePair<string, string>(Resources.BEEP_calibration_date, calibrationDate.HasValue ? calibrationDate.Value.ToString("d", RegionalSettingCultureProvider.CurrentCulture) : string.Empty),
                 new KeyValuePair<string, string>(Resources.Serial_number_Printout, serialNumber.HasValue ? serialNumber.ToString() : string.Empty)
             };
 

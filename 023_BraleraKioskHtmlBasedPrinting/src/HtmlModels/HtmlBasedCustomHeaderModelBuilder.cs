@@ -59,10 +59,12 @@ namespace Bralera.Kiosk.HtmlBasedPrinting.HtmlModels
 
             if (!string.IsNullOrWhiteSpace(logoPath) && File.Exists(logoPath))
             {
-                // The image is loaded fully just to read its size and is not disposed here, so the
-                // file handle stays open until the image is collected.
-                var image = Image.FromFile(logoPath);
-                result = image.Width > image.Height;
+                // The image is loaded just to read its size and disposed at once: GDI+ keeps the file
+                // locked while it lives, and the kiosk deletes the logo file after the report is made.
+                using (var image = Image.FromFile(logoPath))
+                {
+                    result = image.Width > image.Height;
+                }
             }
 
             return result;
