@@ -133,6 +133,15 @@ namespace ObdeVex.Tests
 				Assert.True(status.IsNextAttemptNeeded());
 				Assert.Equal(0, server.ReceivedEmailCount);
 				Assert.Contains("451", File.ReadAllText(account.LogPath));
+
+				// With SSL on, a server that offers no STARTTLS gets nothing.
+				account.Settings.UseSSl = true;
+				MimeKit.MimeMessage clear = mailbox.GetNewMessageBuilder()
+					.AddFrom("kiosk", "kiosk@results.example")
+					.AddTo("Ann Smith", "ann.smith@patients.example")
+					.BuildMailboxMessage();
+				Assert.Equal(MimeMailboxMessageStatus.Failed, await mailbox.TrySendMessageAsync(clear));
+				Assert.Equal(0, server.ReceivedEmailCount);
 			}
 
 			// No server listening on the port.

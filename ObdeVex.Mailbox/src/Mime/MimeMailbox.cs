@@ -42,8 +42,11 @@ namespace ObdeVex.Mailbox.Mime
 
 				using (SmtpClient client = new SmtpClient(new ProtocolLogger(mailLogFilePathProvider.GetPath())))
 				{
-					// With SSL on, the port decides: SSL on connect for 465, STARTTLS otherwise.
-					await client.ConnectAsync(settings.Host, settings.Port, settings.UseSSl ? SecureSocketOptions.Auto : SecureSocketOptions.None).ConfigureAwait(false);
+					// With SSL on, the port decides: SSL on connect for 465, STARTTLS otherwise; a server
+					// that offers neither gets nothing.
+					SecureSocketOptions security = !settings.UseSSl ? SecureSocketOptions.None
+						: settings.Port == 465 ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.StartTls;
+					await client.ConnectAsync(settings.Host, settings.Port, security).ConfigureAwait(false);
 
 					// A server that offers no sign-in takes the message without one.
 					if (client.Capabilities.HasFlag(SmtpCapabilities.Authentication) && !string.IsNullOrEmpty(credentials.User))
