@@ -9,6 +9,7 @@ using Xunit;
 
 namespace ObdeVex.Tests
 {
+    [Collection("Service locator")]
     public class Part007AudaeraTests
     {
         [Fact]

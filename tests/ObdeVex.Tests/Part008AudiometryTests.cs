@@ -22,6 +22,7 @@ using ITest = SELDAVEX.Common.DatabaseInterface.ITest;
 
 namespace ObdeVex.Tests
 {
+    [Collection("Service locator")]
     public class Part008AudiometryTests
     {
         private static readonly uint[] MemoryFrequencies = { 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000, 8000 };
