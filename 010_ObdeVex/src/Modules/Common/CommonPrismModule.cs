@@ -26,7 +26,6 @@ using ObdeVex.AutoTestTools.Services;
 using ObdeVex.Modules.Common.Views.PopupViews;
 using ObdeVex.Modules.Common.Views.Dialog;
 using Notification.Wpf;
-using ObdeVex.Common.Services;
 
 namespace ObdeVex.Modules.Common
 {
@@ -59,6 +58,10 @@ namespace ObdeVex.Modules.Common
             popupController.Register<ConfirmRemovingPatientPopupView, ConfirmRemovingPatientPopupViewModel>();
             popupController.Register<OpenTestsDialogView, OpenTestsDialogViewModel>();
             popupController.Register<ExaminerDetailsDialogView, ExaminerDetailsViewModel>();
+            // The patient details (opened by PatientDetailsPresenter) and the editor of its custom
+            // data fields are popups too.
+            popupController.Register<PatientsDetailDialogView, PatientsDetailsViewModel>();
+            popupController.Register<EditPatientCustomDataFieldsView, EditPatientCustomDataFieldsViewModel>();
 
             regionManager = containerProvider.Resolve<IRegionManager>();
             // RegisterViewWithRegion creates the view when the named region appears, so these
