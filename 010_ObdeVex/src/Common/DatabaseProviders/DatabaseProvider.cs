@@ -97,9 +97,9 @@ namespace ObdeVex.Common.DatabaseProviders
             }
             else
             {
-                // With no bridge argument, the built-in database is used and the connection string
-                // provider is registered as a singleton for later resolution.
-                containerRegistry.RegisterSingleton<ConnectionStringProvider>();
+                // With no bridge argument, the built-in database is used, and the connection string
+                // provider it is built with is the one later resolutions get.
+                containerRegistry.RegisterInstance(connectionStringProvider);
                 DatabaseFactory = new TaldeTecDatabaseFactory(applicationArgumentsService, connectionStringProvider);
             }
 

@@ -18,6 +18,7 @@ using ObdeVex.Modules.Common.Resources;
 using ObdeVex.Modules.Common.ViewModels.Popups;
 using AutoMapper;
 using Prism.Commands;
+using CorityAPI.Integration.Module;
 using Gender = ObdeVex.Domain.Gender;
 
 namespace ObdeVex.Modules.Common.ViewModels {
@@ -408,7 +409,10 @@ namespace ObdeVex.Modules.Common.ViewModels {
 
 		private void OnOkExecuted() {
 			if( selectedPatient != null ) {
-				var patient = patientReader.Get( x => x == SelectedPatient );
+				// The stored patient is found by its database id; the list holds copies of the
+				// patients, which are never the stored objects themselves.
+				int selectedPatientId = SelectedPatient.Id;
+				var patient = patientReader.Get( x => x.Id == selectedPatientId );
 
 				// Saving happens only when exactly one stored patient matches; none or several
 				// skip the save, but the popup still closes.
