@@ -7,8 +7,6 @@ using System.Linq;
 using SELDAVEX.Common.DatabaseInterface;
 using SELDAVEX.Common.Utilities;
 
-using ModuleAPI;
-
 namespace SELDAVEX.Database.NoahDatabaseNext
 {
     /// <summary>
@@ -57,15 +55,15 @@ namespace SELDAVEX.Database.NoahDatabaseNext
             // "2", Dgn gives an empty string, and any module not listed gives "1".
             switch (moduleId)
             {
-                case ModuleId.Dgn:
+                case SELDAVEX.Common.DatabaseInterface.ModuleId.Dgn:
                     xmlVersion = "";
                     break;
-                case ModuleId.Fra:
-                case ModuleId.Nviii:
-                case ModuleId.FraOptical:
+                case SELDAVEX.Common.DatabaseInterface.ModuleId.Fra:
+                case SELDAVEX.Common.DatabaseInterface.ModuleId.Nviii:
+                case SELDAVEX.Common.DatabaseInterface.ModuleId.FraOptical:
                     xmlVersion = "2";
                     break;
-                case ModuleId.DemoLoaded:
+                case SELDAVEX.Common.DatabaseInterface.ModuleId.DemoLoaded:
                     xmlVersion = "3";
                     break;
                 default:

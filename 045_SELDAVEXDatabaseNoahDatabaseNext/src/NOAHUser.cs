@@ -4,8 +4,6 @@ using System.ComponentModel;
 
 using SELDAVEX.Common.DatabaseInterface;
 
-using ModuleAPI;
-
 namespace SELDAVEX.Database.NoahDatabaseNext
 {
     /// <summary>

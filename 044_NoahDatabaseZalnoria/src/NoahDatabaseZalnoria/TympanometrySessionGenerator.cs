@@ -124,7 +124,7 @@ namespace NoahDatabaseZalnoria
             {
                 AcousticImmittanceAssessment himsaFormatTymp = tympToHimsa501Converter.Convert(tympanogram, ear);
                 if (himsaFormatTymp == null)
-                    logger.Log(LogType.Information, "Tymp session is null");
+                    logger.Log(LogType.Info, "Tymp session is null");
                 noahActionData = himsaFormatTymp.ToByteArray();
             }
 
