@@ -58,7 +58,7 @@ namespace NoahDatabaseZalnoria
                 {
                     var newTest = destination.GetInstance<ITest>();
                     newTest.Name = "Tone audiogram data";
-                    newTest.Data = destination.Tests.FirstOrDefault()?.Data;
+                    newTest.Data = noahAction.PublicData as byte[];
                 }
             }
 
@@ -117,7 +117,9 @@ namespace NoahDatabaseZalnoria
 
         public void Remove(INoahXAction objA, INoahXAction objB, INoahXAction journal)
         {
-            throw new NotSupportedException();
+            foreach (INoahXAction action in new[] { objA, objB, journal })
+                if (action != null && action.ModuleID == zalnoriaModuleId)
+                    action.Delete();
         }
     }
 }

@@ -41,10 +41,10 @@ namespace NoahDatabaseZalnoria
         {
             List<ISession> listOfSessions = new List<ISession>();
             foreach (INoahXSession noahSession in moduleServer.CurrentClient.Sessions)
-                foreach (var action in SkipDuplicated(noahSession.Actions))
+                foreach (var (action, otherEar) in SkipDuplicated(noahSession.Actions))
                 {
                     // Create session
-                    ISession session = new NOAHSession(moduleServer, action, null, ModuleId.Tympanometry);
+                    ISession session = new NOAHSession(moduleServer, action, otherEar, ModuleId.Tympanometry);
                     listOfSessions.Add(session);
                 }
 
@@ -67,7 +67,7 @@ namespace NoahDatabaseZalnoria
                 {
                     var newTest = destination.GetInstance<ITest>();
                     newTest.Name = "Tympanometry data";
-                    newTest.Data = destination.Tests.FirstOrDefault()?.Data;
+                    newTest.Data = noahAction.PublicData as byte[];
                 }
             }
 
@@ -76,7 +76,9 @@ namespace NoahDatabaseZalnoria
 
         public void Remove(INoahXAction objA, INoahXAction objB, INoahXAction journal)
         {
-            throw new NotSupportedException();
+            foreach (INoahXAction action in new[] { objA, objB, journal })
+                if (action != null && action.ModuleID == zalnoriaModuleId)
+                    action.Delete();
         }
 
         public IEnumerable<INoahXAction> Save(ISession session, DateTime groupId)
@@ -110,6 +112,8 @@ namespace NoahDatabaseZalnoria
             {
                 if (objA.ModuleID == zalnoriaModuleId)
                     FillAction(source, objA.ActionGroup, test, objA, objA.DataType.Code == (int)DataCode.TympanometricResultsLeft ? Ear.Left : Ear.Right);
+                if (objB != null && objB.ModuleID == zalnoriaModuleId)
+                    FillAction(source, objB.ActionGroup, test, objB, objB.DataType.Code == (int)DataCode.TympanometricResultsLeft ? Ear.Left : Ear.Right);
             }
         }
 
@@ -125,7 +129,7 @@ namespace NoahDatabaseZalnoria
                 AcousticImmittanceAssessment himsaFormatTymp = tympToHimsa501Converter.Convert(tympanogram, ear);
                 if (himsaFormatTymp == null)
                     logger.Log(LogType.Info, "Tymp session is null");
-                noahActionData = himsaFormatTymp.ToByteArray();
+                noahActionData = himsaFormatTymp?.ToByteArray();
             }
 
             // create session format for Zalnoria
@@ -141,14 +145,14 @@ namespace NoahDatabaseZalnoria
             newAction.ActionGroup = groupId;
         }
 
-        private IEnumerable<INoahXAction> SkipDuplicated(INoahXActions sourceCollection)
+        private IEnumerable<(INoahXAction, INoahXAction)> SkipDuplicated(INoahXActions sourceCollection)
         {
             INoahXAction[] actions = sourceCollection.ToArray();
-            List<INoahXAction> tymps = new List<INoahXAction>();
+            List<(INoahXAction, INoahXAction)> tymps = new List<(INoahXAction, INoahXAction)>();
             for (int i = 0; i < actions.Length; i++)
             {
                 INoahXAction action = actions[i];
-                tymps.Add(action);
+                tymps.Add((action, null));
                 if (i + 1 < actions.Length)
                 {
                     INoahXAction nextAction = actions[i + 1];
@@ -158,7 +162,8 @@ namespace NoahDatabaseZalnoria
                             if (action.ActionGroup == nextAction.ActionGroup)
                                 if (((byte[])action.PrivateData).SequenceEqual((byte[])nextAction.PrivateData))
                                 {
-                                    i++; // Duplicated session has exactly same blob (this skips children actions which are left and right ears)
+                                    tymps[tymps.Count - 1] = (action, nextAction);
+                                    i++; // Duplicated session has exactly same blob (the other ear's action goes with the first as its action B)
                                 }
                     }
                 }
