@@ -455,6 +455,34 @@ namespace ObdeVex.Tests
             Assert.False(emptyTests.TryGetEmptyTest(TestType.Unknown, out _));
         }
 
+        [Fact]
+        public void TheNoahBridgeOpensTheClientSelectedInNoahForTheModule()
+        {
+            var noah = new InMemoryNoah(8781825);
+            noah.CurrentUser = new InMemoryNoahUser { Name = "Jane Doe", Initials = "JD" };
+            noah.SelectNewClient();
+            SELDAVEX.Database.NoahDatabaseNext.INoahXModuleInterface before = SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer;
+            try
+            {
+                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = noah;
+                var factory = new NoahDatabaseFactory { ModuleId = 8781825 };
+
+                Bralera.DataProvider.IDatabase database = factory.GetDatabase();
+
+                Assert.Equal(DatabaseType.NOAH, database.DatabaseType);
+                Assert.NotNull(database.SelectedPatient);
+                Assert.Equal("Jane Doe", database.SelectedExaminer.Name);
+                Assert.IsType<SELDAVEX.Database.NoahDatabaseNext.NoahDatabase>(factory.CommonDbDatabase);
+
+                // A module Noah does not know is refused.
+                Assert.Throws<ArgumentOutOfRangeException>(() => new NoahDatabaseFactory { ModuleId = 1 }.GetDatabase());
+            }
+            finally
+            {
+                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = before;
+            }
+        }
+
         private static readonly string ModulesGuid = Bralera.Common.Services.ModulesGuidProvider.AudiometryAppGuid;
 
         private class FixedDatabaseProvider : IDatabaseProvider

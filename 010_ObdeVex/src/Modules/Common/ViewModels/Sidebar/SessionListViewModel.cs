@@ -560,8 +560,8 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
                 // The success toast is shown from finally, so it appears even when nothing was
                 // copied or a copier throws.
                 ToastNotification toast = ToastNotificationBuilder.Init()
-                    .SetTitle(Resources.Audiometry)
-                    .SetMessage(Resources.Record_copied)
+                    .SetTitle(ObdeVex.I18nResources.Properties.Resources.Audiometry)
+                    .SetMessage(ObdeVex.I18nResources.Properties.Resources.Record_copied)
                     .SetNotificationType(Notification.Wpf.NotificationType.Success).Build();
                 notificationManager.Show(toast);
             }
