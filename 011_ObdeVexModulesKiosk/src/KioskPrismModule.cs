@@ -87,7 +87,7 @@ namespace ObdeVex.Modules.Kiosk
             // Resolving the singletons here creates them eagerly at startup instead of on first
             // use, so whatever their constructors set up is in place before any screen runs.
             containerProvider.Resolve<CustomConfigurationManager>();
-            containerProvider.Resolve<GeneralSettingsService>();
+            containerProvider.Resolve<ObdeVex.Modules.Kiosk.Services.GeneralSettingsService>();
         }
 
         public void RegisterTypes(IContainerRegistry containerRegistry)

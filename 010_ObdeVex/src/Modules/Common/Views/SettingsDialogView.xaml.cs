@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using ObdeVex.Modules.Common.ViewModels;
 using Prism.Regions;
 
 namespace ObdeVex.Modules.Common.Views
@@ -41,6 +42,16 @@ namespace ObdeVex.Modules.Common.Views
             {
                 regionManager = RegionManager.GetRegionManager(element);
                 element = LogicalTreeHelper.GetParent(element) ?? (element is Visual ? VisualTreeHelper.GetParent(element) : null);
+            }
+
+            // The page shown when the dialog was last closed is shown again.
+            foreach (object page in ContentSettings.Items)
+            {
+                if (page.GetType() == SettingsDialogViewModel.SelectedViewType)
+                {
+                    ContentSettings.SelectedItem = page;
+                    break;
+                }
             }
         }
 
