@@ -34,7 +34,9 @@ namespace ObdeVex.Modules.Common.ViewModels
             {
                 presentedTestService.MainTestChangedEvent += this.PresentedTestService_MainTestChangedEvent;
             }
-            this.FlowDoc = new FlowDocument();
+            // The comment of the test shown already is loaded now; later tests load theirs on change.
+            this.lastSession = this.lastTest?.Session;
+            this.UpdateFlowDoc();
             this.UpdateDescription = new DelegateCommand(this.UpdateAndSave);
             this.sessionUpdater = sessionUpdater;
         }
