@@ -1,6 +1,5 @@
 using System.Data.Entity;
 using Bralera.DataProvider.Abstract;
-using Bralera.DataProvider.TaldeTec.Extensions;
 using Bralera.DataProvider.TaldeTec.Infrastructure;
 using Bralera.DataProvider.TaldeTec.Model;
 using Bralera.DataProvider.TaldeTec.Providers;

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Data.Entity;
 using Bralera.DataProvider.Abstract;
-using Bralera.DataProvider.TaldeTec.Extensions;
 using Bralera.DataProvider.TaldeTec.Infrastructure;
 using Bralera.DataProvider.TaldeTec.Model;
 using Bralera.DataProvider.TaldeTec.Providers;

@@ -1,5 +1,4 @@
 using Bralera.DataProvider.Abstract;
-using Bralera.DataProvider.TaldeTec.Extensions;
 using Bralera.DataProvider.TaldeTec.Infrastructure;
 using Bralera.DataProvider.TaldeTec.Model;
 using Bralera.DataProvider.TaldeTec.Providers;
