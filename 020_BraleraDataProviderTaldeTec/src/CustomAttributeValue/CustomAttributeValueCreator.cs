@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 // ReSharper disable StringLiteralTypo
 
@@ -55,6 +56,8 @@ namespace Bralera.DataProvider.TaldeTec.CustomAttributeValue
                 // implementations are skipped without an error.
                 if ((item as TaldeTecPatientCustomAttributeValue) is TaldeTecPatientCustomAttributeValue attributeValue)
                 {
+                    // The required patient is loaded through this context, as the updater does.
+                    attributeValue.Patient = dbContext.Patients.Where(x => x.Id == attributeValue.PatientId).SingleOrDefault();
                     dbContext.CustomPatientAttributesValues.Add(attributeValue);
                 }
             }

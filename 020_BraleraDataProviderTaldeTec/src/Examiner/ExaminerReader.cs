@@ -41,7 +41,7 @@ namespace Bralera.DataProvider.TaldeTec.Examiner
                 {
                     // A session with an examiner id returns only that examiner, and any predicate
                     // is ignored.
-                    if (taldeTecSession.ExaminerId != 0)
+                    if ((taldeTecSession.ExaminerId ?? 0) != 0)
                     {
                         return dbContext.Examiners.Where(x => x.Id == taldeTecSession.ExaminerId).ToArray();
                     }
@@ -78,7 +78,7 @@ namespace Bralera.DataProvider.TaldeTec.Examiner
             {
                 if (sessionContext is TaldeTecSession taldeTecSession)
                 {
-                    if (taldeTecSession.ExaminerId != 0)
+                    if ((taldeTecSession.ExaminerId ?? 0) != 0)
                     {
                         // This branch runs synchronously, unlike the other branches of the method.
                         return dbContext.Examiners.Where(x => x.Id == taldeTecSession.ExaminerId).ToArray();

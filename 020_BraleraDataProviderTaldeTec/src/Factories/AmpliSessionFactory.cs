@@ -14,12 +14,15 @@ namespace Bralera.DataProvider.TaldeTec.Factories
         }
 
         /// <summary>
-        /// The session gets the examiner selected at call time; later changes to the selection do
-        /// not affect it.
+        /// The session gets the examiner and the stored patient selected at call time; later
+        /// changes to the selection do not affect it.
         /// </summary>
         public ISession CreateNewSession()
         {
-            return new TaldeTecSession(database.SelectedExaminer);
+            return new TaldeTecSession(database.SelectedExaminer)
+            {
+                PatientId = database.SelectedPatient is TaldeTecPatient patient && patient.Id != 0 ? patient.Id : (int?)null
+            };
         }
     }
 }

@@ -69,12 +69,12 @@ namespace Bralera.DataProvider.TaldeTec.Factories
                 // are skipped.
                 if (Enum.TryParse(fragments[i], true, out Gender gender))
                 {
-                    sb.Append(string.Format("{0}={1}", propertyName, (int)gender));
-
-                    if (i + 1 < fragments.Length)
+                    if (sb.Length > 1)
                     {
                         sb.Append(" OR ");
                     }
+
+                    sb.Append(string.Format("{0}={1}", propertyName, (int)gender));
                 }
             }
 
@@ -89,9 +89,9 @@ namespace Bralera.DataProvider.TaldeTec.Factories
 
         private static string GetIntExpression(string propertyName, string value)
         {
-            // Strips every character except digits and plus signs, e.g. "a12b3" gives "12"
-            // followed by "3", which is "123".
-            var validDigitRegex = Regex.Replace(value, @"[^\d+]", string.Empty);
+            // Strips every character except digits, e.g. "a12b3" gives "12" followed by "3", which
+            // is "123".
+            var validDigitRegex = Regex.Replace(value, @"[^\d]+", string.Empty);
 
             if (string.IsNullOrWhiteSpace(validDigitRegex))
                 return string.Empty;

@@ -12,6 +12,11 @@ using System.Data.SQLite;
 namespace Bralera.DataProvider.TaldeTec.Infrastructure
 {
 
+    /// <summary>
+    /// The configuration is named here because this part shares its assembly with the others, so
+    /// Entity Framework need not search the whole assembly for it.
+    /// </summary>
+    [DbConfigurationType(typeof(SQLiteDbConfiguration))]
     public class TaldeTecContext : DbContext
     {
         /// <summary>

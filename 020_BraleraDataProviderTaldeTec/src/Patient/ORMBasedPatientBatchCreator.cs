@@ -28,9 +28,7 @@ namespace Bralera.DataProvider.TaldeTec.Patient
             TaldeTecContext context = null;
             try
             {
-                // Built without the connection string provider, so the context uses its own
-                // default connection.
-                context = new TaldeTecContext();
+                context = new TaldeTecContext(connectionStringProvider);
                 // With automatic change detection off, Add calls do not rescan tracked entities,
                 // which keeps large batches fast.
                 context.Configuration.AutoDetectChangesEnabled = false;
@@ -55,7 +53,7 @@ namespace Bralera.DataProvider.TaldeTec.Patient
             TaldeTecContext context = null;
             try
             {
-                context = new TaldeTecContext();
+                context = new TaldeTecContext(connectionStringProvider);
                 context.Configuration.AutoDetectChangesEnabled = false;
                 int count = 0;
                 foreach (var patient in patients)
@@ -82,7 +80,7 @@ namespace Bralera.DataProvider.TaldeTec.Patient
                 if (recreateContext)
                 {
                     context.Dispose();
-                    context = new TaldeTecContext();
+                    context = new TaldeTecContext(connectionStringProvider);
                     context.Configuration.AutoDetectChangesEnabled = false;
                 }
             }

@@ -9,7 +9,8 @@ using System.Threading.Tasks;
 namespace Bralera.DataProvider.TaldeTec.Patient
 {
     /// <summary>
-    /// Inserts patients and writes their non-empty custom field values as separate rows.
+    /// Inserts patients with their custom field values; the attribute of each non-empty value must
+    /// exist.
     /// </summary>
     public class PatientCreator : TaldeTecOperation, IPatientCreator
     {
@@ -59,18 +60,10 @@ namespace Bralera.DataProvider.TaldeTec.Patient
                     {
                         if (!string.IsNullOrEmpty(customData.Value))
                         {
-                            // The attribute must already exist; the value row references it by Id.
+                            // The attribute must already exist; the value row, added with the patient,
+                            // references it by Id.
                             var customDatum = dbContext.CustomPatientAttributes.Where(ca => ca.Id == customData.AttributeId).ToArray().FirstOrDefault();
-                            if (customDatum != null)
-                            {
-                                dbContext.CustomPatientAttributesValues.Add(new TaldeTecPatientCustomAttributeValue
-                                {
-                                    PatientId = dbPatient.Id,
-                                    AttributeId = customDatum.Id,
-                                    Value = customData.Value
-                                });
-                            }
-                            else
+                            if (customDatum == null)
                             {
                                 // One unknown attribute aborts the whole call before anything is
                                 // saved.

@@ -47,7 +47,7 @@ namespace Bralera.DataProvider.TaldeTec.Patient
                 {
                     patients = dbContext.Patients.Include(x => x.AmpliSessions)
                     .Include(x => x.AmpliSessions.Select(d => d.AllTests))
-                    .Where(predicate).ToArray();
+                    .Where<IPatient>(predicate).ToArray();
                 }
 
                 return patients;
@@ -69,7 +69,7 @@ namespace Bralera.DataProvider.TaldeTec.Patient
                 {
                     patients = await dbContext.Patients.Include(x => x.AmpliSessions)
                     .Include(x => x.AmpliSessions.Select(d => d.AllTests))
-                    .Where(predicate).ToArrayAsync();
+                    .Where<IPatient>(predicate).ToArrayAsync();
                 }
 
                 return patients;
@@ -179,11 +179,8 @@ namespace Bralera.DataProvider.TaldeTec.Patient
                             SelectingPatientDTO selectedPatientDTO = ExpressionHelper<SelectingPatientDTO>.GetValueFromMemberExpression(rightExpr);
                             patients = dbContext.Patients.Include(x => x.AmpliSessions)
                                 .Include(x => x.AmpliSessions.Select(d => d.AllTests)).Where(x => x.Id == selectedPatientDTO.Id).ToArray();
+                            return true;
                         }
-
-                        // This returns true for any member expression on the right, even when it
-                        // is not the DTO; patients then stays null.
-                        return true;
                     }
                 }
             }

@@ -63,7 +63,7 @@ namespace Bralera.DataProvider.TaldeTec.Session
             }
         }
 
-        private void SetStates(TaldeTecContext dbContext, TaldeTecSession taldeTecSession)
+        internal static void SetStates(TaldeTecContext dbContext, TaldeTecSession taldeTecSession)
         {
             // Only the session itself is new; its graph is attached with it.
             dbContext.Entry(taldeTecSession).State = EntityState.Added;

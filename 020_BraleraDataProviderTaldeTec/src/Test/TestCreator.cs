@@ -1,6 +1,7 @@
 using Bralera.DataProvider.TaldeTec.Infrastructure;
 using Bralera.DataProvider.TaldeTec.Model;
 using Bralera.DataProvider.TaldeTec.Providers;
+using Bralera.DataProvider.TaldeTec.Session;
 using Bralera.DataProvider.Abstract;
 
 namespace Bralera.DataProvider.TaldeTec.Test
@@ -50,13 +51,24 @@ namespace Bralera.DataProvider.TaldeTec.Test
 
         private void AddTests(ITest[] items, TaldeTecContext dbContext, TaldeTecSession ampliSession)
         {
+            // A session that is not stored yet is stored together with its tests.
+            if (ampliSession.Id == 0)
+            {
+                SessionCreator.SetStates(dbContext, ampliSession);
+            }
+
             foreach (var item in items)
             {
                 if (item is TaldeTecTest ampliTest)
                 {
-                    // The foreign key comes from the session's Id, so the session must already be
-                    // stored for the tests to be linked correctly.
+                    // The foreign key comes from the session's Id; a session stored with the tests
+                    // gives it when it is saved.
                     ampliTest.SessionId = ampliSession.Id;
+                    if (ampliSession.Id == 0)
+                    {
+                        ampliTest.Session = ampliSession;
+                    }
+
                     dbContext.Tests.Add(ampliTest);
                 }
             }
