@@ -123,11 +123,12 @@ namespace SQLite.CodeFirst
             }
 
             // A composite index is one statement with its columns in the order the attributes give.
-            foreach (var index in indexes.GroupBy(i => i.name))
+            // Index names are unique in the whole database, so each is prefixed with its table.
+            foreach (var index in indexes.GroupBy(i => (i.table, i.name)))
             {
                 var columns = index.OrderBy(i => i.order).ToList();
                 var unique = columns.Any(i => i.unique) ? "UNIQUE " : string.Empty;
-                yield return $"CREATE {unique}INDEX {Quote(index.Key)} ON {Quote(columns[0].table)} ({string.Join(", ", columns.Select(i => Quote(i.column)))})";
+                yield return $"CREATE {unique}INDEX {Quote(index.Key.table + "_" + index.Key.name)} ON {Quote(index.Key.table)} ({string.Join(", ", columns.Select(i => Quote(i.column)))})";
             }
         }
 
