@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Linq.Dynamic.Core;
 using System.Linq.Dynamic.Core.Exceptions;
-using System.Reflection;
 using AutoMapper;
 using Bralera.DataProvider;
 using Bralera.DataProvider.DataTransferObjects.Patients;
@@ -39,27 +38,22 @@ namespace ObdeVex.Tests
 
         public void Dispose()
         {
-            SQLiteConnection.ClearAllPools();
             File.Delete(DatabasePath);
         }
     }
 
     /// <summary>
     /// A test through Entity Framework or AutoMapper, which search the whole assembly of the
-    /// TaldeTec model for types. It runs where every type of that assembly loads; under Mono the
-    /// WPF types in it do not, and the test is skipped with that reason.
+    /// TaldeTec model for types. Under Mono the WPF types of that assembly do not load, so there the
+    /// test is skipped with that reason; it runs where they load (Windows).
     /// </summary>
     public sealed class DatabaseFactAttribute : FactAttribute
     {
         public DatabaseFactAttribute()
         {
-            try
+            if (Type.GetType("Mono.Runtime") != null)
             {
-                typeof(TaldeTecContext).Assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException e)
-            {
-                Skip = "Entity Framework and AutoMapper cannot search the ObdeVex assembly here: " + e.LoaderExceptions.First(x => x != null).Message;
+                Skip = "Under Mono, Entity Framework and AutoMapper cannot search the ObdeVex assembly: its WPF types do not load.";
             }
         }
     }
