@@ -47,17 +47,6 @@ namespace ObdeVex.Tests
     /// TaldeTec model for types. Under Mono the WPF types of that assembly do not load, so there the
     /// test is skipped with that reason; it runs where they load (Windows).
     /// </summary>
-    public sealed class DatabaseFactAttribute : FactAttribute
-    {
-        public DatabaseFactAttribute()
-        {
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                Skip = "Under Mono, Entity Framework and AutoMapper cannot search the ObdeVex assembly: its WPF types do not load.";
-            }
-        }
-    }
-
     public class Part020TaldeTecTests : IDisposable
     {
         private static readonly IList<(string property, Type type, string column)> columns = new List<(string, Type, string)>
@@ -97,7 +86,7 @@ namespace ObdeVex.Tests
             Assert.True(File.Exists(file.DatabasePath));
         }
 
-        [DatabaseFact]
+        [Fact]
         public void OpeningAMissingFileCreatesItWithTheAdminAndADefaultPatientOnce()
         {
             Assert.False(File.Exists(file.DatabasePath));
@@ -116,7 +105,7 @@ namespace ObdeVex.Tests
             Assert.Same(reopened.SelectedExaminer, ((TaldeTecSession)reopened.SelectedSession).Examiner);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void SeededDatabaseHasAThousandUsersAndSelectsTheFirst()
         {
             AmpliDatabase database = AmpliDatabase.CreateDatabaseWithSelectedPatient(connection);
@@ -128,7 +117,7 @@ namespace ObdeVex.Tests
             Assert.Equal("Patient", database.SelectedPatient.FirstName);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void CompaniesAreCreatedReadUpdatedAndDeleted()
         {
             new CompanyCreator(connection).Insert(new TaldeTecCompany { Name = "Acme" }, new TaldeTecCompany { Name = "Globex" });
@@ -141,7 +130,7 @@ namespace ObdeVex.Tests
             Assert.Equal("Globex", Assert.Single(new CompanyReader(connection).Get()).Name);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void CustomAttributesAndTheirValuesAreStoredPerPatient()
         {
             var patient = new TaldeTecPatient { FirstName = "Ada", LastName = "Lovelace" };
@@ -166,7 +155,7 @@ namespace ObdeVex.Tests
             Assert.Equal("Hidden", Assert.Single(new CustomAttributeReader(connection).Get()).Name);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void PatientsAreCreatedReadUpdatedAndDeleted()
         {
             var patient = new TaldeTecPatient { FirstName = "Grace", LastName = "Hopper", Gender = Gender.Female, BirthDate = new DateTime(1906, 12, 9) };
@@ -183,7 +172,7 @@ namespace ObdeVex.Tests
             Assert.Empty(new PatientReader(connection).Get());
         }
 
-        [DatabaseFact]
+        [Fact]
         public void PatientsArePagedAndFilteredByTheBuiltExpression()
         {
             new PatientCreator(connection).Insert(
@@ -208,7 +197,7 @@ namespace ObdeVex.Tests
             Assert.Equal(new[] { "Cole", "Dahl" }, second.OrderBy(x => x.Key).Select(x => x.Value.LastName));
         }
 
-        [DatabaseFact]
+        [Fact]
         public void SessionsAndTestsAreCreatedReadUpdatedAndDeleted()
         {
             AmpliDatabase database = AmpliDatabase.CreateEmptyDatabase(connection);
@@ -236,7 +225,7 @@ namespace ObdeVex.Tests
             Assert.Empty(new TestReader(connection).Get());
         }
 
-        [DatabaseFact]
+        [Fact]
         public void DeletingAPatientDeletesItsSessionsTestsAndValues()
         {
             AmpliDatabase database = AmpliDatabase.CreateEmptyDatabase(connection);
@@ -255,7 +244,7 @@ namespace ObdeVex.Tests
             Assert.Single(new ExaminerReader(connection).Get());
         }
 
-        [DatabaseFact]
+        [Fact]
         public void UsersAndExaminersAreCreatedReadUpdatedAndDeleted()
         {
             var examiner = new TaldeTecExaminer { Name = "Dr Who", UserName = "who" };
@@ -281,7 +270,7 @@ namespace ObdeVex.Tests
             Assert.Empty(new ExaminerReader(connection).Get());
         }
 
-        [DatabaseFact]
+        [Fact]
         public void BatchOfPatientsIsInsertedInOneTransaction()
         {
             Assert.Equal(0, new PatientReader(connection).GetCount(string.Empty));
@@ -294,7 +283,7 @@ namespace ObdeVex.Tests
             Assert.Equal(50, new PatientReader(connection).GetCount(string.Empty));
         }
 
-        [DatabaseFact]
+        [Fact]
         public void PatientsAndUsersMapToTheirSelectionRows()
         {
             IMapper mapper = new Mapper(TaldeTecDataProviderMappingConfiguration.CreateConfiguration());
@@ -380,7 +369,7 @@ namespace ObdeVex.Tests
             Assert.Equal("LastName.ToLower().StartsWith(\"b\")", builder.AddCondition("First name", string.Empty).GetExpression());
         }
 
-        [DatabaseFact]
+        [Fact]
         public void BadFilterIsRefused()
         {
             var reader = new PatientReader(connection);
@@ -388,7 +377,7 @@ namespace ObdeVex.Tests
             Assert.Throws<ParseException>(() => reader.Get(0, 10, "NoSuchColumn = 1"));
         }
 
-        [DatabaseFact]
+        [Fact]
         public void TestOfANewSessionIsSavedWithItsSessionForTheSelectedPatient()
         {
             AmpliDatabase database = AmpliDatabase.CreateEmptyDatabase(connection);
@@ -404,7 +393,7 @@ namespace ObdeVex.Tests
             Assert.Single(new ExaminerReader(connection).Get());
         }
 
-        [DatabaseFact]
+        [Fact]
         public void CustomAttributeValuesAreCreatedForAPatient()
         {
             var attribute = new TaldeTecPatientCustomAttribute { Name = "Shift", Visible = true };
@@ -426,7 +415,7 @@ namespace ObdeVex.Tests
             Assert.Throws<InvalidOperationException>(() => new PatientCreator(connection).Insert(unknown));
         }
 
-        [DatabaseFact]
+        [Fact]
         public void ExaminerOfASessionKnownOnlyByIdIsFound()
         {
             AmpliDatabase database = AmpliDatabase.CreateEmptyDatabase(connection);
@@ -437,7 +426,7 @@ namespace ObdeVex.Tests
             Assert.Equal("Admin", Assert.Single(new ExaminerReader(connection).Get(byId)).Name);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void PatientOfASelectionRowIsReadById()
         {
             var patient = new TaldeTecPatient { FirstName = "Ada", LastName = "Lovelace" };
@@ -447,7 +436,7 @@ namespace ObdeVex.Tests
             Assert.Equal("Lovelace", Assert.Single(new PatientReader(connection).Get(x => x == SelectedPatient)).LastName);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void OrmBatchGoesToTheConfiguredFile()
         {
             new ORMBasedPatientBatchCreator(connection).Insert(new TaldeTecPatient { LastName = "Orm" }, new TaldeTecPatient { LastName = "Batch" });
