@@ -8,12 +8,12 @@ namespace IA.Database.AtlasDatabase
 {
     /// <summary>
     /// The program's connection to Atlas: <see cref="Create"/> connects for an application id and
-    /// <see cref="Instance"/> is the host's database. The first Create makes the connection; a
-    /// later one keeps it.
+    /// <see cref="Instance"/> is the host's database. Create makes a connection when there is none
+    /// and keeps one that is there (a test sets <see cref="Instance"/> to the host it prepared).
     /// </summary>
     public static class AtlasDatabase
     {
-        public static IDatabase Instance { get; private set; }
+        public static IDatabase Instance { get; set; }
 
         /// <summary>
         /// The application id the connection was made for.

@@ -422,8 +422,8 @@ namespace ObdeVex.Tests
         [Fact]
         public void TheAtlasBridgeOpensThePatientPickerWhenNoPatientIsSelected()
         {
-            AtlasDatabase.Create(ModulesGuid);
-            var host = (InMemoryDatabase)AtlasDatabase.Instance;
+            var host = new InMemoryDatabase(SELDAVEX.Common.DatabaseInterface.DatabaseType.SQL);
+            AtlasDatabase.Instance = host;
             host.SelectedExaminer = new InMemoryExaminer { Id = 3, Name = "Dr Who" };
             var picked = new InMemoryPatient { Id = 7, FirstName = "Ann", LastName = "Lee" };
             int picks = 0;
@@ -481,6 +481,49 @@ namespace ObdeVex.Tests
             {
                 SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = before;
             }
+        }
+
+        [Fact]
+        public void TheDatabaseProviderOpensTheBridgeTheArgumentsName()
+        {
+            var atlasHost = new InMemoryDatabase(SELDAVEX.Common.DatabaseInterface.DatabaseType.SQL);
+            AtlasDatabase.Instance = atlasHost;
+            atlasHost.SelectedExaminer = new InMemoryExaminer { Id = 3, Name = "Dr Who" };
+            atlasHost.SelectedPatient = new InMemoryPatient { Id = 7, FirstName = "Ann", LastName = "Lee" };
+            var registry = new Prism.Unity.UnityContainerExtension(new Unity.UnityContainer());
+
+            var atlas = new DatabaseProvider(new Bralera.Common.Services.ApplicationArgumentsService(new[] { "-pcmode", "/NoahAtlas" }),
+                ObdeVex.Common.DatabaseProviders.ModuleType.Aud, null, registry, null);
+
+            // "Atlas" wins over "Noah"; the application id is the audiometry module's.
+            var atlasFactory = Assert.IsType<AtlasDatabaseFactory>(atlas.DatabaseFactory);
+            Assert.Equal(Bralera.Common.Services.ModulesGuidProvider.AudiometryAppGuid, atlasFactory.AppGuid);
+            Assert.Equal(DatabaseType.Atlas, atlas.Database.DatabaseType);
+            Assert.Same(atlasHost, registry.Resolve(typeof(SELDAVEX.Common.DatabaseInterface.IDatabase)));
+            Assert.IsType<Bralera.DataProvider.CommonDB.PatientReader>(registry.Resolve(typeof(Bralera.DataProvider.Abstract.IPatientReader)));
+            Assert.Null(registry.Resolve(typeof(Bralera.DataProvider.Abstract.IPatientUpdater)));
+
+            var noah = new InMemoryNoah(8781826);
+            noah.SelectNewClient();
+            SELDAVEX.Database.NoahDatabaseNext.INoahXModuleInterface before = SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer;
+            try
+            {
+                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = noah;
+                var noahProvider = new DatabaseProvider(new Bralera.Common.Services.ApplicationArgumentsService(new[] { "Noah" }),
+                    ObdeVex.Common.DatabaseProviders.ModuleType.Tym, null, new Prism.Unity.UnityContainerExtension(new Unity.UnityContainer()), null);
+                Assert.Equal(8781826, Assert.IsType<NoahDatabaseFactory>(noahProvider.DatabaseFactory).ModuleId);
+                Assert.Equal(DatabaseType.NOAH, noahProvider.Database.DatabaseType);
+            }
+            finally
+            {
+                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = before;
+            }
+
+            // A bridge needs to know the module; a missing registry is refused before the arguments.
+            Assert.Throws<Exception>(() => new DatabaseProvider(new Bralera.Common.Services.ApplicationArgumentsService(new[] { "Atlas" }),
+                ObdeVex.Common.DatabaseProviders.ModuleType.All, null, registry, null));
+            Assert.Equal("containerRegistry", Assert.Throws<ArgumentNullException>(() => new DatabaseProvider(null,
+                ObdeVex.Common.DatabaseProviders.ModuleType.Aud, null, null, null)).ParamName);
         }
 
         private static readonly string ModulesGuid = Bralera.Common.Services.ModulesGuidProvider.AudiometryAppGuid;
