@@ -41,6 +41,11 @@ namespace BririRio
 
 	public class AudaeraEnumerator
 	{
+		/// <summary>
+		/// The cloud's box enumeration address (a local server by default).
+		/// </summary>
+		public static string EnumerateUrl { get; set; } = "http://127.0.0.1:8081/api/v1/client/enumerate";
+
 		public List<BelvelixConnector> Connectors
 		{
 			get
@@ -55,7 +60,7 @@ namespace BririRio
 		/// </summary>
 		public void FetchFromAudaera()
 		{
-            WebRequest request = WebRequest.Create("https://audaera.example/api/v1/client/enumerate");
+            WebRequest request = WebRequest.Create(EnumerateUrl);
             request.Credentials = new NetworkCredential("USERNAME", "PASSWORD");
             try
             {

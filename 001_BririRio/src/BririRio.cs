@@ -7,7 +7,6 @@ using System.Net;
 using System.Threading.Tasks;
 using Bralera.Hardware;
 using Bralera.Hardware.Audiometer;
-using Bralera.Utility;
 using System.Threading;
 using Newtonsoft.Json;
 using log4net;
