@@ -74,19 +74,19 @@ namespace Bralera.Hardware.Common.LoadItWrapper
 
             var productResultsFileName = System.IO.Path.GetFileName(resultsFileFullPath);
 
-            await TaskQueue.EnqueueAsync<bool>(ct =>
+            return await TaskQueue.EnqueueAsync<bool>(ct =>
             {
                 ProcessStartInfo startInformation = new ProcessStartInfo();
                 // Arguments are the letters for StartTest and IgnorePreviousData.
                 startInformation.Arguments = "S B";
                 if (!string.IsNullOrEmpty(directory))
                     startInformation.WorkingDirectory = directory;
-                startInformation.FileName = AppDomain.CurrentDomain.BaseDirectory + "Loadit.exe";
+                startInformation.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loadit.exe");
                 var tempFilePath = Path.Combine(directory, "Ampdata.tmp");
 
                 // Kept in the static field so TryBringLoadItToFront can find the tool's windows
-                // while it runs. The process is disposed when the block exits, which is why the
-                // window methods catch ObjectDisposedException.
+                // while it runs. The process is disposed when the block exits, after which its Id
+                // throws InvalidOperationException, which the window methods catch.
                 using (process = Process.Start(startInformation))
                     process.WaitForExit();
 
@@ -104,8 +104,6 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 }
                 return false;
             });
-
-            return true;
         }
 
         public static async Task DownloadUnsentTestAsync(string downloadDirectory)
@@ -123,7 +121,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 // 'R' asks for unsent tests only. Results land in the working folder.
                 startInformation.Arguments = "R  ";
                 startInformation.WorkingDirectory = downloadDirectory;
-                startInformation.FileName = AppDomain.CurrentDomain.BaseDirectory + "Loadit.exe";
+                startInformation.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loadit.exe");
 
                 using (var loaditProcess = Process.Start(startInformation))
                 {
@@ -148,7 +146,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 // 'P' is the default download of all stored tests.
                 startInformation.Arguments = "P  ";
                 startInformation.WorkingDirectory = downloadDirectory;
-                startInformation.FileName = AppDomain.CurrentDomain.BaseDirectory + "Loadit.exe";
+                startInformation.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loadit.exe");
 
                 using (var loaditProcess = Process.Start(startInformation))
                 {
@@ -176,7 +174,7 @@ namespace Bralera.Hardware.Common.LoadItWrapper
                 }
                 return result;
             }
-            catch (ObjectDisposedException)
+            catch (InvalidOperationException)
             {
                 return false;
             }

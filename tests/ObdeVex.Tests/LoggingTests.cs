@@ -9,6 +9,8 @@ using Xunit;
 
 namespace ObdeVex.Tests
 {
+    // Not beside the pipe tests: 046 logs to the same "File" logger.
+    [Collection("File logger")]
     public class LoggingTests
     {
         [Fact]
