@@ -1,5 +1,4 @@
 using CommonComunications;
-using Conversions;
 using PipeComunication;
 using System;
 using System.Globalization;

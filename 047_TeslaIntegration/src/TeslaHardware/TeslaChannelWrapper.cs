@@ -148,8 +148,8 @@ namespace TeslaIntegration.TeslaHardware
 
         public void SetToneSwitch(bool switchOn)
         {
-            this.TargetChannel.SetToneSwitch(switchOn ? Seldavex.Hardware.TeslaAPI.Enums.ToneSwitch.On :
-                Seldavex.Hardware.TeslaAPI.Enums.ToneSwitch.Off);
+            this.TargetChannel.SetToneSwitch(switchOn ? Seldavex.Hardware.TeslaAPI.Enums.ToneSwitch.TONE_SW_ON :
+                Seldavex.Hardware.TeslaAPI.Enums.ToneSwitch.TONE_SW_OFF);
         }
 
         public void SetToneSwitchRiseFallTime(ushort time)
@@ -166,16 +166,16 @@ namespace TeslaIntegration.TeslaHardware
             switch (switchType)
             {
                 case ToneSwitchType.Continous:
-                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.Continous;
+                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.TONE_CONTINUOUS;
                     break;
                 case ToneSwitchType.Pulse:
-                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.Pulse;
+                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.TONE_PUSLE;
                     break;
                 case ToneSwitchType.ReversePulse:
-                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.ReversePulse;
+                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.TONE_REV_PULSE;
                     break;
                 case ToneSwitchType.SinglePulse:
-                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.SinglePulse;
+                    toneSwitchType = Seldavex.Hardware.TeslaAPI.Enums.ToneSwitchType.TONE_SINGLE_PULSE;
                     break;
                 default:
                     break;
@@ -190,13 +190,13 @@ namespace TeslaIntegration.TeslaHardware
             switch (warbleType)
             {
                 case WarbleType.Sinus:
-                    TargetChannel.SetupWarble(warbleFrequency, warbleIntensity, Seldavex.Hardware.TeslaAPI.Enums.WarbleType.Sinus);
+                    TargetChannel.SetupWarble(warbleFrequency, warbleIntensity, Seldavex.Hardware.TeslaAPI.Enums.WarbleType.WARBLE_SINUS);
                     break;
                 case WarbleType.Square:
-                    TargetChannel.SetupWarble(warbleFrequency, warbleIntensity, Seldavex.Hardware.TeslaAPI.Enums.WarbleType.Square);
+                    TargetChannel.SetupWarble(warbleFrequency, warbleIntensity, Seldavex.Hardware.TeslaAPI.Enums.WarbleType.WARBLE_SQUARE);
                     break;
                 case WarbleType.Triangle:
-                    TargetChannel.SetupWarble(warbleFrequency, warbleIntensity, Seldavex.Hardware.TeslaAPI.Enums.WarbleType.Triangle);
+                    TargetChannel.SetupWarble(warbleFrequency, warbleIntensity, Seldavex.Hardware.TeslaAPI.Enums.WarbleType.WARBLE_TRIANGLE);
                     break;
                 default:
                     break;

@@ -1,5 +1,4 @@
 using CommonComunications;
-using Conversions;
 using Seldavex.Hardware.TeslaAPI;
 using Seldavex.Hardware.TeslaAPI.Events;
 using System;
@@ -103,12 +102,12 @@ namespace TeslaIntegration.TeslaHardware
         {
             switch (outputLevelMode)
             {
-                case OutputLevelMode.dBHL:
-                    this.TeslaDevice.SetOutputLevelMode(Seldavex.Hardware.TeslaAPI.Enums.OutputLevelMode.HL);
+                case OutputLevelMode.cdBHL:
+                    this.TeslaDevice.SetOutputLevelMode(Seldavex.Hardware.TeslaAPI.Enums.OutputLevelMode.cdBHL);
                     break;
 
-                case OutputLevelMode.cdBHL:
-                    this.TeslaDevice.SetOutputLevelMode(Seldavex.Hardware.TeslaAPI.Enums.OutputLevelMode.PEAK);
+                case OutputLevelMode.cdBSpl:
+                    this.TeslaDevice.SetOutputLevelMode(Seldavex.Hardware.TeslaAPI.Enums.OutputLevelMode.cdBSpl);
                     break;
 
                 default:
