@@ -72,7 +72,8 @@ namespace ObdeVex.AutoTestTools
 
         /// <summary>
         /// Blocks the caller until the step ends. A resume cancels the running task without ending
-        /// the step, so the loop starts a fresh task with a new token until isStepEnded is set.
+        /// the step, so the loop starts a fresh task with a new token until isStepEnded is set. A
+        /// run that throws ends the step without a result.
         /// </summary>
         public override Result<TestResult, TestError> Process(TestResult testResult)
         {
@@ -85,7 +86,7 @@ namespace ObdeVex.AutoTestTools
                                             this.cancellationTokenSource.Token);
                 Task.WaitAny(this.taskHandler);
             }
-            while (!this.isStepEnded);
+            while (!this.isStepEnded && !this.taskHandler.IsFaulted);
 
             taskHandler.Dispose();
             this.deviceChannel.StopTone();

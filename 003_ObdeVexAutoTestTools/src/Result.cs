@@ -8,12 +8,25 @@ namespace ObdeVex.AutoTestTools
         SoundLevel,
         InconsistentLevels,
         ResponsesRangeTooWide,
+        SoundLevelTooHigh,
     }
 
     public enum Results
     {
         Tone,
         NoResponse,
-        Incomplete
+        Incomplete,
+        /// <summary>
+        /// A threshold was found: the same as Tone.
+        /// </summary>
+        Pass = Tone,
+        /// <summary>
+        /// No threshold was found within the levels tried.
+        /// </summary>
+        Fail = 3,
+        /// <summary>
+        /// The test was stopped before its end.
+        /// </summary>
+        TestIncomplete = 4
     }
 }

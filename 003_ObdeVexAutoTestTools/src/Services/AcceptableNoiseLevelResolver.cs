@@ -75,7 +75,7 @@ namespace ObdeVex.AutoTestTools.Services
         public static AcceptableNoiseLevels GetAcceptableNoiseLevel(double source)
         {
             AcceptableNoiseLevels result;
-            if (valueToAcceptableNoiseLevelResolver.TryResolve(source, out result))
+            if (valueToAcceptableNoiseLevelResolver.TryResolveFirstMatch(source, out result))
                 return result;
             // Any value that does not resolve, including NaN, falls back to Off.
             return AcceptableNoiseLevels.Off;
@@ -84,7 +84,7 @@ namespace ObdeVex.AutoTestTools.Services
         public static double GetValue(AcceptableNoiseLevels source)
         {
             double result;
-            if (acceptableNoiseLevelToValueResolver.TryResolve(source, out result))
+            if (acceptableNoiseLevelToValueResolver.TryResolveFirstMatch(source, out result))
                 return result;
             // An unmapped enum value yields NaN, which callers must check.
             return double.NaN;

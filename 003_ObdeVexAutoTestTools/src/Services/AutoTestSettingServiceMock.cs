@@ -14,7 +14,7 @@ namespace ObdeVex.AutoTestTools.Services
     {
         public AutoTestSettingServiceMock()
         {
-            Frequencies = ObdeVex.AutoTestTools.Services.FrequencySetting.GetDefaultSettings();
+            Frequencies = ObdeVex.AutoTestTools.FrequencySetting.GetDefaultSettings();
             // Only the frequencies and the 60 maximum level are preset. Every other setting starts
             // at its type default, so Reversals is 0 unless set.
             MaximumTestLevel = (short)60;

@@ -109,7 +109,7 @@ namespace ObdeVex.AutoTestTools.Services
                         .SetMinimalThreshold(settings.MinimalThreshold)
                         .SetMonitor(monitor)
                         .SetNoiseBehaviour(noiseBehaviour)
-                        .SetNoResponseBehaviour(settings.StopTestOnNoResponse ? NoResponseBahaviour.Stop : NoResponseBahaviour.Ignore)
+                        .SetNoResponseBehaviour(settings.StopTestOnNoResponse ? NoResponseBahaviour.StopTest : NoResponseBahaviour.SkipFrequency)
                         .SetPauseOnTooMuchNoise(settings.AcceptableNoisePauseEnabled)
                         .SetRepeatLimit(repeatCount)
                         .SetStepLevel(StepLevelResolver.Resolve(settings.StepLevel))
@@ -146,7 +146,7 @@ namespace ObdeVex.AutoTestTools.Services
 
             var frequencies = frequenciesArray
                 .Where(freq => freq.IsPresented)
-                .Select(x => x.Frequency).
+                .Select(x => (int)x.Frequency).
                 ToArray();
             
             // If 1000 is not present, IndexOf gives -1. Take(-1) is then empty and Skip(-1) keeps

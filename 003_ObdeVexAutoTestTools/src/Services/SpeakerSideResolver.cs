@@ -25,7 +25,7 @@ namespace ObdeVex.AutoTestTools.Services
 
         public static SpeakerSide[] Resolve(Ear ear)
         {
-            return resolver.Resolve(ear);
+            return resolver.ResolveFirstMatch(ear);
         }
     }
 }

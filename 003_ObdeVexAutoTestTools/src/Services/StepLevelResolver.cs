@@ -18,7 +18,7 @@ namespace ObdeVex.AutoTestTools.Services
 
         public static int Resolve(StepLevel sl)
         {
-            return resolver.Resolve(sl);
+            return resolver.ResolveFirstMatch(sl);
         }
     }
 }

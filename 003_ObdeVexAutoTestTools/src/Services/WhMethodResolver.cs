@@ -21,7 +21,7 @@ namespace ObdeVex.AutoTestTools.Services
 
         public static (int totalRequired, int hitsRequired) Resolve(WHTestMethod wHTest)
         {
-            return resolver.Resolve(wHTest);
+            return resolver.ResolveFirstMatch(wHTest);
         }
     }
 }
