@@ -27,7 +27,7 @@ namespace PipeComunication
 
         public void EnqueueMessage(string message)
         {
-            pipeMessenger.SendMessage(message);
+            lock (pipeMessenger) pipeMessenger.SendMessage(message);
         }
 
         /// <summary>

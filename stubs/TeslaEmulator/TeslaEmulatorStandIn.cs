@@ -37,7 +37,7 @@ namespace TeslaEmulator
         private readonly Channel[] channels = { new Channel(), new Channel() };
         private readonly Dictionary<string, string> deviceSettings = new Dictionary<string, string>();
         private readonly Dictionary<(string Side, int Frequency), double> thresholds = new Dictionary<(string, int), double>();
-        private NamedPipeServerStream inbound;
+        private readonly List<NamedPipeServerStream> inbound = new List<NamedPipeServerStream>();
         private NamedPipeClientStream outbound;
         private Timer noiseTimer;
         private volatile bool running;
@@ -76,7 +76,16 @@ namespace TeslaEmulator
         /// <summary>
         /// True once both pipes are connected.
         /// </summary>
-        public bool IsConnected => inbound?.IsConnected == true && outbound?.IsConnected == true;
+        public bool IsConnected
+        {
+            get
+            {
+                lock (inbound)
+                {
+                    return inbound.Any(pipe => pipe.IsConnected) && outbound?.IsConnected == true;
+                }
+            }
+        }
 
         /// <summary>
         /// The patient hears a tone at the frequency in this ear ("Left" or "Right") from this level up.
@@ -109,8 +118,7 @@ namespace TeslaEmulator
         {
             running = true;
             outboundReady.Reset();
-            inbound = new NamedPipeServerStream(serverName, PipeDirection.In, 1);
-            new Thread(Receive) { IsBackground = true, Name = "Tesla emulator in" }.Start();
+            new Thread(Accept) { IsBackground = true, Name = "Tesla emulator accept" }.Start();
             new Thread(ConnectOut) { IsBackground = true, Name = "Tesla emulator out" }.Start();
         }
 
@@ -127,7 +135,11 @@ namespace TeslaEmulator
             {
                 outbound?.Dispose();
             }
-            inbound?.Dispose();
+            lock (inbound)
+            {
+                inbound.ForEach(pipe => pipe.Dispose());
+                inbound.Clear();
+            }
         }
 
         public void Dispose()
@@ -158,17 +170,46 @@ namespace TeslaEmulator
             }
         }
 
-        private void Receive()
+        /// <summary>
+        /// Takes every connection the app makes to the inbound pipe (it may connect again before the
+        /// first connection is used) and reads the messages of each.
+        /// </summary>
+        private void Accept()
         {
             try
             {
-                inbound.WaitForConnection();
+                while (running)
+                {
+                    var pipe = new NamedPipeServerStream(serverName, PipeDirection.In, NamedPipeServerStream.MaxAllowedServerInstances);
+                    lock (inbound)
+                    {
+                        if (!running)
+                        {
+                            pipe.Dispose();
+                            return;
+                        }
+                        inbound.Add(pipe);
+                    }
+                    pipe.WaitForConnection();
+                    new Thread(() => Receive(pipe)) { IsBackground = true, Name = "Tesla emulator in" }.Start();
+                }
+            }
+            catch (Exception)
+            {
+                // The stand-in was stopped.
+            }
+        }
+
+        private void Receive(NamedPipeServerStream pipe)
+        {
+            try
+            {
                 // The app may ask at once; its answers go out once this side is connected too.
                 outboundReady.Wait();
                 while (running)
                 {
-                    int high = inbound.ReadByte();
-                    int low = inbound.ReadByte();
+                    int high = pipe.ReadByte();
+                    int low = pipe.ReadByte();
                     if (high < 0 || low < 0)
                     {
                         break;
@@ -176,7 +217,7 @@ namespace TeslaEmulator
                     var buffer = new byte[high * 256 + low];
                     for (int read = 0; read < buffer.Length;)
                     {
-                        int count = inbound.Read(buffer, read, buffer.Length - read);
+                        int count = pipe.Read(buffer, read, buffer.Length - read);
                         if (count == 0)
                         {
                             throw new EndOfStreamException();

@@ -35,7 +35,7 @@ namespace ObdeVex.Tests
 
         /// <summary>
         /// The patient hears 1000 Hz from 25 dB and 2000 Hz from 40 dB on the right, 1000 Hz from
-        /// 35 dB on the left, and nothing else.
+        /// 35 dB and 2000 Hz from 50 dB on the left, and nothing else.
         /// </summary>
         public static TeslaEmulatorStandIn NewStandIn()
         {
@@ -43,6 +43,7 @@ namespace ObdeVex.Tests
             standIn.SetHearingThreshold("Right", 1000, 25);
             standIn.SetHearingThreshold("Right", 2000, 40);
             standIn.SetHearingThreshold("Left", 1000, 35);
+            standIn.SetHearingThreshold("Left", 2000, 50);
             return standIn;
         }
 
