@@ -131,14 +131,16 @@ namespace TeslaEmulator
             outboundReady.Set();
             noiseTimer?.Dispose();
             noiseTimer = null;
-            lock (sendLock)
-            {
-                outbound?.Dispose();
-            }
+            // The inbound side first: the app's last word on losing its inbound pipe finds no
+            // listener, so the app drops its outbound pipe too.
             lock (inbound)
             {
                 inbound.ForEach(pipe => pipe.Dispose());
                 inbound.Clear();
+            }
+            lock (sendLock)
+            {
+                outbound?.Dispose();
             }
         }
 
