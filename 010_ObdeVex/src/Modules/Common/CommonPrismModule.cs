@@ -97,6 +97,10 @@ namespace ObdeVex.Modules.Common
             containerRegistry.RegisterSingleton<NotificationManagerWrapper>();
             containerRegistry.RegisterSingleton<ApplicationUpdaterService>();
             containerRegistry.RegisterSingleton<ObdeVex.Common.TestRunner.Runner>();
+            // One of each for the automatic test, shared by the screens that pause it and the test itself.
+            containerRegistry.RegisterSingleton<AutoTestPauseNotifier>();
+            containerRegistry.RegisterSingleton<AutoTestAcceptableNoiseLevelListener>();
+            containerRegistry.RegisterSingleton<ObdeVex.AutoTestTools.FrequencyStepMonitor>();
             containerRegistry.RegisterSingleton<ObdeVex.Modules.Common.ViewModels.UpdaterSettingsViewModel>();
             containerRegistry.RegisterSingleton<TopBarEnabler>();
             containerRegistry.RegisterSingleton<PrintPreviewBlockOnRedrawService>();
