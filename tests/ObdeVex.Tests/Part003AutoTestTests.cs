@@ -19,13 +19,13 @@ namespace ObdeVex.Tests
     public class Part003AutoTestTests
     {
         /// <summary>
-        /// The program's own waits, twenty times shorter.
+        /// The program's own waits, ten times shorter.
         /// </summary>
         private class ShortDelayer : IAutoTestTaskDelayer
         {
             public Task Delay(TimeSpan delay, CancellationToken cancellationToken)
             {
-                return Task.Delay(TimeSpan.FromTicks(delay.Ticks / 20), cancellationToken);
+                return Task.Delay(TimeSpan.FromTicks(delay.Ticks / 10), cancellationToken);
             }
         }
 

@@ -19,6 +19,9 @@ namespace ObdeVex.Tests
 
         private TeslaRig()
         {
+            // The pipe's messages and the patient's answers are handed on by pool threads; enough
+            // of them keep the answers in time while other tests block theirs.
+            ThreadPool.SetMinThreads(32, 32);
             StandIn = NewStandIn();
             StandIn.Start();
             DeviceService = new TestDeviceService(new ApplicationArgumentsService(new[] { "-emulator" }), new Logger("File"), null);
@@ -39,7 +42,7 @@ namespace ObdeVex.Tests
         /// </summary>
         public static TeslaEmulatorStandIn NewStandIn()
         {
-            var standIn = new TeslaEmulatorStandIn { ReactionTime = 5, NoiseInterval = 100, RoomNoise = 30, SerialNumber = 4711 };
+            var standIn = new TeslaEmulatorStandIn { ReactionTime = 10, NoiseInterval = 100, RoomNoise = 30, SerialNumber = 4711 };
             standIn.SetHearingThreshold("Right", 1000, 25);
             standIn.SetHearingThreshold("Right", 2000, 40);
             standIn.SetHearingThreshold("Left", 1000, 35);
