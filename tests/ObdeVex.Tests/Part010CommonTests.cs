@@ -374,6 +374,35 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void TheAutoTestFrequenciesAreLoadedAndStoredWithTheirPassLevels()
+        {
+            var frequencies = new TestFreqsCollectionSettingViewModel();
+
+            frequencies.SetAccordingToSetting(new[]
+            {
+                new ObdeVex.AutoTestTools.FrequencySetting { Frequency = 1000, IsPresented = true, PassLevel = 25, IsPassLevelEnabled = true },
+                new ObdeVex.AutoTestTools.FrequencySetting { Frequency = 1000, IsPresented = false, PassLevel = 40, IsPassLevelEnabled = true },
+                new ObdeVex.AutoTestTools.FrequencySetting { Frequency = 4000, IsPresented = true, PassLevel = 30, IsPassLevelEnabled = false },
+                new ObdeVex.AutoTestTools.FrequencySetting { Frequency = 1234, IsPresented = true, PassLevel = 10, IsPassLevelEnabled = true }
+            });
+
+            // The first entry of a frequency wins; frequencies that are not offered are ignored.
+            Assert.Equal(2, frequencies.SetFrequenciesCount);
+            ObdeVex.AutoTestTools.FrequencySetting[] stored = frequencies.GetArrayForSave();
+            Assert.Equal(new short[] { 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000, 8000 }, stored.Select(f => f.Frequency));
+            ObdeVex.AutoTestTools.FrequencySetting f1000 = stored.Single(f => f.Frequency == 1000);
+            Assert.True(f1000.IsPresented && f1000.IsPassLevelEnabled);
+            Assert.Equal(25, f1000.PassLevel);
+            ObdeVex.AutoTestTools.FrequencySetting f4000 = stored.Single(f => f.Frequency == 4000);
+            Assert.True(f4000.IsPresented);
+            Assert.False(f4000.IsPassLevelEnabled);
+            Assert.Equal(0, f4000.PassLevel);
+
+            frequencies.TestFreqSettingViewModelCollecion.First().IsSet = true;
+            Assert.Equal(3, frequencies.SetFrequenciesCount);
+        }
+
+        [Fact]
         public void AFrequencysPassLevelStepsWithinTheLevels()
         {
             var frequency = new TestFreqSettingViewModel();
