@@ -32,6 +32,7 @@ namespace ObdeVex.Tests
     /// The Common module (010): staging tests, the presented tests, saving, settings pages and
     /// services, the patient databases.
     /// </summary>
+    [Collection("UI culture")]
     public class Part010CommonTests
     {
         private static readonly AmpliTestLoader Loader = new AmpliTestLoader(new IAmpliTestParser[] { new AudiogramParser() });

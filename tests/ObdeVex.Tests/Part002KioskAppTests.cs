@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using Bralera.Common.Services;
+using ObdeVex.Common.Services;
+using ObdeVex.Modules.Common.Services;
+using ObdeVex.Modules.Common.Tools;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Unity;
+using Unity;
+using Xunit;
+using I18n = ObdeVex.I18nResources.Properties.Resources;
+
+namespace ObdeVex.Tests
+{
+    /// <summary>
+    /// The Kiosk program's start (002): the argument interpreters of the shell, the focus notifier
+    /// behind the content height, the localization the start builds, and the exit sequence.
+    /// </summary>
+    [Collection("UI culture")]
+    public class Part002KioskAppTests
+    {
+        [Fact]
+        public void TheScreenModeIsTheLastModeArgumentAndAWindowWithoutOne()
+        {
+            Assert.Equal(EScreenMode.Window, ScreenModeArgumentsInterpreter.GetScreenMode(new[] { "-pcmode" }));
+            Assert.Equal(EScreenMode.FullScreen, ScreenModeArgumentsInterpreter.GetScreenMode(new[] { "-FullScreen", "-emulator" }));
+            Assert.Equal(EScreenMode.NoTopBarWindow, ScreenModeArgumentsInterpreter.GetScreenMode(new[] { "-window", "-notopbarwindow" }));
+        }
+
+        [Fact]
+        public void TheWindowSizeAndScaleAreReadOnlyWhenTheyAreValid()
+        {
+            var adjustment = new ScreenAdjustmentArgumentsInterpreter();
+            Assert.True(adjustment.TryInterpreteArguments(new[] { "-fullscreen", "-size=1280x720", "-scale=0.5x0.75" }));
+            Assert.Equal(1280, adjustment.AppScreenWidth);
+            Assert.Equal(720, adjustment.AppScreenHeight);
+            Assert.Equal(0.5, adjustment.GetScaleFactorX());
+            Assert.Equal(0.75, adjustment.GetScaleFactorY());
+
+            Assert.True(adjustment.TryInterpreteArguments(new[] { "-size=800x600" }));
+            Assert.Equal(1, adjustment.GetScaleFactorX());
+
+            var rejecting = new ScreenAdjustmentArgumentsInterpreter();
+            Assert.False(rejecting.TryInterpreteArguments(new[] { "-scale=2" }));
+            Assert.False(rejecting.TryInterpreteArguments(new[] { "-size=1280x0" }));
+            Assert.False(rejecting.TryInterpreteArguments(new[] { "-size=1280x720", "-scale=big" }));
+            Assert.Equal(0, rejecting.AppScreenWidth);
+            Assert.Equal(1, rejecting.GetScaleFactorY());
+        }
+
+        [Fact]
+        public void TheFocusNotifierTellsItsListenersWhetherAFieldGotOrLostTheFocus()
+        {
+            var notifier = new FocusOnEditableNotifier();
+            var told = new List<bool>();
+            notifier.FocusChanged += (sender, e) =>
+            {
+                Assert.Same(notifier, sender);
+                told.Add(((FocusNotifierEventArgs)e).GetFocus);
+            };
+
+            notifier.NotifyFocusOnEditableChanged(true);
+            notifier.NotifyFocusOnEditableChanged(false);
+
+            Assert.Equal(new[] { true, false }, told);
+        }
+
+        [Fact]
+        public void WithNoSavedCultureTheStartKeepsTheSystemsAndSavesTheOneChosenLater()
+        {
+            CultureInfo before = Thread.CurrentThread.CurrentUICulture;
+            CultureInfo resourcesBefore = I18n.Culture;
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
+                var saved = new List<string>();
+
+                // As App.RegisterTypes builds it: the saved culture of a first start is empty.
+                var service = new LocalizationService(typeof(I18n), "", saved.Add);
+                Assert.Equal("en-US", service.GetCurrentCultureInfo().Name);
+                Assert.Empty(saved);
+
+                service.SetCurrentCultureInfo(CultureInfo.GetCultureInfo("fr-FR"));
+                Assert.Equal(new[] { "fr-FR" }, saved);
+                Assert.Equal("fr-FR", I18n.Culture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = before;
+                CultureInfo.DefaultThreadCurrentUICulture = null;
+                I18n.Culture = resourcesBefore;
+            }
+        }
+
+        /// <summary>Subscribes to the exit event and records what it sees.</summary>
+        public class ExitWatcher : IDisposable
+        {
+            public ExitWatcher(IEventAggregator eventAggregator, IContainerProvider container)
+            {
+                eventAggregator.GetEvent<OnAppExitBeforeDisposing>().Subscribe(() =>
+                {
+                    Seen.Add(Disposed ? "exit after disposal" : "exit");
+                    Seen.Add(container.Resolve<IApplicationArgumentsService>().Arguments[0]);
+                });
+            }
+
+            public List<string> Seen { get; } = new List<string>();
+
+            public bool Disposed { get; private set; }
+
+            public void Dispose()
+            {
+                Disposed = true;
+                Seen.Add("disposed");
+            }
+        }
+
+        [Fact]
+        public void OnExitTheServicesHearTheExitEventWhileTheContainerStandsThenAreDisposed()
+        {
+            var registry = new UnityContainerExtension(new UnityContainer());
+            registry.RegisterSingleton<IEventAggregator, EventAggregator>();
+            registry.RegisterInstance<IApplicationArgumentsService>(new ApplicationArgumentsService(new[] { "-pcmode" }));
+            registry.RegisterSingleton<ExitWatcher>();
+            IContainerProvider container = registry;
+            var watcher = container.Resolve<ExitWatcher>();
+
+            // App.AppExitHandler after the key hook is released.
+            container.Resolve<IEventAggregator>().GetEvent<OnAppExitBeforeDisposing>().Publish();
+            container.GetContainer().Dispose();
+
+            Assert.Equal(new[] { "exit", "-pcmode", "disposed" }, watcher.Seen);
+        }
+    }
+}
