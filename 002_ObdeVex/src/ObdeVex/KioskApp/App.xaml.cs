@@ -244,6 +244,11 @@ namespace ObdeVex.KioskApp
 
         private void AppExitHandler()
         {
+            // A logoff raises SessionEnding and then Exit: the cleanup runs on the first of them
+            // only, as the container is disposed after it.
+            Current.Exit -= Current_Exit;
+            Current.SessionEnding -= Current_SessionEnding;
+
             // The hook is released first, before services are disposed.
             KeyHooker.Unhook();
 
