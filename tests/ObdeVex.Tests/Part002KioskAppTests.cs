@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
+using Bralera.Common.Logging;
 using Bralera.Common.Services;
+using Bralera.Common.Tools.Prism.PermanentService;
+using ObdeVex.Common.DatabaseProviders;
 using ObdeVex.Common.Services;
+using ObdeVex.Modules.Common;
 using ObdeVex.Modules.Common.Services;
 using ObdeVex.Modules.Common.Tools;
 using Prism.Events;
@@ -133,6 +137,59 @@ namespace ObdeVex.Tests
             container.GetContainer().Dispose();
 
             Assert.Equal(new[] { "exit", "-pcmode", "disposed" }, watcher.Seen);
+        }
+    }
+
+    /// <summary>
+    /// The container of the Kiosk program's start (002) with the modules of its catalog. Beside
+    /// the logging tests: the program's logger configures log4net.
+    /// </summary>
+    [Collection("File logger")]
+    public class Part002KioskStartTests
+    {
+        /// <summary>
+        /// The registrations of App.RegisterRequiredTypes and App.RegisterTypes whose types load
+        /// without WPF, in the start's order, then those of the modules of the catalog.
+        /// </summary>
+        private static UnityContainerExtension StartContainer(string[] args)
+        {
+            var registry = new UnityContainerExtension(new UnityContainer());
+            // PrismApplication.RegisterRequiredTypes, as far as it loads here.
+            registry.RegisterSingleton<IEventAggregator, EventAggregator>();
+
+            registry.RegisterInstance<IContainerProvider>(registry);
+            registry.RegisterInstance<IDatabaseProvider>(null);
+            registry.RegisterInstance<IPrintoutSettingsService>(new PrintoutSettingsService(ObdeVex.Modules.Common.Properties.Settings.Default));
+            registry.RegisterInstance(new Version(1, 2, 3, 4));
+            registry.RegisterInstance<ILocalizationService>(new LocalizationService(typeof(I18n), "", null));
+            registry.RegisterInstance(typeof(ILogger), new Logger("File"));
+            registry.RegisterInstance<IApplicationArgumentsService>(new ApplicationArgumentsService(args));
+            registry.RegisterInstance(new FocusOnEditableNotifier());
+
+            new CommonPrismModule().RegisterTypes(registry);
+            return registry;
+        }
+
+        [Fact]
+        public void EveryServiceTheStartAndTheModulesResolveIsRegistered()
+        {
+            IContainerProvider container = StartContainer(new[] { "-pcmode" });
+
+            Assert.Null(container.Resolve<IDatabaseProvider>());
+            container.Resolve<PermanentServicesResolver>();
+            foreach (Type service in new[]
+            {
+                typeof(IPrintoutSettingsService), typeof(ILocalizationService), typeof(ILogger),
+                typeof(PresentedTestService), typeof(StorageService), typeof(ObdeVex.Modules.Common.Model.StagingTestBuilder),
+                typeof(NotificationService), typeof(IIOService), typeof(ObdeVex.Modules.Common.Commands.SidebarCommands),
+                typeof(ApplicationUpdaterService), typeof(ObdeVex.Common.TestRunner.Runner),
+                typeof(PrintPreviewBlockOnRedrawService), typeof(IGeneralSettingsService),
+                typeof(ObdeVex.AutoTestTools.Services.Abstract.IAutoTestTaskDelayer), typeof(ObdeVex.Model.TestDataParser.AmpliTestLoader),
+                typeof(RefreshSessionListRequestService),
+            })
+            {
+                Assert.NotNull(container.Resolve(service));
+            }
         }
     }
 }
