@@ -38,6 +38,11 @@ namespace ObdeVex.Model
         /// values stable.
         /// </summary>
         [LocalizedDescription("TemporaryTest", typeof(Resources))]
-        Temporary
+        Temporary,
+
+        /// <summary>
+        /// A test from an Otoscreen screener (part 009's automatic-test screen).
+        /// </summary>
+        Otoscreen
     }
 }

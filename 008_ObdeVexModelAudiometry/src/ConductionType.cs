@@ -14,6 +14,9 @@ namespace ObdeVex.Model.Audiometry {
         [LocalizedDescription( "ConductionType_short_FF", typeof( Resources ) )]  FreeField,
         // Kinds the chart (part 004) places its symbols for.
         NA,
-        Impedance
+        Impedance,
+        // Kinds of part 009's screens: free-field warble-tone sets and speech-in-noise sets.
+        Warble,
+        SpeechInNoise
     }
 }

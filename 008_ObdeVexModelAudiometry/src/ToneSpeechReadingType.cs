@@ -15,5 +15,9 @@ namespace ObdeVex.Model.Audiometry
         Absent,
         Unchecked,
         LimitOfInstrumentation,
+        // Speech reading kinds that part 009 leaves out of the SRT and never stores masked.
+        Speech,
+        Annoyance,
+        RefusedToComplete,
     }
 }

@@ -40,6 +40,11 @@ namespace ObdeVex.Modules.Audiometer
             var popupController = containerProvider.Resolve<IPopupController>();
             popupController.Register<Common.Views.BlockingWorkView, DownloadAudiogramDataViewModel>();
             popupController.Register<Common.Views.BlockingWorkView, RunLoadItsAutoTestViewModel>();
+
+            // Services that work on their own (the both-ears notice, the settings pages shown when a
+            // device connects) are made here, as nothing else asks for them.
+            containerProvider.Resolve<Services.TonePlayingNotAvailableNotifier>();
+            containerProvider.Resolve<Services.SettingsViewInjectOnConnectDeviceService>();
         }
     }
 }

@@ -26,6 +26,11 @@ namespace ObdeVex.Domain
         /// <summary>
         /// The chart of binaural high-frequency readings (part 004).
         /// </summary>
-        BinauralHighFrequency
+        BinauralHighFrequency,
+        /// <summary>
+        /// A binaural sound-field speaker, which cannot be chosen as the ear of an audiogram (part
+        /// 009).
+        /// </summary>
+        BinauralSpeaker
     }
 }

@@ -542,6 +542,15 @@ namespace ObdeVex.I18nResources.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to AutoTest.
+        /// </summary>
+        public static string AutoTest {
+            get {
+                return ResourceManager.GetString("AutoTest", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to AutoTest settings were edited.
         /// </summary>
         public static string AutoTest_Edited {
@@ -1195,6 +1204,15 @@ namespace ObdeVex.I18nResources.Properties {
         public static string Calibrated {
             get {
                 return ResourceManager.GetString("Calibrated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calibration services.
+        /// </summary>
+        public static string Calibration_services {
+            get {
+                return ResourceManager.GetString("Calibration_services", resourceCulture);
             }
         }
         

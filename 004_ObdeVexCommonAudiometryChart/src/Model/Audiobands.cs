@@ -17,6 +17,10 @@ namespace ObdeVex.Common.AudiometryChart.Model
         /// BSA normatives layer
         /// </summary>
         [LocalizedDescription("BSA", typeof(I18nResources.Properties.Resources))]
-        BsaNormativesLayer
+        BsaNormativesLayer,
+        /// <summary>
+        /// No audiobands (part 009's settings).
+        /// </summary>
+        None
     }
 }

@@ -17,7 +17,7 @@ namespace ObdeVex.Modules.Audiometer.Converters
             var stringValue = string.Empty;
             if (value != null)
             {
-                if (!value.GetType().IsNumericType())
+                if (!Utils.IsNumericType(value.GetType()))
                 {
                     throw new ArgumentException($@"converted value {value} must be numerical, is {value.GetType()}");
                 }

@@ -17,20 +17,20 @@ namespace ObdeVex.Modules.Audiometer.DesignTimeViewModels
 
             // Right-ear speech set with seven readings at levels 0 to 120, every one marked
             // multi-syllable.
-            var readingSet = new SpeechReadingSetBuilder(Ear.Right, ConductionType.AirNoise)
-                .HavingReading(ToneSpeechReadingType.Regular, 0, 60)
+            var readingSet = new SpeechReadingSetBuilder(Ear.Right, ConductionType.Phones)
+                .HavingReading(ToneSpeechReadingType.AC, 0, 60)
                     .WithSyllabication(Syllabication.Multi)
-                .HavingReading(ToneSpeechReadingType.Regular, 30, 20)
+                .HavingReading(ToneSpeechReadingType.AC, 30, 20)
                     .WithSyllabication(Syllabication.Multi)
-                .HavingReading(ToneSpeechReadingType.Regular, 40, 60)
+                .HavingReading(ToneSpeechReadingType.AC, 40, 60)
                     .WithSyllabication(Syllabication.Multi)
-                .HavingReading(ToneSpeechReadingType.Regular, 50, 90)
+                .HavingReading(ToneSpeechReadingType.AC, 50, 90)
                     .WithSyllabication(Syllabication.Multi)
-                .HavingReading(ToneSpeechReadingType.Regular, 60, 30)
+                .HavingReading(ToneSpeechReadingType.AC, 60, 30)
                     .WithSyllabication(Syllabication.Multi)
-                .HavingReading(ToneSpeechReadingType.Regular, 80, 20)
+                .HavingReading(ToneSpeechReadingType.AC, 80, 20)
                     .WithSyllabication(Syllabication.Multi)
-                .HavingReading(ToneSpeechReadingType.Regular, 120, 60)
+                .HavingReading(ToneSpeechReadingType.AC, 120, 60)
                     .WithSyllabication(Syllabication.Multi)
                 .Build();
 

@@ -18,18 +18,18 @@ namespace ObdeVex.Modules.Audiometer.DesignTimeViewModels
         {
             // Right ear gets a mostly flat profile between 10 and 30 dB across the eleven
             // frequencies from 125 to 8000 Hz.
-            var rightBuilder = new ToneReadingSetBuilder(Ear.Right, ConductionType.Air, AidedType.SystemOnly);
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 125, c => c.WithDecibels(20));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 250, c => c.WithDecibels(20));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 500, c => c.WithDecibels(20));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 750, c => c.WithDecibels(30));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 1000, c => c.WithDecibels(10));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 1500, c => c.WithDecibels(20));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 2000, c => c.WithDecibels(10));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 3000, c => c.WithDecibels(30));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 4000, c => c.WithDecibels(20));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 6000, c => c.WithDecibels(20));
-            rightBuilder.HavingReading(ToneSpeechReadingType.Regular, 8000, c => c.WithDecibels(20));
+            var rightBuilder = new ToneReadingSetBuilder(Ear.Right, ConductionType.Air, AidedType.Unaided);
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 125, c => c.WithDecibels(20));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 250, c => c.WithDecibels(20));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 500, c => c.WithDecibels(20));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 750, c => c.WithDecibels(30));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 1000, c => c.WithDecibels(10));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 1500, c => c.WithDecibels(20));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 2000, c => c.WithDecibels(10));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 3000, c => c.WithDecibels(30));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 4000, c => c.WithDecibels(20));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 6000, c => c.WithDecibels(20));
+            rightBuilder.HavingReading(ToneSpeechReadingType.AC, 8000, c => c.WithDecibels(20));
 
             // One color provider instance is passed to both reading sets.
             ITestColorProvider testColor = new BasicTestColorProvider();
@@ -47,18 +47,18 @@ namespace ObdeVex.Modules.Audiometer.DesignTimeViewModels
 
             // Left ear uses the same frequencies with mostly 50 dB and a 70 dB value at 1500 Hz,
             // so the two ears are easy to tell apart.
-            var leftBuilder = new ToneReadingSetBuilder(Ear.Left, ConductionType.Air, AidedType.SystemOnly);
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 125, c => c.WithDecibels(20));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 250, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 500, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 750, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 1000, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 1500, c => c.WithDecibels(70));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 2000, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 3000, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 4000, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 6000, c => c.WithDecibels(50));
-            leftBuilder.HavingReading(ToneSpeechReadingType.Regular, 8000, c => c.WithDecibels(20));
+            var leftBuilder = new ToneReadingSetBuilder(Ear.Left, ConductionType.Air, AidedType.Unaided);
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 125, c => c.WithDecibels(20));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 250, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 500, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 750, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 1000, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 1500, c => c.WithDecibels(70));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 2000, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 3000, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 4000, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 6000, c => c.WithDecibels(50));
+            leftBuilder.HavingReading(ToneSpeechReadingType.AC, 8000, c => c.WithDecibels(20));
 
             VisibleReadingSets.Add(new ToneReadingSetViewModel(leftBuilder.Build(), testColor));
 

@@ -38,13 +38,13 @@ namespace ObdeVex.Modules.Audiometer.DesignTimeViewModels
                                                                                               {
                                                                                                   Frequency = 1000,
                                                                                                   IsSet = true,
-                                                                                                  PassLevel = PassingLevels.Db25_20_20
+                                                                                                  PassLevel = PassingLevels.Level25
                                                                                               },
                                                                                               new TestFreqSettingViewModel
                                                                                               {
                                                                                                   Frequency = 1000,
                                                                                                   IsSet = false,
-                                                                                                  PassLevel = PassingLevels.Pure_Calib
+                                                                                                  PassLevel = PassingLevels.NoLimit
                                                                                               }
                                                                                           }
                                                   };

@@ -6,7 +6,6 @@ using ObdeVex.Common.DatabaseProviders;
 using ObdeVex.Domain;
 using ObdeVex.Model;
 using ObdeVex.Model.Audiometry;
-using ObdeVex.Modules.Audiometer.Common;
 using ObdeVex.Tests.Audiometer;
 using Bralera.DataProvider;
 using Bralera.DataProvider.Factories;

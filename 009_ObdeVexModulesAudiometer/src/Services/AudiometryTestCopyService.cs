@@ -1,5 +1,4 @@
 using ObdeVex.Model.Audiometry;
-using ObdeVex.Modules.Audiometer.ViewModels.Generator;
 using ObdeVex.Modules.Audiometer.ViewModels.Tone;
 using ObdeVex.Modules.Common.Model;
 using ObdeVex.Model;

@@ -97,7 +97,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                     {
                         return false;
                     }
-                    if (loadedTest.TestSourceType == TestSourceType.AutomaticAudiogram)
+                    if (loadedTest.TestSourceType == TestSourceType.AutoTest)
                     {
                         // Automatic audiograms are rebuilt as manual tests, and the caller is told
                         // a new test is needed.
@@ -120,7 +120,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                         // Average noise and extension data are not carried over in this
                         // conversion.
                         audiometryTestBuilder = new AudiometryTestBuilder()
-                               .WithTestSourceType(TestSourceType.Manual)
+                               .WithTestSourceType(TestSourceType.Manual_Entry)
                                .WithDateOfTest(loadedTest.DateOfTest)
                                .WithExaminer(loadedTest.Examiner)
                                .WithAudiogramTestType(loadedTest.TestType)
@@ -132,7 +132,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                         }
 
                         test.Data = new AudiogramParser().Serialize(audiometryTestBuilder.Build());
-                        test.TestSourceType = TestSourceType.Manual;
+                        test.TestSourceType = TestSourceType.Manual_Entry;
                     }
 
                     SaveTest(test, sessionContext);

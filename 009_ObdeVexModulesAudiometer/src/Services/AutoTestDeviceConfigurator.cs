@@ -4,7 +4,6 @@ using ObdeVex.Modules.Audiometer.Models;
 using System;
 using System.Linq;
 using TeslaIntegration.DeviceController;
-using TeslaIntegration.DeviceController.Extensions;
 
 namespace ObdeVex.Modules.Audiometer.Services
 {
@@ -36,7 +35,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                     channels.SetToneSwitchType(TeslaIntegration.Interfaces.ToneSwitchType.Continous);
                     channels.SetIsInverseMode(false);
                     channels.SetToneSwitch(false);
-                    channels.SetSignal(TeslaIntegration.Interfaces.StimuliType.Sine);
+                    channels.SetSignal(TeslaIntegration.Interfaces.StimuliType.PureTone);
                     // A new delegate is made on each call, so the Contains check compares
                     // delegates by target and method, not by instance.
                     if (deviceController.IsConnectedChanged != null

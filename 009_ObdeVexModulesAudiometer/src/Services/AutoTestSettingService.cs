@@ -125,7 +125,7 @@ namespace ObdeVex.Modules.Audiometer.Services
               
                 if (testType == AudiogramTestType.Bekesy && !this.isBekesyFeatureLicensed)
                 {
-                    testType = AudiogramTestType.Tone;
+                    testType = AudiogramTestType.Computer;
                 }
 
                 return testType;

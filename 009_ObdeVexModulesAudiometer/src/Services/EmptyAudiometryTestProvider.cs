@@ -57,7 +57,7 @@ namespace ObdeVex.Modules.Audiometer.Services
 
             // The empty test is a serialised audiogram marked NoResponse and dated today.
             byte[] emptyAudiometryTest = new AudiogramParser().Serialize(new AudiometryTestBuilder()
-                .WithTestSourceType(TestSourceType.NoResponse)
+                .WithTestSourceType(TestSourceType.Temporary)
                 .WithDateOfTest(DateTime.Today)
                 .Build());
 
@@ -84,13 +84,13 @@ namespace ObdeVex.Modules.Audiometer.Services
         {
             test = default(StagingTest);
 
-            if (testType != TestType.Audiogram)
+            if (testType != TestType.Audiometry)
             {
                 return false;
             }
 
             byte[] emptyAudiometryTest = new AudiogramParser().Serialize(new Model.Audiometry.Factories.AudiometryTestBuilder()
-                .WithTestSourceType(TestSourceType.NoResponse)
+                .WithTestSourceType(TestSourceType.Temporary)
                 .WithDateOfTest(DateTime.Today)
                 .Build());
 

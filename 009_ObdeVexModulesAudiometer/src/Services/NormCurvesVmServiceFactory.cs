@@ -28,23 +28,23 @@ namespace ObdeVex.Modules.Audiometer.Services
         {
             var normCurveVMs = new List<NormCurveViewModel>();
 
-            if (syllabics == Syllabication.Multi && normType == NormTypes.FF && settings.FFNormMultiSyllabic != null && settings.FFNormMultiSyllabic.Any())
+            if (syllabics == Syllabication.Multi && normType == NormTypes.FreeFieldNorm && settings.FFNormMultiSyllabic != null && settings.FFNormMultiSyllabic.Any())
             {
                 // Points missing a percent or a level are skipped, so a setting that has entries
                 // but no complete pair still yields a curve with no points.
-                normCurveVMs.Add(new NormCurveViewModel(settings.FFNormMultiSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.FF, Syllabication.Multi));
+                normCurveVMs.Add(new NormCurveViewModel(settings.FFNormMultiSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.FreeFieldNorm, Syllabication.Multi));
             }
-            if (syllabics == Syllabication.Single && normType == NormTypes.FF && settings.FFNormSingleSyllabic != null && settings.FFNormSingleSyllabic.Any())
+            if (syllabics == Syllabication.Single && normType == NormTypes.FreeFieldNorm && settings.FFNormSingleSyllabic != null && settings.FFNormSingleSyllabic.Any())
             {
-                normCurveVMs.Add(new NormCurveViewModel(settings.FFNormSingleSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.FF, Syllabication.Single));
+                normCurveVMs.Add(new NormCurveViewModel(settings.FFNormSingleSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.FreeFieldNorm, Syllabication.Single));
             }
-            if (syllabics == Syllabication.Multi && normType == NormTypes.Phone && settings.PhoneNormMultiSyllabic != null && settings.PhoneNormMultiSyllabic.Any())
+            if (syllabics == Syllabication.Multi && normType == NormTypes.PhoneNorm && settings.PhoneNormMultiSyllabic != null && settings.PhoneNormMultiSyllabic.Any())
             {
-                normCurveVMs.Add(new NormCurveViewModel(settings.PhoneNormMultiSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.Phone, Syllabication.Multi));
+                normCurveVMs.Add(new NormCurveViewModel(settings.PhoneNormMultiSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.PhoneNorm, Syllabication.Multi));
             }
-            if (syllabics == Syllabication.Single && normType == NormTypes.Phone && settings.PhoneNormSingleSyllabic != null && settings.PhoneNormSingleSyllabic.Any())
+            if (syllabics == Syllabication.Single && normType == NormTypes.PhoneNorm && settings.PhoneNormSingleSyllabic != null && settings.PhoneNormSingleSyllabic.Any())
             {
-                normCurveVMs.Add(new NormCurveViewModel(settings.PhoneNormSingleSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.Phone, Syllabication.Single));
+                normCurveVMs.Add(new NormCurveViewModel(settings.PhoneNormSingleSyllabic.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e => new NormPointViemModel { Level = e.Db.Value, Percentage = e.Percent.Value }), NormTypes.PhoneNorm, Syllabication.Single));
             }
             return normCurveVMs;
         }

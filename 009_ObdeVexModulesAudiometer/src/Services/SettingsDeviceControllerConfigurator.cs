@@ -43,7 +43,7 @@ public class SettingsDeviceControllerConfigurator : IDeviceControllerConfigurato
         }
 
         deviceController.Channels[0].SetPulseOnOffTime(300, 300);
-        deviceController.Channels[0].SetupWarble(5f, 5, WarbleType.LinearFM);
+        deviceController.Channels[0].SetupWarble(5f, 5, WarbleType.Triangle);
         deviceController.Channels[0].SetSignal(WaveTypeToStimulTypeResolver.Resolve(settingsService.DeviceWaveType));
         deviceController.Channels[0].SetToneSwitchType(
             WaveTypeToToneSwitchTypeResolver.Resolve(settingsService.DeviceWaveType));

@@ -745,7 +745,7 @@ namespace ObdeVex.Modules.Audiometer.Services
 
             if (!Enum.TryParse(settings.IconsSet, out this.iconsSet))
             {
-                this.iconsSet = IconSets.Standard;
+                this.iconsSet = IconSets.ASHA;
             }
 
             if (!Enum.TryParse(settings.DevicePresenterMode, out this.devicePresenterMode))

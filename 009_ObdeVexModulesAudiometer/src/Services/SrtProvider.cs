@@ -58,13 +58,13 @@ public class SrtProvider
             return usedSrt;
 
         NormCurvesCollection norm = null;
-        if (normSyllabics == Syllabication.DiSyllabic && normType == NormTypes.FreeField)
+        if (normSyllabics == Syllabication.Multi && normType == NormTypes.FreeFieldNorm)
             norm = settingsService.FFNormMultiSyllabic;
-        else if (normSyllabics == Syllabication.DiSyllabic && normType == NormTypes.Telephonic)
+        else if (normSyllabics == Syllabication.Multi && normType == NormTypes.PhoneNorm)
             norm = settingsService.PhoneNormMultiSyllabic;
-        else if (normSyllabics == Syllabication.Monosyllabic && normType == NormTypes.FreeField)
+        else if (normSyllabics == Syllabication.Single && normType == NormTypes.FreeFieldNorm)
             norm = settingsService.FFNormSingleSyllabic;
-        else if (normSyllabics == Syllabication.Monosyllabic && normType == NormTypes.Telephonic)
+        else if (normSyllabics == Syllabication.Single && normType == NormTypes.PhoneNorm)
             norm = settingsService.PhoneNormSingleSyllabic;
 
         // A requested norm that is missing or empty yields null rather than the raw threshold.
@@ -73,7 +73,7 @@ public class SrtProvider
         var normSrt =
             srtCalculator.CalculateSrt(
                 norm.Where(e => e.Percent.HasValue && e.Db.HasValue).Select(e =>
-                    new SrtCalculationReading(e.Db.Value, e.Percent.Value, ToneSpeechReadingType.Threshold)));
+                    new SrtCalculationReading(e.Db.Value, e.Percent.Value, ToneSpeechReadingType.AC)));
 
         if (!normSrt.HasValue)
             return usedSrt;
@@ -119,12 +119,12 @@ public class SrtProvider
         // already removed from the locator stay tracked here.
         if (speechReadings == null || !speechReadings.Any())
         {
-            ClearReadingSet(Ear.LeftEar);
+            ClearReadingSet(Ear.Left);
             return;
         }
 
         foreach (var speechReadingSet in speechReadings)
-            ReplaceReadingSet(speechReadingSet, Ear.LeftEar);
+            ReplaceReadingSet(speechReadingSet, Ear.Left);
     }
 
     private void MainRightSpeechReadingSetChanged(object sender, EventArgs args)
@@ -132,12 +132,12 @@ public class SrtProvider
         var speechReadings = readingSetViewModelLocator.RightSpeechReadingSets;
         if (speechReadings == null || !speechReadings.Any())
         {
-            ClearReadingSet(Ear.RightEar);
+            ClearReadingSet(Ear.Right);
             return;
         }
 
         foreach (var speechReadingSet in speechReadings)
-            ReplaceReadingSet(speechReadingSet, Ear.RightEar);
+            ReplaceReadingSet(speechReadingSet, Ear.Right);
     }
 
     private void OnSrtInvalid(object sender, EventArgs ea)
@@ -149,7 +149,7 @@ public class SrtProvider
     {
         // Only unaided selective speech sets are tracked; others are ignored without notice.
         if (target == null ||
-            target.ConductionType != ConductionType.SelectiveSpeech ||
+            target.ConductionType != ConductionType.Phones ||
             target.AidedType != AidedType.Unaided)
             return;
 

@@ -58,7 +58,7 @@ namespace ObdeVex.Modules.Audiometer.Services
         {
             if (notifyIfNot && !this.testAllowed)
             {
-                ToastNotification notification = ToastNotificationBuilder.Init().SetTitle(Resources.Calibration_services).SetMessage(Resources.Your_instrument_is_not_calibrated_Please_contact_Bralera).SetNotificationType(Notification.Wpf.NotificationType.Warning).Build();
+                ToastNotification notification = ToastNotificationBuilder.Init().SetTitle(Resources.Calibration_services).SetMessage(Resources.Your_device_is_not_calibrated_Please_contact_Bralera).SetNotificationType(Notification.Wpf.NotificationType.Warning).Build();
                 this.notificationManagerWrapper.Show(notification);
             }
             return this.testAllowed;

@@ -4,11 +4,9 @@ using ObdeVex.Common.Tools;
 using ObdeVex.Domain;
 using ObdeVex.Modules.Audiometer.Services;
 using ObdeVex.Modules.Audiometer.ViewModels;
-using Bralera.DataProvider.Schema;
 using Prism.Commands;
 using Prism.Events;
 using TeslaIntegration.DeviceController;
-using TeslaIntegration.Events;
 using TeslaIntegration.Interfaces;
 
 namespace ObdeVex.Modules.Audiometer.TonePlayer

@@ -18,13 +18,13 @@ namespace ObdeVex.Modules.Audiometer.Tools
             // Each WaveType value must match exactly one rule; a new wave type added without a
             // rule here is left to whatever the resolver does with no match.
             resolver = new ValueResolver<StimuliType, WaveType>();
-            resolver.Register(StimuliType.Warble).AddRule(a => a == WaveType.WarbleContinous || a == WaveType.WarblePulse);
-            resolver.Register(StimuliType.Sine).AddRule(a => a == WaveType.Continous || a == WaveType.SinePulse);
+            resolver.Register(StimuliType.WarbleTone).AddRule(a => a == WaveType.WarbleContinous || a == WaveType.WarblePulse);
+            resolver.Register(StimuliType.PureTone).AddRule(a => a == WaveType.SineContinous || a == WaveType.SinePulse);
         }
 
         public static TeslaIntegration.Interfaces.StimuliType Resolve(WaveType waveType)
         {
-            return resolver.Resolve(waveType);
+            return resolver.ResolveFirstMatch(waveType);
         }
     }
 }

@@ -18,13 +18,13 @@ namespace ObdeVex.Modules.Audiometer.Tools
             // Each WaveType value must match exactly one rule; this pairs with the stimulus
             // resolver so every wave type splits into a stimulus and a switch mode.
             resolver = new ValueResolver<ToneSwitchType, WaveType>();
-            resolver.Register(ToneSwitchType.Continous).AddRule(a => a == WaveType.Continous || a == WaveType.WarbleContinous);
+            resolver.Register(ToneSwitchType.Continous).AddRule(a => a == WaveType.SineContinous || a == WaveType.WarbleContinous);
             resolver.Register(ToneSwitchType.Pulse).AddRule(a => a == WaveType.SinePulse || a == WaveType.WarblePulse);
         }
 
         public static ToneSwitchType Resolve(WaveType waveType)
         {
-            return resolver.Resolve(waveType);
+            return resolver.ResolveFirstMatch(waveType);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace ObdeVex.Modules.Audiometer.Validation
         public override ValidationResult Validate(object value, System.Globalization.CultureInfo cultureInfo)
         {
             // Null and non-numeric types fail, including strings that hold numbers.
-            if (value != null && value.GetType().IsNumericType())
+            if (value != null && Utils.IsNumericType(value.GetType()))
             {
                 // The limits are -10 and 120, as in the message. For example, 125 is rejected.
                 if (Convert.ToDouble(value).Between(-10, 120, true))

@@ -85,10 +85,10 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             LeftBoneTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Left &&
                                                                        t.ConductionType == Model.Audiometry.ConductionType.Bone);
             LeftUclTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Left &&
-                                                                      t.ConductionType == Model.Audiometry.ConductionType.UnderMask &&
+                                                                      t.ConductionType == Model.Audiometry.ConductionType.UThreshold &&
                                                                       t.AidedType == Model.Audiometry.AidedType.Unaided);
             LeftUclAidedTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Left &&
-                                                                           t.ConductionType == Model.Audiometry.ConductionType.UnderMask &&
+                                                                           t.ConductionType == Model.Audiometry.ConductionType.UThreshold &&
                                                                            t.AidedType == Model.Audiometry.AidedType.Aided);
             LeftFreeFieldTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Left &&
                                                                             t.ConductionType == Model.Audiometry.ConductionType.FreeField &&
@@ -106,10 +106,10 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             RightBoneTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Right &&
                                                                         t.ConductionType == Model.Audiometry.ConductionType.Bone);
             RightUclTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Right &&
-                                                                       t.ConductionType == Model.Audiometry.ConductionType.UnderMask &&
+                                                                       t.ConductionType == Model.Audiometry.ConductionType.UThreshold &&
                                                                        t.AidedType == Model.Audiometry.AidedType.Unaided);
             RightUclAidedTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Right &&
-                                                                            t.ConductionType == Model.Audiometry.ConductionType.UnderMask &&
+                                                                            t.ConductionType == Model.Audiometry.ConductionType.UThreshold &&
                                                                             t.AidedType == Model.Audiometry.AidedType.Aided);
             RightFreeFieldTests = toneResultVM.VisibleReadingSets.Where(t => t.IsSelected && t.Ear == Domain.Ear.Right &&
                                                                              t.ConductionType == Model.Audiometry.ConductionType.FreeField &&
@@ -434,13 +434,13 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 if (settingsService.PrintoutSingleSyllabicNormsVisible)
                 {
                     lastNorm = settingsService.PresentedNorms.FirstOrDefault(i => i.Item1.Equals(Syllabication.Single)
-                                                                               && i.Item2.Equals(NormTypes.ANSI));
+                                                                               && i.Item2.Equals(NormTypes.PhoneNorm));
 
                     // The syllabication is passed only when PresentedNorms has a matching ANSI
                     // entry. Otherwise lastNorm is null and null is passed, while the norm type
                     // stays ANSI either way.
-                    srtMonoLeft = srtProvider.GetSrt(Domain.Ear.Left, Syllabication.Single, lastNorm?.Item1, NormTypes.ANSI);
-                    srtMonoRight = srtProvider.GetSrt(Domain.Ear.Right, Syllabication.Single, lastNorm?.Item1, NormTypes.ANSI);
+                    srtMonoLeft = srtProvider.GetSrt(Domain.Ear.Left, Syllabication.Single, lastNorm?.Item1, NormTypes.PhoneNorm);
+                    srtMonoRight = srtProvider.GetSrt(Domain.Ear.Right, Syllabication.Single, lastNorm?.Item1, NormTypes.PhoneNorm);
                     NormSingleSrtVisible = true;
                 }
 
@@ -450,10 +450,10 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 if (settingsService.PrintoutMultiSyllabicNormsVisible)
                 {
                     lastNorm = settingsService.PresentedNorms.FirstOrDefault(i => i.Item1.Equals(Syllabication.Multi)
-                                                                               && i.Item2.Equals(NormTypes.ANSI));
+                                                                               && i.Item2.Equals(NormTypes.PhoneNorm));
 
-                    srtMultiLeft = srtProvider.GetSrt(Domain.Ear.Left, Syllabication.Multi, lastNorm?.Item1, NormTypes.ANSI);
-                    srtMultiRight = srtProvider.GetSrt(Domain.Ear.Right, Syllabication.Multi, lastNorm?.Item1, NormTypes.ANSI);
+                    srtMultiLeft = srtProvider.GetSrt(Domain.Ear.Left, Syllabication.Multi, lastNorm?.Item1, NormTypes.PhoneNorm);
+                    srtMultiRight = srtProvider.GetSrt(Domain.Ear.Right, Syllabication.Multi, lastNorm?.Item1, NormTypes.PhoneNorm);
                     NormMultiSrtVisible = true;
                 }
             }
@@ -504,11 +504,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             NormCurves.Clear();
             if (settings.PrintoutSingleSyllabicNormsVisible)
             {
-                NormCurves.AddRange(normCurvesServiceFactory.CreateNormCurves(Syllabication.Single, NormTypes.ANSI));
+                NormCurves.AddRange(normCurvesServiceFactory.CreateNormCurves(Syllabication.Single, NormTypes.PhoneNorm));
             }
             if (settings.PrintoutMultiSyllabicNormsVisible)
             {
-                NormCurves.AddRange(normCurvesServiceFactory.CreateNormCurves(Syllabication.Multi, NormTypes.ANSI));
+                NormCurves.AddRange(normCurvesServiceFactory.CreateNormCurves(Syllabication.Multi, NormTypes.PhoneNorm));
             }
         }
     }

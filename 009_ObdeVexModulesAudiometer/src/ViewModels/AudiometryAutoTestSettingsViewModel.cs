@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using Bralera.Common.Licensing.Events;
 using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;
 using Bralera.Hardware.Common;

@@ -426,7 +426,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
 
             // The selected module is published on every navigation, even when the selection did
             // not change.
-            ModuleType selectedModule = ToneSelected ? ModuleType.Tone : ModuleType.Speech;
+            ModuleType selectedModule = ToneSelected ? ModuleType.AudiometryTone : ModuleType.AudiometrySpeech;
             eventAggregator.GetEvent<SelectModule>().Publish(selectedModule);
         }
 
@@ -745,7 +745,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 ToastNotification toast = ToastNotificationBuilder
                     .Init()
                     .SetTitle(Resources.ModelONE)
-                    .SetMessage(Resources.Instrument_needs_calibration)
+                    .SetMessage(Resources.Device_needs_calibration)
                     .SetNotificationType(NotificationType.Information)
                     .SetLeftButtonText(Resources.Remind_me)
                     .SetRightButtonText(Resources.Dont_remind_me)
@@ -753,7 +753,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                     {
                         calibrationReminderService.DisableReminder();
                     })
-                    .SetExpirationTime(NotificationExpiration.Never)
+                    .SetExpirationTime(NotificationExpiration.Indefinite)
                     .SetCloseOnClick(false)
                     .Build();
 

@@ -1,4 +1,3 @@
-using BririRio.Messages.DE;
 using ObdeVex.AutoTestTools;
 using ObdeVex.AutoTestTools.Services;
 using ObdeVex.Common.DatabaseProviders;
@@ -8,14 +7,12 @@ using ObdeVex.Domain;
 using ObdeVex.Model;
 using ObdeVex.Model.Audiometry;
 using ObdeVex.Model.Audiometry.Factories;
-using ObdeVex.Model.CommonData.Data;
 using ObdeVex.Model.TestDataParser;
 using ObdeVex.Modules.Audiometer.Models;
 using ObdeVex.Modules.Audiometer.Services;
 using ObdeVex.Modules.Common.Events;
 using ObdeVex.Modules.Common.Model;
 using Bralera.Common.Licensing.Model;
-using Bralera.Common.Licensing.Model.Keys;
 using Bralera.Common.Licensing.Providers;
 using Bralera.DataProvider;
 using Bralera.DataProvider.Factories;
@@ -33,11 +30,7 @@ using System.Windows;
 using System.Windows.Input;
 using TeslaIntegration;
 using TeslaIntegration.DeviceController;
-using TeslaIntegration.Devices.Responses;
-using TeslaIntegration.Filters;
 using TeslaIntegration.Interfaces;
-using TeslaIntegration.Messages.Responses;
-using TeslaIntegration.Messages.Responses.Channels;
 using System.Windows.Documents;
 using ObdeVex.Common.Tools;
 
@@ -418,7 +411,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                     .Where(e => e.SpeakerSide == speakerSide && e.Result == Results.Pass)
                     .GroupBy(e => e.Frequency))
                 {
-                    tonReadingSet.HavingReading(ToneSpeechReadingType.Ff, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
+                    tonReadingSet.HavingReading(ToneSpeechReadingType.AC, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
                 }
 
                 builder.HavingReadingSet(tonReadingSet.Build());
@@ -429,9 +422,9 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             // on the record.
             switch (autoTestSettingService.SelectedTestType)
             {
-                case AudiogramTestType.AutoTest:
-                    builder.WithAudiogramTestType(AudiogramTestType.AutoTest)
-                            .WithTestSourceType(TestSourceType.SelfTest);
+                case AudiogramTestType.Computer:
+                    builder.WithAudiogramTestType(AudiogramTestType.Computer)
+                            .WithTestSourceType(TestSourceType.AutoTest);
                     break;
                 case AudiogramTestType.Bekesy:
                     builder.WithAudiogramTestType(AudiogramTestType.Bekesy)
@@ -463,7 +456,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 IsBekesyLicensed = licenseProvider.LicenseInfo.IsFeatureActive(FeatureNames.Bekesy, out Feature feature);
                 if (!IsBekesyLicensed && SelectedAudiogramTestType == AudiogramTestType.Bekesy)
                 {
-                    SelectTestType(AudiogramTestType.AutoTest);
+                    SelectTestType(AudiogramTestType.Computer);
                 }
             }
         }
@@ -503,14 +496,14 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 .Where(e => e.SpeakerSide == SpeakerSide.Left)
                 .GroupBy(e => e.Frequency))
             {
-                left.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.Ff : ToneSpeechReadingType.NoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
+                left.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.AC : ToneSpeechReadingType.ACNoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
             }
 
             foreach (var group in results
                 .Where(e => e.SpeakerSide == SpeakerSide.Right)
                 .GroupBy(e => e.Frequency))
             {
-                right.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.Ff : ToneSpeechReadingType.NoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
+                right.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.AC : ToneSpeechReadingType.ACNoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
             }
 
             AudiometryTest test = builder
@@ -536,14 +529,14 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 .Where(e => e.SpeakerSide == SpeakerSide.Left)
                 .GroupBy(e => e.Frequency))
             {
-                left.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.Ff : ToneSpeechReadingType.NoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
+                left.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.AC : ToneSpeechReadingType.ACNoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
             }
 
             foreach (var group in results
                 .Where(e => e.SpeakerSide == SpeakerSide.Right)
                 .GroupBy(e => e.Frequency))
             {
-                right.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.Ff : ToneSpeechReadingType.NoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
+                right.HavingReading(group.Last().Result == Results.Pass ? ToneSpeechReadingType.AC : ToneSpeechReadingType.ACNoResponse, (uint)group.Last().Frequency, c => c.WithDecibels(group.Last().SoundLevel));
             }
 
             AudiometryTest test = builder
@@ -586,14 +579,14 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
         /// </summary>
         private void PresentedTestService_MainTestChangedEvent(System.Object sender, StagingTest e)
         {
-            if (e == null || e.TestSourceType == TestSourceType.Manual)
+            if (e == null || e.TestSourceType == TestSourceType.Manual_Entry)
             {
                 ProgressAutoTest = 0;
                 ClearAutoTestState();
                 IsRunTestEnabled = true;
                 IsTestCompleted = false;
             }
-            else if (e != stagingTest && (e.TestSourceType == TestSourceType.Downloaded || e.TestSourceType == TestSourceType.SelfTest))
+            else if (e != stagingTest && (e.TestSourceType == TestSourceType.Download || e.TestSourceType == TestSourceType.AutoTest))
             {
                 IsTestCompleted = true;
                 IsRunTestEnabled = false;
@@ -622,7 +615,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             switch (autoTestSettingService.SelectedTestType)
             {
                 default:
-                case AudiogramTestType.AutoTest:
+                case AudiogramTestType.Computer:
                     autoTestProvider = automaticTestProvider;
                     onResultAdded = OnResultsAutoTestAdded;
                     break;

@@ -84,7 +84,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
         {
             // The title is read from the localized resources once, at construction, so a later
             // change of UI culture does not update it.
-            this.Title = I18nResources.Resources.Calibration;
+            this.Title = I18nResources.Properties.Resources.Calibration;
             if (eventAggregator != null)
             {
                 this.eventAggregator = eventAggregator;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bralera.Common.Licensing.Model;
 using Bralera.Common.Licensing.Providers;
-using Bralera.Common.Tools.EnumEx;
 using ObdeVex.Common.AudiometryChart.Model;
 using ObdeVex.Modules.Audiometer.Events;
 using ObdeVex.Modules.Audiometer.Services;

@@ -1,10 +1,8 @@
-using Bralera.Common.Services.Contracts;
 using ObdeVex.Modules.Audiometer.Models;
 using ObdeVex.Modules.Audiometer.Services;
 using ObdeVex.Modules.Audiometer.Tools;
 using Prism.Mvvm;
 using TeslaIntegration.DeviceController;
-using TeslaIntegration.DeviceController.Internal;
 
 
 namespace ObdeVex.Modules.Audiometer.ViewModels
@@ -144,8 +142,8 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
 
                         // One wave type sets two device parameters, the stimulus type and the tone
                         // switch type, which are applied together below.
-                        TeslaIntegration.StimulTypes stimulTypes = WaveTypeToStimulTypeResolver.Resolve(value);
-                        TeslaIntegration.ToneSwitchType toneSwitchType = WaveTypeToToneSwitchTypeResolver.Resolve(value);
+                        TeslaIntegration.Interfaces.StimuliType stimulTypes = WaveTypeToStimulTypeResolver.Resolve(value);
+                        TeslaIntegration.Interfaces.ToneSwitchType toneSwitchType = WaveTypeToToneSwitchTypeResolver.Resolve(value);
 
                         this.device.Channels[0].SetSignal(stimulTypes);
                         this.device.Channels[0].SetToneSwitchType(toneSwitchType);

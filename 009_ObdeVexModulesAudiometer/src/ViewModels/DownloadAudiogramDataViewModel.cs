@@ -4,7 +4,6 @@ using Bralera.Common.Logging;
 using Bralera.DataProvider;
 using Bralera.DataProvider.Factories;
 using Bralera.Hardware.Common.LoadItWrapper;
-using Bralera.Hardware.Common.LoadItWrapper.Interfaces;
 using ObdeVex.Common.DatabaseProviders;
 using ObdeVex.Common.Services;
 using ObdeVex.Common.Tools.WPF.Toasts;
@@ -87,7 +86,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels {
                 switch (result) {
                     // Only this branch stages a test; any other result value leaves the switch
                     // untouched and just closes the popup.
-                    case ImportResult.Success:
+                    case ImportResult.Ok:
                     {
                         logger.Log(LogType.Info, "Audiometry test has been downloaded");
 
@@ -113,7 +112,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels {
                         presentedTestService.SelectMain(stagingTest);
                         break;
                     }
-                    case ImportResult.AdmConnectedErrorWhileCommunicating: {
+                    case ImportResult.IncompatibleDeviceError: {
                         // The toast expires after 4, in whatever unit SetExpirationTime takes. The
                         // error text goes only to the log, not to the user.
                         ToastNotification usbCommunicationFailure = ToastNotificationBuilder
@@ -129,7 +128,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels {
                                                           (!string.IsNullOrEmpty(errorMessage) ? $" Error message is \"{errorMessage}\"" : ""));
                         break;
                     }
-                    case ImportResult.AdmDisconnected: {
+                    case ImportResult.NoDeviceError: {
                         ToastNotification usbNoDeviceConnected = ToastNotificationBuilder
                         .Init()
                         .SetTitle(Resources.Warning)

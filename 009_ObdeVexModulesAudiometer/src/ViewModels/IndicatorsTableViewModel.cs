@@ -326,7 +326,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 {
                     // Only air-conduction sets are passed in, so bone-conduction readings never
                     // affect PHL.
-                    PHL = phlCalculator.CalculatePhl(newSets.Where(rs => rs.ConductionType == ConductionType.AirConduction));
+                    PHL = phlCalculator.CalculatePhl(newSets.Where(rs => rs.ConductionType == ConductionType.Air));
                 }
                 else
                 {
@@ -419,11 +419,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                     // If no matching norm is presented, norm stays null and GetSrt receives a null
                     // norm argument.
                     var norm = settingsService.PresentedNorms.FirstOrDefault(i =>
-                        i.Item1 == Syllabication.SingleSyllabic &&
-                        i.Item2 == ObdeVex.Common.AudiometryChart.Model.NormTypes.Add);
+                        i.Item1 == Syllabication.Single &&
+                        i.Item2 == ObdeVex.Common.AudiometryChart.Model.NormTypes.PhoneNorm);
 
-                    LeftSrtMono = srtProvider.GetSrt(Ear.Left, Syllabication.SingleSyllabic, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.Add);
-                    RightSrtMono = srtProvider.GetSrt(Ear.Right, Syllabication.SingleSyllabic, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.Add);
+                    LeftSrtMono = srtProvider.GetSrt(Ear.Left, Syllabication.Single, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.PhoneNorm);
+                    RightSrtMono = srtProvider.GetSrt(Ear.Right, Syllabication.Single, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.PhoneNorm);
                     NormSingleSrtVisible = true;
                 }
 
@@ -433,11 +433,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 if (settingsService.MultiSyllabicNormsVisible)
                 {
                     var norm = settingsService.PresentedNorms.FirstOrDefault(i =>
-                        i.Item1 == Syllabication.MultiSyllabic &&
-                        i.Item2 == ObdeVex.Common.AudiometryChart.Model.NormTypes.Add);
+                        i.Item1 == Syllabication.Multi &&
+                        i.Item2 == ObdeVex.Common.AudiometryChart.Model.NormTypes.PhoneNorm);
 
-                    LeftSrtMulti = srtProvider.GetSrt(Ear.Left, Syllabication.MultiSyllabic, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.Add);
-                    RightSrtMulti = srtProvider.GetSrt(Ear.Right, Syllabication.MultiSyllabic, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.Add);
+                    LeftSrtMulti = srtProvider.GetSrt(Ear.Left, Syllabication.Multi, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.PhoneNorm);
+                    RightSrtMulti = srtProvider.GetSrt(Ear.Right, Syllabication.Multi, norm?.Item1, ObdeVex.Common.AudiometryChart.Model.NormTypes.PhoneNorm);
                     NormMultiSrtVisible = true;
                 }
 

@@ -39,7 +39,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
 			{
 				this.settingsService = settingsService;
                 // Right ear when both ears share one graph, otherwise binaural stimulus.
-                SelectedEar = settingsService.AudiogramLayout == AudiogramLayout.BothEarsOnSameGraph ? Ear.Right : Ear.BinauralStimulus;
+                SelectedEar = settingsService.AudiogramLayout == AudiogramLayout.BothEarsOnSameGraph ? Ear.Right : Ear.Binaural;
 			}
 		}
 
@@ -146,7 +146,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
 			{
 				case Ear.Both:
 					Masked = false;
-					ConductionType = ConductionType.AirConduction;
+					ConductionType = ConductionType.Air;
 					break;
 				default:
 					return;

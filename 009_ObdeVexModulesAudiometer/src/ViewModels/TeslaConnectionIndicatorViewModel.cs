@@ -135,10 +135,10 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             StringBuilder sb = new StringBuilder();
 
             // The model name is fixed text; only the word "connected" is localized.
-            sb.AppendLine("modelONE " + I18nResources.Resources.connected);
+            sb.AppendLine("modelONE " + I18nResources.Properties.Resources.connected);
             sb.AppendLine("S/N: " + serialNumber);
             // The date uses the short date pattern ("d") of the current culture.
-            sb.Append(I18nResources.Resources.Last_calibration_date + ": " + calibrationDate.ToString("d", CultureInfo.CurrentCulture));
+            sb.Append(I18nResources.Properties.Resources.Last_calibration_date + ": " + calibrationDate.ToString("d", CultureInfo.CurrentCulture));
 
             return sb.ToString();
         }

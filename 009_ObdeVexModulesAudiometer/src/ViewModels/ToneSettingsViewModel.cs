@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Bralera.Common.Logging;
-using Bralera.Common.Tools.EnumEx;
 using ObdeVex.Common.AudiometryChart.Model;
 using ObdeVex.Common.AudiometryChart.ViewModels;
 using ObdeVex.Modules.Audiometer.Events;

@@ -18,5 +18,14 @@ namespace Prism.Unity
             }
             throw new InvalidOperationException("The container provider does not stand on a Unity container.");
         }
+
+        public static IUnityContainer GetContainer(this IContainerRegistry containerRegistry)
+        {
+            if (containerRegistry is UnityContainerExtension extension)
+            {
+                return extension.Instance;
+            }
+            throw new InvalidOperationException("The container registry does not stand on a Unity container.");
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace ObdeVex.Modules.Audiometer.Controls.IndicatorCalculators
         {
             var usedToneReadings = toneReadings
                 .Where(x => checkedFrequencies.Contains(x.Frequency)
-                && x.SpeechReadingType == ToneSpeechReadingType.Tone
+                && x.SpeechReadingType == ToneSpeechReadingType.AC
                 && x.AidedType == AidedType.Unaided)
                 .AsEnumerable();
             

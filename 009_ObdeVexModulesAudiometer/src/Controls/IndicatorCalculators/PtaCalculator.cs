@@ -22,7 +22,7 @@ public class PtaCalculator
         {
             // Only the first tone reading per frequency counts. The frequency is cast to int
             // before comparing.
-            var toneReading = toneReadings.FirstOrDefault(t => (int)t.Frequency == currentPtaFrequency && t.SpeechReadingType == ToneSpeechReadingType.Tone);
+            var toneReading = toneReadings.FirstOrDefault(t => (int)t.Frequency == currentPtaFrequency && t.SpeechReadingType == ToneSpeechReadingType.AC);
 
             if (toneReading is { Decibels: not null })
             {

@@ -21,9 +21,9 @@ public class SrtCalculator
         var sortedList = readings.OrderBy(a => a.Intensivity).ToList();
         // The shortcut applies only to exactly one tone reading at 50%. Any other lone tone falls
         // through, has no tone pair to join, and gives null.
-        if (sortedList.Where(x => x.ToneSpeechReading == ToneSpeechReadingType.Tone).Count() == 1)
+        if (sortedList.Where(x => x.ToneSpeechReading == ToneSpeechReadingType.AC).Count() == 1)
         {
-            var val = sortedList.Where(x => x.ToneSpeechReading == ToneSpeechReadingType.Tone).FirstOrDefault();
+            var val = sortedList.Where(x => x.ToneSpeechReading == ToneSpeechReadingType.AC).FirstOrDefault();
             if (val.Recognition == 50)
             {
                 return val.Intensivity;

@@ -106,7 +106,7 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
         public override void ProcessEStatus(EStatus esa)
         {
             // Built for the frequency the controller reports when the message arrives.
-            var rb = new ToneReadingBuilder(ToneSpeechReadingType.Unspecified, this.testManager.Frequency);
+            var rb = new ToneReadingBuilder(ToneSpeechReadingType.AC, this.testManager.Frequency);
 
             if (esa is ELevelChange)
             {
@@ -139,6 +139,7 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
                     return;
                 }
                 rb.WithDecibels(this.testManager.Level);
+                this.AddReading(rb);
                 return;
             }
 
@@ -162,6 +163,7 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
                 {
                     // No response
                     rb.WithDecibels(null);
+                    this.AddReading(rb);
                     return;
                 }
                 if (sm.Message == 15)
@@ -177,6 +179,7 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
                 {
                     // Response - eglible for the standard reading building.
                     rb.WithDecibels(this.testManager.Level);
+                    this.AddReading(rb);
                     return;
 
                 }

@@ -63,7 +63,7 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
         }
 
         public bool OmitRepeatFrequency { get; set; }
-        public override AudiogramTestType TestType => AudiogramTestType.Computerized;
+        public override AudiogramTestType TestType => AudiogramTestType.Computer;
     }
 
     [Serializable]
@@ -75,7 +75,7 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
         }
 
         public uint Frequency { get; set; }
-        public override AudiogramTestType TestType => AudiogramTestType.Computerized;
+        public override AudiogramTestType TestType => AudiogramTestType.Computer;
      }
 
     /// <summary>
@@ -84,6 +84,6 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
     [Serializable]
     public class BekesyTestRequest : ComputerTestRequestBase
     {
-        public override AudiogramTestType TestType => AudiogramTestType.Computerized;
+        public override AudiogramTestType TestType => AudiogramTestType.Computer;
     }
 }

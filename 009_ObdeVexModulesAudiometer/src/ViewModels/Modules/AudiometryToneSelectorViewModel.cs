@@ -2,31 +2,20 @@ using Bralera.Hardware.Audiometer;
 using ObdeVex.Common.AudiometryChart.Model;
 using ObdeVex.Common.AudiometryChart.ViewModels;
 using ObdeVex.Common.Services;
-using ObdeVex.Common.TemplateTestSelector.ViewModels;
-using ObdeVex.Modules.Audiometer.ControlPanelViewModels.Condition;
-using ObdeVex.Modules.Audiometer.ControlPanelViewModels.Phones;
 using ObdeVex.Modules.Audiometer.Models;
 using ObdeVex.Modules.Audiometer.Services;
-using ObdeVex.Modules.Audiometer.ViewModels.Generator.Tone;
 using ObdeVex.Modules.Audiometer.ViewModels.Tone;
-using ObdeVex.Modules.Audiometer.WpfControls;
 using ObdeVex.Modules.Common.Events;
-using ObdeVex.Modules.Common.Printing.PrintoutViewModels;
 using ObdeVex.Modules.Common.ViewModels.Modules;
 using Prism.Events;
 using TeslaIntegration.DeviceController;
 using Bralera.DataProvider;
-using ObdeVex.Common.PresentedTestServiceClasses.ViewModels;
 using ObdeVex.Common;
-using IA.SDK.Interfaces;
-using ObdeVex.Model.TestDefinition;
-using ObdeVex.Common.AutoTest;
-using ObdeVex.Model.TestDefinition.AutomaticTest.Interface;
 
 namespace ObdeVex.Modules.Audiometer.ViewModels.Modules
 {
     /// <summary>
-    /// Selector for the tone audiometry module. It passes ModuleType.Audiometry to the base, with
+    /// Selector for the tone audiometry module. It passes ModuleType.AudiometryTone to the base, with
     /// true as the last flag, which the speech selector sets to false; the meaning of that flag is
     /// defined by the base class.
     /// </summary>
@@ -38,7 +27,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Modules
         /// <param name="eventAggregator">The event aggregator</param>
         /// <param name="presentedTestService">The presented test service</param>
         public AudiometryToneSelectorViewModel(IEventAggregator eventAggregator, PresentedTestService presentedTestService)
-            : base(ModuleType.Audiometry, eventAggregator, presentedTestService, true)
+            : base(ModuleType.AudiometryTone, eventAggregator, presentedTestService, true)
         {
         }
     }

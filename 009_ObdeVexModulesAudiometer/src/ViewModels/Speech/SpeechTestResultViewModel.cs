@@ -77,7 +77,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                 readingTypeHolder.ReadingTypeModelChanged += ReadingTypeHolder_ReadingTypeModelChanged;
                 
                 // The view starts on the right ear; the holder and selectedEar must agree.
-                readingTypeHolder.SelectedEar       = Ear.RightEar;
+                readingTypeHolder.SelectedEar       = Ear.Right;
             }
             this.eventAggregator = eventAggregator;
             this.audiogramParser = audiogramParser;
@@ -85,7 +85,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
             this.readingSetViewModelLocator = readingSetViewModelLocator;
             this.normCurvesServiceFactory = normCurvesServiceFactory;
 
-            selectedEar = Ear.RightEar;
+            selectedEar = Ear.Right;
 
             if(srtProvider != null)
             {
@@ -111,7 +111,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
             {
                 // Uses the constructor parameter rather than the field, so this throws when the
                 // view model was built with a null holder.
-                var conductionType      = readingTypeHolder.ConductionType == ConductionType.BC ? Ear.BothEars : readingTypeHolder.SelectedEar;
+                var conductionType      = readingTypeHolder.ConductionType == ConductionType.Bone ? Ear.Both : readingTypeHolder.SelectedEar;
                 var readingSet          = SpeechResults.FirstOrDefault(srs => srs.SpeechReadings.Contains(t));
                 if (readingSet != null
                  && (readingSet.Syllabication == readingTypeHolder.Syllabication || !readingSet.Syllabication.HasValue)
@@ -406,7 +406,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
         private bool CanUserModifyPoint()
         {
             return !currentTest.IsReadOnly 
-                && readingTypeHolder.ConductionType != ConductionType.None
+                && readingTypeHolder.ConductionType != ConductionType.NA
                 && readingTypeHolder.SelectedEar != Ear.None;
         }
 
@@ -421,7 +421,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
             {
                 if (readingSetViewModelLocator.LeftSpeechReadingSets.All(x => !x.Syllabication.HasValue))
                 {
-                    DisplayLeftSrt = srtProvider.GetSrt(Ear.LeftEar, null, null);
+                    DisplayLeftSrt = srtProvider.GetSrt(Ear.Left, null, null);
                     PresentedLeftSrt = DisplayLeftSrt;
                 }
             }
@@ -429,7 +429,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
             {
                 if (readingSetViewModelLocator.RightSpeechReadingSets.All(x => !x.Syllabication.HasValue))
                 {
-                    DisplayRightSrt = srtProvider.GetSrt(Ear.RightEar, null, null);
+                    DisplayRightSrt = srtProvider.GetSrt(Ear.Right, null, null);
                     PresentedRightSrt = DisplayRightSrt;
                 }
             }
@@ -455,7 +455,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                 }
                 // Both branches build the same view model, so conduction type has no effect here.
                 if (readingSet.ConductionType == ConductionType.SpeechInNoise 
-                 || readingSet.ConductionType == ConductionType.None)
+                 || readingSet.ConductionType == ConductionType.NA)
                 {
                     matchingReadingSets.Add(new SpeechReadingSetViewModel(readingSet, brush) {IsSelected = isSelected, IsChecked = isChecked });
                 }
@@ -467,8 +467,8 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
 
             // Filters on IsSelected, so comparison sets (isSelected false) never reach the locator
             // through these queries.
-            var speechReadingSetLeftData    = matchingReadingSets.Where(e => e.Ear == Ear.LeftEar && e.IsSelected);
-            var speechReadingSetRightData   = matchingReadingSets.Where(e => e.Ear == Ear.RightEar && e.IsSelected);
+            var speechReadingSetLeftData    = matchingReadingSets.Where(e => e.Ear == Ear.Left && e.IsSelected);
+            var speechReadingSetRightData   = matchingReadingSets.Where(e => e.Ear == Ear.Right && e.IsSelected);
 
             if (readingSetViewModelLocator != null)
             {
@@ -507,11 +507,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                             // build sets without it.
                             var syllabication = readingTypeHolder.ConductionType == ConductionType.SpeechInNoise ? (Syllabication?)readingTypeHolder.Syllabication : null;
 
-                            var targetEar = readingTypeHolder.ConductionType == ConductionType.BC ? Ear.BothEars : readingTypeHolder.SelectedEar;
+                            var targetEar = readingTypeHolder.ConductionType == ConductionType.Bone ? Ear.Both : readingTypeHolder.SelectedEar;
 
                             // Both ears is valid only for bone conduction. Air conduction with
                             // both ears selected adds nothing.
-                            if(readingTypeHolder.ConductionType != ConductionType.BC && targetEar == Ear.BothEars)
+                            if(readingTypeHolder.ConductionType != ConductionType.Bone && targetEar == Ear.Both)
                             {
                                 return;
                             }
@@ -519,7 +519,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                             var toneReadingType = ToneReadingTypeResolver.Resolve(new ReadingType(readingTypeHolder.ConductionType, readingTypeHolder.NoResponse));
                             // Uncomfortable loudness and refused-to-complete readings are never
                             // stored as masked.
-                            var masked = readingTypeHolder.Masked && toneReadingType != ToneSpeechReadingType.UncomfortableLoudnessLevel && toneReadingType != ToneSpeechReadingType.RefusedToComplete;
+                            var masked = readingTypeHolder.Masked && toneReadingType != ToneSpeechReadingType.UThreshold && toneReadingType != ToneSpeechReadingType.RefusedToComplete;
 
                             var candidateSets = SpeechResults.Where(set => set.Ear == targetEar
                                                                  && set.IsSelected
@@ -534,7 +534,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                             {
                                 reactingSet = candidateSets.FirstOrDefault(set => set.Syllabication == readingTypeHolder.Syllabication && set.AidedType == readingTypeHolder.AidedType);
                             }
-                            else if (readingTypeHolder.ConductionType == ConductionType.BC)
+                            else if (readingTypeHolder.ConductionType == ConductionType.Bone)
                             {
                                 reactingSet = candidateSets.FirstOrDefault(set => set.AidedType == readingTypeHolder.AidedType);
                             }
@@ -556,11 +556,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                                 visibleTestToViewModel[currentTest].Add(reactingSet);
                                 SpeechResults.Add(reactingSet);
 
-                                if (targetEar == Ear.LeftEar)
+                                if (targetEar == Ear.Left)
                                 {
                                     readingSetViewModelLocator.AddToLeftSpeech(new List<SpeechReadingSetViewModel>() { reactingSet });
                                 }
-                                if (targetEar == Ear.RightEar)
+                                if (targetEar == Ear.Right)
                                 {
                                     readingSetViewModelLocator.AddToRightSpeech(new List<SpeechReadingSetViewModel>() { reactingSet });
                                 }
@@ -630,12 +630,12 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
             UpdateDescriminationLine();
             if (this.settings.SingleSyllabicNormsVisible)
             {
-               NormCurves.AddRange(this.normCurvesServiceFactory.CreateNormCurves(Syllabication.Single, NormTypes.Phone));
+               NormCurves.AddRange(this.normCurvesServiceFactory.CreateNormCurves(Syllabication.Single, NormTypes.PhoneNorm));
             }
             
             if (this.settings.MultiSyllabicNormsVisible)
             {
-                NormCurves.AddRange(this.normCurvesServiceFactory.CreateNormCurves(Syllabication.Multi, NormTypes.Phone));
+                NormCurves.AddRange(this.normCurvesServiceFactory.CreateNormCurves(Syllabication.Multi, NormTypes.PhoneNorm));
             }
 
 
@@ -645,8 +645,8 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
         private void SpeechResults_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             // Exposes the first set found for each ear. These may belong to a comparison test.
-            LeftEarVM  = SpeechResults.FirstOrDefault(el => el.Ear == Ear.LeftEar);
-            RightEarVM = SpeechResults.FirstOrDefault(el => el.Ear == Ear.RightEar);
+            LeftEarVM  = SpeechResults.FirstOrDefault(el => el.Ear == Ear.Left);
+            RightEarVM = SpeechResults.FirstOrDefault(el => el.Ear == Ear.Right);
         }
 
         private SettingsService settings;
@@ -718,13 +718,13 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
 
             if(normType.HasValue)
             {
-                PresentedLeftSrt = PresentedLeftSrt ?? srtProvider.GetSrt(Ear.LeftEar, readingTypeHolder.Syllabication, normType, NormTypes.Phone);
+                PresentedLeftSrt = PresentedLeftSrt ?? srtProvider.GetSrt(Ear.Left, readingTypeHolder.Syllabication, normType, NormTypes.PhoneNorm);
 
-                DisplayLeftSrt   = DisplayLeftSrt ?? srtProvider.GetSrt(Ear.LeftEar, readingTypeHolder.Syllabication, null);
+                DisplayLeftSrt   = DisplayLeftSrt ?? srtProvider.GetSrt(Ear.Left, readingTypeHolder.Syllabication, null);
 
-                PresentedRightSrt = PresentedRightSrt ?? srtProvider.GetSrt(Ear.RightEar, readingTypeHolder.Syllabication, normType, NormTypes.Phone);
+                PresentedRightSrt = PresentedRightSrt ?? srtProvider.GetSrt(Ear.Right, readingTypeHolder.Syllabication, normType, NormTypes.PhoneNorm);
 
-                DisplayRightSrt = DisplayRightSrt ?? srtProvider.GetSrt(Ear.RightEar, readingTypeHolder.Syllabication, null);
+                DisplayRightSrt = DisplayRightSrt ?? srtProvider.GetSrt(Ear.Right, readingTypeHolder.Syllabication, null);
                
             }
         }

@@ -186,7 +186,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                 Audiobands = settings.Audiobands;
                 // Initial ear: right for a shared graph in speaker mode, binaural otherwise.
                 SelectedEar = settings.AudiogramLayout == AudiogramLayout.BothEarsOnSameGraph &&
-                              settings.DevicePresenterMode == PresenterMode.Speaker
+                              settings.DevicePresenterMode == PresenterMode.Presenter
                     ? Ear.Right
                     : Ear.Binaural;
                 IsBothEarsOnTheSameGraph = settings.AudiogramLayout == AudiogramLayout.BothEarsOnSameGraph;
@@ -252,11 +252,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                 new Tuple<Ear, ConductionType, AidedType>(Ear.Left, ConductionType.FreeField, AidedType.Aided),
                 new Tuple<Ear, ConductionType, AidedType>(Ear.Right, ConductionType.Warble, AidedType.Aided),
                 new Tuple<Ear, ConductionType, AidedType>(Ear.Left, ConductionType.Warble, AidedType.Aided),
-                new Tuple<Ear, ConductionType, AidedType>(Ear.BinauralAudiogram, ConductionType.Air, AidedType.Aided),
-                new Tuple<Ear, ConductionType, AidedType>(Ear.BinauralAudiogram, ConductionType.Air,
+                new Tuple<Ear, ConductionType, AidedType>(Ear.Binaural, ConductionType.Air, AidedType.Aided),
+                new Tuple<Ear, ConductionType, AidedType>(Ear.Binaural, ConductionType.Air,
                     AidedType.Unaided),
-                new Tuple<Ear, ConductionType, AidedType>(Ear.BinauralAudiogram, ConductionType.FreeField, AidedType.Aided),
-                new Tuple<Ear, ConductionType, AidedType>(Ear.BinauralAudiogram, ConductionType.FreeField,
+                new Tuple<Ear, ConductionType, AidedType>(Ear.Binaural, ConductionType.FreeField, AidedType.Aided),
+                new Tuple<Ear, ConductionType, AidedType>(Ear.Binaural, ConductionType.FreeField,
                     AidedType.Unaided)
             };
 
@@ -767,7 +767,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                 RemoveNotSupportedToneReadings(iconsSet);
                 MaskableToneReadingSetViewModel leftToneReadingSet = GetMaskableReadingSet(testsVMs, Ear.Left);
                 MaskableToneReadingSetViewModel rightToneReadingSet = GetMaskableReadingSet(testsVMs, Ear.Right);
-                MaskableToneReadingSetViewModel binauralARToneReadingSet = GetMaskableReadingSet(testsVMs, Ear.BinauralAudiogram);
+                MaskableToneReadingSetViewModel binauralARToneReadingSet = GetMaskableReadingSet(testsVMs, Ear.Binaural);
                 if (readingSetViewModelLocator != null)
                 {
                     readingSetViewModelLocator.MainLeftToneReadingSet = leftToneReadingSet;
@@ -785,7 +785,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
 
         private void AddReadingRequestMethod()
         {
-            ToneSpeechReadingType toneSpeechReadingType = new ReadingType(readingTypeHolder.ConductionType, readingTypeHolder.NoResponse).Resolve();
+            ToneSpeechReadingType toneSpeechReadingType = ToneReadingTypeResolver.Resolve(new ReadingType(readingTypeHolder.ConductionType, readingTypeHolder.NoResponse));
             // For bone conduction the aided type is ignored when matching sets, and
             // RemovedReadingFilter does the same.
             BaseReadingSetViewModel targetSet = VisibleReadingSets.FirstOrDefault(t =>
@@ -807,7 +807,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                 VisibleReadingSets.Add(targetSet);
                 readingSetViewModelLocator.MainLeftToneReadingSet = GetMaskableReadingSet(targetSet, Ear.Left);
                 readingSetViewModelLocator.MainRightToneReadingSet = GetMaskableReadingSet(targetSet, Ear.Right);
-                readingSetViewModelLocator.MainBinauralToneReadingSet = GetMaskableReadingSet(targetSet, Ear.BinauralAudiogram);
+                readingSetViewModelLocator.MainBinauralToneReadingSet = GetMaskableReadingSet(targetSet, Ear.Binaural);
             }
 
             // While a tone is sounding, the reading is stored at the played position. Otherwise it
@@ -819,7 +819,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
             // overwritten in place, so there is at most one reading per frequency.
             if (targetSet.ToneReadings.Any(r => r.Frequency == targetFreq))
             {
-                if (readingTypeHolder.Masked && settings.IconsSet == IconSets.Uk1991)
+                if (readingTypeHolder.Masked && settings.IconsSet == IconSets.UK)
                 {
                     ProceedMaskingRuleUK(toneSpeechReadingType, targetSet, targetFreq);
                 }
@@ -1040,18 +1040,18 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                 TestSourceType newType = viewModelToStagingTest[targetReadingSetVM].TestSourceType;
                 switch (newType)
                 {
-                    case TestSourceType.System:
-                        newType = TestSourceType.SystemModified;
+                    case TestSourceType.AutoTest:
+                        newType = TestSourceType.AutoTest_Edited;
                         break;
-                    case TestSourceType.SystemModified:
+                    case TestSourceType.AutoTest_Edited:
                         break;
-                    case TestSourceType.Imported:
-                        newType = TestSourceType.ImportedModified;
+                    case TestSourceType.Download:
+                        newType = TestSourceType.Download_Edited;
                         break;
-                    case TestSourceType.ImportedModified:
+                    case TestSourceType.Download_Edited:
                         break;
-                    case TestSourceType.Custom:
-                        newType = TestSourceType.CustomModified;
+                    case TestSourceType.Bekesy:
+                        newType = TestSourceType.Bekesy_Edited;
                         break;
                 }
 
@@ -1085,7 +1085,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
             // flag. Comparing the switch with the negated flag gives the same result as the
             // inequality used for the cursor service further down.
             IsPlayingSound = activeChannel.GetLocalToneSwitch() == !activeChannel.GetLocalIsInverseMode() &&
-                             SelectedEar != Ear.BinauralAudiogram && (IsManualOrAutoTestRunning());
+                             SelectedEar != Ear.Binaural && (IsManualOrAutoTestRunning());
 
             // Speaker sides with no case here leave PlaybackEar at its previous value.
             switch (activeChannel.GetLocalSpeakerSide())
@@ -1107,7 +1107,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
             // played position first, so its listeners read the new frequency and level when the
             // playing flag changes.
             audiogramCursorPositionService.IsPlayingSound = activeChannel.GetLocalToneSwitch() != activeChannel.GetLocalIsInverseMode() &&
-                                                            SelectedEar != Ear.BinauralAudiogram && (IsManualOrAutoTestRunning());
+                                                            SelectedEar != Ear.Binaural && (IsManualOrAutoTestRunning());
         }
 
         /// <summary>
@@ -1180,7 +1180,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                     if (toneReadingVM1 is MaskableToneReadingViewModel mr)
                     {
                         mr.Masked = false;
-                        mr.BsaMaskingRuleType = BsaMaskingRuleType.UnmaskableBsa;
+                        mr.BsaMaskingRuleType = BsaMaskingRuleType.Incorrect;
                     }
 
                     // The created reading is left at the factory's default aided type.
@@ -1197,7 +1197,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                 case 2:
                     ToneReadingViewModel toneReadingVM =
                         targetSet.ToneReadings.First(r =>
-                            r.Frequency == targetFreq && r.BsaMaskingRuleType == BsaMaskingRuleType.Normal);
+                            r.Frequency == targetFreq && r.BsaMaskingRuleType == BsaMaskingRuleType.Regular);
                     toneReadingVM.Decibels = IsPlayingSound ? PlayedIntensity : EditedDecibelsLevel;
                     toneReadingVM.SpeechReadingType = toneSpeechReadingType;
 
@@ -1216,11 +1216,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
         /// </summary>
         private void RemoveNotSupportedToneReadings(IconSets iconSets)
         {
-            if (iconSets != IconSets.Uk1991)
+            if (iconSets != IconSets.UK)
             {
                 foreach (BaseReadingSetViewModel uk1991Reading in VisibleReadingSets.Where(x => x.GetType() == typeof(MaskableToneReadingSetViewModel)))
                 {
-                    uk1991Reading.ToneReadings.RemoveRange(uk1991Reading.ToneReadings.Where(d => d.BsaMaskingRuleType == BsaMaskingRuleType.UnmaskableBsa));
+                    uk1991Reading.ToneReadings.RemoveRange(uk1991Reading.ToneReadings.Where(d => d.BsaMaskingRuleType == BsaMaskingRuleType.Incorrect));
                 }
             }
         }
@@ -1231,7 +1231,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
         /// </summary>
         private void SettingsCanceled()
         {
-            SelectedEar = SelectedEar == Ear.BinauralAudiogram ? Ear.BinauralAudiogram : lastSelectedEar;
+            SelectedEar = SelectedEar == Ear.Binaural ? Ear.Binaural : lastSelectedEar;
         }
 
         /// <summary>
@@ -1247,7 +1247,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
             }
             else
             {
-                SelectedEar = SelectedEar == Ear.BinauralAudiogram ? Ear.BinauralAudiogram : lastSelectedEar;
+                SelectedEar = SelectedEar == Ear.Binaural ? Ear.Binaural : lastSelectedEar;
                 IsBothEarsOnTheSameGraph = false;
             }
 
@@ -1281,7 +1281,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                     MaskableToneReadingSetViewModel leftToneReadingSet = GetMaskableReadingSet(testsVMs, Ear.Left);
                     MaskableToneReadingSetViewModel rightToneReadingSet = GetMaskableReadingSet(testsVMs, Ear.Right);
                     MaskableToneReadingSetViewModel binauralARToneReadingSet =
-                        GetMaskableReadingSet(testsVMs, Ear.BinauralAudiogram);
+                        GetMaskableReadingSet(testsVMs, Ear.Binaural);
                     if (readingSetViewModelLocator != null)
                     {
                         readingSetViewModelLocator.MainLeftToneReadingSet = leftToneReadingSet;

@@ -10,7 +10,6 @@ using Bralera.Hardware.Audiometer;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using ObdeVex.Modules.Audiometer;
-using ObdeVex.Modules.Audiometer.VideoProvider;
 using Bralera.DataProvider;
 using ObdeVex.Model.Audiometry;
 using ObdeVex.Common.Tools.WPF;

@@ -20,7 +20,6 @@ namespace ObdeVex.Tests.Audiometer
     using ObdeVex.Modules.Audiometer.Views;
 
     using MahApps.Metro.Controls;
-    using MahApps.Metro.Controls.Dialogs;
 
     using MenuItem = System.Windows.Controls.MenuItem;
     using MessageBox = System.Windows.MessageBox;
@@ -80,9 +79,9 @@ namespace ObdeVex.Tests.Audiometer
                 // and its ToString supplies the menu text.
                 return new List<ICommand>()
                            {
-                               new ClearCommand(this, Ear.BOTH, "Clear All"),
-                               new ClearCommand(this, Ear.LEFT, "Clear Left"),
-                               new ClearCommand(this, Ear.RIGHT, "Clear Right"),
+                               new ClearCommand(this, Ear.Both, "Clear All"),
+                               new ClearCommand(this, Ear.Left, "Clear Left"),
+                               new ClearCommand(this, Ear.Right, "Clear Right"),
                            };
             }
         }
@@ -229,7 +228,7 @@ namespace ObdeVex.Tests.Audiometer
         {
             // The label reads as the frequency text, then the level, for example "<frequency>,
             // 40dBHL" when Level is 40.
-            string freq = Utils.FrequencyString(this.TestManager.Frequency);
+            string freq = ObdeVex.Common.Tools.Utils.FrequencyString(this.TestManager.Frequency);
             freq += ", " + this.TestManager.Level.ToString() + "dBHL";
             this.lblCurrent.Content = freq;
             // Pause is offered only for tests derived from ComputerTestBase.
@@ -479,7 +478,7 @@ namespace ObdeVex.Tests.Audiometer
         /// </param>
         private void audiogramLeft_GotFocus(object sender, RoutedEventArgs e)
         {
-            this.TestManager.Ear = Ear.LEFT;
+            this.TestManager.Ear = Ear.Left;
         }
 
         /// <summary>
@@ -506,7 +505,7 @@ namespace ObdeVex.Tests.Audiometer
         /// </param>
         private void audiogramRight_GotFocus(object sender, RoutedEventArgs e)
         {
-            this.TestManager.Ear = Ear.RIGHT;
+            this.TestManager.Ear = Ear.Right;
         }
 
         /// <summary>
@@ -884,12 +883,12 @@ namespace ObdeVex.Tests.Audiometer
                 // current ear is kept before plotting.
                 if (this.audiogramLeft.IsKeyboardFocusWithin)
                 {
-                    this.TestManager.Ear = Ear.LEFT;
+                    this.TestManager.Ear = Ear.Left;
                 }
 
                 if (this.audiogramRight.IsKeyboardFocusWithin)
                 {
-                    this.TestManager.Ear = Ear.RIGHT;
+                    this.TestManager.Ear = Ear.Right;
                 }
 
 
