@@ -13,7 +13,8 @@ namespace TeslaIntegration.Interfaces
     {
         None,
         Left,
-        Right
+        Right,
+        Both
     }
 
     public enum StimuliType
