@@ -68,7 +68,7 @@ namespace ObdeVex.Modules.Audiometer.Models
             {
                 // With points (10, 50) and (20, 80) this yields "{10:50};{20:80}"; the trailing
                 // semicolon is cut below, and an empty collection gives an empty string.
-                sb.Append($"{{{normPoint.Db}:{normPoint.Percent}}};");
+                sb.Append(FormattableString.Invariant($"{{{normPoint.Db}:{normPoint.Percent}}};"));
             }
             // Math.Max keeps the length at zero for an empty collection instead of going to minus
             // one.
@@ -95,7 +95,7 @@ namespace ObdeVex.Modules.Audiometer.Models
                 // Entries that are not exactly two parts, or that do not parse, are dropped
                 // silently, so bad text gives fewer points rather than an error. Percent must be a
                 // whole number within short range, while dB may be fractional.
-                if (pointParts.Length == 2 && float.TryParse(pointParts[0], out float db) && short.TryParse(pointParts[1], out short percent))
+                if (pointParts.Length == 2 && float.TryParse(pointParts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float db) && short.TryParse(pointParts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out short percent))
                 {
                     var normPointsCollectionElement = new NormCurvesCollectionElement
                                                       {

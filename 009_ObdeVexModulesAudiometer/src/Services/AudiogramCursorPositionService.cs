@@ -20,9 +20,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                 if (frequency != value )
                 {
                     frequency = value;
-                    // Throws if no FrequencyChanged callback is set when the value changes; the
-                    // same holds for every setter here.
-                    FrequencyChanged(frequency);
+                    FrequencyChanged?.Invoke(frequency);
                 }
             }
         }
@@ -38,7 +36,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                 if (intensity != value )
                 {
                     intensity = value;
-                    IntensityChanged(intensity);
+                    IntensityChanged?.Invoke(intensity);
                 }
             }
         }
@@ -53,7 +51,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                 if (isPlayingSound != value)
                 {
                     isPlayingSound = value;
-                    IsPlayingSoundChanged();
+                    IsPlayingSoundChanged?.Invoke();
                 }
             }
         }
@@ -68,7 +66,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                 if (playedFrequency != value)
                 {
                     playedFrequency = value;
-                    PlayedFrequencyChanged();
+                    PlayedFrequencyChanged?.Invoke();
                 }
             }
         }
@@ -83,7 +81,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                 if (playedIntensity != value)
                 {
                     playedIntensity = value;
-                    PlayedIntensityChanged();
+                    PlayedIntensityChanged?.Invoke();
                 }
             }
         }

@@ -43,7 +43,8 @@ public class AudiogramPatientResponseService : IPatientResponseService
     private void WireUpDevice()
     {
         deviceController = deviceControllerProvider.GetDeviceController(DeviceControllersIds.ManualController);
-        // Each availability notification adds another handler to whatever controller is returned.
+        // A device that becomes available again keeps one handler.
+        deviceController.IsPatientButtonPressedChanged -= Device_IsPatientButtonPressedChanged;
         deviceController.IsPatientButtonPressedChanged += Device_IsPatientButtonPressedChanged;
     }
 }

@@ -83,13 +83,14 @@ namespace ObdeVex.Modules.Audiometer.Services
         }
 
         /// <summary>
-        /// Returns false for a test of another type or one with no reading sets; otherwise true,
-        /// even when the data fails to load and nothing is saved.
+        /// Returns false for a test of another type, one with no reading sets or data that fails
+        /// to load, and when there is no selected patient or session; otherwise true.
         /// </summary>
         public bool TrySave(StagingTest test, ISession sessionContext, out bool requiredNewTest)
         {
             requiredNewTest = false;
-            if (CanSave(test))
+            // Nothing is saved without a selected patient or a session.
+            if (CanSave(test) && database.SelectedPatient != null && sessionContext != null)
             {
                 if (ampliTestLoader.TryLoadTest(test.Data, out AudiometryTest loadedTest))
                 {
@@ -136,8 +137,8 @@ namespace ObdeVex.Modules.Audiometer.Services
                     }
 
                     SaveTest(test, sessionContext);
+                    return true;
                 }
-                return true;
             }
             return false;
         }

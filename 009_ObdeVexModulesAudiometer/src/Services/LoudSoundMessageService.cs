@@ -96,7 +96,7 @@ namespace ObdeVex.Modules.Audiometer.Services
             {
                 this.showMessage = this.isLoudTonePresented && this.isTeslaLikeDeviceConnected && this.settingsService.ShowExtendedRangeNotification;
 
-                this.ShowMessageChanged.Invoke(this.showMessage);
+                this.ShowMessageChanged?.Invoke(this.showMessage);
             }
         }
 

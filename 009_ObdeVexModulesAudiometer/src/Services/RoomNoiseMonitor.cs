@@ -67,6 +67,7 @@ public class RoomNoiseMonitor
 
         // The microphone is enabled before subscribing so room sound updates can arrive.
         deviceController.SetMicEnable(true);
+        deviceController.RoomSoundUpdated -= OnRoomSoundUpdated;
         deviceController.RoomSoundUpdated += OnRoomSoundUpdated;
     }
 }

@@ -787,8 +787,8 @@ namespace ObdeVex.Modules.Audiometer.Services
             this.SimpleDisplay = settings.SimpleDisplay;
             this.NormativeRegionsVisible = settings.NormativeRegionsVisible;
             this.IsTouchControlVisible = settings.IsTouchControlVisible;
-            // Printout fields for audiobands and speech banana are not loaded here, so they keep
-            // the default value false.
+            this.printoutAudiobandsVisible = settings.PrintoutAudiobandsVisible;
+            this.printoutSpeechBananaVisible = settings.PrintoutSpeechBananaVisible;
             this.printoutSingleSyllabicNormsVisible = settings.PrintoutSingleSyllabicNormsVisible;
             this.printoutMultiSyllabicNormsVisible = settings.PrintoutMultiSyllabicNormsVisible;
         }

@@ -625,8 +625,6 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
 
             if (presentedTestService != null)
             {
-                currentTest = presentedTestService.MainTest;
-
                 if (presentedTestService.MainTest != null)
                 {
                     MainTestChanged(null, presentedTestService.MainTest);

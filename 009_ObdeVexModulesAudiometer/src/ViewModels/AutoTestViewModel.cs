@@ -507,6 +507,8 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             }
 
             AudiometryTest test = builder
+                                    .WithAudiogramTestType(AudiogramTestType.Computer)
+                                    .WithTestSourceType(TestSourceType.AutoTest)
                                     .HavingReadingSet(left.Build())
                                     .HavingReadingSet(right.Build())
                                     .Build();
@@ -516,8 +518,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
         }
 
         /// <summary>
-        /// Same as OnResultsAutoTestAdded but marks the data as Bekesy-sourced; the staging record
-        /// itself was typed in BuildStagingTest.
+        /// Same as OnResultsAutoTestAdded but marks the data as a Bekesy test.
         /// </summary>
         private void OnResultsBekesyTestAdded(IEnumerable<FrequencyResult> results)
         {
@@ -540,6 +541,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             }
 
             AudiometryTest test = builder
+                                    .WithAudiogramTestType(AudiogramTestType.Bekesy)
                                     .WithTestSourceType(TestSourceType.Bekesy)
                                     .HavingReadingSet(left.Build())
                                     .HavingReadingSet(right.Build())
@@ -560,9 +562,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
         /// </summary>
         private void PauseTest()
         {
-            // The notifier is optional in the constructor, so pausing or resuming without one
-            // throws.
-            autoTestPauseNotifier.OnPauseAutoTest();
+            autoTestPauseNotifier?.OnPauseAutoTest?.Invoke();
             autoTestController?.PauseTest();
             IsTestPaused = true;
             IsStopEnabled = true;
@@ -633,7 +633,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             // new task; the test type switch above is not used in that case.
             if (IsTestPaused)
             {
-                autoTestPauseNotifier.OnResumeAutoTest.Invoke();
+                autoTestPauseNotifier?.OnResumeAutoTest?.Invoke();
                 // Control of the device is requested again on resume, because it may have been
                 // taken by something else during the pause.
                 deviceController.RequestControlIfNecessary();

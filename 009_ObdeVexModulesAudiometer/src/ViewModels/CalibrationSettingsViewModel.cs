@@ -310,9 +310,10 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             // from the device.
             if (this.IsCalibrationReminderDateDefault)
             {
-                // The reminder is set nine months before the device calibration date. For example,
-                // a calibration date of 1 March 2024 gives a reminder date of 1 June 2023.
-                this.CalibrationReminderDate = this.deviceController.GetCalibrationDate().AddMonths(-9);
+                // The device date is the last calibration, valid for a year (TestingProhibitedService);
+                // the reminder comes nine months after it. For example, a calibration date of
+                // 1 March 2024 gives a reminder date of 1 December 2024.
+                this.CalibrationReminderDate = this.deviceController.GetCalibrationDate().AddMonths(9);
             }
 
             this.CalibrationDate = this.deviceController.GetCalibrationDate();

@@ -20,7 +20,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels {
     public class RunLoadItsAutoTestViewModel : Obdevex.Common.Popup.PopupBindableBase {
         private readonly AudiogramParser audiogramParser;
         private readonly IDatabase database;
-        private readonly EventAggregator eventAggregator;
+        private readonly IEventAggregator eventAggregator;
         private readonly ExternalAutoTestRunner externalAutoTestRunner;
         private readonly PresentedTestService presentedTestService;
         private readonly ISessionFactory sessionFactory;
@@ -29,7 +29,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels {
         public RunLoadItsAutoTestViewModel(ExternalAutoTestRunner externalAutoTestRunner,
                                            ISessionFactory sessionFactory, StagingTestBuilder stagingTestBuilder,
                                            AudiogramParser audiogramParser, IDatabaseProvider databaseProvider,
-                                           EventAggregator eventAggregator, PresentedTestService presentedTestService) {
+                                           IEventAggregator eventAggregator, PresentedTestService presentedTestService) {
             // The commands are created before the fields are assigned. This works only because the
             // lambdas read the fields when they run, not when they are built.
             InitializeCommands();

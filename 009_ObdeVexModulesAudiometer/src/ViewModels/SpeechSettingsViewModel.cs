@@ -41,7 +41,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             {
                 this.eventAggregator = eventAggregator;
                 this.eventAggregator.GetEvent<SettingsSaveEvent>().Subscribe(SaveSettings);
-                this.eventAggregator.GetEvent<SettingsSaveEvent>().Subscribe(SettingsClosing);
+                this.eventAggregator.GetEvent<SettingsClosingEvent>().Subscribe(SettingsClosing);
             }
 
             // Without settings, the curves, options and commands stay unset.

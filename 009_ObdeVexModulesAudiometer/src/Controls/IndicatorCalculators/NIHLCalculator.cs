@@ -20,7 +20,8 @@ namespace ObdeVex.Modules.Audiometer.Controls.IndicatorCalculators
             var usedToneReadings = toneReadings
                 .Where(x => checkedFrequencies.Contains(x.Frequency)
                 && x.SpeechReadingType == ToneSpeechReadingType.AC
-                && x.AidedType == AidedType.Unaided)
+                && x.AidedType == AidedType.Unaided
+                && x.Decibels.HasValue)
                 .AsEnumerable();
             
             // The empty case returns null here instead of dividing a zero sum by a zero count.

@@ -47,6 +47,12 @@ public class SrtCalculator
             }
             var point = new Point2D(previousReading.Intensivity, previousReading.Recognition);
             var nextPoint = new Point2D(currentReading.Intensivity, currentReading.Recognition);
+            // Two equal points make no segment.
+            if (point.Equals(nextPoint))
+            {
+                continue;
+            }
+
             var currentLine = new Line2D(point, nextPoint);
             var intersection = currentLine.IntersectWith(line2d);
             // The crossing must fall between the two readings' intensities to count.
