@@ -745,7 +745,7 @@ namespace ObdeVex.Modules.Audiometer.Services
 
             if (!Enum.TryParse(settings.IconsSet, out this.iconsSet))
             {
-                this.iconsSet = IconSets.Standard;
+                this.iconsSet = IconSets.ASHA;
             }
 
             if (!Enum.TryParse(settings.DevicePresenterMode, out this.devicePresenterMode))
@@ -787,8 +787,8 @@ namespace ObdeVex.Modules.Audiometer.Services
             this.SimpleDisplay = settings.SimpleDisplay;
             this.NormativeRegionsVisible = settings.NormativeRegionsVisible;
             this.IsTouchControlVisible = settings.IsTouchControlVisible;
-            // Printout fields for audiobands and speech banana are not loaded here, so they keep
-            // the default value false.
+            this.printoutAudiobandsVisible = settings.PrintoutAudiobandsVisible;
+            this.printoutSpeechBananaVisible = settings.PrintoutSpeechBananaVisible;
             this.printoutSingleSyllabicNormsVisible = settings.PrintoutSingleSyllabicNormsVisible;
             this.printoutMultiSyllabicNormsVisible = settings.PrintoutMultiSyllabicNormsVisible;
         }
