@@ -25,6 +25,7 @@ using UpdateServer;
 using Xunit;
 using I18n = ObdeVex.I18nResources.Properties.Resources;
 using ModuleSettings = ObdeVex.Modules.Common.Properties.Settings;
+using ModuleType = ObdeVex.Modules.Common.Events.ModuleType;
 
 namespace ObdeVex.Tests
 {
@@ -553,6 +554,28 @@ namespace ObdeVex.Tests
                 ObdeVex.Common.DatabaseProviders.ModuleType.All, null, registry, null));
             Assert.Equal("containerRegistry", Assert.Throws<ArgumentNullException>(() => new DatabaseProvider(null,
                 ObdeVex.Common.DatabaseProviders.ModuleType.Aud, null, null, null)).ParamName);
+        }
+
+        [Fact]
+        public void AModuleSelectorAsksForItsModuleAndShowsTheModuleShown()
+        {
+            var aggregator = new EventAggregator();
+            var tone = new ObdeVex.Modules.Audiometer.ViewModels.Modules.AudiometryToneSelectorViewModel(aggregator, new PresentedTestService());
+            var speech = new ObdeVex.Modules.Audiometer.ViewModels.Modules.AudiometrySpeechSelectorViewModel(aggregator, new PresentedTestService());
+            var asked = new List<ModuleType>();
+            aggregator.GetEvent<ChangeModule>().Subscribe(asked.Add);
+
+            // Tone is the module shown first.
+            Assert.True(tone.IsSelected);
+            Assert.False(speech.IsSelected);
+
+            speech.SelectCommand.Execute(null);
+            Assert.Equal(ModuleType.AudiometrySpeech, Assert.Single(asked));
+
+            // The module shown reports itself; each selector follows it.
+            aggregator.GetEvent<SelectModule>().Publish(ModuleType.AudiometrySpeech);
+            Assert.False(tone.IsSelected);
+            Assert.True(speech.IsSelected);
         }
 
         private static readonly string ModulesGuid = Bralera.Common.Services.ModulesGuidProvider.AudiometryAppGuid;

@@ -27,7 +27,11 @@ namespace ObdeVex.Modules.Common.Printing
         /// </summary>
         public static readonly Size PageSize = new Size(793.7, 1122.5);
 
-        public static readonly Thickness PageMargin = new Thickness(48);
+        /// <summary>
+        /// The header is laid out in the top margin and the footer in the bottom margin; the top one
+        /// leaves room for a logo and the information header.
+        /// </summary>
+        public static readonly Thickness PageMargin = new Thickness(48, 120, 48, 48);
 
         /// <summary>
         /// The resolution the pages of a PDF are drawn at.
