@@ -118,7 +118,7 @@ namespace ObdeVex.Modules.Kiosk
                     // The byte array is taken after CopyTo, which leaves the memory stream
                     // positioned at its end; ToArray still returns the whole content regardless of
                     // position.
-                    dataSignerKeyProvider = new PrivateKeyCertificateProvider(certMemStream.ToArray(), "<PFX_PASSWORD>");
+                    dataSignerKeyProvider = new PrivateKeyCertificateProvider(certMemStream.ToArray(), Settings.Default.KioskCertificatePassword);
                 }
             }
 

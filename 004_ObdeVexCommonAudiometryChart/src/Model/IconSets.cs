@@ -26,6 +26,10 @@ namespace ObdeVex.Common.AudiometryChart.Model
         /// Icon set used in Hong Kong
         /// </summary>
         [LocalizedDescription("HK", typeof(I18nResources.Properties.Resources))]
-        HK
+        HK,
+        /// <summary>
+        /// Icon set of the kiosk's audiogram screen
+        /// </summary>
+        KIOSK
     }
 }

@@ -47,7 +47,7 @@ namespace ObdeVex.Modules.Kiosk.Controls
 		/// </summary>
 		private void PINBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
 		{
-			e.Handled = !e.Text.TextIncludeOnlyDigits();
+			e.Handled = !TextTools.TextIncludeOnlyDigits(e.Text);
 		}
 
 		/// <summary>

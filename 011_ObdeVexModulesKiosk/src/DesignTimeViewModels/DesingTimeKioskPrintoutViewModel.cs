@@ -26,19 +26,19 @@ namespace ObdeVex.Modules.Kiosk.DesignTimeViewModels
             var testData = new AudiometryTestBuilder()
                 .HavingToneReadingSet(Ear.Left, ConductionType.Air, c =>
                 {
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 125, b => b.WithDecibels(30));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 250, b => b.WithDecibels(30));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 500, b => b.WithDecibels(50));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 750, b => b.WithDecibels(20));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 1000, b => b.WithDecibels(30));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 1500, b => b.WithDecibels(20));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 2000, b => b.WithDecibels(50));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 4000, b => b.WithDecibels(30));
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 8000, b => b.WithDecibels(30));
+                    c.HavingReading(ToneSpeechReadingType.AC, 125, b => b.WithDecibels(30));
+                    c.HavingReading(ToneSpeechReadingType.AC, 250, b => b.WithDecibels(30));
+                    c.HavingReading(ToneSpeechReadingType.AC, 500, b => b.WithDecibels(50));
+                    c.HavingReading(ToneSpeechReadingType.AC, 750, b => b.WithDecibels(20));
+                    c.HavingReading(ToneSpeechReadingType.AC, 1000, b => b.WithDecibels(30));
+                    c.HavingReading(ToneSpeechReadingType.AC, 1500, b => b.WithDecibels(20));
+                    c.HavingReading(ToneSpeechReadingType.AC, 2000, b => b.WithDecibels(50));
+                    c.HavingReading(ToneSpeechReadingType.AC, 4000, b => b.WithDecibels(30));
+                    c.HavingReading(ToneSpeechReadingType.AC, 8000, b => b.WithDecibels(30));
                 })
                 .HavingToneReadingSet(Ear.Right, ConductionType.Air, c =>
                 {
-                    c.HavingReading(ToneSpeechReadingType.HearingLevel, 1000, b => b.WithDecibels(30));
+                    c.HavingReading(ToneSpeechReadingType.AC, 1000, b => b.WithDecibels(30));
                 })
                 .Build();
 

@@ -18,12 +18,12 @@ namespace ObdeVex.Modules.Kiosk.Enums
 
         static ResetTimeResolver()
         {
-            resolverToShort.Register<short>(0).AddRule(option => option == ResetTimeOption.Off);
-            resolverToShort.Register<short>(30).AddRule(option => option == ResetTimeOption.ThirtySeconds);
-            resolverToShort.Register<short>(60).AddRule(option => option == ResetTimeOption.SixtySeconds);
-            resolverToShort.Register<short>(120).AddRule(option => option == ResetTimeOption.HunderedTwentySeconds);
-            resolverToShort.Register<short>(180).AddRule(option => option == ResetTimeOption.HunderedEightySeconds);
-            resolverToShort.Register<short>(300).AddRule(option => option == ResetTimeOption.ThreeHunderedSeconds);
+            resolverToShort.Register(0).AddRule(option => option == ResetTimeOption.Off);
+            resolverToShort.Register(30).AddRule(option => option == ResetTimeOption.ThirtySeconds);
+            resolverToShort.Register(60).AddRule(option => option == ResetTimeOption.SixtySeconds);
+            resolverToShort.Register(120).AddRule(option => option == ResetTimeOption.HunderedTwentySeconds);
+            resolverToShort.Register(180).AddRule(option => option == ResetTimeOption.HunderedEightySeconds);
+            resolverToShort.Register(300).AddRule(option => option == ResetTimeOption.ThreeHunderedSeconds);
 
             resolverToOption.Register(ResetTimeOption.Off).AddRule(time => time == 0);
             resolverToOption.Register(ResetTimeOption.ThirtySeconds).AddRule(time => time == 30);
@@ -42,7 +42,7 @@ namespace ObdeVex.Modules.Kiosk.Enums
         {
             try
             {
-                resolverToShort.TryResolve(option, out short result);
+                resolverToShort.TryResolveFirstMatch(option, out short result);
                 return result;
             }
             catch (Exception)
@@ -61,7 +61,7 @@ namespace ObdeVex.Modules.Kiosk.Enums
         {
             try
             {
-                resolverToOption.TryResolve(time, out ResetTimeOption result);
+                resolverToOption.TryResolveFirstMatch(time, out ResetTimeOption result);
                 return result;
             }
             catch (Exception)

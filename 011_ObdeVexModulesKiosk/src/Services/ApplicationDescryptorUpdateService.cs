@@ -29,8 +29,8 @@ namespace ObdeVex.Modules.Kiosk.Services
 
             foreach (var test in applicationDescryptor.ViewsOrder.Where(e => e.SlideType == "Test"))
             {
-                UpdateValue(test, "LeftEarText", Resources.left_ear);
-                UpdateValue(test, "RightEarText", Resources.right_ear);
+                UpdateValue(test, "LeftEarText", Resources.Left_ear);
+                UpdateValue(test, "RightEarText", Resources.Right_ear);
                 UpdateValue(test, "NoResponseMessage", Resources.No_response);
                 UpdateValue(test, "TestIncompleteMessage", Resources.Test_incomplete);
                 UpdateValue(test, "TooMuchNoiseMessage", Resources.Too_much_noise);

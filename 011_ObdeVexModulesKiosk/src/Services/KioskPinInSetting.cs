@@ -18,7 +18,7 @@ namespace ObdeVex.Modules.Kiosk.Services
         private readonly ICustomConfigurationManager customConfigurationManager;
         private readonly Properties.Settings settings;
 
-        private readonly string pinPresetName = PropertiesNames.PresetSettingsNames.Pin.ToString();
+        private readonly string pinPresetName = PropertiesNames.PresetSettingsNames.SettingsPIN.ToString();
 
         internal PinUpdateService(IAppDescryptorService appDescryptorService, ICustomConfigurationManager customConfigurationManager, Properties.Settings settings)
         {

@@ -11,7 +11,6 @@ using ObdeVex.Kiosk.Model;
 using ObdeVex.Mailbox;
 using ObdeVex.Modules.Kiosk.Services.Abstract;
 using ObdeVex.Modules.Kiosk.Services.Printing;
-using ObdeVex.Modules.Kiosk.Services.WPF.ViewModels.SubViews;
 using System.Diagnostics.Eventing.Reader;
 
 namespace ObdeVex.Modules.Kiosk.Services
@@ -94,8 +93,8 @@ namespace ObdeVex.Modules.Kiosk.Services
 
         private string AttachmentFriendlyName(KioskPrintoutData kioskPrintoutData)
         {
-            string date = kioskPrintoutData.CreatedTime.ToString("yyyy-MM-dd-hh-mm-ss");
-            string surname = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.SurnamePatientFormInput)?.Value ?? string.Empty;
+            string date = kioskPrintoutData.CreatedTime.ToString("yyyy-MM-dd-HH-mm-ss");
+            string surname = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.SurnamePatientFormInput).Value ?? string.Empty;
 
             var friendlyName = $"{date}_{surname}.pdf";
 
@@ -201,7 +200,7 @@ namespace ObdeVex.Modules.Kiosk.Services
         {
             // Whitespace is stripped before the email check, but the address used for sending is
             // the raw form value.
-            return (kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.MailPatientFormInput)?.Value ?? string.Empty).RemoveWhitespaces().IsValidEmail() &&
+            return TextTools.IsValidEmail(TextTools.RemoveWhitespaces(kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.MailPatientFormInput).Value ?? string.Empty)) &&
                    kioskPrintoutData.StagingTest.IsTestComplete;
         }
 
@@ -217,9 +216,9 @@ namespace ObdeVex.Modules.Kiosk.Services
             switch (receiver)
             {
                 case MailReceiver.Patient:
-                    var name = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.NamePatientFormInput)?.Value ?? string.Empty;
-                    var surname = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.SurnamePatientFormInput)?.Value ?? string.Empty;
-                    var recipientMailAddress = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.MailPatientFormInput)?.Value ?? string.Empty;
+                    var name = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.NamePatientFormInput).Value ?? string.Empty;
+                    var surname = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.SurnamePatientFormInput).Value ?? string.Empty;
+                    var recipientMailAddress = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.MailPatientFormInput).Value ?? string.Empty;
 
                     result = await resultsSendingService.TryToRequestMailToPatientAsync(surname + " " + name, recipientMailAddress, printoutPdf).ConfigureAwait(false);
 

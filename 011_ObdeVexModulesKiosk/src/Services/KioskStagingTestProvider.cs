@@ -12,7 +12,6 @@ using System;
 using System.Linq;
 using Bralera.Common.Logging;
 using ObdeVex.Domain;
-using TeslaIntegration.EventArgs;
 using TestResult = ObdeVex.AutoTestTools.TestResult;
 
 namespace ObdeVex.Modules.Kiosk.Services
@@ -84,7 +83,7 @@ namespace ObdeVex.Modules.Kiosk.Services
 
         private void LogTestBuilidng(ObdeVex.Model.Audiometry.AudiometryTest audiometryTest)
         {
-            logger.Logformat(Bralera.Common.Logging.LogType.Verbose, "Building test. Reading sets count: {0}", audiometryTest.ReadingSets.Count());
+            logger.Logformat(Bralera.Common.Logging.LogType.Debug, "Building test. Reading sets count: {0}", audiometryTest.ReadingSets.Count());
         }
 
         private StagingTest BuildStagingTestFromAudiometryTestBuilder(AudiometryTestBuilder audiometryTestBuilder)
@@ -100,37 +99,42 @@ namespace ObdeVex.Modules.Kiosk.Services
 
         private void FillAudiometryTestBuilderWithResults(AudiometryTestBuilder audiometryTestBuilder, Result<TestResult, TestError> results)
         {
-            // Both ears are recorded as bone conduction and unaided for every result, whatever the
-            // device actually played.
-            var leftBuilder = new ToneReadingSetBuilder(Ear.Left, ConductionType.Bone, AidedType.Unaided);
-            var rightBuilder = new ToneReadingSetBuilder(Ear.Right, ConductionType.Bone, AidedType.Unaided);
+            // Both ears are recorded as air conduction (the kiosk plays through headphones) and
+            // unaided for every result.
+            var leftBuilder = new ToneReadingSetBuilder(Ear.Left, ConductionType.Air, AidedType.Unaided);
+            var rightBuilder = new ToneReadingSetBuilder(Ear.Right, ConductionType.Air, AidedType.Unaided);
 
             // Results are grouped by frequency and only the last one in each group is kept. For
             // example, passes at 1000 Hz of 30 dB and then 25 dB give a single 25 dB reading.
             foreach (var e in results.Success.Results.Where(e => e.SpeakerSide == SpeakerSide.Left && e.Result == Results.Pass).GroupBy(e => e.Frequency))
             {
-                leftBuilder.HavingReading(ToneSpeechReadingType.Tone, (uint)e.Last().Frequency, c => c.WithDecibels(e.Last().SoundLevel));
+                leftBuilder.HavingReading(ToneSpeechReadingType.AC, (uint)e.Last().Frequency, c => c.WithDecibels(e.Last().SoundLevel));
             }
 
-            foreach (var e in results.Success.Results.Where(e => e.SpeakerSide == SpeakerSide.Left && e.Result == Results.Fail).GroupBy(e => e.Frequency))
+            foreach (var e in results.Success.Results.Where(e => e.SpeakerSide == SpeakerSide.Left && e.Result == Results.Fail).GroupBy(e => e.Frequency).Where(g => !HasPassed(results, SpeakerSide.Left, g.Key)))
             {
                 // A failed frequency carries no measured level, so it is stored as a no-response
-                // at the configured maximum test level. A frequency that both passed and failed
-                // gets a reading from each loop.
-                leftBuilder.HavingReading(ToneSpeechReadingType.NoResponse, (uint)e.Last().Frequency, c => c.WithDecibels(autoTestSettingService.MaximumTestLevel));
+                // at the configured maximum test level. A frequency that also passed (the 1 kHz
+                // retest) keeps only its pass, since a set holds one reading per frequency.
+                leftBuilder.HavingReading(ToneSpeechReadingType.ACNoResponse, (uint)e.Last().Frequency, c => c.WithDecibels(autoTestSettingService.MaximumTestLevel));
             }
 
             foreach (var e in results.Success.Results.Where(e => e.SpeakerSide == SpeakerSide.Right && e.Result == Results.Pass).GroupBy(e => e.Frequency))
             {
-                rightBuilder.HavingReading(ToneSpeechReadingType.Tone, (uint)e.Last().Frequency, c => c.WithDecibels(e.Last().SoundLevel));
+                rightBuilder.HavingReading(ToneSpeechReadingType.AC, (uint)e.Last().Frequency, c => c.WithDecibels(e.Last().SoundLevel));
             }
 
-            foreach (var e in results.Success.Results.Where(e => e.SpeakerSide == SpeakerSide.Right && e.Result == Results.Fail).GroupBy(e => e.Frequency))
+            foreach (var e in results.Success.Results.Where(e => e.SpeakerSide == SpeakerSide.Right && e.Result == Results.Fail).GroupBy(e => e.Frequency).Where(g => !HasPassed(results, SpeakerSide.Right, g.Key)))
             {
-                rightBuilder.HavingReading(ToneSpeechReadingType.NoResponse, (uint)e.Last().Frequency, c => c.WithDecibels(autoTestSettingService.MaximumTestLevel));
+                rightBuilder.HavingReading(ToneSpeechReadingType.ACNoResponse, (uint)e.Last().Frequency, c => c.WithDecibels(autoTestSettingService.MaximumTestLevel));
             }
 
             audiometryTestBuilder.HavingReadingSet(leftBuilder.Build()).HavingReadingSet(rightBuilder.Build());
+        }
+
+        private static bool HasPassed(Result<TestResult, TestError> results, SpeakerSide side, int frequency)
+        {
+            return results.Success.Results.Any(e => e.SpeakerSide == side && e.Result == Results.Pass && e.Frequency == frequency);
         }
     }
 }

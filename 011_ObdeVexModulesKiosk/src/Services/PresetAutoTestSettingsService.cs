@@ -117,7 +117,7 @@ namespace ObdeVex.Modules.Kiosk.Services
 
             // Only the first child whose slide type matches the frequency setting is read; any
             // further matching children are ignored.
-            var presetSettingDescryptor = descryptor.PresetSettingsDescryptor.Children.Where(child => child.SlideType == PresetSettingsNames.FrequencySetting.ToString()).FirstOrDefault();
+            var presetSettingDescryptor = descryptor.PresetSettingsDescryptor.Children.Where(child => child.SlideType == PresetSettingsNames.AutoTestFrequencies.ToString()).FirstOrDefault();
             if (presetSettingDescryptor != null)
             {
                 var frequencySettings = new List<FrequencySetting>();
@@ -125,10 +125,10 @@ namespace ObdeVex.Modules.Kiosk.Services
                 {
                     // The non-short-circuit & makes all four lookups run; a child is kept only if
                     // every one succeeds, otherwise it is skipped.
-                    if (child.TryGetPropertyValue<short>(PresetSettingsNames.Frequency, out short frequency)
-                        & child.TryGetPropertyValue<bool>(PresetSettingsNames.IsPassLevelEnabled, out bool isPassLevelEnabled)
-                        & child.TryGetPropertyValue<bool>(PresetSettingsNames.IsPresented, out bool isPresented)
-                        & child.TryGetPropertyValue<short>(PresetSettingsNames.PassLevel, out short passLevel))
+                    if (child.TryGetPropertyValue<short>(PresetSettingsNames.FrequencySettingFrequency, out short frequency)
+                        & child.TryGetPropertyValue<bool>(PresetSettingsNames.FrequencySettingIsPassLevelEnabled, out bool isPassLevelEnabled)
+                        & child.TryGetPropertyValue<bool>(PresetSettingsNames.FrequencySettingIsPresented, out bool isPresented)
+                        & child.TryGetPropertyValue<short>(PresetSettingsNames.FrequencySettingPassLevel, out short passLevel))
                     {
                         frequencySettings.Add(new FrequencySetting
                         {
@@ -147,9 +147,9 @@ namespace ObdeVex.Modules.Kiosk.Services
 
             // A missing property leaves the default of its type, so absent values load as zero,
             // false or the first enum value.
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.TestStartingLevel, out short testStartingLevel);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestTestStartingLevel, out short testStartingLevel);
             TestStartingLevel = testStartingLevel;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.MinimalThreshold, out short minimalThreshold);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestMinimalThreshold, out short minimalThreshold);
             MinimalThreshold = minimalThreshold;
             // The numeric noise limit comes first; the enum level is the fallback, mapped through
             // the resolver when the numeric value is absent.
@@ -159,31 +159,31 @@ namespace ObdeVex.Modules.Kiosk.Services
             }
             else
             {
-                descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AcceptableNoiseLevel, out AcceptableNoiseLevels acceptableNoiseLevel);
+                descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestAcceptableNoiseLevel, out AcceptableNoiseLevels acceptableNoiseLevel);
                 AcceptableNoiseLimit = AcceptableNoiseLevelResolver.GetValue(acceptableNoiseLevel);
             }
 
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.Is1kHzRetestingEnabled, out bool is1kHzRetestingEnabled);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestRetesting1kHz, out bool is1kHzRetestingEnabled);
             Retesting1kHz = is1kHzRetestingEnabled;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.WHTestMethod, out WHTestMethod whTestMethod);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestWHTestMethod, out WHTestMethod whTestMethod);
             WHTestMethod = whTestMethod;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.SelectedEar, out Ear selectedEar);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestSelectedEar, out Ear selectedEar);
             SelectedEar = selectedEar;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.StepLevel, out StepLevel stepLevel);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestStepLevel, out StepLevel stepLevel);
             StepLevel = stepLevel;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.ShowTestedFrequency, out bool showTestedFrequency);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestShowTestedFrequency, out bool showTestedFrequency);
             ShowTestedFrequency = showTestedFrequency;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.FrequencyRepeatNumber, out RepeatIfFailCounter frequencyRepeatNumber);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestFrequencyRepeatNumber, out RepeatIfFailCounter frequencyRepeatNumber);
             FrequencyRepeatNumber = frequencyRepeatNumber;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.StopTestOnNoResponse, out bool stopTestOnNoResponse);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestStopTestOnNoResponse, out bool stopTestOnNoResponse);
             StopTestOnNoResponse = stopTestOnNoResponse;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.MaximumTestLevel, out short maximumTestLevel);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestMaximumTestLevel, out short maximumTestLevel);
             // Zero is treated as unset and replaced by 60, so a stored maximum level of 0 cannot
             // be kept.
             MaximumTestLevel = maximumTestLevel == 0 ? DefaultMaximumTestLevel : maximumTestLevel;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.SimpleResultsPassCount, out int simpleResultsPassCount);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestSimpleResultsPassCount, out int simpleResultsPassCount);
             SimpleResultsPassCount = simpleResultsPassCount;
-            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.PulseTone, out bool pulseTone);
+            descryptor.PresetSettingsDescryptor.TryGetPropertyValue(PresetSettingsNames.AutoTestPulseTone, out bool pulseTone);
             PulseTone = pulseTone;
         }
     }

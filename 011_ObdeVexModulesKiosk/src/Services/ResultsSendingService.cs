@@ -4,7 +4,7 @@ using ObdeVex.Mailbox;
 using ObdeVex.Mailbox.Interfaces;
 using ObdeVex.Mailbox.Mime;
 using ObdeVex.Model;
-using ObdeVex.Modules.Common.Services.Interfaces;
+using ObdeVex.Modules.Kiosk.Enums;
 using ObdeVex.Modules.Kiosk.Services.Abstract;
 using Prism.Ioc;
 using System;
@@ -73,7 +73,7 @@ namespace ObdeVex.Modules.Kiosk.Services
 					}
 
 					// BeepMail
-					if (mailboxSettingsService.MailboxMode == ServerMode.BeepMail)
+					if (mailboxSettingsService.MailboxMode == MailboxMode.Regular)
 					{
 						// In relay mode one request is sent per receiver, and the result is true
 						// only when every response is a success status; a null response counts as
@@ -159,7 +159,7 @@ namespace ObdeVex.Modules.Kiosk.Services
 				// file and sends it instead of failing.
 				using (var attachmentStream = File.Open(attachmentFile.FullName, FileMode.OpenOrCreate))
 				{
-					if (this.mailboxSettingsService.MailboxMode == ServerMode.BeepMail)
+					if (this.mailboxSettingsService.MailboxMode == MailboxMode.Regular)
 					{
 						var responseMessage = await this.beepMailClientService.BeepMailClient
 							.MessageUserAsync(toAddress, string.Empty, attachmentStream, null, defaultTitle, defaultBody)
@@ -175,7 +175,7 @@ namespace ObdeVex.Modules.Kiosk.Services
 
 						var username = this.mailboxService.MailboxCredentials.User;
 
-						this.logger.Logformat(LogType.Message, "Create new message start");
+						this.logger.Logformat(LogType.Info, "Create new message start");
 
 						builder
 							.AddFrom(username.Remove(username.IndexOf("@")), username)
@@ -183,13 +183,13 @@ namespace ObdeVex.Modules.Kiosk.Services
 							.SetSubject(defaultTitle)
 							.SetHtmlBody(defaultBody);
 
-						this.logger.Logformat(LogType.Message, "Adding attachment start");
+						this.logger.Logformat(LogType.Info, "Adding attachment start");
 
 						// The attachment always goes to the patient under the fixed name
 						// "Results.pdf", whatever the file on disk is called.
 						builder.AddAttachment("Results.pdf", attachmentStream);
 
-						this.logger.Logformat(LogType.Message, "Try send mail to user start");
+						this.logger.Logformat(LogType.Info, "Try send mail to user start");
 
 						MimeMailboxMessageStatus sendStatus = await this.mailboxService
 							.TrySendMailToUser(builder.BuildMailboxMessage())

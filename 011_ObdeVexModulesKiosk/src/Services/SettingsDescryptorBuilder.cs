@@ -31,11 +31,11 @@ namespace ObdeVex.Modules.Kiosk.Services
         public void FillSettings(IMailboxSettingsService settingsService)
         {
             NestedSettingsDescryptorHelper.SetAdditionalReceivers(settingsService, target);
-            target.SetPropertyValue(PresetSettingsNames.SmtpEmail, settingsService.EmailAddress);
-            target.SetPropertyValue(PresetSettingsNames.SmtpPassword, settingsService.Password);
-            target.SetPropertyValue(PresetSettingsNames.SmtpAddres, settingsService.SmtpAddress);
-            target.SetPropertyValue(PresetSettingsNames.SmtpPort, settingsService.SmtpPort);
-            target.SetPropertyValue(PresetSettingsNames.SmtpUseSSlTsl, settingsService.UseSSL);
+            target.SetPropertyValue(PresetSettingsNames.MailAddress, settingsService.EmailAddress);
+            target.SetPropertyValue(PresetSettingsNames.MailPassword, settingsService.Password);
+            target.SetPropertyValue(PresetSettingsNames.MailSmtpAddress, settingsService.SmtpAddress);
+            target.SetPropertyValue(PresetSettingsNames.MailSmtpPort, settingsService.SmtpPort);
+            target.SetPropertyValue(PresetSettingsNames.MailUseSSL, settingsService.UseSSL);
             target.SetPropertyValue(PresetSettingsNames.MailboxMode, settingsService.MailboxMode);
             target.SetPropertyValue(PresetSettingsNames.BeepMailApiUrl, settingsService.BeepMailApiUrl);
         }
@@ -45,23 +45,23 @@ namespace ObdeVex.Modules.Kiosk.Services
             // Frequencies are stored as nested children by the helper rather than as a flat
             // property.
             NestedSettingsDescryptorHelper.SetFrequencies(presetAutoTestSettingsService, target);
-            target.SetPropertyValue(PresetSettingsNames.TestStartingLevel, presetAutoTestSettingsService.TestStartingLevel);
-            target.SetPropertyValue(PresetSettingsNames.MinimalThreshold, presetAutoTestSettingsService.MinimalThreshold);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestTestStartingLevel, presetAutoTestSettingsService.TestStartingLevel);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestMinimalThreshold, presetAutoTestSettingsService.MinimalThreshold);
             // Always saved as the numeric limit under this name, the key the auto-test loader
             // checks first; the enum noise level is not written here.
             target.SetPropertyValue("AcceptableNoiseLimit", presetAutoTestSettingsService.AcceptableNoiseLimit);
-            target.SetPropertyValue(PresetSettingsNames.Is1kHzRetestingEnabled, presetAutoTestSettingsService.Retesting1kHz);
-            target.SetPropertyValue(PresetSettingsNames.WHTestMethod, presetAutoTestSettingsService.WHTestMethod);
-            target.SetPropertyValue(PresetSettingsNames.PulseTone, presetAutoTestSettingsService.PulseTone);
-            target.SetPropertyValue(PresetSettingsNames.SelectedEar, presetAutoTestSettingsService.SelectedEar);
-            target.SetPropertyValue(PresetSettingsNames.StepLevel, presetAutoTestSettingsService.StepLevel);
-            target.SetPropertyValue(PresetSettingsNames.ShowTestedFrequency, presetAutoTestSettingsService.ShowTestedFrequency);
-            target.SetPropertyValue(PresetSettingsNames.FrequencyRepeatNumber, presetAutoTestSettingsService.FrequencyRepeatNumber);
-            target.SetPropertyValue(PresetSettingsNames.StopTestOnNoResponse, presetAutoTestSettingsService.StopTestOnNoResponse);
-            target.SetPropertyValue(PresetSettingsNames.SimpleResultsPassCount, presetAutoTestSettingsService.SimpleResultsPassCount);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestRetesting1kHz, presetAutoTestSettingsService.Retesting1kHz);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestWHTestMethod, presetAutoTestSettingsService.WHTestMethod);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestPulseTone, presetAutoTestSettingsService.PulseTone);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestSelectedEar, presetAutoTestSettingsService.SelectedEar);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestStepLevel, presetAutoTestSettingsService.StepLevel);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestShowTestedFrequency, presetAutoTestSettingsService.ShowTestedFrequency);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestFrequencyRepeatNumber, presetAutoTestSettingsService.FrequencyRepeatNumber);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestStopTestOnNoResponse, presetAutoTestSettingsService.StopTestOnNoResponse);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestSimpleResultsPassCount, presetAutoTestSettingsService.SimpleResultsPassCount);
             // The value written is the one in the service, so a loaded 0 has already become 60 and
             // is stored as 60.
-            target.SetPropertyValue(PresetSettingsNames.MaximumTestLevel, presetAutoTestSettingsService.MaximumTestLevel);
+            target.SetPropertyValue(PresetSettingsNames.AutoTestMaximumTestLevel, presetAutoTestSettingsService.MaximumTestLevel);
         }
 
         public void FillSettings(IPrintoutSettingsService presetPrintoutSettingsService)
@@ -72,20 +72,20 @@ namespace ObdeVex.Modules.Kiosk.Services
 
         public void FillSettings(IKioskPrintoutSettingsService presetKioskPintoutSettingsService)
         {
-            target.SetPropertyValue(PresetSettingsNames.KioskPrintoutMode, presetKioskPintoutSettingsService.Mode);
-            target.SetPropertyValue(PresetSettingsNames.ResultsRetentionPeriod, presetKioskPintoutSettingsService.ResultsRetentionOption);
+            target.SetPropertyValue(PresetSettingsNames.MailAttachmentMode, presetKioskPintoutSettingsService.Mode);
+            target.SetPropertyValue(PresetSettingsNames.ResultsRetentionOption, presetKioskPintoutSettingsService.ResultsRetentionOption);
             target.SetPropertyValue(PresetSettingsNames.PassText, presetKioskPintoutSettingsService.PassText);
             target.SetPropertyValue(PresetSettingsNames.ReferText, presetKioskPintoutSettingsService.ReferText);
-            target.SetPropertyValue(PresetSettingsNames.ReferPdfName, presetKioskPintoutSettingsService.ReferPdfName);
-            target.SetPropertyValue(PresetSettingsNames.PassPdfName, presetKioskPintoutSettingsService.PassPdfName);
-            target.SetPropertyValue(PresetSettingsNames.EmailBodyNew, presetKioskPintoutSettingsService.EmailBody);
-            target.SetPropertyValue(PresetSettingsNames.EmailTitleNew, presetKioskPintoutSettingsService.EmailTitle);
+            target.SetPropertyValue(PresetSettingsNames.ReferFileName, presetKioskPintoutSettingsService.ReferPdfName);
+            target.SetPropertyValue(PresetSettingsNames.PassFileName, presetKioskPintoutSettingsService.PassPdfName);
+            target.SetPropertyValue(PresetSettingsNames.EmailBody, presetKioskPintoutSettingsService.EmailBody);
+            target.SetPropertyValue(PresetSettingsNames.EmailTitle, presetKioskPintoutSettingsService.EmailTitle);
             target.SetPropertyValue(PresetSettingsNames.UseCutomEmailContents, presetKioskPintoutSettingsService.UseCutomEmailContents);
-            target.SetPropertyValue(PresetSettingsNames.CalculatePHL, presetKioskPintoutSettingsService.CalculatePhl);
+            target.SetPropertyValue(PresetSettingsNames.CalculatePhl, presetKioskPintoutSettingsService.CalculatePhl);
             target.SetPropertyValue(PresetSettingsNames.IsPassLevelsVisible, presetKioskPintoutSettingsService.IsPassLevelsVisible);
             target.SetPropertyValue(PresetSettingsNames.ShowAverageNoiseLevel, presetKioskPintoutSettingsService.ShowAverageNoiseLevel);
             target.SetPropertyValue(PresetSettingsNames.ModelOneDetailsOnPrintout, presetKioskPintoutSettingsService.ModelOneDetailsOnPrintout);
-            target.SetPropertyValue(PresetSettingsNames.KeepPdfUntilSent, presetKioskPintoutSettingsService.KeepPdfUntilSent);
+            target.SetPropertyValue(PresetSettingsNames.KeepPDFUntilSent, presetKioskPintoutSettingsService.KeepPdfUntilSent);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace ObdeVex.Modules.Kiosk.Services
         {
             target.SetPropertyValue(PresetSettingsNames.PinInSettings, appSettingsService.PinInSettings);
             target.SetPropertyValue(PresetSettingsNames.PinInPDF, appSettingsService.PinInPDF);
-            target.SetPropertyValue(PresetSettingsNames.ResetTimeNew, appSettingsService.ResetTime);
+            target.SetPropertyValue(PresetSettingsNames.ResetTime, appSettingsService.ResetTime);
         }
     }
 }

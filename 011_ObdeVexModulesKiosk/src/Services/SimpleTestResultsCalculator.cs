@@ -43,13 +43,14 @@ namespace ObdeVex.Modules.Kiosk.Services
 
 			var maxNoHitsCount = 0;
 			// Only frequencies marked as presented are counted. A frequency missing from the
-			// readings, or with no dB value, adds nothing.
+			// readings, with no dB value, or with a no-response reading (stored at the maximum test
+			// level), adds nothing.
 			foreach (var freqPresentationSetting in autoTestSettingService.Frequencies.Where(e => e.IsPresented))
 			{
 				if (test.GetFrequencyToLevelMap().ContainsKey((uint)freqPresentationSetting.Frequency))
 				{
 					var reading = test.GetFrequencyToLevelMap()[(uint)freqPresentationSetting.Frequency];
-					if (reading.Db.HasValue)
+					if (reading.Db.HasValue && reading.ToneSpeechReadingType != ToneSpeechReadingType.ACNoResponse)
 					{
 						// When a pass level is set, a reading above it is skipped. For example,
 						// with PassLevel 25, a reading of 30 dB is not counted and a reading of 20

@@ -12,8 +12,8 @@ namespace ObdeVex.Modules.Kiosk.Services
 	public class SlideViewModelRepository
 	{
 		private readonly SlideViewModelFactory slideViewModelBuilder;
-		private Dictionary<SlideElement, BindableBase> slidesToViewModelRepo;
-		private Dictionary<BindableBase, SlideElement> viewModelToSlidesRepo;
+		private Dictionary<SlideElement, BindableBase> slidesToViewModelRepo = new Dictionary<SlideElement, BindableBase>();
+		private Dictionary<BindableBase, SlideElement> viewModelToSlidesRepo = new Dictionary<BindableBase, SlideElement>();
 
 		/// <summary>
 		/// Конструктор
@@ -24,8 +24,8 @@ namespace ObdeVex.Modules.Kiosk.Services
 		{
 			this.slideViewModelBuilder = slideViewModelBuilder;
 
-			// The dictionaries are created only when the descriptor-changed event fires. Until it
-			// has fired once, the lookups below throw.
+			// The dictionaries start empty and are replaced whenever the descriptor changes, so a
+			// descriptor set before this repository was created can be looked up too.
 			appDescryptorService.ApplicationDescryptorChanged += this.ResetDictionaries;
 		}
 

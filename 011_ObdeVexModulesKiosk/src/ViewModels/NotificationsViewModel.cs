@@ -60,7 +60,7 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
 
         private void Device_IsConnectedChanged()
         {
-            logger.Log(Bralera.Common.Logging.LogType.Diagnostic, "Device connection changed");
+            logger.Log(Bralera.Common.Logging.LogType.Debug, "Device connection changed");
             if (device != null && device.IsConnected)
             {
                 HandleIsConnected();
@@ -106,7 +106,7 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
 
         private void WireUpDevice()
         {
-            logger.Log(Bralera.Common.Logging.LogType.Diagnostic, "NotificationsViewModel -> WireUp device");
+            logger.Log(Bralera.Common.Logging.LogType.Debug, "NotificationsViewModel -> WireUp device");
 
             device = deviceService.GetDevice();
             if (device != null)

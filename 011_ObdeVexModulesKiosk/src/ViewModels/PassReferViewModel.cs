@@ -106,8 +106,8 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
             // If loading fails, the previous result is left unchanged.
             if (ampliTestLoader.TryLoadTest(stagingTest.Data, out AudiometryTest audiometryTest))
             {
-                ReadingSet rightEar = audiometryTest.ReadingSets.FirstOrDefault(e => e.ConductionType == ConductionType.AC && e.Ear == Domain.Ear.Right);
-                ReadingSet leftEar = audiometryTest.ReadingSets.FirstOrDefault(e => e.ConductionType == ConductionType.AC && e.Ear == Domain.Ear.Left);
+                ReadingSet rightEar = audiometryTest.ReadingSets.FirstOrDefault(e => e.ConductionType == ConductionType.Air && e.Ear == Domain.Ear.Right);
+                ReadingSet leftEar = audiometryTest.ReadingSets.FirstOrDefault(e => e.ConductionType == ConductionType.Air && e.Ear == Domain.Ear.Left);
                 SimpleTestResult rightEarTestResult = SimpleTestResult.Pass;
                 SimpleTestResult leftEarTestResult = SimpleTestResult.Pass;
                 if (rightEar != null)

@@ -155,8 +155,8 @@ namespace ObdeVex.Modules.Kiosk.Services.Printing
 				rightEarTestResult = simpleTestResultsCalculator.CalculateSimpleTestResult(rightEar);
 			}
 			// Results that differ, for example Pass on one ear and refer on the other, give
-			// Inconclusive; the template then gets a non-pass because only Pass sets the flag.
-			SimpleTestResult testResult = leftEarTestResult == rightEarTestResult ? leftEarTestResult : SimpleTestResult.Inconclusive;
+			// Refer; the template then gets a non-pass because only Pass sets the flag.
+			SimpleTestResult testResult = leftEarTestResult == rightEarTestResult ? leftEarTestResult : SimpleTestResult.Refer;
 
 			templateModel.PassText = kioskPrintoutSettingsService.PassText;
 			templateModel.ReferralText = kioskPrintoutSettingsService.ReferText;
@@ -188,8 +188,8 @@ namespace ObdeVex.Modules.Kiosk.Services.Printing
 			// Keys must match the placeholder names used in the advanced template.
 			Dictionary<string, string> localizedStripsDict = new Dictionary<string, string>();
 						
-			localizedStripsDict.Add("left_ear_Printout", Resources.left_ear_Printout);
-			localizedStripsDict.Add("right_ear_Printout", Resources.right_ear_Printout);
+			localizedStripsDict.Add("left_ear_Printout", Resources.Left_ear);
+			localizedStripsDict.Add("right_ear_Printout", Resources.Right_ear);
 
 			HtmlBasedAdvancedPrintoutModelBuilder modelBuilder = new HtmlBasedAdvancedPrintoutModelBuilder();
 
@@ -226,7 +226,7 @@ namespace ObdeVex.Modules.Kiosk.Services.Printing
 
 			localizedStripsDict.Add("Patient_record", Resources.Patient_record);
 			localizedStripsDict.Add("Test_date", Resources.Test_date);
-			localizedStripsDict.Add("Patient_Printout", Resources.Patient_Printout);
+			localizedStripsDict.Add("Patient_Printout", Resources.BEEP_patient_printout);
 			localizedStripsDict.Add("Test_Details", Resources.Test_Details);
 			localizedStripsDict.Add("Device_Info", Resources.Device_Info);
 

@@ -188,9 +188,9 @@ namespace ObdeVex.Modules.Kiosk.Services.Printing
         {
             var separator = "_";
 
-            var timestamp = kioskPrintoutData.CreatedTime.ToString("yyyy-MM-dd-hh-mm-ss");
+            var timestamp = kioskPrintoutData.CreatedTime.ToString("yyyy-MM-dd-HH-mm-ss");
             var surname = kioskPrintoutData.PatientData
-                .FirstOrDefault(k => k.InputName == ApplicationDefinition.CustomInputs.SurnamePatientFormInput)?.Value ?? string.Empty;
+                .FirstOrDefault(k => k.InputName == ApplicationDefinition.CustomInputs.SurnamePatientFormInput).Value ?? string.Empty;
             // The record id keeps names unique even when the time and surname coincide.
             var uid = kioskPrintoutData.Id.ToString();
             var type = receiver.ToString();
@@ -219,9 +219,9 @@ namespace ObdeVex.Modules.Kiosk.Services.Printing
                 throw new ArgumentException(nameof(file));
             }
 
-            var timestamp = kioskPrintoutData.CreatedTime.ToString("yyyy-MM-dd-hh-mm-ss");
+            var timestamp = kioskPrintoutData.CreatedTime.ToString("yyyy-MM-dd-HH-mm-ss");
             var surname = kioskPrintoutData.PatientData
-                .FirstOrDefault(k => k.InputName == ApplicationDefinition.CustomInputs.SurnamePatientFormInput)?.Value ?? string.Empty;
+                .FirstOrDefault(k => k.InputName == ApplicationDefinition.CustomInputs.SurnamePatientFormInput).Value ?? string.Empty;
 
             // The storage key has no record id, so when two results share the same time and
             // surname, only the first one is kept.

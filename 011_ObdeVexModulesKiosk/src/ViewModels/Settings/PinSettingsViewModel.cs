@@ -25,7 +25,7 @@ namespace ObdeVex.Modules.Kiosk.ViewModels.Settings
         /// </summary>
         public PinSettingsViewModel(IEventAggregator eventAggregator)
         {
-            this.Title = I18nResources.Properties.Resources.PIN;
+            this.Title = I18nResources.Properties.Resources.BEEP_PIN;
             this.eventAggregator = eventAggregator;
             // The close handler is subscribed per opening and removed on close, so each dialog
             // closes once. A double open would add a second subscription.

@@ -162,7 +162,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			string filePath = System.IO.Path.Combine(appDataPath, passPdfTempName);
 			string fileBase64String;
 
-			appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.PassMailFile, out fileBase64String);
+			appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.PassFile, out fileBase64String);
 
 			if(fileBase64String != null)
 			{
@@ -181,7 +181,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			string filePath = System.IO.Path.Combine(appDataPath, referPdfTempName);
 			string fileBase64String;
 
-			appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.ReferMailFile, out fileBase64String);
+			appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.ReferFile, out fileBase64String);
 
 			if(fileBase64String != null)
 			{
@@ -217,11 +217,11 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			//save attachment
 			var filePath = System.IO.Path.Combine(appDataPath, tempReferFileGuid.ToString());
 
-			SaveFileToDescryptorAndDelete(filePath, PropertiesNames.PresetSettingsNames.ReferMailFile);
+			SaveFileToDescryptorAndDelete(filePath, PropertiesNames.PresetSettingsNames.ReferFile);
 
 			filePath = System.IO.Path.Combine(appDataPath, tempPassFileGuid.ToString());
 
-			SaveFileToDescryptorAndDelete(filePath, PropertiesNames.PresetSettingsNames.PassMailFile);
+			SaveFileToDescryptorAndDelete(filePath, PropertiesNames.PresetSettingsNames.PassFile);
 		}
 		/// <summary>
 		/// Stages a copy of the chosen file. PassPdfName takes the file name right away, although
@@ -311,7 +311,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			}
 
 			MailAttachmentMode newMailMode;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<MailAttachmentMode>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.SendingMode, out newMailMode);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<MailAttachmentMode>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.MailAttachmentMode, out newMailMode);
 			this.Mode = newMailMode;
 
 			ResultsRetentionOption RetentionPeriod;
@@ -327,23 +327,23 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			this.ReferText = referText;
 
 			string passPdfName;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.PassMailFileName, out passPdfName);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.PassFileName, out passPdfName);
 			this.PassPdfName = passPdfName;
 
 			string referPdfName;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.ReferMailFileName, out referPdfName);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.ReferFileName, out referPdfName);
 			this.ReferPdfName = referPdfName;
 
 			string emailBody;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.MailBodyText, out emailBody);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.EmailBody, out emailBody);
 			EmailBody = emailBody;
 
 			string emailTitle;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.MailTitle, out emailTitle);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<string>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.EmailTitle, out emailTitle);
 			this.EmailTitle = emailTitle;
 
 			bool useCustomEmailContents;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.UseCustomMailContents, out useCustomEmailContents);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.UseCutomEmailContents, out useCustomEmailContents);
 			this.UseCutomEmailContents = useCustomEmailContents;
 
 			bool calculatePhl;
@@ -351,11 +351,11 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			this.CalculatePhl = calculatePhl;
 
 			bool isPassLevelsVisible;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.IsPassAudiogramLevelsVisible, out isPassLevelsVisible);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.IsPassLevelsVisible, out isPassLevelsVisible);
 			this.IsPassLevelsVisible = isPassLevelsVisible;
 
 			bool showAverageNoiseLevel;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.DisplayAverageNoiseLevel, out showAverageNoiseLevel);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.ShowAverageNoiseLevel, out showAverageNoiseLevel);
 			this.ShowAverageNoiseLevel = showAverageNoiseLevel;
 
 			bool modelOneDetailsOnPrintout;
@@ -363,7 +363,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			this.ModelOneDetailsOnPrintout = modelOneDetailsOnPrintout;
 
 			bool keepPdfUntilSent;
-			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.KeepResultsPdfFilesUntilSent, out keepPdfUntilSent);
+			appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue<bool>(ObdeVex.Kiosk.Model.PropertiesNames.PresetSettingsNames.KeepPDFUntilSent, out keepPdfUntilSent);
 			this.KeepPdfUntilSent = keepPdfUntilSent;
 		}
 		#endregion

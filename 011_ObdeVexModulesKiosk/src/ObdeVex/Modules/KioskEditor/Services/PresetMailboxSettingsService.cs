@@ -104,15 +104,15 @@ namespace ObdeVex.Modules.KioskEditor.Services
 				// null check.
 				AdditionalReceivers = appDescryptorService.ApplicationDescryptor.GetAdditionalReceivers() ?? new string[0];
 
-				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.AccountEmail, out string emailAddress);
-				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.AccountPassword, out string password);
-				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.AccountSmtpAdress, out string smtpAddress);
-				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.AccountSmtpPort, out int smtpPort);
-				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.UseSSL, out bool useSsl);
+				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.MailAddress, out string emailAddress);
+				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.MailPassword, out string password);
+				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.MailSmtpAddress, out string smtpAddress);
+				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.MailSmtpPort, out int smtpPort);
+				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.MailUseSSL, out bool useSsl);
 				appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.UseSpecialMailbox, out bool useSpecialMailbox);
 
 				// When MailboxMode isn't stored, it falls back to the UseSpecialMailbox flag: true
-				// gives Default and false gives Advanced.
+				// gives Regular (the BeepMail relay) and false gives Advanced.
 				if(appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.
 					TryGetPropertyValue(PropertiesNames.PresetSettingsNames.MailboxMode, out MailboxMode mailboxMode))
 				{
@@ -120,7 +120,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
 				}
 				else
 				{
-					MailboxMode = useSpecialMailbox? MailboxMode.Default : MailboxMode.Advanced;
+					MailboxMode = useSpecialMailbox? MailboxMode.Regular : MailboxMode.Advanced;
 				}
 
 				// The URL is only assigned when the key exists. A stored null becomes the client

@@ -67,7 +67,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			if(CustomLogoAsByteArray != null)
 			{
 				appDescryptor.ImageDescryptor.SaveImageData(newLogoId, CustomLogoAsByteArray);
-				appDescryptor.PresetSettingsDescryptor.SetPropertyValue(PropertiesNames.PresetSettingsNames.PrintoutLogoId, newLogoId);
+				appDescryptor.PresetSettingsDescryptor.SetPropertyValue(PropertiesNames.PresetSettingsNames.LogoImageID, newLogoId);
 			}
 
 			var settingsDescryptor = new SettingsDescryptorBuilder(appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor);
@@ -87,12 +87,12 @@ namespace ObdeVex.Modules.KioskEditor.Services
 		/// </summary>
 		private static void ClearCurrentLogo(ObdeVex.Kiosk.Model.ApplicationDefinition.ApplicationDescryptor appDescryptor)
 		{
-			if(appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.PrintoutLogoId, out string oldLogoId))
+			if(appDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(PropertiesNames.PresetSettingsNames.LogoImageID, out string oldLogoId))
 			{
 				if(oldLogoId != null)
 				{
 					appDescryptor.ImageDescryptor.RemoveImageRecord(oldLogoId);
-					appDescryptor.PresetSettingsDescryptor.SetPropertyValue(PropertiesNames.PresetSettingsNames.PrintoutLogoId, null);
+					appDescryptor.PresetSettingsDescryptor.SetPropertyValue(PropertiesNames.PresetSettingsNames.LogoImageID, null);
 				}
 			}
 		}
@@ -120,7 +120,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
 			// The logo only loads when an id is stored and isn't null. Otherwise
 			// CustomLogoAsByteArray keeps its current value.
 			if(appDescryptor.PresetSettingsDescryptor.
-				TryGetPropertyValue(PropertiesNames.PresetSettingsNames.PrintoutLogoId, out string logoId))
+				TryGetPropertyValue(PropertiesNames.PresetSettingsNames.LogoImageID, out string logoId))
 			{
 				if(logoId != null)
 				{
