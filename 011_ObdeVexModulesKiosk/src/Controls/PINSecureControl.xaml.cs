@@ -54,6 +54,14 @@ namespace ObdeVex.Modules.Kiosk.Controls
 		/// Focus goes to the PIN box on load so the user can start typing at once without first
 		/// touching the field.
 		/// </summary>
+		/// <summary>
+		/// The typed PIN is handed on through Pin, since a password box's text cannot be bound.
+		/// </summary>
+		private void PINBox_PasswordChanged(object sender, RoutedEventArgs e)
+		{
+			Pin = PINBox.Password;
+		}
+
 		private void UserControl_Loaded(object sender, RoutedEventArgs e)
 		{
 			Keyboard.Focus( PINBox );

@@ -17,13 +17,13 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
     {
         private readonly IAppDescryptorService appDescryptorService;
         private readonly KioskAppDefinitionsService kioskAppDefinitionsService;
-        private readonly ViewsProcessingService viewsProcessingService;
+        private readonly IViewsProcessingService viewsProcessingService;
         private KioskAppDefinitionViewModel selectedItem;
         private bool selectorAvailable;
         private BaseViewModel startVM;
         public ObservableCollection<KioskAppDefinitionViewModel> AvailableDefinitions { get; } = new ObservableCollection<KioskAppDefinitionViewModel>();
 
-        public DefinitionSelectorViewModel(KioskAppDefinitionsService kioskAppDefinitionsService, ViewsProcessingService viewsProcessingService, IAppDescryptorService appDescryptorService)
+        public DefinitionSelectorViewModel(KioskAppDefinitionsService kioskAppDefinitionsService, IViewsProcessingService viewsProcessingService, IAppDescryptorService appDescryptorService)
         {
             this.kioskAppDefinitionsService = kioskAppDefinitionsService;
             this.viewsProcessingService = viewsProcessingService;

@@ -1,12 +1,13 @@
 using Prism.Mvvm;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace ObdeVex.Modules.Kiosk.ViewModels
 {
     /// <summary>
-    /// Holds questionnaire answers for the printout. The constructor argument is not copied in, so
-    /// the list starts empty.
+    /// Holds questionnaire answers for the printout, one question and answer pair each, in the
+    /// order given.
     /// </summary>
     public class KioskQuestionnairePrintoutViewModel : BindableBase
     {
@@ -14,6 +15,7 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
 
         public KioskQuestionnairePrintoutViewModel(IEnumerable<KeyValuePair<string, string>> questionnaireResults)
         {
+            QuestionnaireResults.AddRange(questionnaireResults.Select(result => new NameValuePair { Name = result.Key, Value = result.Value }));
         }
 
         public ObservableCollection<NameValuePair> QuestionnaireResults

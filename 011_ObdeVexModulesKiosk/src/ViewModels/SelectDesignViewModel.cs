@@ -4,11 +4,9 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
     using ObdeVex.Modules.Kiosk.Services;
     using ObdeVex.Modules.Kiosk.Services.Abstract;
     using ObdeVex.Modules.Kiosk.Views.Settings;
-    using ObdeVex.Modules.Kiosk.Views.Settings.Controls;
     using Microsoft.Win32;
     using Prism.Commands;
     using Prism.Events;
-    using Prism.Interactivity.InteractionRequest;
     using Prism.Mvvm;
     using System;
     using System.Windows;

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace ObdeVex.Modules.Kiosk.Views
+{
+    /// <summary>
+    /// Its view model comes by Prism's naming convention.
+    /// </summary>
+    public partial class OtherPdfSettingsView : UserControl
+    {
+        public OtherPdfSettingsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
