@@ -1,4 +1,4 @@
-using ObdeVex.Modules.Kiosk.ViewModels.Settings;
+using ObdeVex.Modules.Kiosk.ViewModels;
 
 namespace ObdeVex.Modules.Kiosk.DesignTimeViewModels
 {

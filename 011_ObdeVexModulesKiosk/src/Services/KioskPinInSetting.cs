@@ -1,11 +1,11 @@
 using System;
-using Bralera.Common.Services.Framework;
 using ObdeVex.Common.Tools;
 using ObdeVex.Kiosk.Model;
 using ObdeVex.Kiosk.Model.ApplicationDefinition;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Common.Tools;
 using CustomConfigurationSections = ObdeVex.Modules.Common.Tools.CustomConfigurationSections;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 
 namespace ObdeVex.Modules.Kiosk.Services
 {

@@ -1,4 +1,3 @@
-using ObdeVex.AutoTestTools.Printing;
 using ObdeVex.AutoTestTools.Services;
 using ObdeVex.Common.Providers;
 using ObdeVex.Model.Audiometry;

@@ -7,7 +7,6 @@ using ObdeVex.Model.Audiometry;
 using ObdeVex.Model.Audiometry.Factories;
 using ObdeVex.Model.TestDataParser;
 using ObdeVex.Modules.Common.Model;
-using ObdeVex.Modules.Common.Model.ToneTestResults;
 using System;
 using System.Linq;
 using Bralera.Common.Logging;

@@ -1,10 +1,6 @@
 using ObdeVex.Modules.Common.Model;
 using ObdeVex.Modules.Common.Services;
-using ObdeVex.Modules.Common.Utils.UI;
-using ObdeVex.Modules.Kiosk.Constants;
-using ObdeVex.Modules.Kiosk.Extensions;
 using ObdeVex.Modules.Kiosk.Services.Printing;
-using ObdeVex.Modules.Kiosk.Utils;
 using Prism.Events;
 using System;
 

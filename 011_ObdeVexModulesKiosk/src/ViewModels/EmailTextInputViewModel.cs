@@ -1,6 +1,4 @@
 using ObdeVex.Modules.Common.Popup.Abstract;
-using ObdeVex.Modules.Common.Styles;
-using ObdeVex.Modules.Kiosk.Interfaces;
 using ObdeVex.Modules.Kiosk.Tools;
 using Prism.Ioc;
 

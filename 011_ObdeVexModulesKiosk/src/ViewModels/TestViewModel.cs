@@ -1,6 +1,5 @@
 using ObdeVex.AutoTestTools;
 using ObdeVex.AutoTestTools.Services;
-using ObdeVex.AutoTestTools.TestRunner.Steps.Base;
 using ObdeVex.Common.Tools;
 using ObdeVex.Common.TestRunner;
 using ObdeVex.Domain;
@@ -11,7 +10,6 @@ using ObdeVex.Modules.Kiosk.Model;
 using ObdeVex.Modules.Kiosk.Services;
 using ObdeVex.Modules.Kiosk.Tools;
 using ObdeVex.Modules.Kiosk.ViewModels.PatientForm;
-using ObdeVex.Resources.Strings.Translations;
 using Prism.Commands;
 using System;
 using System.Linq;

@@ -4,6 +4,7 @@ using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Kiosk.Services.Abstract;
 using ObdeVex.Kiosk.Model;
 using ObdeVex.Modules.Kiosk.Enums;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 
 namespace ObdeVex.Modules.Kiosk.Services.PresetSettingsServices
 {

@@ -11,6 +11,7 @@ using ObdeVex.Modules.Kiosk.Enums;
 using ObdeVex.Modules.Kiosk.Services.Abstract;
 using Bralera.Common.Tools;
 using ObdeVex.Modules.Kiosk.Model;
+using ApplicationDefinition = ObdeVex.Kiosk.Model.ApplicationDefinition;
 
 namespace ObdeVex.Modules.Kiosk.Services.Printing
 {

@@ -14,11 +14,11 @@ namespace ObdeVex.Modules.Common.Tools
         /// <param name="stream">The stream.</param>
         /// <param name="nameParams">An object containing all the different bits of a filename, in order</param>
         /// <returns>A file info of the new file</returns>
-        FileInfo Save(Stream stream, object[] nameParams);
+        FileInfo Save(Stream stream, params object[] nameParams);
 
         /// <summary>
         /// Checks for whether or not the file already exists
         /// </summary>
-        bool FileExists(object[] nameParams);
+        bool FileExists(params object[] nameParams);
     }
 }

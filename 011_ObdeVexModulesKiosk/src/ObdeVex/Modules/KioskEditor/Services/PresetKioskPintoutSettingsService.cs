@@ -9,6 +9,7 @@ using Bralera.Common.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 
 namespace ObdeVex.Modules.KioskEditor.Services
 {

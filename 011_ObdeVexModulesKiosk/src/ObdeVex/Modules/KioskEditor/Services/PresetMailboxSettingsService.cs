@@ -6,6 +6,7 @@ using ObdeVex.Modules.Kiosk.Model;
 using ObdeVex.Modules.Kiosk.Services;
 using ObdeVex.Modules.Kiosk.Tools;
 using System;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 
 namespace ObdeVex.Modules.KioskEditor.Services
 {

@@ -4,6 +4,7 @@ using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Common.Services;
 using ObdeVex.Modules.Kiosk.Services;
 using System;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 
 namespace ObdeVex.Modules.KioskEditor.Services
 {
