@@ -20,9 +20,7 @@ using ObdeVex.Modules.Common.Storage.Services;
 using ObdeVex.Modules.Common.Tools;
 using ObdeVex.Modules.Common.Tools.Security;
 using ObdeVex.Modules.Common.Tools.Storage;
-using ObdeVex.Modules.Common.Utility;
 using ObdeVex.Modules.Common.Views;
-using ObdeVex.Modules.Common.Views.Popup;
 using ObdeVex.Modules.Kiosk.Configuration;
 using ObdeVex.Modules.Kiosk.Properties;
 using ObdeVex.Modules.Kiosk.Services;
@@ -125,9 +123,6 @@ namespace ObdeVex.Modules.Kiosk
             // The settings object is registered as an instance, so everything resolving it shares
             // and modifies the same object.
             containerRegistry.RegisterInstance(Settings.Default);
-            // Registered under a name, so this provider is resolved only by that name and is not
-            // the default for the interface.
-            containerRegistry.Register<IPrintoutViewProvider, KioskPrintoutViewProvider>("KioskViewProvider");
             // Also named; an unnamed resolve of the parser interface does not return this type.
             containerRegistry.Register<IAmpliTestParser, AudiogramParser>("AudParser");
             containerRegistry.RegisterSingleton<AmpliTestLoader>();
