@@ -35,7 +35,7 @@ namespace ObdeVex.Modules.Kiosk.Enums
         
         /// <summary>
         /// A failed lookup ends in the catch branch and returns the seconds for ThirtySeconds (30).
-        /// If TryResolve returns false without throwing, the result is default(short), which is 0
+        /// If TryResolveFirstMatch returns false without throwing, the result is default(short), which is 0
         /// and means Off.
         /// </summary>
         public static short Resolve(ResetTimeOption option)
