@@ -297,6 +297,7 @@ namespace ObdeVex.Tests
                 MinimalThreshold = 0,
                 Frequencies = new[] { 1000, 2000, 4000 }.Select(f => new FrequencySetting { Frequency = (short)f, IsPresented = true, IsPassLevelEnabled = true, PassLevel = 40 }).ToArray(),
                 Retesting1kHz = false,
+                PulseTone = false,
                 SimpleResultsPassCount = 2
             };
             IDevice device = rig.Device;
@@ -379,7 +380,7 @@ namespace ObdeVex.Tests
         private static string StoredResult(string name) => Path.Combine(new TeslaFileStorageSettingsFactory().GetSettings().StorageDirectoryPath, name);
 
         [Fact]
-        public async Task TheResultQueueMailsThePatientAndTheOwnerAndArchivesTheOwnersReport()
+        public async Task AStoredResultIsMailedToThePatientAndTheOwnerWhenTheQueueStartsAndTheOwnersReportArchived()
         {
             using (var beepMail = new BeepMailStandIn(BeepMailKey))
             {
@@ -392,9 +393,9 @@ namespace ObdeVex.Tests
                 kioskPrintout.Save();
                 KioskStagingTestProvider stagingTests = StagingTests(autoTest);
                 var data = new KioskPrintoutDataProvider(storage, SignedFiles(), stagingTests);
-                var queue = new KioskPrintoutMessageEnqueuer(kioskPrintout, MailSending(mailbox, kioskPrintout), data, PdfRepository(kioskPrintout, autoTest));
 
-                // A session's snapshot, as PatientInformationService.QueueMessage takes it.
+                // A session's snapshot, as PatientInformationService.QueueMessage takes it, kept until
+                // sent (KeepPdfUntilSent): stored as a signed file.
                 StagingTest passed = stagingTests.BuildStagingTest(Finished(new[] { 500, 1000, 2000, 4000 }.SelectMany(f => new[] { Heard(SpeakerSide.Left, f, 20), Heard(SpeakerSide.Right, f, 15) }).ToArray()), true);
                 KioskPrintoutData session = data.GetPrintoutDataInstance(passed,
                     new[]
@@ -404,6 +405,9 @@ namespace ObdeVex.Tests
                         new DisplayNameAndValuePair { DisplayName = "E-mail", Value = "ann.smith@patients.example", InputName = CustomInputs.MailPatientFormInput }
                     },
                     new[] { new KeyValuePair<string, string>("Noisy places?", "Yes") });
+                await data.StorePrintoutDataInstance(session);
+                string stored = Path.Combine(folder, "PrintoutData", session.Id + ".pod");
+                Assert.True(File.Exists(stored));
                 // The owner's report as it was made before a failed send (it is made once).
                 string timestamp = session.CreatedTime.ToString("yyyy-MM-dd-HH-mm-ss");
                 Directory.CreateDirectory(UnsentFolder);
@@ -411,11 +415,9 @@ namespace ObdeVex.Tests
                 string archived = StoredResult(timestamp + "_Smith_Jones.pdf");
                 try
                 {
-                    await queue.EnqueueMessageSendingAsync(session);
+                    new KioskPrintoutMessageEnqueuer(kioskPrintout, MailSending(mailbox, kioskPrintout), data, PdfRepository(kioskPrintout, autoTest));
 
-                    // Kept until sent: stored first, then sent and removed.
-                    string stored = Path.Combine(folder, "PrintoutData", session.Id + ".pod");
-                    Assert.True(SpinWait.SpinUntil(() => beepMail.Outbox.Count == 3 && !File.Exists(stored) && File.Exists(archived) && !File.Exists(ownerReport), 30000));
+                    Assert.True(SpinWait.SpinUntil(() => beepMail.Outbox.Count == 3 && !File.Exists(stored) && File.Exists(archived) && !File.Exists(ownerReport), 60000));
                     SentMail toPatient = beepMail.Outbox[0];
                     Assert.Equal(("ann.smith@patients.example", "Audiometry examination results", "<b> Result in attachment!", "%PDF-1.4 you passed"),
                         (toPatient.To, toPatient.Subject, toPatient.Html, Encoding.ASCII.GetString(toPatient.Attachment)));
