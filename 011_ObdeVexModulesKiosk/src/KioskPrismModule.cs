@@ -123,6 +123,9 @@ namespace ObdeVex.Modules.Kiosk
             // The settings object is registered as an instance, so everything resolving it shares
             // and modifies the same object.
             containerRegistry.RegisterInstance(Settings.Default);
+            // Registered under a name, so this provider is resolved only by that name and is not
+            // the default for the interface.
+            containerRegistry.Register<IPrintoutViewProvider, KioskPrintoutViewProvider>("KioskViewProvider");
             // Also named; an unnamed resolve of the parser interface does not return this type.
             containerRegistry.Register<IAmpliTestParser, AudiogramParser>("AudParser");
             containerRegistry.RegisterSingleton<AmpliTestLoader>();
