@@ -20,9 +20,7 @@ using ObdeVex.Modules.Common.Storage.Services;
 using ObdeVex.Modules.Common.Tools;
 using ObdeVex.Modules.Common.Tools.Security;
 using ObdeVex.Modules.Common.Tools.Storage;
-using ObdeVex.Modules.Common.Utility;
 using ObdeVex.Modules.Common.Views;
-using ObdeVex.Modules.Common.Views.Popup;
 using ObdeVex.Modules.Kiosk.Configuration;
 using ObdeVex.Modules.Kiosk.Properties;
 using ObdeVex.Modules.Kiosk.Services;
@@ -118,7 +116,7 @@ namespace ObdeVex.Modules.Kiosk
                     // The byte array is taken after CopyTo, which leaves the memory stream
                     // positioned at its end; ToArray still returns the whole content regardless of
                     // position.
-                    dataSignerKeyProvider = new PrivateKeyCertificateProvider(certMemStream.ToArray(), "<PFX_PASSWORD>");
+                    dataSignerKeyProvider = new PrivateKeyCertificateProvider(certMemStream.ToArray(), Settings.Default.KioskCertificatePassword);
                 }
             }
 
