@@ -1,4 +1,5 @@
 using Bralera.Common.Services;
+using Bralera.Common.Tools.Prism.PermanentService;
 using ObdeVex.AutoTestTools;
 using ObdeVex.AutoTestTools.Services;
 using ObdeVex.Common.Tools;
@@ -176,7 +177,9 @@ namespace ObdeVex.Modules.Kiosk
             containerRegistry.Register<IFileStorage, PdfFileStorage>();
             containerRegistry.Register<IFileStorageSettingsFactory, TeslaFileStorageSettingsFactory>();
             containerRegistry.Register<IStorageLimitChecker, StorageLimitChecker>();
-            containerRegistry.RegisterSingleton<ResetToDefaultDefinitionRequestWatcher>();
+            // A permanent singleton: the start makes it with the other permanent services, so it
+            // listens from then on (nothing else resolves it).
+            containerRegistry.RegisterPermanent<ResetToDefaultDefinitionRequestWatcher>();
             containerRegistry.RegisterSingleton<PinInSettingProvider>();
             containerRegistry.RegisterSingleton<KioskPrintoutMessageEnqueuer>();
             containerRegistry.RegisterSingleton<KioskPrintoutDataProvider>();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Threading;
 using Bralera.Common.Logging;
 using Bralera.Common.Services;
@@ -162,21 +163,30 @@ namespace ObdeVex.Tests
             registry.RegisterInstance<IPrintoutSettingsService>(new PrintoutSettingsService(ObdeVex.Modules.Common.Properties.Settings.Default));
             registry.RegisterInstance(new Version(1, 2, 3, 4));
             registry.RegisterInstance<ILocalizationService>(new LocalizationService(typeof(I18n), "", null));
+            // The program's is "Bralera Ltd\\Obdevex BEEP\\" in the user's application data.
+            registry.RegisterInstance(new DiskStorageProvider(Path.Combine(Path.GetTempPath(), "kiosk-start-" + Guid.NewGuid().ToString("N"))));
             registry.RegisterInstance(typeof(ILogger), new Logger("File"));
             registry.RegisterInstance<IApplicationArgumentsService>(new ApplicationArgumentsService(args));
             registry.RegisterInstance(new FocusOnEditableNotifier());
 
             new CommonPrismModule().RegisterTypes(registry);
+            new ObdeVex.Modules.Kiosk.KioskPrismModule().RegisterTypes(registry);
             return registry;
         }
 
+        /// <summary>
+        /// What the start resolves (the shell's view model aside: it reads the screen's height),
+        /// the services of both modules and the view models of the settings pages that load
+        /// without WPF; the rest are WPF-typed and followed in the code.
+        /// </summary>
         [Fact]
         public void EveryServiceTheStartAndTheModulesResolveIsRegistered()
         {
             IContainerProvider container = StartContainer(new[] { "-pcmode" });
 
             Assert.Null(container.Resolve<IDatabaseProvider>());
-            container.Resolve<PermanentServicesResolver>();
+            Assert.Contains(container.Resolve<PermanentServiceDefinition[]>(),
+                definition => definition.ServiceType == typeof(ObdeVex.Modules.Kiosk.Services.ResetToDefaultDefinitionRequestWatcher));
             foreach (Type service in new[]
             {
                 typeof(IPrintoutSettingsService), typeof(ILocalizationService), typeof(ILogger),
@@ -186,6 +196,20 @@ namespace ObdeVex.Tests
                 typeof(PrintPreviewBlockOnRedrawService), typeof(IGeneralSettingsService),
                 typeof(ObdeVex.AutoTestTools.Services.Abstract.IAutoTestTaskDelayer), typeof(ObdeVex.Model.TestDataParser.AmpliTestLoader),
                 typeof(RefreshSessionListRequestService),
+                typeof(ObdeVex.Modules.Kiosk.Services.Abstract.IAppSettingsService),
+                typeof(ObdeVex.Modules.Kiosk.Configuration.CustomConfigurationManager),
+                typeof(ObdeVex.Modules.Kiosk.Services.GeneralSettingsService),
+                typeof(ObdeVex.Modules.Common.ViewModels.AboutSettingsViewModel),
+                typeof(ObdeVex.Modules.Common.ViewModels.PdfSettingsViewModel),
+                typeof(ObdeVex.Modules.Common.ViewModels.PrintoutSettingsViewModel),
+                typeof(ObdeVex.Modules.Common.ViewModels.ExitButtonDialogHostViewModel),
+                typeof(ObdeVex.Modules.Common.ViewModels.AutoTestSettingsViewModel),
+                typeof(ObdeVex.Modules.Kiosk.ViewModels.EmailContentsSettingsViewModel),
+                typeof(ObdeVex.Modules.Kiosk.ViewModels.OtherPdfSettingsViewModel),
+                typeof(ObdeVex.Modules.Kiosk.ViewModels.Settings.HelpExtendedSettingsViewModel),
+                typeof(ObdeVex.Modules.Kiosk.ViewModels.Settings.PinInSettingsViewModel),
+                typeof(ObdeVex.Modules.Kiosk.ViewModels.Settings.CustomResetTimeSettingsViewModel),
+                typeof(ObdeVex.Modules.Kiosk.ViewModels.Settings.MailboxSettingsViewModel),
             })
             {
                 Assert.NotNull(container.Resolve(service));
