@@ -105,7 +105,8 @@ namespace ObdeVex.Modules.KioskEditor
 			containerRegistry.RegisterInstance(privateKeyCertificateProvider);
 			containerRegistry.RegisterInstance(publicKeyCertificateProvider);
 			containerRegistry.RegisterSingleton<SelectedSlideService>();
-			containerRegistry.RegisterSingleton<SlidePreviewSettingsService>();
+			// The service is built on the editor's own settings (its constructor is internal).
+			containerRegistry.RegisterInstance(new SlidePreviewSettingsService(Properties.Settings.Default));
 			containerRegistry.RegisterSingleton<SlideViewModelRepository>();
 			containerRegistry.RegisterSingleton<ImageSourceGallery>();
 			containerRegistry.RegisterSingleton<SlideElementFactory>();

@@ -17,7 +17,7 @@ namespace ObdeVex.Modules.KioskEditor.FakeServices
 
 		DisplayNameAndValuePair IPatientInformationService.GetData(Guid property)
 		{
-			return null;
+			return default;
 		}
 		
 		public void SetData(Guid property, DisplayNameAndValuePair value)

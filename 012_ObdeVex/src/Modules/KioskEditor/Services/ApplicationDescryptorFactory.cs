@@ -29,14 +29,15 @@ namespace ObdeVex.Modules.KioskEditor.Services
         public ApplicationDescryptor CreateEmptyDefinition()
         {
             // Default theme: light grey body, white paper and secondary, black primary and
-            // secondary text, dark grey primary text.
+            // secondary text, dark grey primary text; under the names the theme colours service
+            // reads them by (body, paper, primary, primary text, secondary, secondary text).
             var colors = new ColorsDescryptor();
-            colors.SetColor(ColorsNames.BodyColor, Colors.LightGray);
-            colors.SetColor(ColorsNames.PrimaryTextColor, Colors.DarkGray);
-            colors.SetColor(ColorsNames.SecondaryTextColor, Colors.Black);
-            colors.SetColor(ColorsNames.PaperColor, Colors.White);
-            colors.SetColor(ColorsNames.SecondaryColor, Colors.White);
-            colors.SetColor(ColorsNames.PrimaryColor, Colors.Black);
+            colors.SetColor(ColorsNames.ActionsBody, Colors.LightGray);
+            colors.SetColor(ColorsNames.ButtonPrimaryText, Colors.DarkGray);
+            colors.SetColor(ColorsNames.ButtonSecondaryText, Colors.Black);
+            colors.SetColor(ColorsNames.ActionsPaper, Colors.White);
+            colors.SetColor(ColorsNames.ButtonSecondary, Colors.White);
+            colors.SetColor(ColorsNames.ButtonPrimary, Colors.Black);
 
             var result = new ApplicationDescryptor
             {
@@ -49,13 +50,13 @@ namespace ObdeVex.Modules.KioskEditor.Services
                 ImageDescryptor = new ImagesDescryptor {ImageData = new Dictionary<string, string>()}
             };
 
-            // The admin password entry is created before the builder runs, so the settings are
+            // The settings PIN entry is created before the builder runs, so the settings are
             // filled in on top of it.
             result.PresetSettingsDescryptor = new SlideElement()
             {
                 Properties = new Dictionary<string, string>()
                 {
-                    { PresetSettingsNames.AdminPassword.ToString(), "1234" }
+                    { PresetSettingsNames.SettingsPIN.ToString(), "1234" }
                 }
             };
 

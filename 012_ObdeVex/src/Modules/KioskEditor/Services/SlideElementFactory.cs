@@ -1,5 +1,6 @@
 using ObdeVex.I18nResources.Properties;
 using ObdeVex.Kiosk.Model;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 using ObdeVex.Modules.Kiosk.ViewModels;
 using System;
 
@@ -44,36 +45,36 @@ namespace ObdeVex.Modules.KioskEditor.Services
                 slideDescryptor.SlideType = "Picture";
                 slideDescryptor.Properties.Add(PropertiesNames.PictureSlideProperties.ButtonForwardText.ToString(), nameof(PictureViewModel.ButtonForwardText));
                 slideDescryptor.Properties.Add(PropertiesNames.PictureSlideProperties.MainText.ToString(), nameof(PictureViewModel.MainText));
-                slideDescryptor.Properties.Add(PropertiesNames.PictureSlideProperties.PicturePosition.ToString(), PropertiesNames.PicturePositionOptions.Left.ToString());
+                slideDescryptor.Properties.Add(PropertiesNames.PictureSlideProperties.PicturePostitionOption.ToString(), PropertiesNames.PicturePositionOptions.Left.ToString());
             }
             else if (targetType == typeof(PassViewModel))
             {
                 slideDescryptor.SlideType = "Pass";
                 // Pass and Refer share the PassReferProperties keys and differ only in the default
                 // text, which lets one editor serve both.
-                slideDescryptor.Properties.Add(PassReferProperties.Text.ToString(), "PassText");
-                slideDescryptor.Properties.Add(PassReferProperties.ButtonForward.ToString(), "ButtonForward");
+                slideDescryptor.Properties.Add(PassReferProperties.MainText.ToString(), "PassText");
+                slideDescryptor.Properties.Add(PassReferProperties.ButtonForwardText.ToString(), "ButtonForward");
             }
             else if (targetType == typeof(ReferViewModel))
             {
                 slideDescryptor.SlideType = "Refer";
-                slideDescryptor.Properties.Add(PassReferProperties.Text.ToString(), "ReferText");
-                slideDescryptor.Properties.Add(PassReferProperties.ButtonForward.ToString(), "ButtonForward");
+                slideDescryptor.Properties.Add(PassReferProperties.MainText.ToString(), "ReferText");
+                slideDescryptor.Properties.Add(PassReferProperties.ButtonForwardText.ToString(), "ButtonForward");
             }
             else if (targetType == typeof(QuestionnaireViewModel))
             {
                 slideDescryptor.SlideType = "Questionnaire";
-                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.MainUpText.ToString(), "QuestionText");
-                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.Answer1.ToString(), nameof(QuestionnaireViewModel.Answer1));
-                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.Answer2.ToString(), nameof(QuestionnaireViewModel.Answer2));
-                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.Answer3.ToString(), nameof(QuestionnaireViewModel.Answer3));
-                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.AnswerAreaAllignment.ToString(), PropertiesNames.QuestionnaireAllignmentOptions.Horizontal.ToString());
+                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.QuestionText.ToString(), "QuestionText");
+                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.AnswerFirst.ToString(), nameof(QuestionnaireViewModel.AnswerFirst));
+                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.AnswerSecond.ToString(), nameof(QuestionnaireViewModel.AnswerSecond));
+                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.AnswerThird.ToString(), nameof(QuestionnaireViewModel.AnswerThird));
+                slideDescryptor.Properties.Add(PropertiesNames.QuestionnaireProperties.AllignmentOption.ToString(), PropertiesNames.QuestionnaireAllignmentOptions.Horizontal.ToString());
             }
             else if (targetType == typeof(PatientFormViewModel))
             {
                 slideDescryptor.SlideType = "PatientForm";
                 slideDescryptor.Properties.Add(PropertiesNames.PatientFormProperties.ButtonText.ToString(), nameof(PatientFormViewModel.ButtonText));
-                slideDescryptor.Properties.Add(PropertiesNames.PatientFormProperties.FirstInputAreaText.ToString(), "MainText");
+                slideDescryptor.Properties.Add(PropertiesNames.PatientFormProperties.MainText.ToString(), "MainText");
                 // Popup texts use localized resources, so a new slide gets them in the current UI
                 // language.
                 slideDescryptor.Properties.Add(nameof(PatientFormViewModel.DecisionPopupText), Resources.Do_you_want_stop_test);
@@ -83,8 +84,8 @@ namespace ObdeVex.Modules.KioskEditor.Services
             else if (targetType == typeof(TestViewModel))
             {
                 slideDescryptor.SlideType = "Test";
-                slideDescryptor.Properties.Add(PropertiesNames.TestSlideProperties.ButtonForwardText.ToString(), nameof(TestSubViewModel.ButtonForwardText));
-                slideDescryptor.Properties.Add(PropertiesNames.TestSlideProperties.MainText.ToString(), nameof(TestSubViewModel.MainText));
+                slideDescryptor.Properties.Add(PropertiesNames.TestSlideProperties.ResponseButtonText.ToString(), nameof(TestViewModel.ResponseButtonText));
+                slideDescryptor.Properties.Add(PropertiesNames.TestSlideProperties.MainText.ToString(), nameof(TestViewModel.MainText));
                 slideDescryptor.Properties.Add(nameof(TestViewModel.LeftEarText), Resources.left_ear);
                 slideDescryptor.Properties.Add(nameof(TestViewModel.RightEarText), Resources.right_ear);
                 slideDescryptor.Properties.Add(nameof(TestViewModel.NoResponseMessage), Resources.No_response);
@@ -97,12 +98,12 @@ namespace ObdeVex.Modules.KioskEditor.Services
             else if (targetType == typeof(AudiogramViewModel))
             {
                 slideDescryptor.SlideType = "Audiogram";
-                slideDescryptor.Properties.Add(PropertiesNames.AudiogramProperties.ButtonForwardText.ToString(), nameof(VisualResultsSubViewModel.ButtonForwardText));
+                slideDescryptor.Properties.Add(PropertiesNames.AudiogramProperties.ButtonForwardText.ToString(), nameof(AudiogramViewModel.ButtonForwardText));
             }
             else if (targetType == typeof(EndScreenViewModel))
             {
                 slideDescryptor.SlideType = "EndScreen";
-                slideDescryptor.Properties.Add(PropertiesNames.EndScreenProperties.ButtonText.ToString(), nameof(EndScreenViewModel.ButtonText));
+                slideDescryptor.Properties.Add(PropertiesNames.EndScreenProperties.FinishButtonText.ToString(), nameof(EndScreenViewModel.FinishButtonText));
                 slideDescryptor.Properties.Add(PropertiesNames.EndScreenProperties.MainText.ToString(), "MainText");
             }
             else
@@ -117,8 +118,8 @@ namespace ObdeVex.Modules.KioskEditor.Services
 
         private static void SetBaseSlideProperties(SlideElement target, string previousLogo)
         {
-            target.Properties.Add(PropertiesNames.BaseSlideProperties.HeaderLeftText.ToString(), nameof(UserControlBaseViewModel.HeaderLeftText));
-            target.Properties.Add(PropertiesNames.BaseSlideProperties.HeaderMiddleText.ToString(), nameof(UserControlBaseViewModel.HeaderMiddleText));
+            target.Properties.Add(PropertiesNames.BaseSlideProperties.HeaderLeftText.ToString(), nameof(BaseViewModel.HeaderLeftText));
+            target.Properties.Add(PropertiesNames.BaseSlideProperties.HeaderMiddleText.ToString(), nameof(BaseViewModel.HeaderMiddleText));
             target.Properties.Add(PropertiesNames.BaseSlideProperties.HeaderLogo.ToString(), previousLogo);
         }
     }

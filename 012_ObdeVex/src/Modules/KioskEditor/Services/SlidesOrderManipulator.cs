@@ -1,4 +1,5 @@
 using ObdeVex.Kiosk.Model;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Kiosk.ViewModels;
 using System;
@@ -267,9 +268,9 @@ namespace ObdeVex.Modules.KioskEditor.Services
         }
 
         /// <summary>
-        /// Each change copies the whole order into the descriptor and renumbers Previous, Current
-        /// and Next for each slide. The first slide gets no Previous and the last no Next, and any
-        /// old value is left as it was.
+        /// Each change copies the whole order into the descriptor and renumbers each slide's BackId,
+        /// Id and ForwardId, the links the kiosk follows. The first slide gets no BackId and the last
+        /// no ForwardId, and any old value is left as it was.
         /// </summary>
         private void currentDescryptors_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -281,12 +282,12 @@ namespace ObdeVex.Modules.KioskEditor.Services
                 int index = appDefinitionService.ApplicationDescryptor.ViewsOrder.IndexOf(slideDescryptor);
 
                 if (index > 0)
-                    slideDescryptor.SetPropertyValue(PropertiesNames.OrderNames.Previous, index - 1);
+                    slideDescryptor.SetPropertyValue(PropertiesNames.OrderNames.BackId, index - 1);
 
-                slideDescryptor.SetPropertyValue(PropertiesNames.OrderNames.Current, index);
+                slideDescryptor.SetPropertyValue(PropertiesNames.OrderNames.Id, index);
 
                 if (index < appDefinitionService.ApplicationDescryptor.ViewsOrder.Count - 1)
-                    slideDescryptor.SetPropertyValue(PropertiesNames.OrderNames.Next, index + 1);
+                    slideDescryptor.SetPropertyValue(PropertiesNames.OrderNames.ForwardId, index + 1);
             }
         }
 

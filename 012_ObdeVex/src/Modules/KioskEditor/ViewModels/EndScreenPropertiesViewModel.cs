@@ -1,4 +1,5 @@
 using ObdeVex.Kiosk.Model;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Common.Attributes;
 using ObdeVex.Modules.KioskEditor.Services;
@@ -28,9 +29,9 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
             this.slideElement = slideElement;
             // Initial values come from the slide; a missing property leaves the field at its
             // default.
-            this.slideElement.TryGetPropertyValue(PropertiesNames.EndScreenProperties.MainScreenText,
+            this.slideElement.TryGetPropertyValue(PropertiesNames.EndScreenProperties.MainText,
                 out mainScreenText);
-            this.slideElement.TryGetPropertyValue(PropertiesNames.EndScreenProperties.ButtonText, out buttonText);
+            this.slideElement.TryGetPropertyValue(PropertiesNames.EndScreenProperties.FinishButtonText, out buttonText);
             this.previewViewModelUpdater = previewViewModelUpdater;
         }
 
@@ -48,7 +49,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
                 // same text does no work.
                 if (SetProperty(ref buttonText, value))
                 {
-                    slideElement.SetPropertyValue(PropertiesNames.EndScreenProperties.ButtonText, value);
+                    slideElement.SetPropertyValue(PropertiesNames.EndScreenProperties.FinishButtonText, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideElement);
                 }
             }
@@ -69,7 +70,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
             {
                 if (SetProperty(ref mainScreenText, value))
                 {
-                    slideElement.SetPropertyValue(PropertiesNames.EndScreenProperties.MainScreenText, value);
+                    slideElement.SetPropertyValue(PropertiesNames.EndScreenProperties.MainText, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideElement);
                 }
             }

@@ -49,10 +49,9 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
                 SaveMethod();
             }).ObservesCanExecute(() => DefinitonAvailable);
             SaveFileAs = new DelegateCommand(SaveAsMethod).ObservesCanExecute(() => DefinitonAvailable);
-            // Loading runs on a worker task, so the dialog and deserialization stay off the
-            // command's invoking thread.
-            LoadFile = new DelegateCommand(
-                () => { Task.Run(LoadMethod); });
+            // Loading runs on the UI thread: the new descriptor recolours the theme and refills
+            // the slide views, which only that thread may do.
+            LoadFile = new DelegateCommand(LoadMethod);
             NewFile = new DelegateCommand(NewApplicationMethod);
             Exit = new DelegateCommand(ExitMethod);
             OpenSettingsPresetTool = new DelegateCommand(

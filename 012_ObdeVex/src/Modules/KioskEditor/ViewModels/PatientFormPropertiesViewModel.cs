@@ -4,7 +4,8 @@ using System.ComponentModel;
 using System.Reflection;
 
 using ObdeVex.Kiosk.Model;
-using ObdeVex.Kiosk.Model.ApplicationDefinition.CustomInputs;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
+using ObdeVex.Kiosk.Model.ApplicationDefinition;
 using ObdeVex.Kiosk.Model.PatientFormInputs;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Common.Attributes;
@@ -37,7 +38,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
         {
             this.slideDescryptor = slideElement;
             this.previewViewModelUpdater = previewViewModelUpdater;
-            slideElement.TryGetPropertyValue(PropertiesNames.PatientFormProperties.Text, out mainText);
+            slideElement.TryGetPropertyValue(PropertiesNames.PatientFormProperties.MainText, out mainText);
             slideElement.TryGetPropertyValue(PropertiesNames.PatientFormProperties.ButtonText, out buttonText);
             List<BasePatientFormInput> listInputs = new List<BasePatientFormInput>();
             // Each child's SlideType picks the input class; children of any other type are dropped
@@ -109,7 +110,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
             {
                 if (SetProperty(ref mainText, value))
                 {
-                    slideDescryptor.SetPropertyValue(PropertiesNames.PatientFormProperties.Text, value);
+                    slideDescryptor.SetPropertyValue(PropertiesNames.PatientFormProperties.MainText, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideDescryptor);
                 }
             }

@@ -1,4 +1,5 @@
 using ObdeVex.Kiosk.Model;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Common.Attributes;
 using ObdeVex.Modules.KioskEditor.Services;
@@ -33,13 +34,13 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
         {
             this.slideElement = slideElement;
 
-            this.slideElement.TryGetPropertyValue(PropertiesNames.StartScreenProperties.MainScreenText,
+            this.slideElement.TryGetPropertyValue(PropertiesNames.StartScreenProperties.MainText,
                 out mainScreenText);
             this.slideElement.TryGetPropertyValue(PropertiesNames.StartScreenProperties.ButtonText, out buttonText);
             this.previewViewModelUpdater = previewViewModelUpdater;
             // The logo loader shares this slide and updater, so image changes refresh the same
             // preview.
-            this.mainScreenLogo = new ImageLoaderViewModel(PropertiesNames.StartScreenProperties.MainScreenLogo.ToString(),
+            this.mainScreenLogo = new ImageLoaderViewModel(PropertiesNames.StartScreenProperties.MainLogo.ToString(),
                 gallery,
                 slideElement,
                 previewViewModelUpdater);
@@ -145,7 +146,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
             {
                 if (SetProperty(ref mainScreenText, value))
                 {
-                    slideElement.SetPropertyValue(PropertiesNames.StartScreenProperties.MainScreenText, value);
+                    slideElement.SetPropertyValue(PropertiesNames.StartScreenProperties.MainText, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideElement);
                 }
             }

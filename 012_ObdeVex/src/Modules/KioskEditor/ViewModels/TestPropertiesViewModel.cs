@@ -1,4 +1,5 @@
 using ObdeVex.Kiosk.Model;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Common.Attributes;
 using ObdeVex.Modules.KioskEditor.Services;
@@ -36,7 +37,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
             // A missing property leaves the field at the value the out call assigns, so a screen
             // without that text shows whatever that value is rather than failing.
             slideElement.TryGetPropertyValue(PropertiesNames.TestSlideProperties.ResponseButtonText, out _responseButtonText);
-            slideElement.TryGetPropertyValue(PropertiesNames.TestSlideProperties.MainScreenText, out _mainScreenText);
+            slideElement.TryGetPropertyValue(PropertiesNames.TestSlideProperties.MainText, out _mainScreenText);
             // These keys are plain strings while the two above use PropertiesNames constants; each
             // setter below writes with the same literal, so a rename must change both places.
             slideElement.TryGetPropertyValue("LeftEarText", out _leftEarText);
@@ -80,7 +81,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
                 // same key used in the constructor, then refresh the preview.
                 if (SetProperty(ref _mainScreenText, value))
                 {
-                    _slideDescryptor.SetPropertyValue(PropertiesNames.TestSlideProperties.MainScreenText, value);
+                    _slideDescryptor.SetPropertyValue(PropertiesNames.TestSlideProperties.MainText, value);
                     _previewViewModelUpdater.OnSlidePropertyChanged(_slideDescryptor);
                 }
             }

@@ -17,9 +17,9 @@ namespace ObdeVex.Modules.KioskEditor.Services.DefaultSettingsServices
         public bool PinInSettings { get; set; } = true;
 
         /// <summary>
-        /// Reset time resolved from the 10-second option.
+        /// Reset time resolved from the 30-second option.
         /// </summary>
-        public short ResetTime { get; set; } = ResetTimeResolver.Resolve(Modules.Kiosk.Enums.ResetTimeOption.Secs10);
+        public short ResetTime { get; set; } = ResetTimeResolver.Resolve(Modules.Kiosk.Enums.ResetTimeOption.ThirtySeconds);
 
         public event EventHandler AppSettingsChanged;
 

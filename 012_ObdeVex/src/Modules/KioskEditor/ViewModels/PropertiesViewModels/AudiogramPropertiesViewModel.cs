@@ -1,4 +1,5 @@
 using ObdeVex.Kiosk.Model;
+using PropertiesNames = ObdeVex.Kiosk.Model.PropertiesNames;
 using ObdeVex.Kiosk.Model.Services;
 using ObdeVex.Modules.Common.Attributes;
 using ObdeVex.Modules.KioskEditor.Services;

@@ -33,7 +33,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels.PropertiesViewModels
             slideElement.TryGetPropertyValue(PictureSlideProperties.MainText, out mainText);
             // A missing position leaves the out argument's value, which for an enum is normally
             // its zero member.
-            slideElement.TryGetPropertyValue(PictureSlideProperties.PicturePosition, out picturePosition);
+            slideElement.TryGetPropertyValue(PictureSlideProperties.PicturePostitionOption, out picturePosition);
 
             // The loader is keyed by the MainPicture property name, so the image it manages is
             // stored under that key on the slide.
@@ -42,10 +42,10 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels.PropertiesViewModels
 
             // Height and width fall back to 400 when the slide has no stored value; the default
             // stays in memory and is written to the slide only when the user edits it.
-            if (!slideElement.TryGetPropertyValue(PictureSlideProperties.MainPictureHeight, out mainPictureHeight))
+            if (!slideElement.TryGetPropertyValue(PictureSlideProperties.PictureHeight, out mainPictureHeight))
                 mainPictureHeight = 400;
 
-            if (!slideElement.TryGetPropertyValue(PictureSlideProperties.MainPictureWidth, out mainPictureWidth))
+            if (!slideElement.TryGetPropertyValue(PictureSlideProperties.PictureWidth, out mainPictureWidth))
                 mainPictureWidth = 400;
         }
 
@@ -90,7 +90,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels.PropertiesViewModels
                 // preview as given.
                 if (SetProperty(ref mainPictureHeight, value))
                 {
-                    slideEement.SetPropertyValue(PictureSlideProperties.MainPictureHeight, value);
+                    slideEement.SetPropertyValue(PictureSlideProperties.PictureHeight, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideEement);
                 }
             }
@@ -104,7 +104,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels.PropertiesViewModels
             {
                 if (SetProperty(ref mainPictureWidth, value))
                 {
-                    slideEement.SetPropertyValue(PictureSlideProperties.MainPictureWidth, value);
+                    slideEement.SetPropertyValue(PictureSlideProperties.PictureWidth, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideEement);
                 }
             }
@@ -134,7 +134,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels.PropertiesViewModels
             {
                 if (SetProperty(ref picturePosition, value))
                 {
-                    slideEement.SetPropertyValue(PictureSlideProperties.PicturePosition, value);
+                    slideEement.SetPropertyValue(PictureSlideProperties.PicturePostitionOption, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideEement);
                 }
             }

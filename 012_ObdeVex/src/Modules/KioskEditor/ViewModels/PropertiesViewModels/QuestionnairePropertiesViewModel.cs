@@ -30,9 +30,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels.PropertiesViewModels
             // argument's value.
             slideElement.TryGetPropertyValue(QuestionnaireProperties.QuestionText, out questionText);
             slideElement.TryGetPropertyValue(QuestionnaireProperties.AnswerFirst, out answerFirst);
-            // The AnserSecond key is used both when reading and when writing, so both places must
-            // stay on the same name.
-            slideElement.TryGetPropertyValue(QuestionnaireProperties.AnserSecond, out answerSecond);
+            slideElement.TryGetPropertyValue(QuestionnaireProperties.AnswerSecond, out answerSecond);
             slideElement.TryGetPropertyValue(QuestionnaireProperties.AnswerThird, out answerThird);
             slideElement.TryGetPropertyValue(QuestionnaireProperties.AllignmentOption, out allignmentOption);
         }
@@ -94,7 +92,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels.PropertiesViewModels
             {
                 if (SetProperty(ref answerSecond, value))
                 {
-                    slideDescryptor.SetPropertyValue(QuestionnaireProperties.AnserSecond, value);
+                    slideDescryptor.SetPropertyValue(QuestionnaireProperties.AnswerSecond, value);
                     previewViewModelUpdater.OnSlidePropertyChanged(slideDescryptor);
                 }
             }
