@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using ObdeVex.I18nResources.Properties;
+using UiStrings = ObdeVex.I18nResources.Properties.Resources;
 
 namespace ObdeVex.Modules.Common.Attributes
 {
@@ -25,7 +25,7 @@ namespace ObdeVex.Modules.Common.Attributes
         {
             get
             {
-                return Resources.ResourceManager.GetString(resourceKey, Resources.Culture) ?? resourceKey;
+                return UiStrings.ResourceManager.GetString(resourceKey, UiStrings.Culture) ?? resourceKey;
             }
         }
     }
