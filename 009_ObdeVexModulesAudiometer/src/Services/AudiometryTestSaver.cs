@@ -83,13 +83,14 @@ namespace ObdeVex.Modules.Audiometer.Services
         }
 
         /// <summary>
-        /// Returns false for a test of another type or one with no reading sets; otherwise true,
-        /// even when the data fails to load and nothing is saved.
+        /// Returns false for a test of another type, one with no reading sets or data that fails
+        /// to load, and when there is no selected patient or session; otherwise true.
         /// </summary>
         public bool TrySave(StagingTest test, ISession sessionContext, out bool requiredNewTest)
         {
             requiredNewTest = false;
-            if (CanSave(test))
+            // Nothing is saved without a selected patient or a session.
+            if (CanSave(test) && database.SelectedPatient != null && sessionContext != null)
             {
                 if (ampliTestLoader.TryLoadTest(test.Data, out AudiometryTest loadedTest))
                 {
@@ -97,7 +98,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                     {
                         return false;
                     }
-                    if (loadedTest.TestSourceType == TestSourceType.AutomaticAudiogram)
+                    if (loadedTest.TestSourceType == TestSourceType.AutoTest)
                     {
                         // Automatic audiograms are rebuilt as manual tests, and the caller is told
                         // a new test is needed.
@@ -120,7 +121,7 @@ namespace ObdeVex.Modules.Audiometer.Services
                         // Average noise and extension data are not carried over in this
                         // conversion.
                         audiometryTestBuilder = new AudiometryTestBuilder()
-                               .WithTestSourceType(TestSourceType.Manual)
+                               .WithTestSourceType(TestSourceType.Manual_Entry)
                                .WithDateOfTest(loadedTest.DateOfTest)
                                .WithExaminer(loadedTest.Examiner)
                                .WithAudiogramTestType(loadedTest.TestType)
@@ -132,12 +133,12 @@ namespace ObdeVex.Modules.Audiometer.Services
                         }
 
                         test.Data = new AudiogramParser().Serialize(audiometryTestBuilder.Build());
-                        test.TestSourceType = TestSourceType.Manual;
+                        test.TestSourceType = TestSourceType.Manual_Entry;
                     }
 
                     SaveTest(test, sessionContext);
+                    return true;
                 }
-                return true;
             }
             return false;
         }

@@ -19,8 +19,9 @@ namespace ObdeVex.Modules.Audiometer.Controls.IndicatorCalculators
         {
             var usedToneReadings = toneReadings
                 .Where(x => checkedFrequencies.Contains(x.Frequency)
-                && x.SpeechReadingType == ToneSpeechReadingType.Tone
-                && x.AidedType == AidedType.Unaided)
+                && x.SpeechReadingType == ToneSpeechReadingType.AC
+                && x.AidedType == AidedType.Unaided
+                && x.Decibels.HasValue)
                 .AsEnumerable();
             
             // The empty case returns null here instead of dividing a zero sum by a zero count.
