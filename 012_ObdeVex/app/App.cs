@@ -8,6 +8,7 @@ using ObdeVex.Modules.Common.Popup.Abstract;
 using ObdeVex.Modules.Common.Properties;
 using ObdeVex.Modules.Common.Services;
 using ObdeVex.Modules.KioskEditor;
+using Prism.Events;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Unity;
@@ -30,6 +31,8 @@ namespace ObdeVex.KioskEditorApp
         public App(string[] args)
         {
             this.args = args;
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            Exit += (sender, e) => AppExitHandler();
         }
 
         [STAThread]
@@ -72,6 +75,13 @@ namespace ObdeVex.KioskEditorApp
 
             containerRegistry.RegisterInstance(typeof(ILogger), new Logger("File"));
             containerRegistry.RegisterInstance<IApplicationArgumentsService>(new ApplicationArgumentsService(args));
+        }
+
+        private void AppExitHandler()
+        {
+            // Subscribers (the test device) still have their services while they shut down.
+            this.Container.Resolve<IEventAggregator>().GetEvent<OnAppExitBeforeDisposing>().Publish();
+            this.Container.GetContainer().Dispose();
         }
     }
 }

@@ -47,13 +47,21 @@ namespace ObdeVex.Modules.Kiosk.Controls
 		/// </summary>
 		private void PINBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
 		{
-			e.Handled = !e.Text.TextIncludeOnlyDigits();
+			e.Handled = !TextTools.TextIncludeOnlyDigits(e.Text);
 		}
 
 		/// <summary>
 		/// Focus goes to the PIN box on load so the user can start typing at once without first
 		/// touching the field.
 		/// </summary>
+		/// <summary>
+		/// The typed PIN is handed on through Pin, since a password box's text cannot be bound.
+		/// </summary>
+		private void PINBox_PasswordChanged(object sender, RoutedEventArgs e)
+		{
+			Pin = PINBox.Password;
+		}
+
 		private void UserControl_Loaded(object sender, RoutedEventArgs e)
 		{
 			Keyboard.Focus( PINBox );

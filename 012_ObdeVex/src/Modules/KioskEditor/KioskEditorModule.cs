@@ -3,6 +3,7 @@ using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using ObdeVex.AutoTestTools.Services;
+using ObdeVex.Modules.Audiometer.Services;
 using ObdeVex.Common.Tools;
 using ObdeVex.Common.Tools.Providers;
 using ObdeVex.Mailbox.Interfaces;
@@ -25,6 +26,7 @@ using Bralera.Common.Services;
 using ObdeVex.Kiosk.Model.Services;
 using System;
 using System.Reflection;
+using TeslaIntegration.Connection;
 using ObdeVex.Modules.KioskEditor.ViewModels;
 
 namespace ObdeVex.Modules.KioskEditor
@@ -86,8 +88,8 @@ namespace ObdeVex.Modules.KioskEditor
 			{
 				resourceStream.CopyTo(ms);
 				// The provider gets a byte copy of the stream, so the streams can be disposed
-				// right after.
-				privateKeyCertificateProvider = new PrivateKeyCertificateProvider(ms.ToArray(), "<pfx-password>");
+				// right after. The pair is the kiosk's, and so is the password setting.
+				privateKeyCertificateProvider = new PrivateKeyCertificateProvider(ms.ToArray(), Kiosk.Properties.Settings.Default.KioskCertificatePassword);
 			}
 
 			using (var resourceStream = assembly.GetManifestResourceStream("ObdeVex.Modules.KioskEditor.KioskKey.cer"))
@@ -126,6 +128,11 @@ namespace ObdeVex.Modules.KioskEditor
 			containerRegistry.RegisterSingleton<ChangeLogoPreviewSizeNotifier>();
 			// Named registration; consumers must resolve it by this exact name.
 			containerRegistry.Register<IAddNewSlideRule, SlideAfterTestRule>("AddAudiogramSlideRules");
+			// The kiosk's test slide, which the editor's strip and preview build, takes the test
+			// device, its response service and the progress watcher, registered as the kiosk does.
+			containerRegistry.RegisterSingleton<TestDeviceService>();
+			containerRegistry.RegisterSingleton<IPatientResponseService, AudiogramPatientResponseService>();
+			containerRegistry.RegisterSingleton<ITestProgressWatcher, TestProgressWatcher>();
 		}
 
 		/// <summary>

@@ -86,8 +86,8 @@ namespace ObdeVex.Modules.KioskEditor.Services
                 slideDescryptor.SlideType = "Test";
                 slideDescryptor.Properties.Add(PropertiesNames.TestSlideProperties.ResponseButtonText.ToString(), nameof(TestViewModel.ResponseButtonText));
                 slideDescryptor.Properties.Add(PropertiesNames.TestSlideProperties.MainText.ToString(), nameof(TestViewModel.MainText));
-                slideDescryptor.Properties.Add(nameof(TestViewModel.LeftEarText), Resources.left_ear);
-                slideDescryptor.Properties.Add(nameof(TestViewModel.RightEarText), Resources.right_ear);
+                slideDescryptor.Properties.Add(nameof(TestViewModel.LeftEarText), Resources.Left_ear);
+                slideDescryptor.Properties.Add(nameof(TestViewModel.RightEarText), Resources.Right_ear);
                 slideDescryptor.Properties.Add(nameof(TestViewModel.NoResponseMessage), Resources.No_response);
                 slideDescryptor.Properties.Add(nameof(TestViewModel.TestIncompleteMessage), Resources.Test_incomplete);
                 slideDescryptor.Properties.Add(nameof(TestViewModel.TooMuchNoiseMessage), Resources.Too_much_noise);
