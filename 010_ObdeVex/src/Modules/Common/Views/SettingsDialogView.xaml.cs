@@ -18,7 +18,14 @@ namespace ObdeVex.Modules.Common.Views
             "SettingsDialogAdditionalRegion",
             "PdfSettingsAddons",
             "GeneralSettingsAddons",
-            "LicenseActivationRegion"
+            "LicenseActivationRegion",
+            "PinExtendedSettingsRegion",
+            "CustomResetTimeSettings",
+            "ExtendedHelpSettingsAddonRegion",
+            "KioskAppDefinitionsRegion",
+            "DesignDetailsRegion",
+            "CommonAudiometrySettingsTone",
+            "CommonAudiometrySettingsSpeech"
         };
 
         /// <summary>
