@@ -21,23 +21,23 @@ namespace ObdeVex.Tests
             {
                 var slide = new SlideElement();
                 Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
-                slide.SetPropertyValue(PictureSlideProperties.MainPictureHeight, 12.5);
-                slide.SetPropertyValue(PictureSlideProperties.PicturePosition, PicturePositionOptions.Right);
+                slide.SetPropertyValue(PictureSlideProperties.PictureHeight, 12.5);
+                slide.SetPropertyValue(PictureSlideProperties.PicturePostitionOption, PicturePositionOptions.Right);
                 slide.SetPropertyValue(OrderNames.ForwardId, 3);
                 slide.SetPropertyValue(OrderNames.ForwardId, 4);
 
                 Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
                 Assert.Equal("12.5", slide.Properties["MainPictureHeight"]);
-                Assert.True(slide.TryGetPropertyValue(PictureSlideProperties.MainPictureHeight, out double height));
+                Assert.True(slide.TryGetPropertyValue(PictureSlideProperties.PictureHeight, out double height));
                 Assert.Equal(12.5, height);
-                Assert.True(slide.TryGetPropertyValue(PictureSlideProperties.PicturePosition, out PicturePositionOptions position));
+                Assert.True(slide.TryGetPropertyValue(PictureSlideProperties.PicturePostitionOption, out PicturePositionOptions position));
                 Assert.Equal(PicturePositionOptions.Right, position);
                 Assert.True(slide.TryGetPropertyValue(OrderNames.ForwardId, out int forward));
                 Assert.Equal(4, forward);
 
                 Assert.False(slide.TryGetPropertyValue(OrderNames.BackId, out int back));
                 Assert.Equal(0, back);
-                Assert.False(slide.TryGetPropertyValue(PictureSlideProperties.PicturePosition, out int notANumber));
+                Assert.False(slide.TryGetPropertyValue(PictureSlideProperties.PicturePostitionOption, out int notANumber));
             }
             finally
             {

@@ -9,10 +9,6 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         MainText,
         FinishButtonText,
         HeaderLogo,
-        HeaderMiddleText,
-
-        // Names the kiosk (011) and its editor (012) store values under as well.
-        ButtonText,
-        MainScreenText
+        HeaderMiddleText
     }
 }

@@ -7,11 +7,6 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
     {
         Id,
         ForwardId,
-        BackId,
-
-        // Names the kiosk (011) and its editor (012) store values under as well.
-        Current,
-        Next,
-        Previous
+        BackId
     }
 }

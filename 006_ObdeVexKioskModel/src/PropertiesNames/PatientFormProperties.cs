@@ -10,10 +10,6 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         HeaderMiddleText,
         HeaderLogo,
         MainText,
-        PatientInputs,
-
-        // Names the kiosk (011) and its editor (012) store values under as well.
-        FirstInputAreaText,
-        Text
+        PatientInputs
     }
 }

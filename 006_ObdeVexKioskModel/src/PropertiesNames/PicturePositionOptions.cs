@@ -18,7 +18,7 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         [LocalizedDescription("right", typeof(Resources))]
         Right,
 
-        // Names the kiosk (011) and its editor (012) store values under as well.
+        // The name the kiosk's design-time data (011) uses as well.
         BeforeText
     }
 }

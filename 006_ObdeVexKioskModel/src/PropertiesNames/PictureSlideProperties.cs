@@ -13,11 +13,6 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         PicturePostitionOption,
         MainPicture,
         PictureHeight,
-        PictureWidth,
-
-        // Names the kiosk (011) and its editor (012) store values under as well.
-        MainPictureHeight,
-        MainPictureWidth,
-        PicturePosition
+        PictureWidth
     }
 }

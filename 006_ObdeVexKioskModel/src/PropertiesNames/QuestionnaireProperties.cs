@@ -9,14 +9,6 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         AnswerFirst,
         AnswerSecond,
         AnswerThird,
-        AllignmentOption,
-
-        // Names the kiosk (011) and its editor (012) store values under as well.
-        AnserSecond,
-        Answer1,
-        Answer2,
-        Answer3,
-        AnswerAreaAllignment,
-        MainUpText
+        AllignmentOption
     }
 }

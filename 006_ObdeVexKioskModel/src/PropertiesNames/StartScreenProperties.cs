@@ -12,10 +12,6 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         HeaderLogo,
         HeaderMiddleText,
         MainLogoWidth,
-        MainLogoHeight,
-
-        // Names the kiosk (011) and its editor (012) store values under as well.
-        MainScreenLogo,
-        MainScreenText
+        MainLogoHeight
     }
 }

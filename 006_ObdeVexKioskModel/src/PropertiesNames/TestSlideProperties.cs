@@ -9,10 +9,6 @@ namespace ObdeVex.Kiosk.Model.PropertiesNames
         HeaderLeftText,
         HeaderMiddleText,
         MainText,
-        HeaderLogo,
-
-        // Names the kiosk (011) and its editor (012) store values under as well.
-        ButtonForwardText,
-        MainScreenText
+        HeaderLogo
     }
 }

@@ -15,8 +15,7 @@ namespace ObdeVex.Modules.Common.Enums
         PaperColor,
         BodyColor,
 
-        // The names the kiosk theme service (006), the kiosk's template colours (011) and the
-        // kiosk editor's sample definition (012) store their colours under.
+        // The names the kiosk theme service (006) and the kiosk's template colours (011) read.
         ActionsBody,
         ActionsPaper,
         ButtonPrimary,
@@ -28,12 +27,6 @@ namespace ObdeVex.Modules.Common.Enums
         BannerContent,
         BannerBackground,
         InnerSlideBackground,
-        InnerSlideBorder,
-        PageBackground,
-        ButtonsFillColor,
-        TextColor,
-        ButtonBorder,
-        DarkContrastingColor,
-        ContrastingTextColor
+        InnerSlideBorder
     }
 }
