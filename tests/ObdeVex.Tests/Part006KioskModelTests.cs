@@ -27,7 +27,7 @@ namespace ObdeVex.Tests
                 slide.SetPropertyValue(OrderNames.ForwardId, 4);
 
                 Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
-                Assert.Equal("12.5", slide.Properties["MainPictureHeight"]);
+                Assert.Equal("12.5", slide.Properties["PictureHeight"]);
                 Assert.True(slide.TryGetPropertyValue(PictureSlideProperties.PictureHeight, out double height));
                 Assert.Equal(12.5, height);
                 Assert.True(slide.TryGetPropertyValue(PictureSlideProperties.PicturePostitionOption, out PicturePositionOptions position));
