@@ -59,8 +59,10 @@ namespace ObdeVex.Model
         public Task<T> Call()
         {
             Console.WriteLine(">> [" + name + "]");
+            // Taken before the call: the answer comes on a pool thread and may clear tcs first.
+            Task<T> task = Task;
             Connection.Call("my-amf", ConnectionDetails.Service, "client", name, this, parameters);
-            return Task;
+            return task;
         }
         
         public delegate T TransformerFunction(Object result);

@@ -47,8 +47,10 @@ namespace ObdeVex.Model
         public Task Call()
         {
             Console.WriteLine(">> [" + name + "]");
+            // Taken before the call: the answer comes on a pool thread and may clear tcs first.
+            Task<bool> task = Task;
             Connection.Call("my-amf", ConnectionDetails.Service, "client", name, this, parameters);
-            return Task;
+            return task;
         }
     }
 }

@@ -32,6 +32,8 @@ namespace ObdeVex.Tests
     /// Licensing (parts 032, 018, 024). The component licence check stays in force: its stand-in
     /// refuses every licence, so these tests run behind a refused check.
     /// </summary>
+    // Not beside the theme test: both settings classes live in the one user.config file.
+    [Collection("User settings")]
     public class LicensingTests
     {
         private const string TwentyCharacterKey = "ABCD1EFGH2IJKL3MNOP4";

@@ -20,8 +20,10 @@ namespace ObdeVex.Tests
     /// The Tesla API over the comms stub (stubs/IA.Common) to a fake Tesla board with two
     /// channels, reached over a loopback socket in place of USB CDC.
     /// </summary>
-    public class Part026TeslaApiTests
+    public class Part026TeslaApiTests : IDisposable
     {
+        private readonly List<TeslaConnector> connectors = new List<TeslaConnector>();
+
         private class FakeTeslaBoard : CommunicationBase
         {
             public const long Id = 7;
@@ -120,12 +122,22 @@ namespace ObdeVex.Tests
             }
         }
 
-        private static TeslaConnector ConnectorTo(FakeTeslaBoard board)
+        private TeslaConnector ConnectorTo(FakeTeslaBoard board)
         {
             var connector = new TeslaConnector();
             var helper = (CommunicationHelper)typeof(TeslaConnector).GetField("communicationHelper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(connector);
             helper.Communication = board;
+            connectors.Add(connector);
             return connector;
+        }
+
+        /// <summary>
+        /// Closes each link, so that no board or reader thread is left blocked on its socket when
+        /// the test domain unloads (Mono may crash aborting such a thread).
+        /// </summary>
+        public void Dispose()
+        {
+            connectors.ForEach(connector => connector.Dispose());
         }
 
         private static KeyValuePair<ushort, byte[]> Next(FakeTeslaBoard board)

@@ -6,6 +6,9 @@ using Xunit;
 
 namespace ObdeVex.Tests
 {
+    // Not beside the licensing tests: both settings classes live in the one user.config file,
+    // which this test writes.
+    [Collection("User settings")]
     public class Part048ThemeCustomizatorTests
     {
         /// <summary>Settings and the service's constructor are internal: the module builds them.</summary>

@@ -29,12 +29,12 @@ namespace PipeComunication.Common
         }
 
         /// <summary>
-        /// Runs the listener on a pool thread so callers are not blocked while waiting for a
-        /// client.
+        /// Runs the listener on its own thread so callers are not blocked while waiting for a
+        /// client; it reads for as long as the link lives, which would hold a pool thread.
         /// </summary>
         internal void SetReady()
         {
-            Task.Run(() => { ServerMainTask(); });
+            Task.Factory.StartNew(ServerMainTask, TaskCreationOptions.LongRunning);
         }
 
         private void ServerMainTask()

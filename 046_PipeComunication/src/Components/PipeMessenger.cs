@@ -3,6 +3,7 @@ using log4net;
 using PipeComunication.Common;
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace PipeComunication.Components
 {
@@ -61,6 +62,11 @@ namespace PipeComunication.Components
                 messageReceiver.SetReady();
         }
 
+        /// <summary>
+        /// One attempt at a time: Start and the peer's incoming connection may both call this, and a
+        /// second attempt would replace the connected stream with one the peer never accepts.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public bool TryConnectClientToServer()
         {
             try
