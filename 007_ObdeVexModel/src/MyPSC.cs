@@ -59,7 +59,7 @@ namespace ObdeVex.Model
         public Task<T> Call()
         {
             Console.WriteLine(">> [" + name + "]");
-            // Taken before the call: the reply can arrive, and clear tcs, before Call returns.
+            // Taken before the call: the answer comes on a pool thread and may clear tcs first.
             Task<T> task = Task;
             Connection.Call("my-amf", ConnectionDetails.Service, "client", name, this, parameters);
             return task;

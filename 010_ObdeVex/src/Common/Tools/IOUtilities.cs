@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.IO;
 
 namespace ObdeVex.Common.Tools
 {
@@ -11,6 +13,14 @@ namespace ObdeVex.Common.Tools
         public static void OpenInternetResourceInExternalApp(string address)
         {
             Process.Start(new ProcessStartInfo(address) { UseShellExecute = true });
+        }
+
+        /// <summary>
+        /// The bytes of the file at a local file address.
+        /// </summary>
+        public static byte[] FileToByteArray(Uri fileUri)
+        {
+            return File.ReadAllBytes(fileUri.LocalPath);
         }
     }
 }
