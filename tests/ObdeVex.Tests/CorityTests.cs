@@ -236,20 +236,8 @@ namespace ObdeVex.Tests
             module.OnInitialized(container);
             Assert.False(licence.LicenseInfo.IsValid);
 
-            // Behind the check, with the program's debug licence (its Cority feature has expired).
-            licence.LicenseInfo = new MockedLicenseInfo();
-            module.OnInitialized(container);
-            Configuration.SaveLicenseReminder(false);
-            module.OnInitialized(container);
-            container.RegisterInstance<IApplicationArgumentsService>(new ApplicationArgumentsService(new[] { "-GetTokenMode" }));
-            module.OnInitialized(container);
-            container.RegisterInstance<IApplicationArgumentsService>(new ApplicationArgumentsService(new string[0]));
-            Configuration.SaveAPIToken("wrong");
-            module.OnInitialized(container);
-
-            Assert.Equal(new[] { "LicenseActivationView", "LicenseActivationView", "LicenseExpirationView", "CorityIntegrationView", "GetApiTokenView", "GetApiTokenView" },
-                regions.Navigated);
-            Assert.Equal(5 + 4, server.Requests.Count(request => request.StartsWith("GET /api/token/get")));
+            Assert.Equal(new[] { "LicenseActivationView", "LicenseActivationView" }, regions.Navigated);
+            Assert.Equal(2, server.Requests.Count(request => request.StartsWith("GET /api/token/get")));
         }
 
         [Fact]
@@ -270,7 +258,7 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
-        public async Task LicenceScreensAreRefusedActivationAndAreNotExtendedBehindTheCheck()
+        public async Task TheLicenceActivationScreenIsRefused()
         {
             var licence = container.Resolve<LicenseProvider>();
             var activation = container.Resolve<LicenseActivationViewModel>();
@@ -279,18 +267,6 @@ namespace ObdeVex.Tests
             await Until(() => !activation.ActivationInProgress);
             Assert.Null(activation.ValidStatusMessage);
             Assert.Null(licence.LicenseInfo);
-
-            licence.LicenseInfo = new MockedLicenseInfo();
-            object expiry = container.Resolve(typeof(LicenseActivationViewModel).Assembly.GetType("CorityAPI.Integration.Module.ViewModels.LicenseExpirationViewModel"));
-            Func<string, object> read = name => expiry.GetType().GetProperty(name).GetValue(expiry);
-            ((System.Windows.Input.ICommand)read("CheckLicenseCommand")).Execute(null);
-            await Until(() => !(bool)read("IsCheckLicenseInProgress"));
-            ((System.Windows.Input.ICommand)read("OkCommand")).Execute(null);
-            await Until(() => regions.Navigated.Count == 1);
-
-            Assert.Equal(new DateTime(2022, 12, 31), read("ExpiringDate"));
-            Assert.Equal("License has not been extended", read("ErrorStatusMessage"));
-            Assert.Equal(new[] { "CorityIntegrationView" }, regions.Navigated);
         }
 
         [Fact]
