@@ -54,7 +54,6 @@ namespace ObdeVex.Tests
                     int discoveryPort = FreePort();
                     discovered.AnswerServiceQueries(discoveryPort);
                     ZeroconfResolver.ServerEndPoint = new IPEndPoint(IPAddress.Loopback, discoveryPort);
-                    ZeroconfResolver.DefaultScanTime = TimeSpan.FromMilliseconds(300);
                     cloud.AddBox("BLX-1", "topic-1");
                     cloud.AddBox("BLX-2", "topic-2");
                     AudaeraEnumerator.EnumerateUrl = cloud.EnumerateUrl;
