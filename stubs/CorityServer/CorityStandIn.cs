@@ -96,12 +96,6 @@ namespace CorityServer
             }
         }
 
-        /// <summary>Forgets the access tokens it issued, as when they expire on the server.</summary>
-        public void RevokeAccessTokens()
-        {
-            lock (store) { accessTokens.Clear(); }
-        }
-
         public void Dispose()
         {
             listener.Close();
