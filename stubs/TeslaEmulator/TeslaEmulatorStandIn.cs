@@ -24,11 +24,6 @@ namespace TeslaEmulator
 {
     public class TeslaEmulatorStandIn : IDisposable
     {
-        /// <summary>
-        /// The frequencies the maximum levels are given for, in the order the app reads them.
-        /// </summary>
-        public static readonly int[] Frequencies = { 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000, 8000 };
-
         private readonly string serverName;
         private readonly string clientName;
         private readonly object sendLock = new object();
@@ -50,7 +45,8 @@ namespace TeslaEmulator
         }
 
         /// <summary>
-        /// The headphones' maximum level at each of Frequencies.
+        /// The headphones' maximum level at 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000 and
+        /// 8000 Hz, in the order the app reads them.
         /// </summary>
         public int[] MaxLevels { get; set; } = { 90, 110, 120, 120, 120, 120, 120, 120, 120, 110, 100 };
 
