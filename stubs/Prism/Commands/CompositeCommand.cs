@@ -16,19 +16,12 @@ namespace Prism.Commands
         private readonly List<ICommand> registeredCommands = new List<ICommand>();
         private readonly bool monitorCommandActivity;
 
-        public CompositeCommand()
-            : this(false)
-        {
-        }
-
         public CompositeCommand(bool monitorCommandActivity)
         {
             this.monitorCommandActivity = monitorCommandActivity;
         }
 
         public event EventHandler CanExecuteChanged;
-
-        public IList<ICommand> RegisteredCommands => registeredCommands.ToList();
 
         public void RegisterCommand(ICommand command)
         {

@@ -30,12 +30,6 @@ namespace Prism.Commands
             return canExecuteMethod();
         }
 
-        public DelegateCommand ObservesProperty<T>(Expression<Func<T>> propertyExpression)
-        {
-            ObservesPropertyInternal(propertyExpression);
-            return this;
-        }
-
         /// <summary>
         /// The observed boolean property becomes the command's CanExecute.
         /// </summary>
