@@ -2,14 +2,13 @@
 // are not here: a plain in-memory database that stores and returns what it is given.
 
 using System;
-using System.Collections.Generic;
 using SELDAVEX.Common.DatabaseInterface;
 
 namespace InMemoryCommonDatabase
 {
     /// <summary>
-    /// The host's database: its patients, the examiner and patient selected in it, and a patient
-    /// picker standing in for the host's picker window.
+    /// The host's database: the examiner and patient selected in it, and a patient picker standing in
+    /// for the host's picker window.
     /// </summary>
     public class InMemoryDatabase : IDatabase
     {
@@ -23,8 +22,6 @@ namespace InMemoryCommonDatabase
         public event Action<int, int> PatientChanged;
 
         public DatabaseType DatabaseType { get; }
-
-        public List<InMemoryPatient> Patients { get; } = new List<InMemoryPatient>();
 
         public IExaminer SelectedExaminer { get; set; }
 

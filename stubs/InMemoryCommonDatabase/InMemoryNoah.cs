@@ -1,6 +1,6 @@
 // Stand-in for Noah, the hearing-care host program that is not here: a plain in-memory Noah behind
-// the Noah module interface (NoahX). It keeps clients, their sessions and the sessions' actions as
-// given, the user logged in and the id of the module connected to it.
+// the Noah module interface (NoahX). It keeps the selected client, its sessions and the sessions'
+// actions as given, the user logged in and the id of the module connected to it.
 
 using System;
 using System.Collections;
@@ -26,8 +26,6 @@ namespace InMemoryCommonDatabase
         /// The Noah id of the connected module.
         /// </summary>
         public int ModuleId { get; }
-
-        public List<InMemoryNoahClient> Clients { get; } = new List<InMemoryNoahClient>();
 
         /// <summary>
         /// The client selected in Noah (null for none).
@@ -58,7 +56,6 @@ namespace InMemoryCommonDatabase
         public InMemoryNoahClient SelectNewClient()
         {
             InMemoryNoahClient client = new InMemoryNoahClient(this);
-            Clients.Add(client);
             CurrentClient = client;
             CurrentSession = client.NewSession();
             return client;
