@@ -15,11 +15,6 @@ namespace IA.Database.AtlasDatabase
     {
         public static IDatabase Instance { get; set; }
 
-        /// <summary>
-        /// The application id the connection was made for.
-        /// </summary>
-        public static string AppGuid { get; private set; }
-
         public static void Create(string appGuid)
         {
             if (Instance != null)
@@ -27,7 +22,6 @@ namespace IA.Database.AtlasDatabase
                 return;
             }
 
-            AppGuid = appGuid;
             Instance = new InMemoryDatabase(DatabaseType.SQL);
         }
     }
