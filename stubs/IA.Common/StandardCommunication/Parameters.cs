@@ -27,11 +27,7 @@ namespace IA.Common.StandardCommunication
             data.AddRange(bytes);
         }
 
-        public int Length => data.Count;
-
         public void Write(byte value) => data.Add(value);
-
-        public void Write(short value) => data.AddRange(BitConverter.GetBytes(value));
 
         public void Write(ushort value) => data.AddRange(BitConverter.GetBytes(value));
 
