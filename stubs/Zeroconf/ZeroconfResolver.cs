@@ -53,7 +53,7 @@ namespace Zeroconf
 		/// <summary>
 		/// How long answers are collected when the caller gives no scan time.
 		/// </summary>
-		public static TimeSpan DefaultScanTime { get; set; } = TimeSpan.FromSeconds(2);
+		private static readonly TimeSpan DefaultScanTime = TimeSpan.FromSeconds(2);
 
 		public static async Task<IReadOnlyList<IZeroconfHost>> ResolveAsync(string protocol, TimeSpan scanTime = default(TimeSpan))
 		{
