@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using Nuggets.PrintyMcPrintface;
+using ObdeVex.Common.Tools.WPF;
 using ObdeVex.Modules.Common.Model;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
@@ -121,11 +122,9 @@ namespace ObdeVex.Modules.Common.Printing
                         PdfDpi, PdfDpi, PixelFormats.Pbgra32);
                     bitmap.Render(page.Visual);
 
-                    var encoder = new PngBitmapEncoder();
-                    encoder.Frames.Add(BitmapFrame.Create(bitmap));
                     using (var png = new MemoryStream())
                     {
-                        encoder.Save(png);
+                        FrameworkElementScreenShotProvider.SaveAsPng(bitmap, png);
                         png.Position = 0;
 
                         PdfPage pdfPage = pdf.AddPage();
