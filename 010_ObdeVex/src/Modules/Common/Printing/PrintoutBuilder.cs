@@ -46,11 +46,6 @@ namespace ObdeVex.Modules.Common.Printing
             this.printoutViewProviders = printoutViewProviders ?? new IPrintoutViewProvider[0];
         }
 
-        public bool CanBuildPrintout(StagingTest test, IPrintoutSettingsOverride printoutSettingsOverride = null)
-        {
-            return test != null && FindProvider(test, printoutSettingsOverride) != null;
-        }
-
         /// <summary>
         /// The pages of the test's printout; throws when no view provider takes the test.
         /// </summary>
