@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using Nuggets.PrintyMcPrintface;
+using ObdeVex.Common.Tools.WPF;
 using ObdeVex.Modules.Common.Model;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
@@ -43,11 +44,6 @@ namespace ObdeVex.Modules.Common.Printing
         public PrintoutBuilder(IPrintoutViewProvider[] printoutViewProviders)
         {
             this.printoutViewProviders = printoutViewProviders ?? new IPrintoutViewProvider[0];
-        }
-
-        public bool CanBuildPrintout(StagingTest test, IPrintoutSettingsOverride printoutSettingsOverride = null)
-        {
-            return test != null && FindProvider(test, printoutSettingsOverride) != null;
         }
 
         /// <summary>
@@ -121,11 +117,9 @@ namespace ObdeVex.Modules.Common.Printing
                         PdfDpi, PdfDpi, PixelFormats.Pbgra32);
                     bitmap.Render(page.Visual);
 
-                    var encoder = new PngBitmapEncoder();
-                    encoder.Frames.Add(BitmapFrame.Create(bitmap));
                     using (var png = new MemoryStream())
                     {
-                        encoder.Save(png);
+                        FrameworkElementScreenShotProvider.SaveAsPng(bitmap, png);
                         png.Position = 0;
 
                         PdfPage pdfPage = pdf.AddPage();
