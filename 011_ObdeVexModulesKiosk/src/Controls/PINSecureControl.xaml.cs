@@ -51,10 +51,6 @@ namespace ObdeVex.Modules.Kiosk.Controls
 		}
 
 		/// <summary>
-		/// Focus goes to the PIN box on load so the user can start typing at once without first
-		/// touching the field.
-		/// </summary>
-		/// <summary>
 		/// The typed PIN is handed on through Pin, since a password box's text cannot be bound.
 		/// </summary>
 		private void PINBox_PasswordChanged(object sender, RoutedEventArgs e)
@@ -62,6 +58,10 @@ namespace ObdeVex.Modules.Kiosk.Controls
 			Pin = PINBox.Password;
 		}
 
+		/// <summary>
+		/// Focus goes to the PIN box on load so the user can start typing at once without first
+		/// touching the field.
+		/// </summary>
 		private void UserControl_Loaded(object sender, RoutedEventArgs e)
 		{
 			Keyboard.Focus( PINBox );
