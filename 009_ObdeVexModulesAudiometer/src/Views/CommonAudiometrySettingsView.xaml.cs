@@ -1,7 +1,4 @@
-using System;
 using System.Windows.Controls;
-using ObdeVex.Common.AudiometryChart.Model;
-using ObdeVex.Modules.Audiometer.ViewModels;
 
 namespace ObdeVex.Modules.Audiometer.Views
 {
@@ -13,9 +10,6 @@ namespace ObdeVex.Modules.Audiometer.Views
         public CommonAudiometrySettingsView()
         {
             InitializeComponent();
-            Layouts.ItemsSource = Enum.GetValues(typeof(AudiogramLayout));
-            IconSetsList.ItemsSource = Enum.GetValues(typeof(IconSets));
-            AudiobandsList.ItemsSource = Enum.GetValues(typeof(Audiobands));
         }
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Windows.Controls;
-using ObdeVex.Modules.Audiometer.ViewModels;
 
 namespace ObdeVex.Modules.Audiometer.Views
 {
@@ -12,8 +10,6 @@ namespace ObdeVex.Modules.Audiometer.Views
         public DeviceSettingsToolbarView()
         {
             InitializeComponent();
-            PresenterModes.ItemsSource = Enum.GetValues(typeof(PresenterMode));
-            WaveTypes.ItemsSource = Enum.GetValues(typeof(WaveType));
         }
     }
 }
