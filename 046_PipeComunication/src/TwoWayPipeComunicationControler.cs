@@ -27,7 +27,7 @@ namespace PipeComunication
 
         public void EnqueueMessage(string message)
         {
-            lock (pipeMessenger) pipeMessenger.SendMessage(message);
+            pipeMessenger.SendMessage(message);
         }
 
         /// <summary>

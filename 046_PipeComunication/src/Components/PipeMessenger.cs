@@ -54,8 +54,10 @@ namespace PipeComunication.Components
         { messageReceiver.MessageReceived -= onMessageReceviedAction; }
 
         /// <summary>
-        /// A failed send restarts the listener, since the peer is treated as gone.
+        /// A failed send restarts the listener, since the peer is treated as gone. One send at a
+        /// time (concurrent sends break the framing), the caller's and the Alive reply alike.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void SendMessage(string message)
         {
             if (!messageSender.TrySendMessage(message))
