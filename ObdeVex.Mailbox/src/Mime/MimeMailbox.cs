@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using MailKit;
 using MailKit.Net.Smtp;
-using MailKit.Security;
 using MimeKit;
 using ObdeVex.Mailbox.Common;
 using ObdeVex.Mailbox.Interfaces;
@@ -42,35 +41,16 @@ namespace ObdeVex.Mailbox.Mime
 
 				using (SmtpClient client = new SmtpClient(new ProtocolLogger(mailLogFilePathProvider.GetPath())))
 				{
-					// With SSL on, the port decides: SSL on connect for 465, STARTTLS otherwise; a server
-					// that offers neither gets nothing.
-					SecureSocketOptions security = !settings.UseSSl ? SecureSocketOptions.None
-						: settings.Port == 465 ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.StartTls;
-					await client.ConnectAsync(settings.Host, settings.Port, security).ConfigureAwait(false);
-
-					// A server that offers no sign-in takes the message without one.
-					if (client.Capabilities.HasFlag(SmtpCapabilities.Authentication) && !string.IsNullOrEmpty(credentials.User))
-					{
-						await client.AuthenticateAsync(credentials.User, credentials.Password ?? string.Empty).ConfigureAwait(false);
-					}
-
+					await MimeMailboxVerifier.ConnectAndSignInAsync(client, settings, credentials).ConfigureAwait(false);
 					await client.SendAsync(message).ConfigureAwait(false);
 					await client.DisconnectAsync(true).ConfigureAwait(false);
 				}
 
 				return MimeMailboxMessageStatus.Sent;
 			}
-			catch (AuthenticationException)
+			catch (Exception exception)
 			{
-				return MimeMailboxMessageStatus.Refused;
-			}
-			catch (SmtpCommandException)
-			{
-				return MimeMailboxMessageStatus.Refused;
-			}
-			catch (Exception)
-			{
-				return MimeMailboxMessageStatus.Failed;
+				return MimeMailboxVerifier.StatusOf(exception);
 			}
 		}
 	}
