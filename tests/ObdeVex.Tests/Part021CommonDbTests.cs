@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Bralera.DataProvider;
 using Bralera.DataProvider.CommonDB;
+using Bralera.DataProvider.TaldeTec.Shared.Model;
 using InMemoryCommonDatabase;
 using Xunit;
 using Host = SELDAVEX.Common.DatabaseInterface;
@@ -87,58 +88,9 @@ namespace ObdeVex.Tests
         [Fact]
         public void ReadsAndWritesOutsideTheHostSelectionAreRefused()
         {
-            Assert.Throws<ArgumentException>(() => new SessionReader(host).Get(new TaldeTecLikePatient()));
+            Assert.Throws<ArgumentException>(() => new SessionReader(host).Get(new TaldeTecPatient()));
             Assert.Throws<Exception>(() => new TestCreator(host).Insert(null, new TestFactory().CreateNewTest()));
             Assert.Throws<NotSupportedException>(() => new PatientReader(host).Get(0, 10, ""));
-        }
-
-        /// <summary>
-        /// A patient of another provider.
-        /// </summary>
-        private class TaldeTecLikePatient : IPatient
-        {
-            public int Id { get; set; }
-            public bool? Active { get; set; }
-            public string Address { get; set; }
-            public string Address2 { get; set; }
-            public string Address3 { get; set; }
-            public string BillingNumber { get; set; }
-            public DateTime BirthDate { get; set; }
-            public string City { get; set; }
-            public string Country { get; set; }
-            public int CountryId { get; set; }
-            public string County { get; set; }
-            public DateTime CreateDate { get; set; }
-            public string Email { get; set; }
-            public DateTime ExpectedBirthDate { get; set; }
-            public string Fax { get; set; }
-            public string FirstName { get; set; }
-            public Gender Gender { get; set; }
-            public string ImportSource { get; set; }
-            public string Initials { get; set; }
-            public string InsuranceNumber { get; set; }
-            public string Insurer { get; set; }
-            public bool IsImported { get; set; }
-            public bool IsInsured { get; set; }
-            public string LastName { get; set; }
-            public string Middlename { get; set; }
-            public string Mobile { get; set; }
-            public string MothersName { get; set; }
-            public string Municipal { get; set; }
-            public string Occupation { get; set; }
-            public string PatientNo { get; set; }
-            public string Phone { get; set; }
-            public string Physician { get; set; }
-            public string ReferredBy { get; set; }
-            public string Remarks { get; set; }
-            public string Salutation { get; set; }
-            public string SocialSecurityNumber { get; set; }
-            public string State { get; set; }
-            public string Title { get; set; }
-            public Guid UniqueId { get; set; }
-            public DateTime UpdateDate { get; set; }
-            public string XmlInfo { get; set; }
-            public string ZipCode { get; set; }
         }
     }
 }
