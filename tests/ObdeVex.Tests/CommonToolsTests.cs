@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -82,11 +81,7 @@ namespace ObdeVex.Tests
         [Fact]
         public void CertificateProvidersLoadAPfxAndACer()
         {
-            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            OpenSsl(folder, "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 2 -subj /CN=Kiosk");
-            OpenSsl(folder, "pkcs12 -export -in cert.pem -inkey key.pem -out cert.pfx -passout pass:secret -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
-            OpenSsl(folder, "x509 -in cert.pem -outform der -out cert.cer");
+            string folder = TestCertificate.NewFolder();
 
             var publicKey = new PublicKeyCertificateProvider(File.ReadAllBytes(Path.Combine(folder, "cert.cer")));
             Assert.False(publicKey.GetCertificate().HasPrivateKey);
@@ -94,17 +89,6 @@ namespace ObdeVex.Tests
             {
                 Assert.True(privateKey.GetCertificate().HasPrivateKey);
                 Assert.Equal(publicKey.GetCertificate().Thumbprint, privateKey.GetCertificate().Thumbprint);
-            }
-        }
-
-        private static void OpenSsl(string folder, string arguments)
-        {
-            var start = new ProcessStartInfo("openssl", arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardError = true };
-            using (Process process = Process.Start(start))
-            {
-                process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.Equal(0, process.ExitCode);
             }
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq.Expressions;
@@ -54,11 +53,7 @@ namespace ObdeVex.Tests
         [Fact]
         public void JsonQueueRoundTripsPlainAndSignedDataAndRejectsATamperedEnvelope()
         {
-            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            OpenSsl(folder, "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 2 -subj /CN=Kiosk");
-            OpenSsl(folder, "pkcs12 -export -in cert.pem -inkey key.pem -out cert.pfx -passout pass:secret -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
-            OpenSsl(folder, "x509 -in cert.pem -outform der -out cert.cer");
+            string folder = TestCertificate.NewFolder();
 
             using (var privateKey = new PrivateKeyCertificateProvider(File.ReadAllBytes(Path.Combine(folder, "cert.pfx")), "secret"))
             {
@@ -111,17 +106,6 @@ namespace ObdeVex.Tests
             Expression<Func<string>> nameOf = () => patient.Name;
 
             Assert.Equal("Ann", ExpressionHelper<string>.GetValueFromMemberExpression((MemberExpression)nameOf.Body));
-        }
-
-        private static void OpenSsl(string folder, string arguments)
-        {
-            var start = new ProcessStartInfo("openssl", arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardError = true };
-            using (Process process = Process.Start(start))
-            {
-                process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.Equal(0, process.ExitCode);
-            }
         }
     }
 }
