@@ -16,7 +16,7 @@ namespace ObdeVex.Tests
             // PDFsharp's GDI build reads fonts through Win32; off Windows it takes them from a
             // font resolver, here the DejaVu fonts.
             if (Environment.OSVersion.Platform != PlatformID.Win32NT && GlobalFontSettings.FontResolver == null)
-                GlobalFontSettings.FontResolver = new DejaVuFontResolver();
+                GlobalFontSettings.FontResolver = new ReportRunner.Program.DejaVuFontResolver();
         }
 
         /// <summary>
@@ -63,24 +63,6 @@ namespace ObdeVex.Tests
             }
             Assert.Throws<ArgumentException>(() => new PdfFromHtmlBuilder().FromHtml("").ToOutputFile(path).Build());
             Assert.Throws<ArgumentException>(() => new PdfFromHtmlBuilder().FromHtml("<p>x</p>").Build());
-        }
-
-        /// <summary>
-        /// Gives every font family as DejaVu Sans, in its bold and oblique faces.
-        /// </summary>
-        private class DejaVuFontResolver : IFontResolver
-        {
-            private const string Folder = "/usr/share/fonts/truetype/dejavu/";
-
-            public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
-            {
-                return new FontResolverInfo("DejaVuSans" + (isBold || isItalic ? "-" : "") + (isBold ? "Bold" : "") + (isItalic ? "Oblique" : ""));
-            }
-
-            public byte[] GetFont(string faceName)
-            {
-                return File.ReadAllBytes(Folder + faceName + ".ttf");
-            }
         }
     }
 }

@@ -46,9 +46,9 @@ namespace ReportRunner
         }
 
         /// <summary>
-        /// Gives every font family as DejaVu Sans, in its bold and oblique faces.
+        /// Gives every font family as DejaVu Sans, in its bold and oblique faces (also to Part016HtmlTests).
         /// </summary>
-        private class DejaVuFontResolver : IFontResolver
+        public class DejaVuFontResolver : IFontResolver
         {
             private const string Folder = "/usr/share/fonts/truetype/dejavu/";
 
