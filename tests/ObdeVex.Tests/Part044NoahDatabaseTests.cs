@@ -67,25 +67,12 @@ namespace ObdeVex.Tests
         }
 
         /// <summary>
-        /// A version-6 tympanometer record in the device's layout (16-bit little-endian words), as
-        /// part 013 reads it: a test of each ear with the given peak pressure, probe tone 226 Hz and
-        /// ear canal volume 900.
+        /// A version-6 tympanometer record (part 013's test record) with a test of each ear with the
+        /// given peak pressure, probe tone 226 Hz and ear canal volume 900.
         /// </summary>
         private static TympFile TympRecord(short leftPressure, short rightPressure, bool withRight = true)
         {
-            List<int> words = new List<int> { 6, 4711, 'A', 'B', 'C', 0, 0, 5, 4, 3, 2, 6, 121, 0, 0, 0 };
-            words.AddRange(new int[8 + 3]);
-            words.AddRange(new[] { 1, withRight ? 1 : 0, 0 });
-            foreach (int pressure in new int[] { leftPressure, rightPressure })
-            {
-                words.AddRange(new int[4]);
-                words.AddRange(new[] { 1, 85, 90, 95, 100, 500, 1000, 2000, 4000, 0 });
-                words.AddRange(new int[4 * 19 + 19]);
-                words.AddRange(new[] { 0, 1, 0, 0, pressure, 0, 0, 900, 500, 0, 226, 0, 0, 0, 0, 0, 10, -400, 200 });
-                words.AddRange(Enumerable.Range(0, 100));
-                words.AddRange(new int[200]);
-            }
-            return TympFile.BuildFromBytes("record", words.SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray());
+            return TympFile.BuildFromBytes("record", Part013TympanometerTests.Record(6, true, leftPressure: leftPressure, rightPressure: rightPressure, rightValid: withRight));
         }
 
         /// <summary>A new session of the client's module holding one test with the given data, saved.</summary>
