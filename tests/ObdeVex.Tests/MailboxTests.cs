@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using netDumbster.smtp;
@@ -145,10 +144,7 @@ namespace ObdeVex.Tests
 			}
 
 			// No server listening on the port.
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			int closedPort = Loopback.FreePort();
 
 			Account nowhere = AccountOn(closedPort);
 			MimeKit.MimeMessage message = new MimeMailbox(nowhere, nowhere, nowhere).GetNewMessageBuilder()

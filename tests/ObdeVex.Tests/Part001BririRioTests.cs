@@ -29,15 +29,6 @@ namespace ObdeVex.Tests
             return null;
         }
 
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public async Task BoxesFromAnnouncementsDiscoveryAndTheCloudAreListedWithTheLocalLinkPreferred()
         {
@@ -51,7 +42,7 @@ namespace ObdeVex.Tests
                     announced.Announce();
                     Assert.NotNull(WaitForBox("BLX-1"));
 
-                    int discoveryPort = FreePort();
+                    int discoveryPort = Loopback.FreePort();
                     discovered.AnswerServiceQueries(discoveryPort);
                     ZeroconfResolver.ServerEndPoint = new IPEndPoint(IPAddress.Loopback, discoveryPort);
                     cloud.AddBox("BLX-1", "topic-1");
@@ -110,7 +101,7 @@ namespace ObdeVex.Tests
         [Fact]
         public void ACloudThatDoesNotAnswerAddsNoBoxAndABoxThatDoesNotListenCannotBeConnected()
         {
-            AudaeraEnumerator.EnumerateUrl = "http://127.0.0.1:" + FreePort() + "/api/v1/client/enumerate";
+            AudaeraEnumerator.EnumerateUrl = "http://127.0.0.1:" + Loopback.FreePort() + "/api/v1/client/enumerate";
             var enumerator = new AudaeraEnumerator();
             enumerator.FetchFromAudaera();
             Assert.Empty(enumerator.Connectors);

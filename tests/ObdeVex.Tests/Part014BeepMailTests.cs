@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using BeepMailApi;
@@ -68,11 +67,7 @@ namespace ObdeVex.Tests
         [Fact]
         public async Task AvailabilityIsTheServicesAnswer()
         {
-            int closedPort;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int closedPort = Loopback.FreePort();
             var nobody = new Uri("http://127.0.0.1:" + closedPort + "/api/SimpleResults");
 
             using (var service = new BeepMailStandIn(Key))
