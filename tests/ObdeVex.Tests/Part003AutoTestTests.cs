@@ -18,17 +18,6 @@ namespace ObdeVex.Tests
     [Collection("File logger")]
     public class Part003AutoTestTests
     {
-        /// <summary>
-        /// The program's own waits, ten times shorter.
-        /// </summary>
-        private class ShortDelayer : IAutoTestTaskDelayer
-        {
-            public Task Delay(TimeSpan delay, CancellationToken cancellationToken)
-            {
-                return Task.Delay(TimeSpan.FromTicks(delay.Ticks / 10), cancellationToken);
-            }
-        }
-
         private static AutoTestSettingServiceMock Settings(Ear ear, params short[] frequencies)
         {
             var settings = new AutoTestSettingServiceMock
@@ -66,7 +55,7 @@ namespace ObdeVex.Tests
         private static AutomaticTestTools StandardTest(IAutoTestSettingService settings, FrequencyStepMonitor monitor = null)
         {
             IDevice device = TeslaRig.Instance.Device;
-            var provider = new AutomaticTestProvider(settings, new DevicePatientResponseService(null), monitor ?? new FrequencyStepMonitor(), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer());
+            var provider = new AutomaticTestProvider(settings, new DevicePatientResponseService(null), monitor ?? new FrequencyStepMonitor(), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer(10));
             return provider.GetAutoTest(device, device.Channels[0]);
         }
 
@@ -94,7 +83,7 @@ namespace ObdeVex.Tests
             Assert.Equal(3, progress.CurrentStepNumber);
             Assert.Equal(new[] { 1000, 2000, 1000, 2000 }, frequenciesShown);
 
-            var bekesyProvider = new BekesyTestProvider(settings, new DevicePatientResponseService(null), monitor, new BekesyResultCalculator(settings), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer());
+            var bekesyProvider = new BekesyTestProvider(settings, new DevicePatientResponseService(null), monitor, new BekesyResultCalculator(settings), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer(10));
             var bekesy = Run(bekesyProvider.GetAutoTest(rig.Device, rig.Device.Channels[0]));
 
             Assert.True(bekesy.IsSuccess);
@@ -185,7 +174,7 @@ namespace ObdeVex.Tests
             TeslaRig rig = TeslaRig.Instance;
             var settings = Settings(Ear.Right, 1000);
             settings.Reversals = 0;
-            var provider = new BekesyTestProvider(settings, new DevicePatientResponseService(null), new FrequencyStepMonitor(), new BekesyResultCalculator(settings), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer());
+            var provider = new BekesyTestProvider(settings, new DevicePatientResponseService(null), new FrequencyStepMonitor(), new BekesyResultCalculator(settings), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer(10));
             AutomaticTestTools tools = provider.GetAutoTest(rig.Device, rig.Device.Channels[0]);
 
             Task<Result<TestResult, TestError>> run = Task.Run(() => Run(tools));

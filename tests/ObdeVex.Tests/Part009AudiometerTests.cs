@@ -119,14 +119,6 @@ namespace ObdeVex.Tests
             public IDatabase Database { get; }
         }
 
-        private class ShortDelayer : IAutoTestTaskDelayer
-        {
-            public Task Delay(TimeSpan delay, CancellationToken cancellationToken)
-            {
-                return Task.Delay(TimeSpan.FromTicks(delay.Ticks / 10), cancellationToken);
-            }
-        }
-
         /// <summary>
         /// Records what the PC850 is sent and answers the status messages it is given.
         /// </summary>
@@ -484,7 +476,7 @@ namespace ObdeVex.Tests
             settings.Reversals = 3;
             settings.PeaksAndValleys = 0;
             settings.Frequencies = settings.Frequencies.Select(f => new FrequencySetting { Frequency = f.Frequency, IsPresented = f.Frequency == 1000 }).ToArray();
-            var provider = new AutomaticTestProvider(settings, new DevicePatientResponseService(null), new FrequencyStepMonitor(), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer());
+            var provider = new AutomaticTestProvider(settings, new DevicePatientResponseService(null), new FrequencyStepMonitor(), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer(10));
             AutomaticTestTools tools = provider.GetAutoTest(rig.Device, rig.Device.Channels[0]);
 
             Result<TestResult, TestError> results = Result<TestResult, TestError>.Succeeded(new TestResult());

@@ -62,17 +62,6 @@ namespace ObdeVex.Tests
         /// <summary>The key the kiosk sends to the mail web service (BeepMailClientService).</summary>
         private const string BeepMailKey = "<BEEP_MAIL_API_KEY>";
 
-        /// <summary>
-        /// The program's own waits in the test, twenty times shorter.
-        /// </summary>
-        private class ShortDelayer : ObdeVex.AutoTestTools.Services.Abstract.IAutoTestTaskDelayer
-        {
-            public Task Delay(TimeSpan delay, CancellationToken cancellationToken)
-            {
-                return Task.Delay(TimeSpan.FromTicks(delay.Ticks / 20), cancellationToken);
-            }
-        }
-
         private readonly string folder = Path.Combine(Path.GetTempPath(), "kiosk-" + Guid.NewGuid().ToString("N"));
         private readonly DiskStorageProvider storage;
         private readonly AppDescryptorService descryptorService = new AppDescryptorService();
@@ -306,7 +295,7 @@ namespace ObdeVex.Tests
             device.RoomSoundUpdated += roomSound;
             device.SetMicEnable(true);
             Result<TestResult, TestError> results = Result<TestResult, TestError>.Succeeded(new TestResult());
-            AutomaticTestTools tools = new AutomaticTestProvider(settings, new DevicePatientResponseService(null), new FrequencyStepMonitor(), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer())
+            AutomaticTestTools tools = new AutomaticTestProvider(settings, new DevicePatientResponseService(null), new FrequencyStepMonitor(), new AutoTestAcceptableNoiseLevelListener(), new ShortDelayer(20))
                 .GetAutoTest(device, device.Channels[0]);
             try
             {
