@@ -43,9 +43,9 @@ namespace ObdeVex.Tests
     }
 
     /// <summary>
-    /// A test through Entity Framework or AutoMapper, which search the whole assembly of the
-    /// TaldeTec model for types. Under Mono the WPF types of that assembly do not load, so there the
-    /// test is skipped with that reason; it runs where they load (Windows).
+    /// 020's database jobs through Entity Framework and AutoMapper, which search the whole assembly of
+    /// the TaldeTec model for types: this assembly holds 020 without WPF (see the project file), so
+    /// they run under Mono.
     /// </summary>
     public class Part020TaldeTecTests : IDisposable
     {
