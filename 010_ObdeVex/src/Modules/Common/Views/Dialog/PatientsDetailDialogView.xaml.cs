@@ -1,6 +1,5 @@
-using System;
+using System.Windows;
 using System.Windows.Controls;
-using ObdeVex.Domain;
 
 namespace ObdeVex.Modules.Common.Views.Dialog
 {
@@ -11,13 +10,10 @@ namespace ObdeVex.Modules.Common.Views.Dialog
     {
         /// <summary>
         /// Loads the XAML-defined content; without InitializeComponent the view stays empty.
-        /// The title and gender boxes list their enums' values.
         /// </summary>
         public PatientsDetailDialogView()
         {
             InitializeComponent();
-            TitleBox.ItemsSource = Enum.GetValues(typeof(Title));
-            GenderBox.ItemsSource = Enum.GetValues(typeof(Gender));
         }
     }
 }
