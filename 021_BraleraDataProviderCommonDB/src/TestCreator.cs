@@ -41,9 +41,22 @@ namespace Bralera.DataProvider.CommonDB
                 CommonDBSessionFiller.Fill(session).With(targetSession);
 
                 // Creates a test record inside the new session and fills it.
-                CommonDBTestFiller.Fill(session.GetInstance<SELDAVEX.Common.DatabaseInterface.ITest>()).With(item);
+                var test = session.GetInstance<SELDAVEX.Common.DatabaseInterface.ITest>();
+                CommonDBTestFiller.Fill(test).With(item);
 
                 session.Save(true);
+
+                // Both are linked to the records they were stored as, so that they can be updated
+                // (targetSession to the last of its sessions).
+                if(targetSession is Session savedSession)
+                {
+                    savedSession.Source = session;
+                }
+
+                if(item is Test savedTest)
+                {
+                    savedTest.Source = test;
+                }
             }
         }
 

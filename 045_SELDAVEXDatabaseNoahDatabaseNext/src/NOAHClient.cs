@@ -8,7 +8,8 @@ namespace SELDAVEX.Database.NoahDatabaseNext
     /// <summary>
     /// The client selected in Noah as a patient of one module: its sessions are the module's
     /// sessions made from the client's Noah actions, and a new session is a session of that module.
-    /// The personal fields are plain in-memory values.
+    /// The names are read from the client in Noah on every access; the other personal fields are
+    /// plain in-memory values.
     /// </summary>
     public class NOAHClient : IPatient
     {
@@ -78,9 +79,9 @@ namespace SELDAVEX.Database.NoahDatabaseNext
         public Guid UniqueId { get; set; }
         public string Title { get; set; }
         public string Salutation { get; set; }
-        public string FirstName { get; set; }
+        public string FirstName { get => noahModuleServer.CurrentClient.FirstName; set { } }
         public string Middlename { get; set; }
-        public string LastName { get; set; }
+        public string LastName { get => noahModuleServer.CurrentClient.LastName; set { } }
         public string Initials { get; set; }
         public string MothersName { get; set; }
         public Gender Gender { get; set; }

@@ -21,20 +21,14 @@ namespace SELDAVEX.Database.NoahDatabaseNext
         };
 
         /// <summary>
-        /// The module interface of the Noah that started the program (Noah hands it to the module it
-        /// starts); used when <see cref="Create"/> is given none.
-        /// </summary>
-        public static INoahXModuleInterface ModuleServer { get; set; }
-
-        /// <summary>
         /// Registers the program's sessions factories and opens Noah for the module of Noah id
-        /// <paramref name="noahModuleId"/>; throws when the program was not started by Noah or the
-        /// id is not one of the program's modules.
+        /// <paramref name="noahModuleId"/>, through the given module interface or, with none, the
+        /// program's own connection to Noah; throws when Noah cannot be reached or the id is not one
+        /// of the program's modules.
         /// </summary>
         public static IDatabase Create(object moduleServer, int noahModuleId, ObdevexConfiguration configuration)
         {
-            INoahXModuleInterface server = moduleServer as INoahXModuleInterface ?? ModuleServer
-                ?? throw new InvalidOperationException("The program was not started by Noah.");
+            INoahXModuleInterface server = moduleServer as INoahXModuleInterface ?? NoahXConnection.Connect();
             if (!NoahModuleIds.TryGetValue(noahModuleId, out ModuleId moduleId))
             {
                 throw new ArgumentOutOfRangeException(nameof(noahModuleId), noahModuleId, "Not a module of the program.");

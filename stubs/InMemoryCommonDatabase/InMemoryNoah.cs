@@ -1,6 +1,6 @@
 // Stand-in for Noah, the hearing-care host program that is not here: a plain in-memory Noah behind
-// the Noah module interface (NoahX). It keeps the selected client, its sessions and the sessions'
-// actions as given, the user logged in and the id of the module connected to it.
+// the Noah module interface (NoahX). It keeps the selected client, its names, its sessions and the
+// sessions' actions as given, the user logged in and the id of the module connected to it.
 
 using System;
 using System.Collections;
@@ -76,6 +76,10 @@ namespace InMemoryCommonDatabase
         {
             this.noah = noah;
         }
+
+        public string FirstName { get; set; }
+
+        public string LastName { get; set; }
 
         public IEnumerable<INoahXSession> Sessions => sessions;
 

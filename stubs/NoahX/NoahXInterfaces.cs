@@ -1,5 +1,6 @@
 // Stand-in for the Noah module interface (NoahX), written from its callers (parts 044 and 045): the
-// interfaces through which a module reads and writes the Noah host's clients, sessions and actions.
+// interfaces through which a module reads and writes the Noah host's clients, sessions and actions,
+// and the module's own connection to Noah, which reaches the Noah that a test or try prepared.
 // The callers name them in this namespace.
 
 using System;
@@ -26,10 +27,28 @@ namespace SELDAVEX.Database.NoahDatabaseNext
     }
 
     /// <summary>
+    /// A module's own connection to Noah, made when Noah handed it none: it reaches the Noah
+    /// running here, <see cref="Instance"/> (set by the test or try that prepared it).
+    /// </summary>
+    public static class NoahXConnection
+    {
+        public static INoahXModuleInterface Instance { get; set; }
+
+        public static INoahXModuleInterface Connect()
+        {
+            return Instance ?? throw new InvalidOperationException("Noah is not running.");
+        }
+    }
+
+    /// <summary>
     /// A client (patient) in Noah.
     /// </summary>
     public interface INoahXClient
     {
+        string FirstName { get; }
+
+        string LastName { get; }
+
         IEnumerable<INoahXSession> Sessions { get; }
     }
 

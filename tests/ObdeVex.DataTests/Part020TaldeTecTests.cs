@@ -380,7 +380,8 @@ namespace ObdeVex.Tests
         [Fact]
         public void TestOfANewSessionIsSavedWithItsSessionForTheSelectedPatient()
         {
-            AmpliDatabase database = AmpliDatabase.CreateEmptyDatabase(connection);
+            // Opened as the program opens its own database, on a new file.
+            IDatabase database = new ObdeVex.Common.DatabaseProviders.TaldeTecDatabaseFactory(null, connection).GetDatabase();
             ISession session = new AmpliSessionFactory(database).CreateNewSession();
             session.Name = "Manual";
 

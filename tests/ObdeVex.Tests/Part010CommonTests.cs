@@ -21,6 +21,7 @@ using ObdeVex.Modules.Common.Services;
 using ObdeVex.Modules.Common.Tools;
 using ObdeVex.Modules.Common.ViewModels;
 using Prism.Events;
+using Prism.Ioc;
 using UpdateServer;
 using Xunit;
 using I18n = ObdeVex.I18nResources.Properties.Resources;
@@ -492,10 +493,10 @@ namespace ObdeVex.Tests
             var noah = new InMemoryNoah(8781825);
             noah.CurrentUser = new InMemoryNoahUser { Name = "Jane Doe", Initials = "JD" };
             noah.SelectNewClient();
-            SELDAVEX.Database.NoahDatabaseNext.INoahXModuleInterface before = SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer;
+            SELDAVEX.Database.NoahDatabaseNext.INoahXModuleInterface before = SELDAVEX.Database.NoahDatabaseNext.NoahXConnection.Instance;
             try
             {
-                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = noah;
+                SELDAVEX.Database.NoahDatabaseNext.NoahXConnection.Instance = noah;
                 var factory = new NoahDatabaseFactory { ModuleId = 8781825 };
 
                 Bralera.DataProvider.IDatabase database = factory.GetDatabase();
@@ -510,7 +511,7 @@ namespace ObdeVex.Tests
             }
             finally
             {
-                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = before;
+                SELDAVEX.Database.NoahDatabaseNext.NoahXConnection.Instance = before;
             }
         }
 
@@ -536,10 +537,10 @@ namespace ObdeVex.Tests
 
             var noah = new InMemoryNoah(8781826);
             noah.SelectNewClient();
-            SELDAVEX.Database.NoahDatabaseNext.INoahXModuleInterface before = SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer;
+            SELDAVEX.Database.NoahDatabaseNext.INoahXModuleInterface before = SELDAVEX.Database.NoahDatabaseNext.NoahXConnection.Instance;
             try
             {
-                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = noah;
+                SELDAVEX.Database.NoahDatabaseNext.NoahXConnection.Instance = noah;
                 var noahProvider = new DatabaseProvider(new Bralera.Common.Services.ApplicationArgumentsService(new[] { "Noah" }),
                     ObdeVex.Common.DatabaseProviders.ModuleType.Tym, null, new Prism.Unity.UnityContainerExtension(new Unity.UnityContainer()), null);
                 Assert.Equal(8781826, Assert.IsType<NoahDatabaseFactory>(noahProvider.DatabaseFactory).ModuleId);
@@ -547,7 +548,7 @@ namespace ObdeVex.Tests
             }
             finally
             {
-                SELDAVEX.Database.NoahDatabaseNext.NoahDatebaseFactory.ModuleServer = before;
+                SELDAVEX.Database.NoahDatabaseNext.NoahXConnection.Instance = before;
             }
 
             // A bridge needs to know the module; a missing registry is refused before the arguments.
@@ -555,6 +556,55 @@ namespace ObdeVex.Tests
                 ObdeVex.Common.DatabaseProviders.ModuleType.All, null, registry, null));
             Assert.Equal("containerRegistry", Assert.Throws<ArgumentNullException>(() => new DatabaseProvider(null,
                 ObdeVex.Common.DatabaseProviders.ModuleType.Aud, null, null, null)).ParamName);
+        }
+
+        [Fact]
+        public void TheProgramOpensNoahOnTheNamedClientAndKeepsATestThere()
+        {
+            var noah = new InMemoryNoah(8781825);
+            InMemoryNoahClient client = noah.SelectNewClient();
+            client.FirstName = "Ann";
+            client.LastName = "Lee";
+            SELDAVEX.Database.NoahDatabaseNext.NoahXConnection.Instance = noah;
+            var registry = new Prism.Unity.UnityContainerExtension(new Unity.UnityContainer());
+
+            var provider = new DatabaseProvider(new Bralera.Common.Services.ApplicationArgumentsService(new[] { "Noah" }),
+                ObdeVex.Common.DatabaseProviders.ModuleType.Aud, null, registry, null);
+            Assert.Equal(new[] { "Ann", "Lee" }, new[] { provider.Database.SelectedPatient.FirstName, provider.Database.SelectedPatient.LastName });
+
+            ISession session = registry.Resolve<Bralera.DataProvider.Factories.ISessionFactory>().CreateNewSession();
+            session.ModuleId = Bralera.DataProvider.Extensions.ModuleIdExtensions.ToGuid(Bralera.DataProvider.ModuleId.AUD);
+            ITest test = registry.Resolve<Bralera.DataProvider.Factories.ITestFactory>().CreateNewTest();
+            test.Data = new byte[] { 1, 2 };
+            registry.Resolve<Bralera.DataProvider.Abstract.ITestCreator>().Insert(session, test);
+
+            ISession stored = Assert.Single(registry.Resolve<Bralera.DataProvider.Abstract.ISessionReader>().Get(provider.Database.SelectedPatient));
+            Assert.Equal(new byte[] { 1, 2 }, Assert.Single(registry.Resolve<Bralera.DataProvider.Abstract.ITestReader>().Get(stored)).Data);
+        }
+
+        [Fact]
+        public void ACommentOnATestJustSavedOnAtlasIsStoredWithIt()
+        {
+            var host = new InMemoryDatabase(SELDAVEX.Common.DatabaseInterface.DatabaseType.SQL);
+            AtlasDatabase.Instance = host;
+            host.SelectedExaminer = new InMemoryExaminer { Id = 3, Name = "Dr Who" };
+            var ann = new InMemoryPatient { Id = 7, FirstName = "Ann", LastName = "Lee" };
+            host.SelectedPatient = ann;
+            var registry = new Prism.Unity.UnityContainerExtension(new Unity.UnityContainer());
+            new DatabaseProvider(new Bralera.Common.Services.ApplicationArgumentsService(new[] { "Atlas" }),
+                ObdeVex.Common.DatabaseProviders.ModuleType.Aud, null, registry, null);
+            ISession session = registry.Resolve<Bralera.DataProvider.Factories.ISessionFactory>().CreateNewSession();
+            ITest test = registry.Resolve<Bralera.DataProvider.Factories.ITestFactory>().CreateNewTest();
+            test.Name = "AudTest";
+            registry.Resolve<Bralera.DataProvider.Abstract.ITestCreator>().Insert(session, test);
+
+            // The comment section writes the comment into the session of the saved test.
+            session.Description = "quiet room";
+            registry.Resolve<Bralera.DataProvider.Abstract.ISessionUpdater>().Update(session);
+
+            SELDAVEX.Common.DatabaseInterface.ISession stored = Assert.Single(ann.Sessions);
+            Assert.Equal("quiet room", stored.Description);
+            Assert.Equal("AudTest", Assert.Single(stored.Tests).Name);
         }
 
         [Fact]

@@ -22,7 +22,7 @@ namespace ObdeVex.Common.DatabaseProviders
 
         public IDatabase GetDatabase()
         {
-            return new AmpliDatabase(connectionStringProvider);
+            return AmpliDatabase.CreateEmptyDatabase(connectionStringProvider);
         }
     }
 }
