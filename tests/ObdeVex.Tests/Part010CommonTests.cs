@@ -573,7 +573,8 @@ namespace ObdeVex.Tests
             Assert.Equal(new[] { "Ann", "Lee" }, new[] { provider.Database.SelectedPatient.FirstName, provider.Database.SelectedPatient.LastName });
 
             ISession session = registry.Resolve<Bralera.DataProvider.Factories.ISessionFactory>().CreateNewSession();
-            session.ModuleId = Bralera.DataProvider.Extensions.ModuleIdExtensions.ToGuid(Bralera.DataProvider.ModuleId.AUD);
+            // Named as 009's saver names the module of a session on a host's database.
+            session.ModuleId = new Guid(Bralera.Common.Services.ModulesGuidProvider.AudiometryModuleGuid);
             ITest test = registry.Resolve<Bralera.DataProvider.Factories.ITestFactory>().CreateNewTest();
             test.Data = new byte[] { 1, 2 };
             registry.Resolve<Bralera.DataProvider.Abstract.ITestCreator>().Insert(session, test);
