@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -220,6 +221,26 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void ChoosingBothEarsWithTheManualDeviceConnectedSaysNoToneCanPlayToBoth()
+        {
+            var holders = new ReadingTypeHolderProvider(new ReadingTypeHolder(), new ReadingTypeHolder());
+            var ears = new UserChangedEarNotifier();
+            new TonePlayingNotAvailableNotifier(holders, new DeviceControllerProvider(TeslaRig.Instance.DeviceService, new IDeviceControllerConfigurator[0]), new NotificationManagerWrapper(toasts), ears);
+            // The screen's result view models hold WPF brushes, which do not load under Mono: its
+            // choice of ear runs on a screen given only the tone reading-type holder and the notifier.
+            var screen = (AudiometryViewModel)FormatterServices.GetUninitializedObject(typeof(AudiometryViewModel));
+            GC.SuppressFinalize(screen);
+            typeof(AudiometryViewModel).GetField("toneReadingTypeHolder", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, holders.ToneReadingTypeHolder);
+            typeof(AudiometryViewModel).GetField("userChangedEarNotifier", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, ears);
+            screen.ReadingTypeHolderVM = new ReadingTypeHolderViewModel(null, null);
+            screen.ToneSelected = true;
+
+            typeof(AudiometryViewModel).GetMethod("SelectEar", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { Ear.Both });
+
+            Assert.Equal("ModelONE: Cannot play sound to both ears, please unselect one ear.", Assert.Single(toasts.Shown));
+        }
+
+        [Fact]
         public void ADeviceCalibratedAYearAgoOrMoreIsRefusedOnlyWhenTheSettingProhibitsIt()
         {
             var settings = Store<SettingsService>();
@@ -309,6 +330,19 @@ namespace ObdeVex.Tests
                 var instance = (System.Configuration.ApplicationSettingsBase)type.GetProperty("Default").GetValue(null);
                 instance.Reset();
             }
+        }
+
+        [Fact]
+        public void APtaFrequencyPickedFromTheOfferedOnesJoinsTheListInOrder()
+        {
+            var page = new ToneSettingsViewModel(Store<SettingsService>(), events, null);
+            // The view passes the item picked from AvailableFreqs.
+            ICommand add = page.AddPtaFrequency;
+            object picked = page.AvailableFreqs[3];
+
+            Assert.True(add.CanExecute(picked));
+            add.Execute(picked);
+            Assert.Equal(new int?[] { 500, 750, 1000, 2000 }, page.PtaFreqs);
         }
 
         [Fact]
@@ -500,7 +534,7 @@ namespace ObdeVex.Tests
         {
             var device = new RecordingPC850();
             var controller = new PC850Controller { pc850 = device };
-            var request = new ComputerTestRequest { Ears = Ear.Left, Familiarize = true, ActionOnFail = BadFrequencyAction.Pause, StartLevel = 40 };
+            var request = new ComputerTestRequest { Ears = Ear.Right, Familiarize = true, ActionOnFail = BadFrequencyAction.Pause, StartLevel = 40 };
             request.Frequencies.Add(125);
             request.Frequencies.Add(250);
             TestCompletionStatus? completion = null;
@@ -510,7 +544,7 @@ namespace ObdeVex.Tests
 
             // 1500 and 8000 Hz missing (4 | 8), two levels to match (16), repeat (32); 125 and 250 Hz
             // with the start level two steps up: 1 | 2 | 2 << 2.
-            Assert.Equal(new[] { "255,0,62,60", "255,0,118,11", "24", "32", "70" }, device.Sent);
+            Assert.Equal(new[] { "255,0,62,60", "255,0,118,11", "25", "32", "70" }, device.Sent);
 
             device.Status.Enqueue(new EFreqMessage());
             device.Status.Enqueue(new EShortMessage(8));
@@ -522,8 +556,8 @@ namespace ObdeVex.Tests
 
             Assert.Equal(TestCompletionStatus.CompletedOk, completion);
             Assert.False(controller.IsRunningATest);
-            // The response is recorded at the controller's frequency and level.
-            Assert.Equal(new[] { "Left Air: 1000/20" }, Sets(controller.CurrentTest));
+            // The response is recorded at the controller's frequency and level, for the request's ear.
+            Assert.Equal(new[] { "Right Air: 1000/20" }, Sets(controller.CurrentTest));
         }
     }
 }

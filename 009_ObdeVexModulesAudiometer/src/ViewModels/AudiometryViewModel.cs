@@ -761,13 +761,6 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
 
         private void SelectEar(Ear ear)
         {
-            // Ear.Binaural, which AutoTestStarted passes, is kept out of the user-ear notifier.
-            // Ear.Both from the binaural command is still forwarded.
-            if (ear != Ear.Binaural)
-            {
-                userChangedEarNotifier.SelectedEar = ear;
-            }
-
             if (speechSelected)
             {
                 SpeechTestResultsVM.SelectedEar = ear;
@@ -776,6 +769,13 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             {
                 readingTypeHolderVM.SelectedEar = ear;
                 readingTypeHolderVM.SelectedEar = ear;
+            }
+
+            // Ear.Binaural, which AutoTestStarted passes, is kept out of the user-ear notifier.
+            // Ear.Both from the binaural command is still forwarded.
+            if (ear != Ear.Binaural)
+            {
+                userChangedEarNotifier.SelectedEar = ear;
             }
         }
 

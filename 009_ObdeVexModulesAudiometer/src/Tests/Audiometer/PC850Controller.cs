@@ -286,6 +286,7 @@ namespace ObdeVex.Modules.Audiometer.Tests.Audiometer
             test.FamiliariseEnd += familiarised => StatusString = "Running";
 
             CurrentlyRunningTest = test;
+            Ear = computerTestRequest.Ears;
             StatusString = "Running";
             OnTestStarted?.Invoke(this, test);
             test.Run();
