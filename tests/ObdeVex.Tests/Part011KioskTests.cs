@@ -391,7 +391,8 @@ namespace ObdeVex.Tests
                     {
                         new DisplayNameAndValuePair { DisplayName = "Name", Value = "Ann", InputName = CustomInputs.NamePatientFormInput },
                         new DisplayNameAndValuePair { DisplayName = "Surname", Value = "Smith/Jones", InputName = CustomInputs.SurnamePatientFormInput },
-                        new DisplayNameAndValuePair { DisplayName = "E-mail", Value = "ann.smith@patients.example", InputName = CustomInputs.MailPatientFormInput }
+                        // Typed with a space, which the check and the mail leave out.
+                        new DisplayNameAndValuePair { DisplayName = "E-mail", Value = "ann.smith@patients.example ", InputName = CustomInputs.MailPatientFormInput }
                     },
                     new[] { new KeyValuePair<string, string>("Noisy places?", "Yes") });
                 await data.StorePrintoutDataInstance(session);
@@ -420,6 +421,22 @@ namespace ObdeVex.Tests
                     File.Delete(archived);
                 }
             }
+        }
+
+        [Fact]
+        public void TheCustomPatientPdfIsTheReferOneWhenEitherEarRefers()
+        {
+            var autoTest = new PresetAutoTestSettingsService(descryptorService);
+            var kioskPrintout = new PresetKioskPintoutSettingsService(descryptorService, storage) { Mode = MailAttachmentMode.Custom };
+            kioskPrintout.SetEmailPassFile(WriteFile(Path.Combine(folder, "pass.pdf"), "%PDF-1.4 you passed"));
+            kioskPrintout.SetEmailReferFile(WriteFile(Path.Combine(folder, "refer.pdf"), "%PDF-1.4 see a professional"));
+            kioskPrintout.Save();
+            // The left ear passes, the right hears nothing.
+            StagingTest test = StagingTests(autoTest).BuildStagingTest(Finished(new[] { 500, 1000, 2000, 4000 }.SelectMany(f => new[] { Heard(SpeakerSide.Left, f, 20), NotHeard(SpeakerSide.Right, f) }).ToArray()), true);
+            var provider = new KioskPrintoutProvider(kioskPrintout, null, loader, new SimpleTestResultsCalculator(autoTest), null);
+
+            FileInfo pdf = provider.GetPrintout(MailReceiver.Patient, new KioskPrintoutData(test, new DisplayNameAndValuePair[0], null, Guid.NewGuid(), DateTime.Now), null);
+            Assert.Equal("%PDF-1.4 see a professional", File.ReadAllText(pdf.FullName));
         }
 
         [Fact]

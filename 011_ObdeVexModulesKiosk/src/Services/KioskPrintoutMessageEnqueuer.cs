@@ -198,8 +198,7 @@ namespace ObdeVex.Modules.Kiosk.Services
 
         private bool ShouldAttemptPatientMessage(KioskPrintoutData kioskPrintoutData)
         {
-            // Whitespace is stripped before the email check, but the address used for sending is
-            // the raw form value.
+            // Whitespace is stripped before the email check, and from the address the mail goes to.
             return TextTools.IsValidEmail(TextTools.RemoveWhitespaces(kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.MailPatientFormInput).Value ?? string.Empty)) &&
                    kioskPrintoutData.StagingTest.IsTestComplete;
         }
@@ -218,7 +217,7 @@ namespace ObdeVex.Modules.Kiosk.Services
                 case MailReceiver.Patient:
                     var name = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.NamePatientFormInput).Value ?? string.Empty;
                     var surname = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.SurnamePatientFormInput).Value ?? string.Empty;
-                    var recipientMailAddress = kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.MailPatientFormInput).Value ?? string.Empty;
+                    var recipientMailAddress = TextTools.RemoveWhitespaces(kioskPrintoutData.PatientData.FirstOrDefault(k => k.InputName == CustomInputs.MailPatientFormInput).Value ?? string.Empty);
 
                     result = await resultsSendingService.TryToRequestMailToPatientAsync(surname + " " + name, recipientMailAddress, printoutPdf).ConfigureAwait(false);
 

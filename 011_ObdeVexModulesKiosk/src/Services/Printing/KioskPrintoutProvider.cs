@@ -65,15 +65,15 @@ namespace ObdeVex.Modules.Kiosk.Services.Printing
                     return htmlBasedPrintoutPdfProvider.CreateSimplePdf(kioskPrintoutData.StagingTest.Data, kioskPrintoutData.PatientData, filePath);
                 case MailAttachmentMode.Custom:
                     {
-                        // Custom mode sends one of two preset PDFs, chosen by the pass or refer
-                        // result of the first air tone set that is not a speech set.
+                        // Custom mode sends one of two preset PDFs: the pass one when every air
+                        // tone set that is not a speech set passes, else the refer one.
                         if (ampliTestLoader.TryLoadTest(kioskPrintoutData.StagingTest.Data, out AudiometryTest audiometryTest))
                         {
-                            var toneSet500Hz = audiometryTest.ReadingSets.FirstOrDefault(e => !e.IsSpeechSet() && e.ConductionType == ConductionType.Air);
+                            var toneSets = audiometryTest.ReadingSets.Where(e => !e.IsSpeechSet() && e.ConductionType == ConductionType.Air).ToList();
 
-                            if (toneSet500Hz != null)
+                            if (toneSets.Count > 0)
                             {
-                                return simpleTestResultsCalculator.CalculateSimpleTestResult(toneSet500Hz) == SimpleTestResult.Pass ? kioskPrintoutSettingsService.GetPassPdf() : kioskPrintoutSettingsService.GetReferPdf();
+                                return toneSets.All(e => simpleTestResultsCalculator.CalculateSimpleTestResult(e) == SimpleTestResult.Pass) ? kioskPrintoutSettingsService.GetPassPdf() : kioskPrintoutSettingsService.GetReferPdf();
                             }
                         }
                         // Reached when the test fails to load or has no air tone set; the
