@@ -79,7 +79,8 @@ namespace ObdeVex.Modules.Tympanometer.Model
             }
             // Skips the two-byte terminator after the characters.
             m_pointer += 2;
-            return a;
+            // A string shorter than its field ends at the first NUL of the padding.
+            return a.Split('\0')[0];
         }
 
         public Guid ReadGuid()

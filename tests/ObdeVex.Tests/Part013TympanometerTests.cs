@@ -39,15 +39,15 @@ namespace ObdeVex.Tests
         private const int RightPressure = 25;
 
         /// <summary>
-        /// A record of the given format version for patient "ABC", taken 2 July 2021 03:04:05, with a
-        /// block for each ear (by default the left ear's pressure -50, the right ear's 25). Part 044's
-        /// tests store such records in Noah.
+        /// A record of the given format version for patient "ABC", serial number "SN-4711" (shorter than
+        /// its field), taken 2 July 2021 03:04:05, with a block for each ear (by default the left ear's
+        /// pressure -50, the right ear's 25). Part 044's tests store such records in Noah.
         /// </summary>
         internal static byte[] Record(int version, bool leftValid, int probe = 226, int mode = 0, bool reflexes = false,
             int leftPressure = LeftPressure, int rightPressure = RightPressure, bool rightValid = true)
         {
             RecordWriter w = new RecordWriter().Words(version);
-            if (version == 6) w.Words(4711); else w.Text("SN-004711", 9);
+            if (version == 6) w.Words(4711); else w.Text("SN-4711", 9);
             w.Text("ABC", 3).Words(0).Words(5, 4, 3, 2, 6, 121, 0, 0, 0).Zeros(8).Zeros(3);
             w.Words(leftValid ? 1 : 0, rightValid ? 1 : 0).Zeros(version == 6 || version == 9 ? 1 : 2);
             foreach (int pressure in new[] { leftPressure, rightPressure })
