@@ -4,6 +4,7 @@ using ObdeVex.Common.AudiometryChart.Model;
 using ObdeVex.Common.Services;
 using ObdeVex.Model.Audiometry;
 using ObdeVex.Model.Audiometry.Interfacing;
+using ObdeVex.Model.TestDataParser;
 using ObdeVex.Modules.Audiometer.Controls.IndicatorCalculators;
 using ObdeVex.Modules.Audiometer.Printing;
 using ObdeVex.Modules.Audiometer.Properties;
@@ -29,8 +30,8 @@ namespace ObdeVex.Modules.Audiometer
         /// Registers the module's services. The single instances are shared by the screens, the
         /// tone player and the device set-up: one settings store, one device controller provider
         /// with both channel configurators, one cursor, one reading-set locator. The test saver,
-        /// empty-test provider, results copier and printout provider are registered under names,
-        /// as Common collects them in arrays.
+        /// empty-test provider, results copier, printout provider and audiogram parser are
+        /// registered under names, as Common collects them in arrays.
         /// </summary>
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
@@ -63,6 +64,7 @@ namespace ObdeVex.Modules.Audiometer
             containerRegistry.RegisterSingleton<AudPrintPreviewAddonViewModel>();
             container.RegisterFactory<IPrinterPreviewAddon>(c => c.Resolve<AudPrintPreviewAddonViewModel>());
             containerRegistry.RegisterSingleton<AudiogramParser>();
+            containerRegistry.Register<IAmpliTestParser, AudiogramParser>("AudParser");
             containerRegistry.Register<IAudiometryTestFromDeviceService, AudiometryTestFromDeviceService>();
 
             containerRegistry.Register<ITestSaver, AudiometryTestSaver>(nameof(AudiometryTestSaver));

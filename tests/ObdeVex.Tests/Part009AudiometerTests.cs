@@ -349,6 +349,50 @@ namespace ObdeVex.Tests
         }
 
         /// <summary>
+        /// The test parsers that the module's RegisterTypes registers for Common's AmpliTestLoader, read
+        /// from the method's calls: the method names WPF views, so it does not run under Mono.
+        /// </summary>
+        private static IAmpliTestParser[] RegisteredParsers()
+        {
+            MethodInfo registerTypes = typeof(ObdeVex.Modules.Audiometer.AudiometerPrismModule).GetMethod("RegisterTypes");
+            byte[] il = registerTypes.GetMethodBody().GetILAsByteArray();
+            var parsers = new List<IAmpliTestParser>();
+            for (int i = 0; i + 4 < il.Length; i++)
+            {
+                MethodBase called = null;
+                try
+                {
+                    // A call; its token fails to resolve where it names a WPF type.
+                    called = il[i] == 0x28 ? registerTypes.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) : null;
+                }
+                catch (Exception)
+                {
+                }
+                if (called is MethodInfo method && method.IsGenericMethod && method.GetGenericArguments()[0] == typeof(IAmpliTestParser))
+                {
+                    parsers.Add((IAmpliTestParser)Activator.CreateInstance(method.GetGenericArguments()[1]));
+                }
+            }
+            return parsers.ToArray();
+        }
+
+        [Fact]
+        public void ASavedAudiogramStagesAsAudiometryThroughTheModulesParserAndTheSaverTakesIt()
+        {
+            var (host, database) = PatientDatabase();
+            var loader = new AmpliTestLoader(RegisteredParsers());
+            AudiometryTest audiogram = new AudiometryTestBuilder()
+                .HavingReadingSet(new ToneReadingSetBuilder(Ear.Left, ConductionType.Air, AidedType.Unaided)
+                    .HavingReading(ToneSpeechReadingType.AC, 1000, r => r.WithDecibels(30)).Build())
+                .Build();
+
+            StagingTest staged = new StagingTestBuilder(loader).Build(new AudiogramParser().Serialize(audiogram), database.SelectedPatient);
+
+            Assert.Equal(TestType.Audiometry, staged.TestType);
+            Assert.True(new AudiometryTestSaver(loader, new DatabaseProvider(database), null, null, null, null, null).CanSave(staged));
+        }
+
+        /// <summary>
         /// The saver (AudiometryTestSaver) names the WPF printout serializer, so it does not load under
         /// Mono; the copy into an empty test and the marking of an edited test run here.
         /// </summary>
