@@ -2,6 +2,8 @@ using Bralera.Common.Licensing.Providers;
 using Bralera.Modules.Licensing.Properties;
 using Bralera.Modules.Licensing.Providers;
 using Bralera.Modules.Licensing.Services;
+using Bralera.Modules.Licensing.ViewModels;
+using Bralera.Modules.Licensing.Views;
 using Prism.Ioc;
 
 namespace Bralera.Modules.Licensing
@@ -9,9 +11,9 @@ namespace Bralera.Modules.Licensing
     public partial class LicensingPrismModule
     {
         /// <summary>
-        /// Registers the licence services that the licensing views' view models take. The dialog views
-        /// are found by their class names. The application gives its AppFeatureNameService, ILogger,
-        /// NotificationManagerWrapper and Version.
+        /// Registers the licence services that the licensing views' view models take, and the
+        /// activation and expiry dialogs under their class names. The application gives its
+        /// AppFeatureNameService, ILogger, NotificationManagerWrapper and Version.
         /// </summary>
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
@@ -21,6 +23,8 @@ namespace Bralera.Modules.Licensing
             containerRegistry.RegisterSingleton<LicenseProgramDataPathProvider>();
             containerRegistry.RegisterSingleton<ProductGuidProvider>();
             containerRegistry.RegisterInstance(new SettingsService(Settings.Default));
+            containerRegistry.RegisterDialog<LicenseActivationView, LicenseActivationViewModel>();
+            containerRegistry.RegisterDialog<LicenseExpirationView, LicenseExpirationViewModel>();
         }
     }
 }

@@ -1,5 +1,5 @@
 // Part of the Prism stand-in (the Prism library is not served here), written from its callers: finds the
-// class that a navigation target or a dialog name stands for.
+// class that a navigation target stands for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +8,8 @@ using System.Reflection;
 namespace Prism
 {
     /// <summary>
-    /// Nothing in the program registers views for navigation or dialogs under a name, so a name is
-    /// taken as the name of a class in the loaded assemblies (its simple name, or its full name).
+    /// A navigation target that is not registered under its name is taken as the name of a class in
+    /// the loaded assemblies (its simple name, or its full name).
     /// </summary>
     internal static class ViewTypeLookup
     {

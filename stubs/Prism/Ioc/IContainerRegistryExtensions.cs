@@ -1,5 +1,6 @@
-// Stand-in for Prism's navigation registration forms (the Prism library is not served here), written from their callers.
+// Stand-in for Prism's navigation and dialog registration forms (the Prism library is not served here), written from their callers.
 using Prism.Mvvm;
+using Prism.Services.Dialogs;
 
 namespace Prism.Ioc
 {
@@ -22,6 +23,17 @@ namespace Prism.Ioc
         {
             ViewModelLocator.Register(typeof(TView), typeof(TViewModel));
             return containerRegistry.RegisterForNavigation<TView>(name);
+        }
+
+        /// <summary>
+        /// Makes the view, with that view model, the dialog that <see cref="IDialogService.ShowDialog"/>
+        /// shows under that name (its class name when none is given).
+        /// </summary>
+        public static IContainerRegistry RegisterDialog<TView, TViewModel>(this IContainerRegistry containerRegistry, string name = null)
+        {
+            ViewModelLocator.Register(typeof(TView), typeof(TViewModel));
+            DialogService.Register(name ?? typeof(TView).Name, typeof(TView));
+            return containerRegistry;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Part of the Prism stand-in (the Prism library is not served here), written from its callers: shows dialogs.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
@@ -9,13 +10,15 @@ using Prism.Mvvm;
 namespace Prism.Services.Dialogs
 {
     /// <summary>
-    /// Nothing registers dialogs under a name, so the name is taken as the class name of the view (see
-    /// <see cref="ViewTypeLookup"/>). The view is resolved from the container and shown in a modal window
-    /// whose title is bound to the view model's Title. The view model's RequestClose closes the window,
+    /// Shows the view registered under the name (RegisterDialog); other names are refused. The view is
+    /// resolved from the container and shown in a modal window whose title is bound to the view
+    /// model's Title. The view model's RequestClose closes the window,
     /// CanCloseDialog can keep it open, and OnDialogClosed follows the close.
     /// </summary>
     internal sealed class DialogService : IDialogService
     {
+        private static readonly Dictionary<string, Type> registered = new Dictionary<string, Type>(StringComparer.Ordinal);
+
         private readonly IContainerProvider container;
 
         public DialogService(IContainerProvider container)
@@ -23,9 +26,26 @@ namespace Prism.Services.Dialogs
             this.container = container;
         }
 
+        /// <summary>Makes the name stand for that view class.</summary>
+        internal static void Register(string name, Type viewType)
+        {
+            lock (registered)
+            {
+                registered[name] = viewType;
+            }
+        }
+
         public void ShowDialog(string name)
         {
-            object view = container.Resolve(ViewTypeLookup.Find(name));
+            Type viewType;
+            lock (registered)
+            {
+                if (!registered.TryGetValue(name, out viewType))
+                {
+                    throw new InvalidOperationException("No dialog is registered under the name '" + name + "'.");
+                }
+            }
+            object view = container.Resolve(viewType);
             ViewModelLocator.AutowireIfUnset(view);
             if (!(view is FrameworkElement content))
             {

@@ -4,8 +4,8 @@ namespace Prism.Services.Dialogs
     public interface IDialogService
     {
         /// <summary>
-        /// Shows the view named <paramref name="name"/> (the name of its class) in a modal window and
-        /// returns when the window closes. The view's DataContext (its view model by convention, when it
+        /// Shows the view registered under <paramref name="name"/> (RegisterDialog) in a modal window and
+        /// returns when the window closes. The view's DataContext (its registered view model, when it
         /// has none) must implement <see cref="IDialogAware"/>.
         /// </summary>
         void ShowDialog(string name);
