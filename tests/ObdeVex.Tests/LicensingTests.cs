@@ -34,9 +34,16 @@ namespace ObdeVex.Tests
     /// </summary>
     // Not beside the theme test: both settings classes live in the one user.config file.
     [Collection("User settings")]
-    public class LicensingTests
+    public class LicensingTests : IDisposable
     {
         private const string TwentyCharacterKey = "ABCD1EFGH2IJKL3MNOP4";
+
+        /// <summary>The saved reminder choices go back to their defaults after each test.</summary>
+        public void Dispose()
+        {
+            NewSettingsService(out ApplicationSettingsBase settings);
+            settings.Reset();
+        }
 
         /// <summary>A licence holding the features a test gives it.</summary>
         private class GivenFeaturesLicense : LicenseInformation
@@ -161,6 +168,20 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void GuardLetsABasicLicenceFeatureRunWithoutTheExpiryDialog()
+        {
+            var provider = new LicenseProvider { LicenseInfo = new ObdeVexBasicLicenseProvider().LicenseInfo };
+            SettingsService settingsService = NewSettingsService(out _);
+            settingsService.IsLicenseReminderEnabled = true;
+            var dialogs = new RecordingDialogService();
+            var guard = new FeatureBasedLicensedAppGuard(provider, new LoggerFactory(), settingsService, dialogs,
+                new AppFeatureNameService(FeatureNames.NIHL));
+
+            Assert.True(guard.RunGuardAndGetIsLicensed());
+            Assert.Empty(dialogs.Shown);
+        }
+
+        [Fact]
         public void ExpiryDialogFindsTheLicenceNotExtendedWhenReactivationIsRefusedAndCanTurnRemindersOff()
         {
             var provider = new LicenseProvider { LicenseInfo = new GivenFeaturesLicense(new Feature(FeatureNames.Bekesy, DateTime.Today.AddDays(10))) };
@@ -194,6 +215,18 @@ namespace ObdeVex.Tests
 
             Assert.Equal(new[] { "IsLicenseReminderEnabled=False", "ShowDontDisplayReminderCheckBox=True" }, written);
             Assert.False((bool)settings["IsLicenseReminderEnabled"]);
+        }
+
+        [Fact]
+        public void ReminderChoicesAreWhatTheNextStartReads()
+        {
+            SettingsService service = NewSettingsService(out _);
+
+            service.IsLicenseReminderEnabled = false;
+            service.ShowDontDisplayReminderCheckBox = true;
+
+            Assert.False(NewSettingsService(out ApplicationSettingsBase nextStart).IsLicenseReminderEnabled);
+            Assert.True((bool)nextStart["ShowDontDisplayReminderCheckBox"]);
         }
 
         [Fact]

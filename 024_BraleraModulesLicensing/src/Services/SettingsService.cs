@@ -4,7 +4,7 @@ using System;
 namespace Bralera.Modules.Licensing.Services
 {
     /// <summary>
-    /// Mirrors two flags to Settings and writes only when a value really changes.
+    /// Mirrors two flags to Settings and writes and saves them only when a value really changes.
     /// </summary>
     public class SettingsService
     {
@@ -38,6 +38,7 @@ namespace Bralera.Modules.Licensing.Services
                     if (settings != null)
                     {
                         settings.IsLicenseReminderEnabled = value;
+                        settings.Save();
                     }
                 }
             }
@@ -57,6 +58,7 @@ namespace Bralera.Modules.Licensing.Services
                     if (settings != null)
                     {
                         settings.ShowDontDisplayReminderCheckBox = value;
+                        settings.Save();
                     }
                 }
             }

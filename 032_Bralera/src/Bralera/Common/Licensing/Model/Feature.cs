@@ -15,10 +15,13 @@ namespace Bralera.Common.Licensing.Model
 		{
 		}
 
+		/// <summary>
+		/// A feature that ends on <paramref name="expirationDate"/>; <c>default</c> means no end date.
+		/// </summary>
 		public Feature(string name, DateTime expirationDate)
 		{
 			Name = name;
-			ExpirationDate = expirationDate;
+			ExpirationDate = expirationDate == default ? DateTime.MaxValue : expirationDate;
 		}
 
 		public string Name { get; }
