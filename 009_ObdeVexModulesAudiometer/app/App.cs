@@ -23,17 +23,19 @@ using ObdeVex.Modules.Common.Views;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Modularity;
+using Prism.Regions;
 using Prism.Unity;
 using System;
 using System.Reflection;
 using System.Windows;
+using ThemeCustomizator;
 using ILogger = Bralera.Common.Logging.ILogger;
 
 namespace ObdeVex.AudiometerApp
 {
     /// <summary>
-    /// Starts the Audiometer module with Common and licensing, registered as the Kiosk application
-    /// registers Common. Arguments select the database ("Atlas", "Noah", else the built-in one) and
+    /// Starts the Audiometer module with Common, licensing and the theme customizer, registered as
+    /// the Kiosk application registers Common. Arguments select the database ("Atlas", "Noah", else the built-in one) and
     /// the device ("emulator" for the Tesla stand-in). The licence guard and the expiry checker run
     /// before the shell shows; without a licence the application closes.
     /// </summary>
@@ -66,6 +68,7 @@ namespace ObdeVex.AudiometerApp
             catalog.AddModule(typeof(CommonPrismModule));
             catalog.AddModule(typeof(LicensingPrismModule));
             catalog.AddModule(typeof(AudiometerPrismModule));
+            catalog.AddModule(typeof(ThemeCustomizatorPrismModule));
 
             return catalog;
         }
@@ -90,6 +93,8 @@ namespace ObdeVex.AudiometerApp
             Container.Resolve<LicenseFeatureExpirationChecker>().Run();
 
             base.OnInitialized();
+            // The General page (language, updates and the licence page) joins the modules' settings pages.
+            Container.Resolve<IRegionManager>().RegisterViewWithRegion("ContentSettingsRegion", typeof(GeneralSettingsView));
             Container.Resolve<PermanentServicesResolver>();
         }
 
