@@ -451,12 +451,19 @@ namespace ObdeVex.Tests
             }
         }
 
-        [Fact]
-        public void TheAtlasBridgeOpensThePatientPickerWhenNoPatientIsSelected()
+        /// <summary>The Atlas host that the program connects to, with its examiner signed in.</summary>
+        private static InMemoryDatabase AtlasHost()
         {
             var host = new InMemoryDatabase(SELDAVEX.Common.DatabaseInterface.DatabaseType.SQL);
             AtlasDatabase.Instance = host;
             host.SelectedExaminer = new InMemoryExaminer { Id = 3, Name = "Dr Who" };
+            return host;
+        }
+
+        [Fact]
+        public void TheAtlasBridgeOpensThePatientPickerWhenNoPatientIsSelected()
+        {
+            InMemoryDatabase host = AtlasHost();
             var picked = new InMemoryPatient { Id = 7, FirstName = "Ann", LastName = "Lee" };
             int picks = 0;
             host.PatientPicker = () =>
@@ -518,9 +525,7 @@ namespace ObdeVex.Tests
         [Fact]
         public void TheDatabaseProviderOpensTheBridgeTheArgumentsName()
         {
-            var atlasHost = new InMemoryDatabase(SELDAVEX.Common.DatabaseInterface.DatabaseType.SQL);
-            AtlasDatabase.Instance = atlasHost;
-            atlasHost.SelectedExaminer = new InMemoryExaminer { Id = 3, Name = "Dr Who" };
+            InMemoryDatabase atlasHost = AtlasHost();
             atlasHost.SelectedPatient = new InMemoryPatient { Id = 7, FirstName = "Ann", LastName = "Lee" };
             var registry = new Prism.Unity.UnityContainerExtension(new Unity.UnityContainer());
 
@@ -586,9 +591,7 @@ namespace ObdeVex.Tests
         [Fact]
         public void ACommentOnATestJustSavedOnAtlasIsStoredWithIt()
         {
-            var host = new InMemoryDatabase(SELDAVEX.Common.DatabaseInterface.DatabaseType.SQL);
-            AtlasDatabase.Instance = host;
-            host.SelectedExaminer = new InMemoryExaminer { Id = 3, Name = "Dr Who" };
+            InMemoryDatabase host = AtlasHost();
             var ann = new InMemoryPatient { Id = 7, FirstName = "Ann", LastName = "Lee" };
             host.SelectedPatient = ann;
             var registry = new Prism.Unity.UnityContainerExtension(new Unity.UnityContainer());
