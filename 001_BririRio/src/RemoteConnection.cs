@@ -91,13 +91,17 @@ namespace BririRio
 
         public override void Close()
         {
-            // Only stops the receive loop; the socket itself is left open.
+            // Stops the receive loop and aborts the socket so a pending receive ends.
             finished = true;
+            if (cws != null)
+                cws.Abort();
         }
 
         public override void Dispose()
         {
             finished = true;
+            if (cws != null)
+                cws.Dispose();
         }
 
         public override bool IsConnected()
