@@ -502,13 +502,13 @@ namespace ObdeVex.AutoTestTools
                 if (this.taskHandler.Status == TaskStatus.Running
                     || this.taskHandler.Status == TaskStatus.WaitingForActivation)
                 {
+                    this.isStepEnded = true;
                     this.cancellationTokenSource.Cancel();
                     this.frequencyStepMonitor.CurrentSpeakerSide = SpeakerSide.None;
                     this.frequencyStepMonitor.IsAcceptableNoiseLimitExceeded = false;
                     this.responses.Clear();
                     this.manualResetEvent.Set();
                     this.deviceChannel.StopTone();
-                    this.isStepEnded = true;
                 }
             }
         }
