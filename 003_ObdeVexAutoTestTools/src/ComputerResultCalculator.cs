@@ -24,15 +24,16 @@ namespace ObdeVex.AutoTestTools
             var responses = new List<float>();
             var positiveResponses = responseStack.Where(e => e.HasResponse);
 
-            // With fewer than MaxAttempts positive responses, the list stays empty. That makes the
-            // threshold null.
+            // With fewer than MaxAttempts positive responses, or no level heard MinSuccessAttempts
+            // times, the list stays empty. That makes the threshold null.
             if (positiveResponses.Count() >= this.computerTestSettings.MaxAttempts)
             {
                 var groupedResponses = positiveResponses.GroupBy(value => value.Level);
-                groupedResponses.FirstOrDefault(e => e.Count() >= this.computerTestSettings.MinSuccessAttempts);
                 // The list holds one distinct level per group, in the stack's enumeration order,
-                // so the first entry is the most recently pushed level.
-                responses = groupedResponses.Select(e => e.Key).ToList();
+                // with the levels heard MinSuccessAttempts times first, so the first entry is the
+                // most recently pushed of them; the others stay for the range check.
+                if (groupedResponses.Any(e => e.Count() >= this.computerTestSettings.MinSuccessAttempts))
+                    responses = groupedResponses.OrderBy(e => e.Count() < this.computerTestSettings.MinSuccessAttempts).Select(e => e.Key).ToList();
             }
 
             return responses;
