@@ -477,10 +477,13 @@ namespace ObdeVex.Common.AudiometryChart.Controls
         {
             InitializeComponent();
             audiogramRect = new AudiogramRect(AudiogramCanvas);
-            // Handlers are attached once here. Unloaded removes them and nothing attaches them
-            // again, so a control that is unloaded and loaded again gets no reading or edit
-            // events.
+            // Handlers are attached here and again on every Loaded, since Unloaded removes them.
             BindAudiogramRect();
+            Loaded += (sender, args) =>
+            {
+                BindAudiogramRect();
+                audiogramRect.BindElements();
+            };
         }
 
         public ICommand AddReadingRequestCommand
@@ -820,6 +823,11 @@ namespace ObdeVex.Common.AudiometryChart.Controls
         /// </summary>
         void BindAudiogramRect()
         {
+            audiogramRect.AddReadingRequest -= AudiogramRect_AddReadingRequest;
+            audiogramRect.RemoveReadingRequest -= AudiogramRect_RemoveReadingRequest;
+            audiogramRect.EditDecibelsLevelChanged -= AudiogramRect_EditDecibelsLevelChanged;
+            audiogramRect.EditFrequencyChanged -= AudiogramRect_EditFrequencyChanged;
+            audiogramRect.ToneSwitchChange -= OnToneSwitchChanged;
             audiogramRect.AddReadingRequest += AudiogramRect_AddReadingRequest;
             audiogramRect.RemoveReadingRequest += AudiogramRect_RemoveReadingRequest;
             audiogramRect.EditDecibelsLevelChanged += AudiogramRect_EditDecibelsLevelChanged;

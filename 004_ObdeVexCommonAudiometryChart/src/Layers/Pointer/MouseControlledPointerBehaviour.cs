@@ -104,6 +104,15 @@ namespace ObdeVex.Common.AudiometryChart.Layers.Pointer
 
         public Action YChanged { get; set; }
 
+        public void SubscribeToEvents()
+        {
+            targetCanvas.MouseMove += TargetCanvas_MouseMove;
+            targetCanvas.MouseLeftButtonDown += TargetCanvas_MouseLeftButtonDown;
+            targetCanvas.MouseRightButtonDown += TargetCanvas_MouseRightButtonDown;
+            targetCanvas.KeyDown += TargetCanvas_KeyDown;
+            targetCanvas.KeyUp += TargetCanvas_KeyUp;
+        }
+
         public void UnsubscribeFromEvents()
         {
             targetCanvas.MouseMove -= TargetCanvas_MouseMove;

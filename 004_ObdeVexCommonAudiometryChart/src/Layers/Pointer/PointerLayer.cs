@@ -72,6 +72,12 @@ namespace ObdeVex.Common.AudiometryChart.Layers.Pointer
             Canvas.SetTop(sharedVisual, position.Y - bounds.Y - bounds.Height / 2);
         }
 
+        public void SubscribeToEvents()
+        {
+            pointerBehaviour.XChanged += Draw;
+            pointerBehaviour.YChanged += Draw;
+        }
+
         public void UnsubscribeFromEvents()
         {
             pointerBehaviour.XChanged -= Draw;
