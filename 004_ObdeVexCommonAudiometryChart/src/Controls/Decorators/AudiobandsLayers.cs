@@ -85,9 +85,9 @@ namespace ObdeVex.Common.AudiometryChart.Controls.Decorators
 
                     foreach (var item in rects)
                     {
-                        // Toggling on lowers the size by 7 but toggling off raises it by only 2,
-                        // so each round trip shrinks the text by 5.
-                        item.TextBlock.FontSize = value ? item.TextBlock.FontSize - 7 : item.TextBlock.FontSize + 2;
+                        // Toggling on lowers the size by 7 and toggling off raises it by 7,
+                        // so each round trip restores the original size.
+                        item.TextBlock.FontSize = value ? item.TextBlock.FontSize - 7 : item.TextBlock.FontSize + 7;
                     }
                     this.Draw();
                 }
