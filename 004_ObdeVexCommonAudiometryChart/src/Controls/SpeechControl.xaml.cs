@@ -304,9 +304,8 @@ namespace ObdeVex.Common.AudiometryChart.Controls
 			if (IsEditing)
 			{
 				var args = new Point(EditedDecibelsLevel, EditedPercentage);
-				// AddReadingRequestedCommand is not checked for null; a request arriving in edit
-				// mode with no bound command throws.
-				if (AddReadingRequestedCommand.CanExecute(args))
+				// A request arriving in edit mode with no bound command is ignored.
+				if (AddReadingRequestedCommand != null && AddReadingRequestedCommand.CanExecute(args))
 				{
 					AddReadingRequestedCommand.Execute(args);
 				}
@@ -335,7 +334,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls
 		{
 			foreach (INotifyPropertyChanged setViewModel in e.Points)
 			{
-				if (RemoveReadingRequestCommand.CanExecute(setViewModel))
+				if (RemoveReadingRequestCommand != null && RemoveReadingRequestCommand.CanExecute(setViewModel))
 				{
 					RemoveReadingRequestCommand.Execute(setViewModel);
 				}
