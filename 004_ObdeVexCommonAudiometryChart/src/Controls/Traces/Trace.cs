@@ -41,7 +41,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls.Traces
 			// создать точки на графике
 			foreach (var point in tracePoints)
 			{
-				// Every point is subscribed here and unsubscribed only on Remove; Delete leaves
+				// Every point is subscribed here and unsubscribed only on Remove or Reset; Delete leaves
 				// these handlers in place.
 				point.PropertyChanged += Point_PropertyChanged;
 				var newPointStyle = new PointStyle();
@@ -135,14 +135,13 @@ namespace ObdeVex.Common.AudiometryChart.Controls.Traces
 			// GetHashCode of this trace is handed over as the trace id that PointsSet uses to key
 			// connectors per trace.
 			Points.Add(new TracePoint(reading, path, pointStyle, xPropInfo, yPropInfo, zPropInfo, priorityPropInfo, canSymbolConnect, isSymbolSepareted, GetHashCode()));
-			// Keeps points in descending X. The comparer never returns 0, so equal X values have
-			// no fixed order.
+			// Keeps points in descending X. Equal X values have no fixed order.
 			Points.Sort(
 					(t1, t2) =>
 					{
 						var x1 = xPropInfo.GetValue(t1.DataProvider);
 						var x2 = xPropInfo.GetValue(t2.DataProvider);
-						return Convert.ToDouble(x1) >= Convert.ToDouble(x2) ? -1 : 1;
+						return Convert.ToDouble(x2).CompareTo(Convert.ToDouble(x1));
 					});
 			targetCanvas.Children.Add(path);
 			redrawRequireCallback.Invoke();
@@ -180,14 +179,32 @@ namespace ObdeVex.Common.AudiometryChart.Controls.Traces
 
 		private void TracePoints_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			// Only Add and Remove are handled; Replace, Move and Reset change no symbols but still
+			// Only Add, Remove and Reset are handled; Replace and Move change no symbols but still
 			// trigger a redraw.
 			if (e.Action == NotifyCollectionChangedAction.Add)
 			{
 				foreach (INotifyPropertyChanged newSetPoints in e.NewItems)
 				{
 					newSetPoints.PropertyChanged += Point_PropertyChanged;
-					CreateTracePoint(newSetPoints, pointStyleCreator.CreatePointStyle(newSetPoints));
+					CreateTracePoint(newSetPoints, pointStyleCreator != null ? pointStyleCreator.CreatePointStyle(newSetPoints) : new PointStyle());
+				}
+			}
+			else if (e.Action == NotifyCollectionChangedAction.Reset)
+			{
+				foreach (var oldPoint in Points)
+				{
+					var oldProvider = oldPoint.DataProvider as INotifyPropertyChanged;
+					if (oldProvider != null)
+					{
+						oldProvider.PropertyChanged -= Point_PropertyChanged;
+					}
+					targetCanvas.Children.Remove(oldPoint.Symbol);
+				}
+				Points.Clear();
+				foreach (var point in TracePoints)
+				{
+					point.PropertyChanged += Point_PropertyChanged;
+					CreateTracePoint(point, pointStyleCreator != null ? pointStyleCreator.CreatePointStyle(point) : new PointStyle());
 				}
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Remove)
