@@ -1,5 +1,6 @@
 using ObdeVex.Common.AudiometryChart.Controls;
 using ObdeVex.Domain;
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -107,8 +108,8 @@ namespace ObdeVex.Common.AudiometryChart.Layers
                 double x = gridLayer.XPosForValue(minFrequency);
                 double y;
 
-                // The top of the shape is the level at 125 Hz, or 120 if that key is missing; x
-                // and y become the Canvas offset that Stretch.Fill maps the points into.
+                // The top of the shape is the highest point on the chart among the levels and 120;
+                // x and y become the Canvas offset that Stretch.Fill maps the points into.
                 if (HeadphonesRange.ContainsKey((uint)minFrequency))
                 {
                     y = gridLayer.YPosForValue(HeadphonesRange[(uint)minFrequency]);
@@ -120,9 +121,11 @@ namespace ObdeVex.Common.AudiometryChart.Layers
 
                 foreach (var point in HeadphonesRange)
                 {
+                    double pointY = gridLayer.YPosForValue(point.Value);
+                    y = Math.Min(y, pointY);
                     pc.Add(new Point(
                         gridLayer.XPosForValue(point.Key),
-                        gridLayer.YPosForValue(point.Value)));
+                        pointY));
                 }
 
                 pc.Add(new Point(
@@ -139,7 +142,7 @@ namespace ObdeVex.Common.AudiometryChart.Layers
 
                 myPolygon.Width = gridLayer.XPosForValue(maxFrequency) - x;
                 // With Stretch.Fill the points are scaled into this box, so the shape matches the
-                // grid only while the 125 Hz point is its top-left corner.
+                // grid only while (x, y) is its top-left corner.
                 myPolygon.Height = gridLayer.YPosForValue(maxDb) - y;
             }
             else
