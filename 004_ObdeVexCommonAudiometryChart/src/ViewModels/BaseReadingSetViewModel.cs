@@ -299,12 +299,16 @@ namespace ObdeVex.Common.AudiometryChart.ViewModels
 
         private void SetToneReading(uint freq, double? value)
         {
-            // A value above the headphone maximum is rejected. The call re-applies the currently
-            // stored value, whose own check updates the validity flag, and then stops.
+            // A value above the headphone maximum is rejected. The currently stored value is
+            // checked, which updates the validity flag, and re-applied only if it passes.
             if (!thresholdsInRangeViewModel.CheckSpecificFreq(freq, value))
             {                
                 //Return the saved value
-                SetToneReading(freq, GetToneReading(freq));
+                var saved = GetToneReading(freq);
+                if (thresholdsInRangeViewModel.CheckSpecificFreq(freq, saved))
+                {
+                    SetToneReading(freq, saved);
+                }
                 return;
             }
 
