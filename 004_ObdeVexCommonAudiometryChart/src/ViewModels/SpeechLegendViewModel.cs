@@ -150,7 +150,7 @@ namespace ObdeVex.Common.AudiometryChart.ViewModels
                 // earlier reading is kept because the comparison is strict.
                 var first = this.speechReadingSetVM.SpeechReadings
                     .Aggregate((curMin, x) =>
-                        (curMin == null || (x.Decibels ?? double.MaxValue) < curMin.Decibels)
+                        (curMin == null || (x.Decibels ?? double.MaxValue) < (curMin.Decibels ?? double.MaxValue))
                         ? x
                         : curMin);
 
