@@ -52,7 +52,7 @@ namespace ObdeVex.Common.Tools.WPF
 
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
-            DetachBehavior();
+            UnsetBehavior();
         }
 
         private void AttachBehavior()
