@@ -26,7 +26,7 @@ namespace ObdeVex.Common.Tools.WPF
         {
             // Fractional sizes are truncated, so a width of 100.6 gives a 100-pixel bitmap.
             var size = new Size((int)view.ActualWidth, (int)view.ActualHeight);
-            if (size.IsEmpty)
+            if (size.IsEmpty || size.Width <= 0 || size.Height <= 0)
             {
                 return null;
             }
