@@ -109,7 +109,7 @@ namespace ObdeVex.Model
 
         public Task<Company> GetCompanyAndDetails(Guid id)
         {
-            return Call<Company>("getPatientAndDetails", new object[] { id });
+            return Call<Company>("getCompanyAndDetails", new object[] { id });
         }
 
         public Task<IList<Company>> FindCompanyAndSites(string name)
