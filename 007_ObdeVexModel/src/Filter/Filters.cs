@@ -203,10 +203,8 @@ namespace ObdeVex.Model.Filter
 
         public override int GetHashCode() 
         {
-            // This hashes the collection reference, not its items, so two equal filters with
-            // different lists hash differently. That breaks the Equals/GetHashCode contract when
-            // the filter is used as a key.
-            return HashCode.Start.Hash(Categorisations);
+            // This hashes the items in order, matching Equals, so equal filters hash alike.
+            return Categorisations.Aggregate(HashCode.Start, (h, c) => h.Hash(c));
         }
 
         public System.Collections.Generic.ICollection<Categorisation> Categorisations =
