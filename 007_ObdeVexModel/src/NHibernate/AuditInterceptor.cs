@@ -14,8 +14,8 @@ namespace ObdeVex.Model.NHibernate
     {
 
 		/// <summary>
-		/// The user and function values are fixed, and the id and time are set when the interceptor
-		/// is built, so every save through one instance shares them.
+		/// The user and function values are fixed, and the time is set when the interceptor is built.
+		/// The id is shared by every save until its audit row is written, then a new one is taken.
 		/// </summary>
 		private readonly string function = "Func";
 		private readonly string user = "me";
@@ -62,7 +62,7 @@ namespace ObdeVex.Model.NHibernate
         public override void BeforeTransactionCompletion (global::NHibernate.ITransaction tx)
 		{
 			// The audit row is written only when at least one entity was saved or flushed since
-			// this interceptor was created.
+			// this interceptor was created or its last audit row was written.
 			if(!savedItems) return;
 
 			NHibernateSessionManager.Instance.GetSession().CreateSQLQuery(
@@ -71,6 +71,9 @@ namespace ObdeVex.Model.NHibernate
 					.SetParameter("w", when)
 					.SetParameter("u", user)
 					.SetParameter("f", function).ExecuteUpdate();
+
+			savedItems = false;
+			auditId = Guid.NewGuid();
         }
 
         #endregion
