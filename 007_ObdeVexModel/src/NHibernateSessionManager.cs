@@ -218,6 +218,7 @@ namespace ObdeVex.Model {
 				// closed afterwards.
 				ContextTransaction = null;
 			} finally {
+				if (ContextSession != null && ContextSession.IsOpen) ContextSession.Clear();
 				CloseSession();
 			}
 		}
