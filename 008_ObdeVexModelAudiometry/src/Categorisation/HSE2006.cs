@@ -75,7 +75,7 @@ namespace ObdeVex.Model.Audiometry.Categorisation
                 return new Domain.Categorisation
                 {
                     CategorisationType = 2,
-                    CategorisationValue = (hasData ? 4 : 0)
+                    CategorisationValue = (hasData && (l || r) ? 4 : 0)
                 };
             }
         }
