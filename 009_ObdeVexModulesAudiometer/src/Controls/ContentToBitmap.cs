@@ -20,7 +20,12 @@ namespace ObdeVex.Modules.Audiometer.Controls
             new PropertyMetadata((tagetControl, b) =>
             {
                 (tagetControl as ContentToBitmap).InvalidateVisual();
-                (b.NewValue as FrameworkElement).SizeChanged += (tagetControl as ContentToBitmap).ContentToBitmap_SizeChanged;
+                var oldElement = b.OldValue as FrameworkElement;
+                if (oldElement != null)
+                    oldElement.SizeChanged -= (tagetControl as ContentToBitmap).ContentToBitmap_SizeChanged;
+                var newElement = b.NewValue as FrameworkElement;
+                if (newElement != null)
+                    newElement.SizeChanged += (tagetControl as ContentToBitmap).ContentToBitmap_SizeChanged;
             }));
 
         public ContentToBitmap()
