@@ -52,12 +52,12 @@ namespace ObdeVex.Modules.Audiometer.Models
     {
         public override bool CanConvertTo(ITypeDescriptorContext ctx, Type type)
         {
-            return type == typeof(NormCurvesCollection);
+            return type == typeof(string);
         }
 
         public override bool CanConvertFrom(ITypeDescriptorContext ctx, Type type)
         {
-            return type == typeof(NormCurvesCollection);
+            return type == typeof(string);
         }
 
         public override object ConvertTo(ITypeDescriptorContext ctx, CultureInfo ci, object value, Type type)
