@@ -361,6 +361,7 @@ namespace ObdeVex.Tests.Audiometer
 
                 if (Hz125) test.Frequencies.Add(125);
                 if (Hz250) test.Frequencies.Add(250);
+                if (Hz750) test.Frequencies.Add(750);
                 if (Hz1500) test.Frequencies.Add(1500);
                 if (Hz8000) test.Frequencies.Add(8000);
 
@@ -822,7 +823,8 @@ namespace ObdeVex.Tests.Audiometer
 
         private void comboConnection_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            CheckConnection();
+            if (ConnectionOptions.IsEnabled)
+                CheckConnection();
         }
 
         /// <summary>
@@ -847,7 +849,7 @@ namespace ObdeVex.Tests.Audiometer
 
         private void comboTestType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            IsComputerTest = Object.Equals(comboTestType.SelectedItem, tComputer) || Object.Equals(comboTestType.SelectedItem, tComputerSingleFrequency);
+            IsComputerTest = Object.Equals(comboTestType.SelectedItem, tComputer) || Object.Equals(comboTestType.SelectedItem, tComputerSingleFrequency) || Object.Equals(comboTestType.SelectedItem, tBekesy);
             OnPropertyChanged("IsComputerTest");
 
             // A single-frequency test cannot use both ears, so Both is disabled and replaced by
@@ -865,6 +867,10 @@ namespace ObdeVex.Tests.Audiometer
             else if (Object.Equals(comboTestType.SelectedItem, tComputer))
             {
                 SetupForComputerTest();
+            }
+            else if (Object.Equals(comboTestType.SelectedItem, tBekesy))
+            {
+                SetupForBekesyTest();
             }
             else
             {
