@@ -3,6 +3,7 @@ using ObdeVex.Model.Audiometry;
 using ObdeVex.Modules.Audiometer.Models;
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using TeslaIntegration.DeviceController;
 
 namespace ObdeVex.Modules.Audiometer.Services
@@ -15,6 +16,8 @@ namespace ObdeVex.Modules.Audiometer.Services
         /// <inheritdoc/>
         public object ConfiguredDeviceId => DeviceControllersIds.AutoTestController;
 
+        private static readonly ConditionalWeakTable<DeviceController, Action> setupHandlers = new ConditionalWeakTable<DeviceController, Action>();
+
         /// <inheritdoc/>
         public void Setup(DeviceController deviceController)
         {
@@ -23,8 +26,7 @@ namespace ObdeVex.Modules.Audiometer.Services
 
             // The handler re-runs Setup once the device connects, so settings are applied even if
             // the channels are not ready yet.
-            Action SetupLambda = null;
-            SetupLambda = () => Setup(deviceController);
+            Action SetupLambda = setupHandlers.GetValue(deviceController, dc => () => Setup(dc));
 
             if (deviceController.Channels != null)
             {
@@ -36,8 +38,8 @@ namespace ObdeVex.Modules.Audiometer.Services
                     channels.SetIsInverseMode(false);
                     channels.SetToneSwitch(false);
                     channels.SetSignal(TeslaIntegration.Interfaces.StimuliType.PureTone);
-                    // A new delegate is made on each call, so the Contains check compares
-                    // delegates by target and method, not by instance.
+                    // The same delegate is reused for each controller, so the Contains check
+                    // finds the one added earlier.
                     if (deviceController.IsConnectedChanged != null
                         && deviceController.IsConnectedChanged.GetInvocationList().Contains(SetupLambda))
                     {
@@ -49,7 +51,9 @@ namespace ObdeVex.Modules.Audiometer.Services
 
             // Reached only when no channel controller exists yet; setup retries on the next
             // connection change.
-            deviceController.IsConnectedChanged += SetupLambda;
+            if (deviceController.IsConnectedChanged == null
+                || !deviceController.IsConnectedChanged.GetInvocationList().Contains(SetupLambda))
+                deviceController.IsConnectedChanged += SetupLambda;
         }
     }
 }
