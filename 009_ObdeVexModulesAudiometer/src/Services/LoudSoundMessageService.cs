@@ -86,15 +86,15 @@ namespace ObdeVex.Modules.Audiometer.Services
         #region Private Methods
 
         /// <summary>
-        /// Changes are raised only while a device is connected and the notification setting is on,
-        /// so disconnecting or turning the setting off leaves the last shown state unchanged.
+        /// The message is shown only while a device is connected and the notification setting is on,
+        /// so disconnecting or turning the setting off hides it.
         /// </summary>
         private void InvokeEventIfValueChanged()
         {
-            if (this.showMessage != this.isLoudTonePresented && this.isTeslaLikeDeviceConnected &&
-                this.settingsService.ShowExtendedRangeNotification)
+            bool newValue = this.isLoudTonePresented && this.isTeslaLikeDeviceConnected && this.settingsService.ShowExtendedRangeNotification;
+            if (this.showMessage != newValue)
             {
-                this.showMessage = this.isLoudTonePresented && this.isTeslaLikeDeviceConnected && this.settingsService.ShowExtendedRangeNotification;
+                this.showMessage = newValue;
 
                 this.ShowMessageChanged?.Invoke(this.showMessage);
             }
