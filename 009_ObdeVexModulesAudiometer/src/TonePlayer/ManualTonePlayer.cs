@@ -274,7 +274,7 @@ namespace ObdeVex.Modules.Audiometer.TonePlayer
         /// </summary>
         private async void ValidateSpeakerSide()
         {
-            if (speaker == SpeakerSide.None)
+            if (speaker == SpeakerSide.None && readingTypeHolder != null)
             {
                 if (readingTypeHolder.SelectedEar == Ear.Left || readingTypeHolder.SelectedEar == Ear.Right)
                 {
