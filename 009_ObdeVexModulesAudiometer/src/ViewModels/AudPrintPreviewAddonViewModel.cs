@@ -56,8 +56,8 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
         {
             this.settingsService = settingsService;
 
-            // This service is stored even when null, but the AudiobandsVisible and
-            // SpeechBananaVisible setters use it without a check.
+            // This service is stored even when null; the AudiobandsVisible and
+            // SpeechBananaVisible setters skip blocking when it is null.
             this.printPreviewBlockOnRedrawService = printPreviewBlockOnRedrawService;
             if (printPreviewBlockOnRedrawService != null)
             {
@@ -108,7 +108,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 {
                     // Redraw stays blocked until the finally block runs, even when saving or a
                     // RedrawRequested handler throws, so the flag is always released.
-                    this.printPreviewBlockOnRedrawService.BlockRedraw = true;
+                    if (this.printPreviewBlockOnRedrawService != null)
+                    {
+                        this.printPreviewBlockOnRedrawService.BlockRedraw = true;
+                    }
+
                     if (this.SetProperty(ref this.audiobandsVisible, value))
                     {
                         this.settingsService.PrintoutAudiobandsVisible = value;
@@ -121,7 +125,10 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 }
                 finally
                 {
-                    this.printPreviewBlockOnRedrawService.BlockRedraw = false;
+                    if (this.printPreviewBlockOnRedrawService != null)
+                    {
+                        this.printPreviewBlockOnRedrawService.BlockRedraw = false;
+                    }
                 }
              
             }
@@ -189,7 +196,11 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 {
                     // Same blocking pattern as AudiobandsVisible: the flag is always cleared in
                     // finally.
-                    this.printPreviewBlockOnRedrawService.BlockRedraw = true;
+                    if (this.printPreviewBlockOnRedrawService != null)
+                    {
+                        this.printPreviewBlockOnRedrawService.BlockRedraw = true;
+                    }
+
                     if (this.SetProperty(ref this.speechBananaVisible, value))
                     {
                         this.settingsService.PrintoutSpeechBananaVisible = value;
@@ -200,7 +211,10 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 }
                 finally
                 {
-                    this.printPreviewBlockOnRedrawService.BlockRedraw = false;
+                    if (this.printPreviewBlockOnRedrawService != null)
+                    {
+                        this.printPreviewBlockOnRedrawService.BlockRedraw = false;
+                    }
                 }
             }
         }
@@ -222,8 +236,8 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             // saved again and requests a redraw.
             if (this.settingsService != null)
             {
-                // The constructor has already stored the redraw service, so the blocking setters
-                // can use it here, but only if it is not null.
+                // The constructor has already stored the redraw service, which the blocking
+                // setters use here when it is not null.
                 this.SpeechBananaVisible = this.settingsService.PrintoutSpeechBananaVisible;
                
                 this.AudiobandsVisible = this.settingsService.PrintoutAudiobandsVisible;
