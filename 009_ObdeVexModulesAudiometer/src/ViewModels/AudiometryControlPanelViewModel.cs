@@ -134,12 +134,11 @@ public class AudiometryControlPanelViewModel : BindableBase
                 this.readingTypeHolder.SelectedEar = Domain.Ear.Right;
                 break;
             case Remove:
-                // Delete and S are only pressed, never released here, unlike the arrow keys, which
-                // get both press and release.
-                KeyInputAdapter.PressKey(Key.Delete);
+                // Delete and S get both press and release, like the arrow keys.
+                KeyInputAdapter.PressAndRelaseKey(Key.Delete);
                 break;
             case Save:
-                KeyInputAdapter.PressKey(Key.S);
+                KeyInputAdapter.PressAndRelaseKey(Key.S);
                 break;
         }
     }
