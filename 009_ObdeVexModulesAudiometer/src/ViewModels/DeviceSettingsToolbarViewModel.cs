@@ -158,6 +158,15 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
         private void WireUpDevice()
         {
             this.device = this.deviceControllerProvider.GetDeviceController(DeviceControllersIds.ManualController);
+
+            if (this.device != null && this.device.Channels != null)
+            {
+                // Apply the current presenter mode and wave type to the newly wired device; the
+                // channel keeps them until its controller has control.
+                this.device.Channels[0].SetIsInverseMode(this.presenterMode == PresenterMode.Interrupter);
+                this.device.Channels[0].SetSignal(WaveTypeToStimulTypeResolver.Resolve(this.waveType));
+                this.device.Channels[0].SetToneSwitchType(WaveTypeToToneSwitchTypeResolver.Resolve(this.waveType));
+            }
         }
     }
 }
