@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Input;
 using Bralera.Common.Logging;
@@ -72,9 +73,9 @@ namespace ObdeVex.Modules.Audiometer.ViewModels {
             StagingTestBuilder stagingTestBuilder
         ) {
             // Fire-and-forget async command. An exception from the device service, the parser or
-            // the builder skips the final reset, so DownloadInProgress stays true and the popup
-            // stays open.
+            // the builder is logged, and the final reset still runs and closes the popup.
             DoWork = new DelegateCommand(async () => {
+                try {
                 // Set DownloadInProgress flag true
                 DownloadInProgress = true;
 
@@ -143,8 +144,12 @@ namespace ObdeVex.Modules.Audiometer.ViewModels {
                     }
                 }
 
-                // Set DownloadInProgress flag false
-                DownloadInProgress = false;
+                } catch (Exception ex) {
+                    logger.Log(LogType.Warning, "Audiometry test download failed: " + ex);
+                } finally {
+                    // Set DownloadInProgress flag false
+                    DownloadInProgress = false;
+                }
             });
 
             MouseDown = new DelegateCommand(() => {
