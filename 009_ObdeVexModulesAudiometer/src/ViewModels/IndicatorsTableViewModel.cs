@@ -400,6 +400,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
             IsNIHLVisible = settingsService.IsNIHLVisible;
             AudiogramLayout = settingsService.AudiogramLayout;
             UpdateSrt();
+            CaclulateIndicators();
         }
 
         private void UpdateSrt()
