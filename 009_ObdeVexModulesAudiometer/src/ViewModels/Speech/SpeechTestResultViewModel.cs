@@ -349,25 +349,21 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
         {
             if(currentTest != newTest)
             {
-                if (currentTest != null)
+                if (currentTest != null && visibleTestToViewModel.TryGetValue(currentTest, out var currentTestModelAudiograms))
                 {
-                    // The indexer throws if currentTest has no entry. That happens when its data
-                    // did not parse, or when RemoveTest was called for it earlier.
-                    var currentTestModelAudiograms = visibleTestToViewModel[currentTest];
+                    // currentTest has no entry when its data did not parse, or when RemoveTest
+                    // was called for it earlier.
 
-                    foreach (var currentVisibleTestSet in currentTestModelAudiograms)
+                    foreach (var currentVisibleTestSet in currentTestModelAudiograms.ToList())
                     {
                         currentVisibleTestSet.IsSelected = false;
                         if (!currentVisibleTestSet.IsChecked)
                         {
                             SpeechResults.Remove(currentVisibleTestSet);
 
-                            // The map entry is dropped as soon as one unchecked set is found, even
-                            // if other sets of this test stay checked in SpeechResults.
-                            if (visibleTestToViewModel.ContainsKey(currentTest))
-                            {
-                                visibleTestToViewModel.Remove(currentTest);
-                            }
+                            // Only this unchecked set leaves the map entry; checked sets of this
+                            // test stay mapped.
+                            currentTestModelAudiograms.Remove(currentVisibleTestSet);
                         }
                     }
 
@@ -385,14 +381,20 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                     {
                         var reactingSets = CreateTests(newTest, newTests, true, false);
 
-                        // If the test is already shown because it was added for comparison, the
-                        // freshly built sets are neither mapped nor added to the chart.
-                        // CreateTests has still pushed them into the locator.
-                        if (!visibleTestToViewModel.ContainsKey(newTest))
+                        // If the test is already shown because it was added for comparison, its
+                        // shown sets are replaced by the freshly built ones, which CreateTests
+                        // has pushed into the locator.
+                        if (visibleTestToViewModel.TryGetValue(newTest, out var shownSets))
                         {
-                            visibleTestToViewModel.Add(newTest, reactingSets);
-                            SpeechResults.AddRange(reactingSets);
+                            foreach (var shownSet in shownSets)
+                            {
+                                SpeechResults.Remove(shownSet);
+                            }
+                            reactingSets.ForEach(s => s.IsChecked = shownSets.Any(x => x.IsChecked));
+                            visibleTestToViewModel.Remove(newTest);
                         }
+                        visibleTestToViewModel.Add(newTest, reactingSets);
+                        SpeechResults.AddRange(reactingSets);
 
                     }
                 }
@@ -401,11 +403,12 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
 
         /// <summary>
         /// Readings can be changed only on a writable test with a conduction type and ear chosen.
-        /// This throws if no current test is set.
+        /// Nothing can be changed if no current test is set.
         /// </summary>
         private bool CanUserModifyPoint()
         {
-            return !currentTest.IsReadOnly 
+            return currentTest != null
+                && !currentTest.IsReadOnly 
                 && readingTypeHolder.ConductionType != ConductionType.NA
                 && readingTypeHolder.SelectedEar != Ear.None;
         }
@@ -545,7 +548,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                             
 
                             // No matching set yet, so a new one is created on the editable test.
-                            // The map lookup throws if the current test's data never parsed.
+                            // The map entry is created if the current test has none.
                             if (reactingSet == null)
                             {
                                 reactingSet = new SpeechReadingSetViewModel(new SpeechReadingSetBuilder(targetEar, readingTypeHolder.ConductionType)
@@ -553,7 +556,12 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                                                                             .WithAided(readingTypeHolder.AidedType)
                                                                             .Build(),
                                                                             testColorProvider.GetMainBrush(targetEar)) { IsSelected = true };
-                                visibleTestToViewModel[currentTest].Add(reactingSet);
+                                if (!visibleTestToViewModel.TryGetValue(currentTest, out var currentSets))
+                                {
+                                    currentSets = new List<SpeechReadingSetViewModel>();
+                                    visibleTestToViewModel.Add(currentTest, currentSets);
+                                }
+                                currentSets.Add(reactingSet);
                                 SpeechResults.Add(reactingSet);
 
                                 if (targetEar == Ear.Left)
@@ -569,9 +577,9 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Speech
                             // A reading already at this decibel level is updated in place rather
                             // than duplicated. Only this path asks for an SRT refresh; adding a
                             // reading relies on the collection notifying.
-                            if (reactingSet.SpeechReadings.Any(r => r.Decibels == p.Value.X))
+                            if (reactingSet.SpeechReadings.Any(r => r.Decibels == (int)p.Value.X))
                             {
-                                var speechReading                   = reactingSet.SpeechReadings.First(r => r.Decibels == p.Value.X);
+                                var speechReading                   = reactingSet.SpeechReadings.First(r => r.Decibels == (int)p.Value.X);
                                 speechReading.Percentage            = p.Value.Y;
                                 speechReading.SpeechReadingType     = toneReadingType;
                                 speechReading.Masked                = masked;
