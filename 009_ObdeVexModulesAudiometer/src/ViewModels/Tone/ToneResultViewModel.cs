@@ -726,7 +726,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
             // Leaving the previous test: each of its sets is deselected and taken off the display.
             // A set that is still checked as a comparison curve is added back at the end of the
             // list.
-            if (currentTest != null)
+            if (currentTest != null && visibleTestToViewModel.ContainsKey(currentTest))
             {
                 foreach (BaseReadingSetViewModel tmpBaseReadingSetViewModel in visibleTestToViewModel[currentTest]
                              .ToList())
@@ -752,7 +752,7 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
             {
                 // The sets are always rebuilt as selected. They are added only when the test is
                 // not already shown, so a test that was shown as a checked comparison keeps its
-                // existing sets. The new sets are still used to fill the locator.
+                // existing sets, which are then selected and used to fill the locator.
                 IEnumerable<BaseReadingSetViewModel> testsVMs = CreateBaseReadingSets(test, currentAudTest, true, false);
 
                 if (!visibleTestToViewModel.ContainsKey(test))
@@ -760,6 +760,15 @@ namespace ObdeVex.Modules.Audiometer.ViewModels.Tone
                     visibleTestToViewModel.Add(test, testsVMs);
                     testsVMs.ForEach(e => viewModelToStagingTest.Add(e, test));
                     VisibleReadingSets.AddRange(testsVMs);
+                }
+                else
+                {
+                    testsVMs = visibleTestToViewModel[test];
+                    testsVMs.ForEach(e =>
+                    {
+                        e.IsSelected = true;
+                        e.Brush = testColorProvider.GetMainBrush(e.Ear);
+                    });
                 }
 
                 // Unmaskable readings are stripped before the main left, right and binaural
