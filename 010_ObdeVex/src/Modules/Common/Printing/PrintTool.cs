@@ -79,9 +79,10 @@ namespace ObdeVex.Modules.Common.Printing
       var pageContent = new PageContent();
       var fixedPage = new FixedPage();
 
-      // The element becomes this page's child, so it must have no parent already or Children.Add
-      // throws.
-      fixedPage.Children.Add(controlToPrint);
+      // A copy of the element becomes this page's child, since the element itself may already have
+      // a parent and Children.Add would throw.
+      var pageElement = (UIElement)XamlReader.Parse(XamlWriter.Save(controlToPrint));
+      fixedPage.Children.Add(pageElement);
 
       ((IAddChild)pageContent).AddChild(fixedPage);
       fixedDoc.Pages.Add(pageContent);
