@@ -88,12 +88,13 @@ namespace ObdeVex.Modules.Common.ViewModels {
 			// The list must be filled before the selected patient is matched against it below.
 			RefreshCollection();
 
-			// After a removal the list is reloaded and the first remaining patient is marked,
-			// since the removed one can no longer be selected; an empty list leaves nothing
-			// marked.
+			// After a removal the list is reloaded and the first remaining patient is selected
+			// and marked, since the removed one can no longer be selected; an empty list leaves
+			// nothing selected or marked.
 			removePatientAction = () => {
 				RefreshCollection();
 				var first = Patients.FirstOrDefault();
+				SelectedPatient = first;
 
 				if( first != null ) {
 					first.IsSelected = true;
@@ -336,7 +337,7 @@ namespace ObdeVex.Modules.Common.ViewModels {
 
 		private void SaveUpdatedPatientData( IPatient patient ) {
 			// Title.None is stored as an empty string so SetFields, whose Enum.TryParse fails on
-			// it, leaves Title unchanged.
+			// it, sets Title back to Title.None.
 			patient.Title         = Title.Equals( Title.None ) ? string.Empty : Title.ToString();
 			patient.FirstName     = FirstName;
 			patient.Middlename    = MiddleName;
@@ -375,17 +376,18 @@ namespace ObdeVex.Modules.Common.ViewModels {
 				return;
 			}
 
-			// A title that does not parse leaves the previous patient's Title in place.
+			// A title that does not parse is shown as Title.None.
 			if( Enum.TryParse<Title>( patient.Title, out var res ) ) {
 				Title = res;
+			} else {
+				Title = Title.None;
 			}
 
 			FirstName     = patient.FirstName;
 			MiddleName    = patient.Middlename;
 			LastName      = patient.LastName;
-			// An unknown birth date shows 1 January thirty years back, e.g. 1 January 1995 when
-			// today is in 2025, so the picker opens at a plausible age.
-			DateOfBirth   = patient.BirthDate == default( DateTime ) ? new DateTime( DateTime.Today.Year - 30, 1, 1 ) : patient.BirthDate;
+			// An unknown birth date is shown as empty, so saving keeps it unknown.
+			DateOfBirth   = patient.BirthDate == default( DateTime ) ? (DateTime?) null : patient.BirthDate;
 			Email         = patient.Email;
 			Phone         = patient.Phone;
 			Mobile        = patient.Mobile;
