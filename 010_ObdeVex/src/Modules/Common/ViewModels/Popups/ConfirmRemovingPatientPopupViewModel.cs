@@ -61,7 +61,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Popups
         }
 
         /// <summary>
-        /// async void so it can serve as the command body. An exception from DeleteAsync is not
+        /// async void so it can serve as the command body. An exception from DeleteAsync is
         /// caught here and leaves the popup open.
         /// </summary>
         private async void RemovePatientAsync()
@@ -69,7 +69,14 @@ namespace ObdeVex.Modules.Common.ViewModels.Popups
             if (patient == null)
                 return;
 
-            await patientDeleter.DeleteAsync(new[] { patient });
+            try
+            {
+                await patientDeleter.DeleteAsync(new[] { patient });
+            }
+            catch (Exception)
+            {
+                return;
+            }
             // The popup closes and the callback runs only after the deletion finishes.
             popupController.Pop(sourcePopupBindableBase);
             removePatientAction();
