@@ -73,9 +73,9 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
             else
             {
 
-                // This branch also runs when the database is null, and then reading
-                // SelectedExaminer throws.
-                this.ExaminerName = this.database.SelectedExaminer.Name;
+                // This branch also runs when the database is null, and then no
+                // examiner name is shown.
+                this.ExaminerName = this.database?.SelectedExaminer?.Name;
             }
 
             if (this.database != null)
@@ -107,7 +107,7 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
                                                                    passwordEncoder,
                                                                    userPasswordValidator));
                 },
-                () => this.database.DatabaseType == DatabaseType.Standalone);
+                () => this.database?.DatabaseType == DatabaseType.Standalone);
         }
 
         public string ExaminerName
