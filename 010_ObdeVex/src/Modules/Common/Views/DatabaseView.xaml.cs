@@ -240,6 +240,7 @@ namespace ObdeVex.Modules.Common.Views
 
         private void dgPatients_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            Patient = dgPatients.SelectedItem as IPatient;
         }
 
         /// <summary>
