@@ -106,9 +106,12 @@ namespace ObdeVex.Modules.Common.Views.Dialog
                 return null;
             }
         }
+        private Company _departmentsCompany;
+        private ICollection<Department> _departments = new List<Department>();
+
         /// <summary>
-        /// With no company this returns an empty list, not null. Each read calls the service and
-        /// blocks on Result.
+        /// With no company this returns an empty list, not null. A new company starts a load from
+        /// the service and gives an empty list until the load completes and notifies.
         /// </summary>
         public ICollection<Department> Departments
         {
@@ -119,7 +122,30 @@ namespace ObdeVex.Modules.Common.Views.Dialog
                     return new List<Department>();
                 }
 
-                return ServiceLocator.Instance.CompanyService.GetCompanyAndDetails(Company.Id).Result.Departments;
+                if (!ReferenceEquals(_departmentsCompany, Company))
+                {
+                    _departmentsCompany = Company;
+                    _departments = new List<Department>();
+                    LoadDepartments(_departmentsCompany);
+                }
+                return _departments;
+            }
+        }
+
+        private async void LoadDepartments(Company company)
+        {
+            try
+            {
+                var details = await ServiceLocator.Instance.CompanyService.GetCompanyAndDetails(company.Id);
+                if (!ReferenceEquals(_departmentsCompany, company))
+                {
+                    return;
+                }
+                _departments = details.Departments;
+                OnPropertyChanged("Departments");
+            }
+            catch (Exception)
+            {
             }
         }
 
