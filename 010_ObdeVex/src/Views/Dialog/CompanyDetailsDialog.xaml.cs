@@ -45,10 +45,9 @@ namespace ObdeVex.Views.Dialog
         public Company Company { get { return _company; } set { _company = value; if (_company != null && _company.Address == null) _company.Address = new Address(); OnPropertyChanged("Company"); } }
         public Department Department { get { return _department; } set { _department = value; OnPropertyChanged("Department"); } }
         /// <summary>
-        /// A null site is stored without notification; otherwise a missing address is created
-        /// first.
+        /// A non-null site without an address gets an empty one before notification.
         /// </summary>
-        public Site Site { get { return _site; } set { _site = value; if (value == null) return; if (_site.Address == null) _site.Address = new Address(); OnPropertyChanged("Site"); OnPropertyChanged("Sites"); } }
+        public Site Site { get { return _site; } set { _site = value; if (_site != null && _site.Address == null) _site.Address = new Address(); OnPropertyChanged("Site"); OnPropertyChanged("Sites"); } }
         public ICollection<Site> Sites { get { if (Company == null) return null; return Company.Sites; } }
         /// <summary>
         /// Departments and sites removed in this dialog, in order of removal; the list is never
