@@ -34,7 +34,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
         public string GetSetting(string sectionName, string name)
         {
             // Returns null both when no descriptor is loaded and when the name has no value.
-            if(appDescryptorService.ApplicationDescryptor != null &&
+            if(appDescryptorService?.ApplicationDescryptor != null &&
                 appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.TryGetPropertyValue(name, out string resultValue))
             {
                 return resultValue;
@@ -48,7 +48,7 @@ namespace ObdeVex.Modules.KioskEditor.Services
         public void SetSetting(string sectionName, string name, string value)
         {
             // Writes are dropped while no descriptor is loaded.
-            if(appDescryptorService.ApplicationDescryptor != null)
+            if(appDescryptorService?.ApplicationDescryptor != null)
             {
                 appDescryptorService.ApplicationDescryptor.PresetSettingsDescryptor.SetPropertyValue(name, value);
             }
