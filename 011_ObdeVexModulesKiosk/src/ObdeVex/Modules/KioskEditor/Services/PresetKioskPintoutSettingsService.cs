@@ -245,6 +245,9 @@ namespace ObdeVex.Modules.KioskEditor.Services
 		#region private methods
 		private void AppDescryptorService_ApplicationDescryptorChanged(object sender, EventArgs e)
 		{
+			ClearPassPdf();
+			ClearReferPdf();
+
 			ClearData();
 
 			TryLoadData();
