@@ -40,6 +40,10 @@ namespace ObdeVex.Modules.Kiosk.Services
         private readonly Thread resultSendingThread;
         private readonly ResultsSendingService resultsSendingService;
         private Stopwatch stopwatch = new Stopwatch();
+        /// <summary>
+        /// Stored files whose patient mail was already sent, so a later pass only retries the owner mail.
+        /// </summary>
+        private readonly HashSet<string> patientMailSentFiles = new HashSet<string>();
 
         public KioskPrintoutMessageEnqueuer(
             IKioskPrintoutSettingsService kioskPrintoutSettingsService,
@@ -89,6 +93,17 @@ namespace ObdeVex.Modules.Kiosk.Services
         public void EnqueueStoredPrintoutDataSending()
         {
             EnqueueStoredPrinoutDataMessages();
+        }
+
+        private async Task<bool> EnqueuePatientMessageAsync(KioskPrintoutData kioskPrintoutData)
+        {
+            var result = false;
+            await messageQueue.Enqueue(async (ct) =>
+            {
+                result = await TryToRequestPrintoutMessageAsync(MailReceiver.Patient, kioskPrintoutData).ConfigureAwait(false);
+            }).ConfigureAwait(false);
+
+            return result;
         }
 
         private string AttachmentFriendlyName(KioskPrintoutData kioskPrintoutData)
@@ -153,7 +168,10 @@ namespace ObdeVex.Modules.Kiosk.Services
                     bool result;
                     if (ShouldAttemptPatientMessage(kioskPrintoutData))
                     {
-                        result = await EnqueueCompleteDataMessageAsync(kioskPrintoutData).ConfigureAwait(false);
+                        if (!patientMailSentFiles.Contains(file.FullName) && await EnqueuePatientMessageAsync(kioskPrintoutData).ConfigureAwait(false))
+                            patientMailSentFiles.Add(file.FullName);
+                        result = patientMailSentFiles.Contains(file.FullName);
+                        result &= await EnqueueIncompleteDataMessageAsync(kioskPrintoutData).ConfigureAwait(false);
 
 
                     }
@@ -167,6 +185,7 @@ namespace ObdeVex.Modules.Kiosk.Services
                         // A stored file is removed only after a successful send; a failed one
                         // stays for the next 5-minute pass.
                         kioskPrintoutDataProvider.RemoveStoredPrintoutDataInstance(file);
+                        patientMailSentFiles.Remove(file.FullName);
                     }
                 }
             }).ConfigureAwait(false);
