@@ -154,6 +154,10 @@ namespace ObdeVex.Modules.Kiosk.Services
         private void LoadPatientData(ApplicationDescryptor applicationDescryptor)
         {
             DeclaredData.Clear();
+            if (applicationDescryptor is null)
+            {
+                return;
+            }
 
             // Only slides of type "PatientForm" declare patient fields.
             var patientForms = applicationDescryptor.ViewsOrder.Where(e => e.SlideType == "PatientForm");
