@@ -138,7 +138,11 @@ namespace ObdeVex.Modules.Kiosk.Services.Printing
 			templateModel.HtmlBasedCustomHeaderModel = CreateCustomHeaderModel(logoTempFilePath);
 
 			AudiometryTest audiometryTest;
-			audiogramParser.TryParse(data, out audiometryTest);
+			if (!audiogramParser.TryParse(data, out audiometryTest))
+			{
+				RemoveFileIfExists(logoTempFilePath);
+				return null;
+			}
 
 			ReadingSet leftEar = audiometryTest.ReadingSets.FirstOrDefault(e => e.ConductionType == ConductionType.Air && e.Ear == Ear.Left);
 			ReadingSet rightEar = audiometryTest.ReadingSets.FirstOrDefault(e => e.ConductionType == ConductionType.Air && e.Ear == Ear.Right);
