@@ -103,7 +103,8 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
         /// </summary>
         private void EvalueteTestPassed(StagingTest stagingTest)
         {
-            // If loading fails, the previous result is left unchanged.
+            // If loading fails, the result is a refer.
+            TestPassed = false;
             if (ampliTestLoader.TryLoadTest(stagingTest.Data, out AudiometryTest audiometryTest))
             {
                 ReadingSet rightEar = audiometryTest.ReadingSets.FirstOrDefault(e => e.ConductionType == ConductionType.Air && e.Ear == Domain.Ear.Right);
