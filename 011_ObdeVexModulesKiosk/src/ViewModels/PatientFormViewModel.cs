@@ -207,9 +207,9 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
                 // Data is stored even when the user then chooses to continue the session from the
                 // popup.
                 this.FinalizeForm();
-                // Only the yes choice navigates, to view id 0; the no choice passes null and does
-                // nothing beyond closing.
-                this.popupController.Pop(new DecisionPopupViewModel(() => { this.OnChangeViewRequest(new ChangeViewRequestEventsArgs(0)); }, null)
+                // Only the yes choice navigates, to view id 0; the no choice reopens the form for
+                // storing so later edits are kept.
+                this.popupController.Pop(new DecisionPopupViewModel(() => { this.OnChangeViewRequest(new ChangeViewRequestEventsArgs(0)); }, () => { this.formFinalized = false; })
                 {
                     Text = this.DecisionPopupText,
                     YesText = this.DecisionPopupLeaveSessionText,
