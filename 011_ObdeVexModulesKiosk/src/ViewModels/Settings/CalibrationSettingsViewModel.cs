@@ -98,6 +98,11 @@ namespace ObdeVex.Modules.Kiosk.ViewModels.Settings
             {
                 this.teslaDeviceService.DeviceConnected -= this.TeslaDeviceService_DeviceConnected;
             }
+
+            if (this.device != null)
+            {
+                this.device.IsConnectedChanged -= this.Device_IsConnectedChanged;
+            }
         }
 
         private void Device_IsConnectedChanged()
@@ -106,12 +111,17 @@ namespace ObdeVex.Modules.Kiosk.ViewModels.Settings
         }
 
         /// <summary>
-        /// Each call re-subscribes IsConnectedChanged on the device it gets back. Repeated calls on
-        /// the same device add duplicate handlers, and the handler is never removed.
+        /// Each call moves the IsConnectedChanged subscription from the previous device to the
+        /// device it gets back. The handler is removed when the settings close.
         /// </summary>
         private void GetCalibrationDate()
         {
             // The device service is not null-checked here, although SubscribeToEvents checks it.
+            if (this.device != null)
+            {
+                this.device.IsConnectedChanged -= this.Device_IsConnectedChanged;
+            }
+
             this.device = this.teslaDeviceService.GetDevice();
             if (this.device != null)
             {
