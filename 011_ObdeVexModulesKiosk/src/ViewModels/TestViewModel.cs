@@ -467,7 +467,10 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
                 return;
             }
             // The readings feed the average room noise saved with the result.
-            averageVolumeLevelCalculator?.AddReadings(teslaDevice.NoiseLevels.Select(tone => tone.Level).ToArray());
+            if (teslaDevice.NoiseLevels != null)
+            {
+                averageVolumeLevelCalculator?.AddReadings(teslaDevice.NoiseLevels.Select(tone => tone.Level).ToArray());
+            }
 
             ValidateRoomSound();
         }
@@ -560,6 +563,11 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
 
         private bool TryConnectToDevice()
         {
+            if (teslaDevice != null)
+            {
+                teslaDevice.RoomSoundUpdated -= OnRoomSoundChanged;
+            }
+
             teslaDevice = teslaDeviceService.GetDevice();
 
             if (teslaDevice?.IsConnected == true)
@@ -568,8 +576,8 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
 
                 IDevice counter = teslaDevice;
 
-                // Subscribed on each successful connect, including reconnects, and never removed
-                // in this class.
+                // Subscribed on each successful connect, including reconnects; removed from the
+                // previous device before connecting and when the test is finalized.
                 counter.RoomSoundUpdated += OnRoomSoundChanged;
 
                 return true;
@@ -585,6 +593,11 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
             teslaDeviceService.DeviceConnected -= TeslaDeviceService_DeviceConnected;
 
             patientResponseService.IsPatientButtonPressedChanged -= PatientResponseService_IsPatientButtonPressedChanged;
+
+            if (teslaDevice != null)
+            {
+                teslaDevice.RoomSoundUpdated -= OnRoomSoundChanged;
+            }
         }
 
         private void UpdateCurrentEar(SpeakerSide speakerSide)
