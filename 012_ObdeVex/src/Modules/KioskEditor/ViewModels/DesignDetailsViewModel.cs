@@ -60,8 +60,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
 
 			RemoveIcon = new DelegateCommand(() =>
 			{
-				// Clearing the path makes the save step skip the icon; stored icon data is left as
-				// it was.
+				// Clearing the path and flag makes the save step remove the stored icon data.
 				DefintionIconAvailable = false;
 				DefinitionIcon = null;
 				definitionIconPath = string.Empty;
@@ -115,11 +114,17 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
 
 		private void LoadSettings()
 		{
-			// With no stored icon, the availability flag and preview keep their previous values.
+			// Reloading discards any picked icon; with no stored icon, the flag and preview are cleared.
+			definitionIconPath = string.Empty;
 			if (appDefinitionService.ApplicationDescryptor.IconBitmapData != null)
 			{
 				DefinitionIcon = ImageUtilities.ConvertByteArrayToBitmapImage(appDefinitionService.ApplicationDescryptor.IconBitmapData);
 				DefintionIconAvailable = true;
+			}
+			else
+			{
+				DefinitionIcon = null;
+				DefintionIconAvailable = false;
 			}
 
 			FriendlyName = appDefinitionService.ApplicationDescryptor.FriendlyName;
@@ -135,6 +140,10 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
 				// preview image.
 				var imageBytes = ImageUtilities.GetResizedImage(definitionIconPath, 200, 200);
 				appDefinitionService.ApplicationDescryptor.IconBitmapData = imageBytes;
+			}
+			else if (!DefintionIconAvailable)
+			{
+				appDefinitionService.ApplicationDescryptor.IconBitmapData = null;
 			}
 			appDefinitionService.ApplicationDescryptor.FriendlyName = friendlyName;
 		}
