@@ -84,7 +84,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
                         }
                         else
                         {
-                            using (FileStream stream = new FileStream(value, FileMode.Open))
+                            using (FileStream stream = new FileStream(value, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                             {
                                 // The key stays the same across replacements, so the gallery entry
                                 // is overwritten rather than a new one added.
