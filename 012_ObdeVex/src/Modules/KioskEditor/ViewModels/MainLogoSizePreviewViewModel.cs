@@ -27,7 +27,7 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
 		{
 			// The sender is cast to SelectedSlideService, so this handler expects only that
 			// service to raise it.
-			IsOnStartScreen = ((SelectedSlideService)sender).SelectedSlide.SlideType == "StartScreen";
+			IsOnStartScreen = ((SelectedSlideService)sender).SelectedSlide?.SlideType == "StartScreen";
 		}
 
 		private void ChangeLogoPreviewSizeNotifier_SizeChanged(object sender, PropertyChangedEventArgs e)
