@@ -54,7 +54,13 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
             // is listened to.
             if (slidesOrderManipulator.SlidesOrdered != null)
             {
+                foreach (SlideElement slide in slidesOrderManipulator.SlidesOrdered)
+                {
+                    PresentedViews.Add(slideViewModelRepository.GetOrCreateViewModel(slide));
+                }
+
                 slidesOrderManipulator.SlidesOrdered.CollectionChanged += SlidesOrdered_CollectionChanged;
+                CanAddSlides = true;
             }
 
             this.slideViewModelRepository = slideViewModelRepository;
