@@ -94,15 +94,15 @@ namespace ObdeVex.Modules.Tympanometer.Model
             crv.complPoints = new ComplPoint[100];
             int i = 0;
             var lst = new List<ComplPoint>();
-            // Only the first 100 slots are parsed, so points past 100 are lost on reload.
-            for (; i < 100; i++)
+            // All 250 slots are parsed.
+            for (; i < 250; i++)
             {
                 var cp = ObdeVex.Modules.Tympanometer.Model.ComplPoint.NoahLoad(reader);
-                // This drops the padding written by NoahSave, so a curve of up to 100 points
+                // This drops the padding written by NoahSave, so a curve of up to 250 points
                 // reloads with its own length.
                 if(cp.IsValid) {lst.Add(cp);}
             }
-            // Skips the other 150 slots of 6 bytes each so the reader lands on the unit.
+            // Skips any slots not yet read, 6 bytes each, so the reader lands on the unit.
             for (; i < 250; i++) reader.ReadBytes(6);
             crv.complPoints = lst.ToArray();
             crv.complUnit = ObdeVex.Modules.Tympanometer.Model.ComplUnit.NoahLoad(reader);
