@@ -27,6 +27,8 @@ namespace ObdeVex.Modules.Tympanometer.Model
         {
             get
             {
+                if (val == null)
+                    return float.NaN;
                 float retVal = val.Arg1;
                 if (unit != null)
                     retVal /= unit.Divisor;
