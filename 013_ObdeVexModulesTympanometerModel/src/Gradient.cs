@@ -134,7 +134,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
 
         public override string ToString()
         {
-            return gradientVal.Arg1.ToString();
+            return gradientVal != null ? gradientVal.Arg1.ToString() : string.Empty;
         }
     }
 }
