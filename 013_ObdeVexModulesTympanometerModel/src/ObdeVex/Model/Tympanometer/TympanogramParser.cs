@@ -42,9 +42,8 @@ namespace ObdeVex.Model.Tympanometer
         // ------------------------------------------------------------------------------------
         public bool CanSerialize(object test)
         {
-            // IsSubclassOf is false for an exact TympFile instance, so only derived types pass
-            // this check.
-            return test != null && test.GetType().IsSubclassOf(ParsedTestType);
+            // Both an exact TympFile instance and derived types pass this check.
+            return test != null && ParsedTestType.IsAssignableFrom(test.GetType());
         }
 
         // ------------------------------------------------------------------------------------
