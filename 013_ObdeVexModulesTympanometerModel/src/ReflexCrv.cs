@@ -180,7 +180,11 @@ namespace ObdeVex.Modules.Tympanometer.Model
         }
         public override int GetHashCode()
         {
-            return ((complUnit != null ? complUnit.GetHashCode() : 0) * 397) ^ (points != null ? points.GetHashCode() : 0);
+            int hash = complUnit != null ? complUnit.GetHashCode() : 0;
+            if (points != null)
+                foreach (object p in points)
+                    hash = unchecked(hash * 397) ^ (p != null ? p.GetHashCode() : 0);
+            return hash;
         }
         public override string ToString()
         {
