@@ -43,9 +43,8 @@ namespace ObdeVex.Modules.Tympanometer.Model
         {
             get
             {
-                // Atan of y/x only yields angles in (-π/2, π/2): (-1, 0) gives 0, and x = 0 gives
-                // ±π/2 or NaN.
-                return Math.Atan(y / x);
+                // Atan2 of y and x yields angles in (-π, π]: (-1, 0) gives π, and (0, 0) gives 0.
+                return Math.Atan2(y, x);
             }
         }
     }
