@@ -107,7 +107,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
         public static TympFile BuildFromFile(string filename)
         {
             byte[] buffer;
-            using (Stream stream = new FileStream(filename, FileMode.Open))
+            using (Stream stream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 buffer = new byte[stream.Length];
                 // A single Read call is trusted to fill the whole buffer; a file larger than
