@@ -99,7 +99,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
 
         protected bool Equals(TympSummary other)
         {
-            return ValidPeakFound == other.ValidPeakFound && AdcValueOfPeakPressure == other.AdcValueOfPeakPressure && Equals(BaselineMmhos, other.BaselineMmhos);
+            return base.Equals(other) && ValidPeakFound == other.ValidPeakFound && AdcValueOfPeakPressure == other.AdcValueOfPeakPressure && Equals(BaselineMmhos, other.BaselineMmhos);
         }
 
         public override bool Equals(object obj)
