@@ -460,7 +460,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
                 hashCode = (hashCode*397) ^ result.GetHashCode();
                 hashCode = (hashCode*397) ^ (measCond != null ? measCond.GetHashCode() : 0);
                 hashCode = (hashCode*397) ^ (complCrv != null ? complCrv.GetHashCode() : 0);
-                hashCode = (hashCode*397) ^ (reflexes != null ? reflexes.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ (reflexes != null ? reflexes.Count.GetHashCode() : 0);
                 return hashCode;
             }
         }
