@@ -76,8 +76,12 @@ namespace Bralera.DataProvider.TaldeTec.Company
             foreach (var item in items)
             {
                 // Companies are matched by Id only; a missing Id makes SingleOrDefault return
-                // null, which is passed straight to Remove.
-                dbContext.Companies.Remove(dbContext.Companies.Where(x => x.Id == item.Id).SingleOrDefault());
+                // null, and that item is skipped.
+                var company = dbContext.Companies.Where(x => x.Id == item.Id).SingleOrDefault();
+                if (company != null)
+                {
+                    dbContext.Companies.Remove(company);
+                }
             }
         }
     }
