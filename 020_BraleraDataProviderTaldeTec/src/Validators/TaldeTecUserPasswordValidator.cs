@@ -13,9 +13,8 @@ namespace Bralera.DataProvider.TaldeTec.Validators
         {
             var validationResult = ValidationResult.CreateValidResult();
 
-            // A null password throws here. char.IsLetterOrDigit also accepts non-Latin letters and
-            // digits.
-            if (!password.All(char.IsLetterOrDigit))
+            // A null password throws here. Only ASCII Latin letters and digits are accepted.
+            if (!password.All(c => (c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9')))
             {
                 validationResult.AppendError(Resources.Password_must_contain_only_latin_letters_and_digit);
             }
