@@ -99,9 +99,6 @@ namespace CorityAPI.Integration.Module.ViewModels
                 finally
                 {
                     IsDataSendInProgress = false;
-                    // Runs even when this command did not disable the external-test command, so
-                    // that command becomes enabled here whatever its previous state was.
-                    CanLoadExternalTestInProgress = true;
                 }
             });
 
