@@ -71,7 +71,7 @@ namespace Seldavex.Hardware.TeslaAPI
             {
                 // Returns a copy, so callers can't change the stored array. noiseLevels stays null
                 // until the first SoundRoomMonitor event.
-                return noiseLevels.ToArray();
+                return noiseLevels?.ToArray();
             }
         }
 
