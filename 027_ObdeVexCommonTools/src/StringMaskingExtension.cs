@@ -28,8 +28,12 @@ namespace ObdeVex.Common.Tools
                 throw new ArgumentException("Mask end index is greater that source length.");
             }
 
-            // These checks only compare each count with the length on its own, not the two counts
-            // added together.
+            if (startOriginalChars + endOriginalChars > source.Length)
+            {
+                throw new ArgumentException("Mask start and end counts together are greater that source length.");
+            }
+
+            // These checks compare each count, and the two counts added together, with the length.
             var start = source.Substring(0, startOriginalChars);
             var end = source.Substring(source.Length - endOriginalChars);
             return start + mask + end;
