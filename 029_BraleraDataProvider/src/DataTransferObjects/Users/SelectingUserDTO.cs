@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
@@ -99,7 +100,7 @@ namespace Bralera.DataProvider.DataTransferObjects.Users
         /// </summary>
         private bool SetProperty<T>(ref T target, T value, [CallerMemberName] string propertyName = "")
         {
-            if (value.Equals(target))
+            if (EqualityComparer<T>.Default.Equals(value, target))
             {
                 return false;
             }
