@@ -15,9 +15,11 @@ namespace ObdeVex.Domain
             base.ReadExternal(input);
 
             Module = (AVModule)input.ReadObject();
-            // Cast straight to byte[]. The stream must therefore give a byte[] here rather than a
-            // ByteArray wrapper, which SessionRecord unwraps instead.
-            Data = (byte[])input.ReadObject();
+            // The stream may give a ByteArray wrapper here rather than a byte[], so unwrap it
+            // as SessionRecord does.
+            object data = input.ReadObject();
+            ByteArray byteArray = data as ByteArray;
+            Data = byteArray != null ? byteArray.ToArray() : (byte[])data;
         }
 
         public override void WriteExternal(FluorineFx.AMF3.IDataOutput output)
