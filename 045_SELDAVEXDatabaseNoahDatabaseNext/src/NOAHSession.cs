@@ -88,8 +88,8 @@ namespace SELDAVEX.Database.NoahDatabaseNext
             name = "";
             moduleVersion = typeof(NOAHSession).Assembly.GetName().Version.ToString();
 
-            CreateDate = noahActionA.DisplayDateTime(moduleId);
-            lastModifiedDate = noahActionA.CreateDate;
+            CreateDate = noahActionA?.DisplayDateTime(moduleId) ?? DateTime.Now;
+            lastModifiedDate = noahActionA?.CreateDate ?? DateTime.Now;
 
             Examiner = new ExaminerLoadedFromDb(noahActionA?.UserInitials);
         }
@@ -108,8 +108,8 @@ namespace SELDAVEX.Database.NoahDatabaseNext
             name = "";
             moduleVersion = typeof(NOAHSession).Assembly.GetName().Version.ToString();
 
-            CreateDate = noahActionA.DisplayDateTime(moduleId);
-            lastModifiedDate = noahActionA.CreateDate;
+            CreateDate = noahActionA?.DisplayDateTime(moduleId) ?? DateTime.Now;
+            lastModifiedDate = noahActionA?.CreateDate ?? DateTime.Now;
 
             Examiner = new ExaminerLoadedFromDb(actionA?.UserInitials);
         }
