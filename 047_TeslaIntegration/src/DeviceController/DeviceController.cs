@@ -143,6 +143,8 @@ namespace TeslaIntegration.DeviceController
             {
                 device.IsConnectedChanged -= handleConnection;
                 device = connectedDevice;
+                HandleConnection();
+                if (HasControl && IsConnected) SetupDevice(this);
                 RequestControlIfNecessary();
                 device.IsConnectedChanged += handleConnection;
                 deviceControllerAvailable?.Invoke();
