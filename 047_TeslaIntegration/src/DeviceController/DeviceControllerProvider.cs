@@ -52,7 +52,7 @@ namespace TeslaIntegration.DeviceController
                 var retval = new DeviceController(OnControlRequested, device);
                 retval.OnControlGained += Retval_OnControlGained;
 
-                configurators.FirstOrDefault(cfg => cfg.ConfiguredDeviceId == id)?.Setup(retval);
+                configurators.FirstOrDefault(cfg => object.Equals(cfg.ConfiguredDeviceId, id))?.Setup(retval);
 
                 // Only the first controller takes control automatically; later ones must request
                 // it.

@@ -1,8 +1,8 @@
 namespace TeslaIntegration.DeviceController
 {
     /// <summary>
-    /// Applies setup to the controller created for the id it configures; ids are compared with ==,
-    /// so by reference for boxed or non-string ids.
+    /// Applies setup to the controller created for the id it configures; ids are compared with
+    /// Equals, as the provider's dictionary compares them.
     /// </summary>
     public interface IDeviceControllerConfigurator
     {
