@@ -380,8 +380,10 @@ namespace ObdeVex.Modules.Tympanometer.Legacy
 					labelSweepSpeed.Text = m_test.MeasCond.SweepSpeed.ToString() + " daPa/s";
 					labelProbeFrequency.Text = m_test.MeasCond.ProbeFreq.ToString() + " Hz";
 					// A Result outside the combo's range throws, and the throw is swallowed,
-					// leaving the previous selection. With no Result the selection is left
-					// unchanged too.
+					// leaving "-" selected. With no Result "-" stays selected too.
+					m_test = null;
+					comboResult.SelectedIndex = 0;
+					m_test = value;
 					try
 					{
 						if (m_test.Result.HasValue)
