@@ -73,10 +73,10 @@ namespace Bralera.DataProvider.TaldeTec.CustomAttribute
             // whatever its concrete type.
             foreach (var item in items)
             {
-                // If no row has the Id, SingleOrDefault yields null and Remove receives null
-                // instead of skipping the item.
-                dbContext.CustomPatientAttributes.Remove(
-                    dbContext.CustomPatientAttributes.Where(x => x.Id == item.Id).SingleOrDefault());
+                // If no row has the Id, SingleOrDefault yields null and the item is skipped.
+                var customAttribute = dbContext.CustomPatientAttributes.Where(x => x.Id == item.Id).SingleOrDefault();
+                if (customAttribute != null)
+                    dbContext.CustomPatientAttributes.Remove(customAttribute);
             }
         }
     }
