@@ -51,7 +51,8 @@ namespace Bralera.DataProvider.TaldeTec.Department
                 // SingleOrDefault throws if two rows share the Id; the lookup runs one query per
                 // item.
                 var Department = dbContext.Departments.Where(x => x.Id == item.Id).SingleOrDefault();
-                dbContext.Departments.Remove(Department);
+                if (Department != null)
+                    dbContext.Departments.Remove(Department);
             }
         }
     }
