@@ -52,8 +52,11 @@ namespace Bralera.DataProvider.TaldeTec.Examiner
                 // Each item costs one query, because the tracked entity is loaded by Id before
                 // Remove is called.
                 if (item is TaldeTecExaminer taldeTecExaminer)
-                    dbContext.Examiners.Remove(
-                        dbContext.Examiners.Where(x => x.Id == taldeTecExaminer.Id).SingleOrDefault());
+                {
+                    var examiner = dbContext.Examiners.Where(x => x.Id == taldeTecExaminer.Id).SingleOrDefault();
+                    if (examiner != null)
+                        dbContext.Examiners.Remove(examiner);
+                }
             }
         }
     }
