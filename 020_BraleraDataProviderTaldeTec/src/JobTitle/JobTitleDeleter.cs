@@ -49,8 +49,10 @@ namespace Bralera.DataProvider.TaldeTec.JobTitle
             foreach (var item in items)
             {
                 // SingleOrDefault throws when the Id matches more than one row; an Id with no
-                // match passes null to Remove.
-                dbContext.JobTitles.Remove(dbContext.JobTitles.Where(x => x.Id == item.Id).SingleOrDefault());
+                // match is skipped.
+                var jobTitle = dbContext.JobTitles.Where(x => x.Id == item.Id).SingleOrDefault();
+                if (jobTitle != null)
+                    dbContext.JobTitles.Remove(jobTitle);
             }
         }
     }
