@@ -51,8 +51,10 @@ namespace Bralera.DataProvider.TaldeTec.Patient
                 {
                     var id = dbPatient.Id;
                     // With foreign keys on, dependent rows decide whether this save succeeds; a
-                    // missing row hands null to Remove.
-                    dbContext.Patients.Remove(dbContext.Patients.Where(x => x.Id == id).SingleOrDefault());
+                    // missing row is skipped.
+                    var patient = dbContext.Patients.Where(x => x.Id == id).SingleOrDefault();
+                    if (patient != null)
+                        dbContext.Patients.Remove(patient);
                 }
             }
         }
