@@ -54,8 +54,10 @@ namespace Bralera.DataProvider.TaldeTec.Test
                 {
                     var id = dbTest.Id;
                     // The Id is copied to a local so the query captures a plain value; a missing
-                    // row gives null to Remove.
-                    dbContext.Tests.Remove(dbContext.Tests.Where(x => x.Id == id).SingleOrDefault());
+                    // row is skipped.
+                    var test = dbContext.Tests.Where(x => x.Id == id).SingleOrDefault();
+                    if (test != null)
+                        dbContext.Tests.Remove(test);
                 }
             }
         }
