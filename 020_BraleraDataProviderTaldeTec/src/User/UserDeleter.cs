@@ -48,7 +48,9 @@ namespace Bralera.DataProvider.TaldeTec.User
             {
                 // Each user is looked up again by Id inside this context, because the items may
                 // belong to a context that is already disposed.
-                dbContext.Users.Remove(dbContext.Users.Where(x => x.Id == item.Id).SingleOrDefault());
+                var user = dbContext.Users.Where(x => x.Id == item.Id).SingleOrDefault();
+                if (user != null)
+                    dbContext.Users.Remove(user);
             }
         }
     }
