@@ -131,6 +131,17 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void DeletingACompanyAlreadyGoneStillDeletesTheOthers()
+        {
+            new CompanyCreator(connection).Insert(new TaldeTecCompany { Name = "Acme" }, new TaldeTecCompany { Name = "Globex" });
+            ICompany[] companies = new CompanyReader(connection).Get();
+            new CompanyDeleter(connection).Delete(companies[0]);
+
+            new CompanyDeleter(connection).Delete(companies);
+            Assert.Empty(new CompanyReader(connection).Get());
+        }
+
+        [Fact]
         public void CustomAttributesAndTheirValuesAreStoredPerPatient()
         {
             var patient = new TaldeTecPatient { FirstName = "Ada", LastName = "Lovelace" };
