@@ -214,6 +214,22 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void TheStandardThresholdIsALevelHeardAsOftenAsTheRuleAsks()
+        {
+            // Two of three: 25 was heard twice, then 30 once.
+            var standard = new ComputerResultCalculator(default(ComputerTestSettings));
+            var ascending = new Stack<CurrentSound>();
+            ascending.Push(new CurrentSound(25f, true));
+            ascending.Push(new CurrentSound(25f, true));
+            ascending.Push(new CurrentSound(30f, true));
+            Assert.Equal(ResultType.SoundLevel, standard.GetResult(ascending, out float? level));
+            Assert.Equal(25f, level);
+
+            var onceEach = new Stack<CurrentSound>(new[] { new CurrentSound(25f, true), new CurrentSound(30f, true), new CurrentSound(35f, true) });
+            Assert.False(standard.TryGetResult(onceEach, out _));
+        }
+
+        [Fact]
         public void FrequenciesStartAt1000HzWithTheRetestBeforeTheLowerOnes()
         {
             var settings = Settings(Ear.Right, 250, 500, 1000, 2000);
