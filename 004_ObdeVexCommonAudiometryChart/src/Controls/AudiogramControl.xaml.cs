@@ -771,8 +771,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls
                 return;
             }
 
-            // AddReadingRequestCommand is used without a null check, unlike the other commands.
-            if (AddReadingRequestCommand.CanExecute(e.Point))
+            if (AddReadingRequestCommand != null && AddReadingRequestCommand.CanExecute(e.Point))
             {
                 AddReadingRequestCommand.Execute(e.Point);
             }
@@ -810,7 +809,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls
             // and the rest are still removed.
             foreach (INotifyPropertyChanged point in e.Points)
             {
-                if (RemoveReadingRequestCommand.CanExecute(point))
+                if (RemoveReadingRequestCommand != null && RemoveReadingRequestCommand.CanExecute(point))
                 {
                     RemoveReadingRequestCommand.Execute(point);
                 }
