@@ -74,9 +74,9 @@ namespace TeslaIntegration.TeslaHardware
         public string ProductName { get; private set; }
 
         /// <summary>
-        /// Throws until the first room-sound event has set noiseLevels; callers get a copy.
+        /// Null until the first room-sound event has set noiseLevels; callers get a copy.
         /// </summary>
-        public Tone[] NoiseLevels => noiseLevels.ToArray();
+        public Tone[] NoiseLevels => noiseLevels?.ToArray();
 
         public int GetChannelsCount()
         {
