@@ -206,6 +206,14 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void NoiseLevelsAreNullBeforeTheFirstRoomSoundEvent()
+        {
+            TeslaDevice device = ConnectorTo(new FakeTeslaBoard()).ConnectToDevice(FakeTeslaBoard.Id);
+
+            Assert.Null(device.NoiseLevels);
+        }
+
+        [Fact]
         public void ChannelCommandsCarryTheChannelMask()
         {
             var board = new FakeTeslaBoard();
