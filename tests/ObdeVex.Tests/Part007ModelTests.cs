@@ -83,6 +83,45 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void ARolledBackChangeIsNotWritten()
+        {
+            Patient patient = new Patient { FirstName = "Rita", LastName = "Kept" };
+            TransactionManager.InTransaction(() => database.Save(patient));
+
+            Assert.Throws<InvalidOperationException>(() => TransactionManager.InTransaction(() =>
+            {
+                database.GetPatient(patient.Id).LastName = "Discarded";
+                throw new InvalidOperationException();
+            }));
+
+            Assert.Equal("Kept", TransactionManager.InTransaction(() => database.GetPatient(patient.Id)).LastName);
+        }
+
+        [Fact]
+        public void TwoCommitsOnOneSessionEachWriteTheirAudit()
+        {
+            Patient first = new Patient { LastName = "First" };
+            Patient second = new Patient { LastName = "Second" };
+            try
+            {
+                foreach (Patient patient in new[] { first, second })
+                {
+                    SmartTransaction transaction = new SmartTransaction();
+                    transaction.Begin();
+                    NHibernateSessionManager.Instance.GetSession().Save(patient);
+                    transaction.Commit();
+                }
+            }
+            finally
+            {
+                NHibernateSessionManager.Instance.CloseSession();
+            }
+
+            Assert.NotEqual(first.AuditId, second.AuditId);
+            Assert.NotNull(TransactionManager.InTransaction(() => database.GetAuditEntry(second.AuditId)));
+        }
+
+        [Fact]
         public void TransactionErrorsReachTheCaller()
         {
             TransactionManagerException missing = Assert.Throws<TransactionManagerException>(() => database.GetPatients());
