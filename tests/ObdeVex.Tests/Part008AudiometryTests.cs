@@ -229,6 +229,17 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void AnEarlierTestWithoutTheShiftGivesNoHseGrade4()
+        {
+            ServiceLocator.Instance.PatientService = new FakePatientService(Earlier);
+            ITest unchanged = StoredTest(2, new DateTime(2020, 6, 1), f => 10, f => 10);
+
+            CategorisationResult hse = new AudiogramCategoriser().categoriseTest(new RecordSelection(new ObdeVex.Model.Audiometry.Categorisation.Record(Man, unchanged)));
+
+            Assert.Equal(new[] { "1:1", "2:0" }, hse.Categorisations.Select(c => c.CategorisationType + ":" + c.CategorisationValue));
+        }
+
+        [Fact]
         public void OshaArmyAndFrenchCategoriseTheStoredAudiogram()
         {
             ServiceLocator.Instance.PatientService = new FakePatientService(Earlier);
