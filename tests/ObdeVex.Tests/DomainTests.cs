@@ -199,6 +199,15 @@ namespace ObdeVex.Tests
             Assert.Equal("ear mould", fitting.Note);
         }
 
+        [Fact]
+        public void ModuleSettingsComeBackFromAmf3()
+        {
+            AVModule module = new AVModule();
+            module.CurrentSettings = new AVModuleSettings { Module = module, Data = new byte[] { 7, 0, 200 } };
+
+            Assert.Equal(new byte[] { 7, 0, 200 }, RoundTrip(module).CurrentSettings.Data);
+        }
+
         public class Fitting : Item
         {
             public Ear Ear { get; set; }
