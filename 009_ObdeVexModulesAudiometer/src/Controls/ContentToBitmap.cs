@@ -56,6 +56,9 @@ namespace ObdeVex.Modules.Audiometer.Controls
 
         private void DrawImage(Size newSize)
         {
+            if (ContentElement == null)
+                return;
+
             Matrix m_toDevice;
             var m_dpiDrawing = 0d;
             var m_dpiScreen = 0d;
