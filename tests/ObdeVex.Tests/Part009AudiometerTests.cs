@@ -603,5 +603,37 @@ namespace ObdeVex.Tests
             // The response is recorded at the controller's frequency and level, for the request's ear.
             Assert.Equal(new[] { "Right Air: 1000/20" }, Sets(controller.CurrentTest));
         }
+
+        [Fact]
+        public void TheAutoTestControllerWaitingForItsChannelsRetriesOnceOnEachConnectionChange()
+        {
+            var controller = new CalibratedDevice();
+            new AutoTestDeviceConfigurator().Setup(controller);
+
+            for (int i = 0; i < 3; i++)
+            {
+                controller.IsConnectedChanged();
+            }
+
+            Assert.Single(controller.IsConnectedChanged.GetInvocationList());
+        }
+
+        [Fact]
+        public void TheLoudSoundMessageIsHiddenWhenTheNotificationIsTurnedOff()
+        {
+            var settings = Store<SettingsService>();
+            settings.ShowExtendedRangeNotification = true;
+            var cursor = new AudiogramCursorPositionService();
+            var service = new LoudSoundMessageService(new TeslaIntegration.Connection.DeviceIsConnectedChangedNotifier(TeslaRig.Instance.DeviceService), cursor, settings, events);
+            bool shown = false;
+            service.ShowMessageChanged += show => shown = show;
+
+            cursor.Intensity = 100;
+            Assert.True(shown);
+
+            settings.ShowExtendedRangeNotification = false;
+            events.GetEvent<SettingsSaveEvent>().Publish();
+            Assert.False(shown);
+        }
     }
 }
