@@ -96,6 +96,13 @@ namespace CorityAPI.Integration.Module.ViewModels
                         await SendAudiometryTest(result);
                     }
                 }
+                catch (System.Exception)
+                {
+                    // A download that throws (a USB fault or bad data) must not escape this
+                    // async command.
+                    MessageBox.Show("Data has not been sent!",
+                        "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                }
                 finally
                 {
                     IsDataSendInProgress = false;
