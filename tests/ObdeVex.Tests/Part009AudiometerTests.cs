@@ -497,6 +497,34 @@ namespace ObdeVex.Tests
             }
         }
 
+        /// <summary>
+        /// A device service whose download fails, as on a USB fault.
+        /// </summary>
+        private class FailingDownload : IAudiometryTestFromDeviceService
+        {
+            public async Task<(ImportResult result, string productName, AudiometryTest test)> TryGetDownloadResultsAsAudiometryTest()
+            {
+                await Task.Yield();
+                throw new IOException("The USB link failed.");
+            }
+        }
+
+        [Fact]
+        public void AFailedDownloadClosesThePopup()
+        {
+            var (host, database) = PatientDatabase();
+            var popup = new DownloadAudiogramDataViewModel(new FailingDownload(), new DatabaseProvider(database), events, new AudiogramParser(),
+                new PresentedTestService(), new StagingTestBuilder(new AmpliTestLoader(new IAmpliTestParser[] { new AudiogramParser() })),
+                new Logger("File"), new SessionFactory(), new NotificationManagerWrapper(toasts));
+            bool closed = false;
+            popup.PopupClosing += (s, e) => closed = true;
+
+            popup.DoWork.Execute(null);
+
+            Assert.True(WaitUntil(() => closed));
+            Assert.False(popup.DownloadInProgress);
+        }
+
         [Fact]
         public void TheLoadItTestBecomesTheMainTest()
         {
