@@ -423,6 +423,18 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void AStoredPassLevelBelowTheMinimalThresholdIsMarkedOnLoad()
+        {
+            var settings = new ObdeVex.AutoTestTools.Services.AutoTestSettingServiceMock { MinimalThreshold = 30 };
+            settings.Frequencies = new[] { new ObdeVex.AutoTestTools.FrequencySetting { Frequency = 1000, IsPresented = true, PassLevel = 25, IsPassLevelEnabled = true } };
+
+            var page = new AutoTestSettingsViewModel(settings, null);
+
+            Assert.True(page.IsPassLevelLowerThanMinThreshold);
+            Assert.True(page.TestFreqsCollectionSettingViewModel.TestFreqSettingViewModelCollecion.Single(f => f.IsSet).IsMarked);
+        }
+
+        [Fact]
         public void ModuleSettingsAreFoundByNameAndMadeOnce()
         {
             var settings = new ObdeVexSettings();
