@@ -50,6 +50,7 @@ namespace ObdeVex.Tests
             Assert.Equal("a b", TextTools.RemoveExtraSpaces("  a   b "));
             Assert.Equal(DayOfWeek.Friday, "friday".ToEnum<DayOfWeek>());
             Assert.Equal("12*89", "123456789".Mask(2, 2, "*"));
+            Assert.Throws<ArgumentException>(() => "123".Mask(2, 2, "*"));
         }
 
         [Fact]
