@@ -244,6 +244,17 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void APdfChosenForOneDefinitionIsNotSavedIntoTheNextOne()
+        {
+            var kioskPrintout = new PresetKioskPintoutSettingsService(descryptorService, storage);
+            kioskPrintout.SetEmailPassFile(WriteFile(Path.Combine(folder, "pass.pdf"), "%PDF-1.4 pass"));
+            descryptorService.ApplicationDescryptor = Definition(DefaultPresets("French"));
+            kioskPrintout.Save();
+
+            Assert.Null(kioskPrintout.GetPassPdf());
+        }
+
+        [Fact]
         public void APassAndAReferAreDecidedAndThePhlWorkedOutFromAFinishedTest()
         {
             var settings = new PresetAutoTestSettingsService(descryptorService);
@@ -364,6 +375,16 @@ namespace ObdeVex.Tests
                 new PdfSharpProtector(), new PresetAppSettingsService(descryptorService), new PdfFileStorage(new TeslaFileStorageSettingsFactory(), new StorageLimitChecker()), kioskPrintout);
         }
 
+        /// <summary>Custom-mode mail settings with the pass and refer PDFs, kept as the retention option says.</summary>
+        private PresetKioskPintoutSettingsService MailedPrintout(ResultsRetentionOption retention)
+        {
+            var kioskPrintout = new PresetKioskPintoutSettingsService(descryptorService, storage) { Mode = MailAttachmentMode.Custom, ResultsRetentionOption = retention };
+            kioskPrintout.SetEmailPassFile(WriteFile(Path.Combine(folder, "pass.pdf"), "%PDF-1.4 you passed"));
+            kioskPrintout.SetEmailReferFile(WriteFile(Path.Combine(folder, "refer.pdf"), "%PDF-1.4 see a professional"));
+            kioskPrintout.Save();
+            return kioskPrintout;
+        }
+
         private static string UnsentFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"Bralera\Obdevex BEEP\Unsent");
 
         private static string StoredResult(string name) => Path.Combine(new TeslaFileStorageSettingsFactory().GetSettings().StorageDirectoryPath, name);
@@ -376,10 +397,7 @@ namespace ObdeVex.Tests
                 var autoTest = new PresetAutoTestSettingsService(descryptorService);
                 var mailbox = new PresetMailboxSettingsService(descryptorService) { BeepMailApiUrl = beepMail.Url.AbsoluteUri, EmailAddress = "kiosk@clinic.example", AdditionalReceivers = new[] { "audiologist@clinic.example" } };
                 mailbox.Save();
-                var kioskPrintout = new PresetKioskPintoutSettingsService(descryptorService, storage) { Mode = MailAttachmentMode.Custom, ResultsRetentionOption = ResultsRetentionOption.SaveAll };
-                kioskPrintout.SetEmailPassFile(WriteFile(Path.Combine(folder, "pass.pdf"), "%PDF-1.4 you passed"));
-                kioskPrintout.SetEmailReferFile(WriteFile(Path.Combine(folder, "refer.pdf"), "%PDF-1.4 see a professional"));
-                kioskPrintout.Save();
+                var kioskPrintout = MailedPrintout(ResultsRetentionOption.SaveAll);
                 KioskStagingTestProvider stagingTests = StagingTests(autoTest);
                 var data = new KioskPrintoutDataProvider(storage, SignedFiles(), stagingTests);
 
@@ -419,6 +437,44 @@ namespace ObdeVex.Tests
                 {
                     File.Delete(ownerReport);
                     File.Delete(archived);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task AStoredResultWhoseOwnerMailFailsIsRetriedWithoutMailingThePatientAgain()
+        {
+            using (var beepMail = new BeepMailStandIn(BeepMailKey))
+            {
+                var autoTest = new PresetAutoTestSettingsService(descryptorService);
+                // The mail web service refuses the additional receiver, so the owner mail fails.
+                var mailbox = new PresetMailboxSettingsService(descryptorService) { BeepMailApiUrl = beepMail.Url.AbsoluteUri, EmailAddress = "kiosk@clinic.example", AdditionalReceivers = new[] { "not an address" } };
+                mailbox.Save();
+                var kioskPrintout = MailedPrintout(ResultsRetentionOption.SaveUnsent);
+                KioskStagingTestProvider stagingTests = StagingTests(autoTest);
+                var data = new KioskPrintoutDataProvider(storage, SignedFiles(), stagingTests);
+                StagingTest passed = stagingTests.BuildStagingTest(Finished(new[] { 500, 1000, 2000, 4000 }.SelectMany(f => new[] { Heard(SpeakerSide.Left, f, 20), Heard(SpeakerSide.Right, f, 15) }).ToArray()), true);
+                KioskPrintoutData session = data.GetPrintoutDataInstance(passed,
+                    new[]
+                    {
+                        new DisplayNameAndValuePair { DisplayName = "Surname", Value = "Smith", InputName = CustomInputs.SurnamePatientFormInput },
+                        new DisplayNameAndValuePair { DisplayName = "E-mail", Value = "ann.smith@patients.example", InputName = CustomInputs.MailPatientFormInput }
+                    },
+                    new KeyValuePair<string, string>[0]);
+                await data.StorePrintoutDataInstance(session);
+                Directory.CreateDirectory(UnsentFolder);
+                string ownerReport = WriteFile(Path.Combine(UnsentFolder, session.CreatedTime.ToString("yyyy-MM-dd-HH-mm-ss") + "_Smith_" + session.Id + "_Owner.pdf"), "%PDF-1.4 owner's report");
+                try
+                {
+                    // The first pass runs at once; the second is the retry of the owner mail.
+                    new KioskPrintoutMessageEnqueuer(kioskPrintout, MailSending(mailbox, kioskPrintout), data, PdfRepository(kioskPrintout, autoTest)).EnqueueStoredPrintoutDataSending();
+
+                    Assert.True(SpinWait.SpinUntil(() => beepMail.Outbox.Count(m => m.To == "kiosk@clinic.example") == 2, 60000));
+                    Assert.Single(beepMail.Outbox, m => m.To == "ann.smith@patients.example");
+                }
+                finally
+                {
+                    File.Delete(ownerReport);
                 }
             }
         }
