@@ -108,6 +108,11 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
         {
             logger.Log(Bralera.Common.Logging.LogType.Debug, "NotificationsViewModel -> WireUp device");
 
+            if (device != null)
+            {
+                device.IsConnectedChanged -= Device_IsConnectedChanged;
+            }
+
             device = deviceService.GetDevice();
             if (device != null)
             {
