@@ -49,11 +49,16 @@ namespace ObdeVex.Modules.Kiosk.ViewModels
         }
 
         /// <summary>
-        /// Earlier devices stay subscribed when a new one is fetched, but only the most recent
-        /// device's state is checked in the handler.
+        /// The previous device is unsubscribed before the device is fetched again, so only the
+        /// most recent device is watched.
         /// </summary>
         private void WireUpDevice()
         {
+            if (device != null)
+            {
+                device.IsConnectedChanged -= Device_IsConnectedChanged;
+            }
+
             device = deviceService.GetDevice();
             if (device != null)
             {
