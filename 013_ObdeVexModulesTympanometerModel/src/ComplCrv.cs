@@ -140,7 +140,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
             unchecked
             {
                 return ((complUnit != null ? complUnit.GetHashCode() : 0) * 397) ^ 
-                    (complPoints != null ? complPoints.GetHashCode() : 0);
+                    (complPoints != null ? complPoints.Length.GetHashCode() : 0);
             }
         }
 
