@@ -484,9 +484,9 @@ namespace ObdeVex.Modules.Tympanometer.Model
             unchecked
             {
                 var hashCode = base.GetHashCode();
-                hashCode = (hashCode*397) ^ (tympSummaries != null ? tympSummaries.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ (tympSummaries != null ? tympSummaries.Length.GetHashCode() : 0);
                 hashCode = (hashCode*397) ^ (int) BaselineModeUsed;
-                hashCode = (hashCode*397) ^ (allCurves != null ? allCurves.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ (allCurves != null ? allCurves.Length.GetHashCode() : 0);
 
                 return hashCode;
             }
