@@ -443,7 +443,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
 
         public override int GetHashCode()
         {
-            return ((base.GetHashCode() *397 ^ (tympSummaries != null? tympSummaries.GetHashCode() : 0)) *397 ^ (int) BaselineModeUsed) * 397 ^ (allCurves != null ? allCurves.GetHashCode() : 0);
+            return ((base.GetHashCode() *397 ^ (tympSummaries != null? tympSummaries.Length.GetHashCode() : 0)) *397 ^ (int) BaselineModeUsed) * 397 ^ (allCurves != null ? allCurves.Length.GetHashCode() : 0);
         }
 
         public override string ToString()
