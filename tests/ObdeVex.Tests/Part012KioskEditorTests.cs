@@ -144,6 +144,19 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void TheLogoPreviewHidesWhenTheSelectionIsCleared()
+        {
+            var selected = new SelectedSlideService();
+            var preview = new MainLogoSizePreviewViewModel(new ChangeLogoPreviewSizeNotifier(), selected);
+
+            selected.SelectedSlide = new SlideElement { SlideType = "StartScreen" };
+            Assert.True(preview.IsOnStartScreen);
+            // A definition with no slides leaves nothing selected.
+            selected.SelectedSlide = null;
+            Assert.False(preview.IsOnStartScreen);
+        }
+
+        [Fact]
         public void NewSlidesHoldTheirTextsUnderTheNamesOfTheKiosksSlideProperties()
         {
             // The kiosk copies a slide's properties into its view model by name (BasicViewModelInitializer).
