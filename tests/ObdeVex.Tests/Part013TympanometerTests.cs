@@ -282,6 +282,17 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void ACurveOfMoreThanAHundredPointsIsLoadedWhole()
+        {
+            ComplCrv curve = new ComplCrv(Enumerable.Range(0, 150).Select(i => (short)i).ToArray(), 150);
+            MemoryStream data = new MemoryStream();
+
+            curve.NoahSave(new BinaryWriter(data));
+
+            Assert.Equal(curve, ComplCrv.NoahLoad(new BinaryReader(new MemoryStream(data.ToArray()))));
+        }
+
+        [Fact]
         public void AnExportedSessionReadsBackWithItsResult()
         {
             ImpedanceSession session = Import(Record(15, true, reflexes: true)).left;
