@@ -497,6 +497,34 @@ namespace ObdeVex.Tests
             }
         }
 
+        /// <summary>
+        /// A device service whose download fails, as on a USB fault.
+        /// </summary>
+        private class FailingDownload : IAudiometryTestFromDeviceService
+        {
+            public async Task<(ImportResult result, string productName, AudiometryTest test)> TryGetDownloadResultsAsAudiometryTest()
+            {
+                await Task.Yield();
+                throw new IOException("The USB link failed.");
+            }
+        }
+
+        [Fact]
+        public void AFailedDownloadClosesThePopup()
+        {
+            var (host, database) = PatientDatabase();
+            var popup = new DownloadAudiogramDataViewModel(new FailingDownload(), new DatabaseProvider(database), events, new AudiogramParser(),
+                new PresentedTestService(), new StagingTestBuilder(new AmpliTestLoader(new IAmpliTestParser[] { new AudiogramParser() })),
+                new Logger("File"), new SessionFactory(), new NotificationManagerWrapper(toasts));
+            bool closed = false;
+            popup.PopupClosing += (s, e) => closed = true;
+
+            popup.DoWork.Execute(null);
+
+            Assert.True(WaitUntil(() => closed));
+            Assert.False(popup.DownloadInProgress);
+        }
+
         [Fact]
         public void TheLoadItTestBecomesTheMainTest()
         {
@@ -602,6 +630,38 @@ namespace ObdeVex.Tests
             Assert.False(controller.IsRunningATest);
             // The response is recorded at the controller's frequency and level, for the request's ear.
             Assert.Equal(new[] { "Right Air: 1000/20" }, Sets(controller.CurrentTest));
+        }
+
+        [Fact]
+        public void TheAutoTestControllerWaitingForItsChannelsRetriesOnceOnEachConnectionChange()
+        {
+            var controller = new CalibratedDevice();
+            new AutoTestDeviceConfigurator().Setup(controller);
+
+            for (int i = 0; i < 3; i++)
+            {
+                controller.IsConnectedChanged();
+            }
+
+            Assert.Single(controller.IsConnectedChanged.GetInvocationList());
+        }
+
+        [Fact]
+        public void TheLoudSoundMessageIsHiddenWhenTheNotificationIsTurnedOff()
+        {
+            var settings = Store<SettingsService>();
+            settings.ShowExtendedRangeNotification = true;
+            var cursor = new AudiogramCursorPositionService();
+            var service = new LoudSoundMessageService(new TeslaIntegration.Connection.DeviceIsConnectedChangedNotifier(TeslaRig.Instance.DeviceService), cursor, settings, events);
+            bool shown = false;
+            service.ShowMessageChanged += show => shown = show;
+
+            cursor.Intensity = 100;
+            Assert.True(shown);
+
+            settings.ShowExtendedRangeNotification = false;
+            events.GetEvent<SettingsSaveEvent>().Publish();
+            Assert.False(shown);
         }
     }
 }

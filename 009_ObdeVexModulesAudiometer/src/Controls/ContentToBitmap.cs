@@ -20,7 +20,12 @@ namespace ObdeVex.Modules.Audiometer.Controls
             new PropertyMetadata((tagetControl, b) =>
             {
                 (tagetControl as ContentToBitmap).InvalidateVisual();
-                (b.NewValue as FrameworkElement).SizeChanged += (tagetControl as ContentToBitmap).ContentToBitmap_SizeChanged;
+                var oldElement = b.OldValue as FrameworkElement;
+                if (oldElement != null)
+                    oldElement.SizeChanged -= (tagetControl as ContentToBitmap).ContentToBitmap_SizeChanged;
+                var newElement = b.NewValue as FrameworkElement;
+                if (newElement != null)
+                    newElement.SizeChanged += (tagetControl as ContentToBitmap).ContentToBitmap_SizeChanged;
             }));
 
         public ContentToBitmap()
@@ -51,6 +56,9 @@ namespace ObdeVex.Modules.Audiometer.Controls
 
         private void DrawImage(Size newSize)
         {
+            if (ContentElement == null)
+                return;
+
             Matrix m_toDevice;
             var m_dpiDrawing = 0d;
             var m_dpiScreen = 0d;

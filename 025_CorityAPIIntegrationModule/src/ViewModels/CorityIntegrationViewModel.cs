@@ -96,12 +96,16 @@ namespace CorityAPI.Integration.Module.ViewModels
                         await SendAudiometryTest(result);
                     }
                 }
+                catch (System.Exception)
+                {
+                    // A download that throws (a USB fault or bad data) must not escape this
+                    // async command.
+                    MessageBox.Show("Data has not been sent!",
+                        "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                }
                 finally
                 {
                     IsDataSendInProgress = false;
-                    // Runs even when this command did not disable the external-test command, so
-                    // that command becomes enabled here whatever its previous state was.
-                    CanLoadExternalTestInProgress = true;
                 }
             });
 
