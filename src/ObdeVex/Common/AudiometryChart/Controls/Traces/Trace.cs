@@ -43,15 +43,20 @@ namespace ObdeVex.Common.AudiometryChart.Controls.Traces
 			{
 				// Every point is subscribed here and unsubscribed only on Remove or Reset; Delete leaves
 				// these handlers in place.
-				point.PropertyChanged += Point_PropertyChanged;
-				var newPointStyle = new PointStyle();
-				if (pointStyleCreator != null)
-				{
-					newPointStyle = pointStyleCreator.CreatePointStyle(point);
-				}
-				CreateTracePoint(point, newPointStyle);
+				AddTracePoint(point);
 			}
 
+		}
+
+		private void AddTracePoint(INotifyPropertyChanged point)
+		{
+			point.PropertyChanged += Point_PropertyChanged;
+			var newPointStyle = new PointStyle();
+			if (pointStyleCreator != null)
+			{
+				newPointStyle = pointStyleCreator.CreatePointStyle(point);
+			}
+			CreateTracePoint(point, newPointStyle);
 		}
 
 		public List<TracePoint> Points { get; } = new List<TracePoint>();
@@ -185,8 +190,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls.Traces
 			{
 				foreach (INotifyPropertyChanged newSetPoints in e.NewItems)
 				{
-					newSetPoints.PropertyChanged += Point_PropertyChanged;
-					CreateTracePoint(newSetPoints, pointStyleCreator != null ? pointStyleCreator.CreatePointStyle(newSetPoints) : new PointStyle());
+					AddTracePoint(newSetPoints);
 				}
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Reset)
@@ -203,8 +207,7 @@ namespace ObdeVex.Common.AudiometryChart.Controls.Traces
 				Points.Clear();
 				foreach (var point in TracePoints)
 				{
-					point.PropertyChanged += Point_PropertyChanged;
-					CreateTracePoint(point, pointStyleCreator != null ? pointStyleCreator.CreatePointStyle(point) : new PointStyle());
+					AddTracePoint(point);
 				}
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Remove)

@@ -40,11 +40,7 @@ namespace ObdeVex.Common.AudiometryChart.Layers.Pointer
             editedXValue = start.X;
             editedYValue = start.Y;
 
-            targetCanvas.MouseMove += TargetCanvas_MouseMove;
-            targetCanvas.MouseLeftButtonDown += TargetCanvas_MouseLeftButtonDown;
-            targetCanvas.MouseRightButtonDown += TargetCanvas_MouseRightButtonDown;
-            targetCanvas.KeyDown += TargetCanvas_KeyDown;
-            targetCanvas.KeyUp += TargetCanvas_KeyUp;
+            SubscribeToEvents();
         }
 
         public event EventHandler<PointEventArgs> AddPointRequest;

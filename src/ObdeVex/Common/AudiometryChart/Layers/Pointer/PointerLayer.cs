@@ -27,8 +27,7 @@ namespace ObdeVex.Common.AudiometryChart.Layers.Pointer
             targetCanvas.Children.Add(sharedVisual);
             Panel.SetZIndex(sharedVisual, int.MaxValue);
 
-            pointerBehaviour.XChanged += Draw;
-            pointerBehaviour.YChanged += Draw;
+            SubscribeToEvents();
         }
 
         public double EditedXValue
