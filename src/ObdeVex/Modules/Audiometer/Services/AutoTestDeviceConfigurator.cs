@@ -50,10 +50,9 @@ namespace ObdeVex.Modules.Audiometer.Services
             }
 
             // Reached only when no channel controller exists yet; setup retries on the next
-            // connection change.
-            if (deviceController.IsConnectedChanged == null
-                || !deviceController.IsConnectedChanged.GetInvocationList().Contains(SetupLambda))
-                deviceController.IsConnectedChanged += SetupLambda;
+            // connection change. Removing first keeps a single copy of the handler.
+            deviceController.IsConnectedChanged -= SetupLambda;
+            deviceController.IsConnectedChanged += SetupLambda;
         }
     }
 }
