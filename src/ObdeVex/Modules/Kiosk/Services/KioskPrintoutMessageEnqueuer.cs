@@ -95,12 +95,12 @@ namespace ObdeVex.Modules.Kiosk.Services
             EnqueueStoredPrinoutDataMessages();
         }
 
-        private async Task<bool> EnqueuePatientMessageAsync(KioskPrintoutData kioskPrintoutData)
+        private async Task<bool> EnqueueMessageAsync(MailReceiver receiver, KioskPrintoutData kioskPrintoutData)
         {
             var result = false;
             await messageQueue.Enqueue(async (ct) =>
             {
-                result = await TryToRequestPrintoutMessageAsync(MailReceiver.Patient, kioskPrintoutData).ConfigureAwait(false);
+                result = await TryToRequestPrintoutMessageAsync(receiver, kioskPrintoutData).ConfigureAwait(false);
             }).ConfigureAwait(false);
 
             return result;
@@ -135,15 +135,9 @@ namespace ObdeVex.Modules.Kiosk.Services
         /// <summary>
         /// Without a valid email or a complete test, only the owner receives the printout.
         /// </summary>
-        private async Task<bool> EnqueueIncompleteDataMessageAsync(KioskPrintoutData kioskPrintoutData)
+        private Task<bool> EnqueueIncompleteDataMessageAsync(KioskPrintoutData kioskPrintoutData)
         {
-            var result = false;
-            await messageQueue.Enqueue(async (ct) =>
-            {
-                result = await TryToRequestPrintoutMessageAsync(MailReceiver.Owner, kioskPrintoutData).ConfigureAwait(false);
-            }).ConfigureAwait(false);
-
-            return result;
+            return EnqueueMessageAsync(MailReceiver.Owner, kioskPrintoutData);
         }
 
         /// <summary>
@@ -168,7 +162,7 @@ namespace ObdeVex.Modules.Kiosk.Services
                     bool result;
                     if (ShouldAttemptPatientMessage(kioskPrintoutData))
                     {
-                        if (!patientMailSentFiles.Contains(file.FullName) && await EnqueuePatientMessageAsync(kioskPrintoutData).ConfigureAwait(false))
+                        if (!patientMailSentFiles.Contains(file.FullName) && await EnqueueMessageAsync(MailReceiver.Patient, kioskPrintoutData).ConfigureAwait(false))
                             patientMailSentFiles.Add(file.FullName);
                         result = patientMailSentFiles.Contains(file.FullName);
                         result &= await EnqueueIncompleteDataMessageAsync(kioskPrintoutData).ConfigureAwait(false);
