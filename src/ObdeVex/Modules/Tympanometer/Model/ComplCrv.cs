@@ -102,8 +102,6 @@ namespace ObdeVex.Modules.Tympanometer.Model
                 // reloads with its own length.
                 if(cp.IsValid) {lst.Add(cp);}
             }
-            // Skips any slots not yet read, 6 bytes each, so the reader lands on the unit.
-            for (; i < 250; i++) reader.ReadBytes(6);
             crv.complPoints = lst.ToArray();
             crv.complUnit = ObdeVex.Modules.Tympanometer.Model.ComplUnit.NoahLoad(reader);
 
