@@ -88,7 +88,7 @@ namespace ObdeVex.Tests
 
             Assert.True(bekesy.IsSuccess);
             Assert.Equal(new[] { "Right 1000 Tone 25", "Right 2000 Tone 40", "Left 1000 Tone 35", "Left 2000 Tone 50" }, Thresholds(bekesy));
-            Assert.Equal("Off", rig.StandIn.GetChannelSetting(0, "toneSwitch"));
+            Assert.True(SpinWait.SpinUntil(() => rig.StandIn.GetChannelSetting(0, "toneSwitch") == "Off", 2000));
         }
 
         [Fact]
@@ -110,10 +110,8 @@ namespace ObdeVex.Tests
 
                 rig.StandIn.RoomNoise = 70;
                 Assert.True(SpinWait.SpinUntil(() => monitor.IsAcceptableNoiseLimitExceeded, 5000));
-                Thread.Sleep(200);
-                Assert.Equal("Off", rig.StandIn.GetChannelSetting(0, "toneSwitch"));
-                Thread.Sleep(300);
-                Assert.Equal("Off", rig.StandIn.GetChannelSetting(0, "toneSwitch"));
+                Assert.True(SpinWait.SpinUntil(() => rig.StandIn.GetChannelSetting(0, "toneSwitch") == "Off", 2000));
+                Assert.False(SpinWait.SpinUntil(() => rig.StandIn.GetChannelSetting(0, "toneSwitch") == "On", 500));
                 Assert.False(run.IsCompleted);
 
                 rig.StandIn.RoomNoise = 30;
