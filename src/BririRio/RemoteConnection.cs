@@ -78,6 +78,7 @@ namespace BririRio
                     catch(Exception e)
                     {
                         log.Error(e);
+                        finished = true;
                     }
                 });
 
@@ -142,10 +143,10 @@ namespace BririRio
         public override byte[] Read(uint count)
         {
             byte[] b = new byte[count];
-            // When fewer bytes are queued than requested, the remaining entries stay zero instead
-            // of blocking.
+            // Waits for each requested byte, as the local link does, until the link is closed.
             for (int i = 0; i < b.Length; i++)
-                _buffer.TryDequeue(out b[i]);
+                while (!_buffer.TryDequeue(out b[i]) && !finished)
+                    Thread.Sleep(1);
             return b;
         }
 

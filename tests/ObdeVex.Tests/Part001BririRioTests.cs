@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using BelveLixBoxes;
@@ -95,6 +98,50 @@ namespace ObdeVex.Tests
                     Assert.Equal(new byte[] { 0x20, 0x30 }, link.Read());
                     link.Close();
                 }
+            }
+        }
+
+        /// <summary>Takes the relay's side of a WebSocket opening handshake and returns the stream to the client.</summary>
+        private static Stream AcceptWebSocket(TcpListener relay)
+        {
+            Stream stream = relay.AcceptTcpClient().GetStream();
+            var request = new StreamReader(stream, Encoding.ASCII);
+            string key = null;
+            for (string line = request.ReadLine(); line != ""; line = request.ReadLine())
+            {
+                if (line.StartsWith("Sec-WebSocket-Key:")) key = line.Substring(18).Trim();
+            }
+            string accept = Convert.ToBase64String(SHA1.Create().ComputeHash(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+            byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n");
+            stream.Write(response, 0, response.Length);
+            return stream;
+        }
+
+        [Fact]
+        public async Task TheRelayLinkWaitsForAllTheBytesAReadAsksFor()
+        {
+            var relay = new TcpListener(IPAddress.Loopback, 0);
+            relay.Start();
+            try
+            {
+                var connector = new RemoteBelvelixConnector { BaseUrl = "ws://127.0.0.1:" + ((IPEndPoint)relay.LocalEndpoint).Port + "/relay/", Token = "topic-1" };
+                Task<BelvelixConnection> connecting = Task.Run(() => connector.Connect());
+                Stream box = AcceptWebSocket(relay);
+                using (IDeviceComm link = await connecting)
+                {
+                    // Binary frames of two bytes each, the second one later than the read starts.
+                    box.Write(new byte[] { 0x82, 2, 0x06, 0x10 }, 0, 4);
+                    Task<byte[]> read = Task.Run(() => link.Read(4));
+                    Thread.Sleep(200);
+                    box.Write(new byte[] { 0x82, 2, 0x20, 0x30 }, 0, 4);
+
+                    Assert.Equal(new byte[] { 0x06, 0x10, 0x20, 0x30 }, await read);
+                    link.Close();
+                }
+            }
+            finally
+            {
+                relay.Stop();
             }
         }
 

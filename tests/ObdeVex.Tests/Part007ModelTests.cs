@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ObdeVex.Domain;
 using ObdeVex.Model;
 using ObdeVex.Model.Filter;
@@ -80,6 +81,28 @@ namespace ObdeVex.Tests
             Assert.Empty(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
             filter.Employment.When = new DateTime(2011, 1, 1);
             Assert.Single(TransactionManager.InTransaction(() => database.FindPatients(Guid.Empty, filter, "Dated")));
+        }
+
+        [Fact]
+        public void TestsAreAssignedToThePatientsSessionOfTheirDay()
+        {
+            Patient patient = new Patient { FirstName = "Tess", LastName = "Assigned" };
+            Test morning = new Test();
+            Test evening = new Test();
+            TransactionManager.InTransaction(() =>
+            {
+                database.Save(patient);
+                database.SaveTest(morning);
+                database.SaveTest(evening);
+            });
+
+            TransactionManager.InTransaction(() => database.AssignTestToPatient(morning, patient.Id, new DateTime(2021, 7, 2, 9, 0, 0)));
+            TransactionManager.InTransaction(() => database.AssignTestToPatient(evening, patient.Id, new DateTime(2021, 7, 2, 18, 0, 0)));
+
+            Patient stored = TransactionManager.InTransaction(() => database.GetPatientAndDetails(patient.Id));
+            Assert.Equal("Tess", stored.FirstName);
+            Session session = Assert.Single(TransactionManager.InTransaction(() => database.GetPatient(patient.Id)).Sessions);
+            Assert.Equal(new[] { morning.Id, evening.Id }.OrderBy(id => id), session.Records.Select(r => r.Id).OrderBy(id => id));
         }
 
         [Fact]

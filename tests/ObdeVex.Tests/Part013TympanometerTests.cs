@@ -44,7 +44,7 @@ namespace ObdeVex.Tests
         /// pressure -50, the right ear's 25). Part 044's tests store such records in Noah.
         /// </summary>
         internal static byte[] Record(int version, bool leftValid, int probe = 226, int mode = 0, bool reflexes = false,
-            int leftPressure = LeftPressure, int rightPressure = RightPressure, bool rightValid = true)
+            int leftPressure = LeftPressure, int rightPressure = RightPressure, bool rightValid = true, int samples = 10)
         {
             RecordWriter w = new RecordWriter().Words(version);
             if (version == 6) w.Words(4711); else w.Text("SN-4711", 9);
@@ -54,8 +54,8 @@ namespace ObdeVex.Tests
             {
                 if (version == 6) Test6(w, pressure, probe);
                 else if (version < 11) Test8(w, version, pressure, probe, reflexes);
-                else if (version == 11) Test11(w, pressure, probe, mode);
-                else TestExt(w, version, pressure, probe, mode, reflexes);
+                else if (version == 11) Test11(w, pressure, probe, mode, samples);
+                else TestExt(w, version, pressure, probe, mode, reflexes, samples);
             }
             return w.ToArray();
         }
@@ -80,12 +80,12 @@ namespace ObdeVex.Tests
         private static void Summary(RecordWriter w, int pressure, int baseline) => w.Words(1, 0, pressure, 0, baseline, 0, 900, 500);
 
         /// <summary>
-        /// Multi-mode tests: 100 samples of immittance 300 at phase 0, 10 of them in the curve; mode i
-        /// has peak pressure (pressure + i) and a baseline immittance of 100 + 50 i.
+        /// Multi-mode tests: 100 samples of immittance 300 at phase 0, `samples` of them in the curve;
+        /// mode i has peak pressure (pressure + i) and a baseline immittance of 100 + 50 i.
         /// </summary>
-        private static void Test11(RecordWriter w, int pressure, int probe, int mode)
+        private static void Test11(RecordWriter w, int pressure, int probe, int mode, int samples)
         {
-            w.Zeros(4).Words(1, 0, 0, 0, mode, 0, probe, 0, 0, 10, -400, 200);
+            w.Zeros(4).Words(1, 0, 0, 0, mode, 0, probe, 0, 0, samples, -400, 200);
             for (int i = 0; i < 5; i++) Summary(w, pressure + i, 100 + 50 * i);
             for (int i = 0; i < 100; i++) w.Words(300, 0);
             w.Zeros(100);
@@ -93,7 +93,7 @@ namespace ObdeVex.Tests
             Reflexes(w, 11);
         }
 
-        private static void TestExt(RecordWriter w, int version, int pressure, int probe, int mode, bool reflexes)
+        private static void TestExt(RecordWriter w, int version, int pressure, int probe, int mode, bool reflexes, int samples)
         {
             bool contra = version == 12 || version == 14;
             int flag = reflexes ? 1 : 0;
@@ -102,7 +102,7 @@ namespace ObdeVex.Tests
             if (version >= 14) w.Words(0);
             w.Words(1, flag);
             if (contra) w.Words(flag);
-            w.Words(0, mode, 0, probe, 0, 0, 10, -400, 200);
+            w.Words(0, mode, 0, probe, 0, 0, samples, -400, 200);
             for (int i = 0; i < (version == 13 ? 1 : 5); i++) Summary(w, pressure + i, 100 + 50 * i);
             w.Zeros(100);
             for (int i = 0; i < (contra ? 2 : 1); i++) Reflexes(w, version);
@@ -197,6 +197,21 @@ namespace ObdeVex.Tests
             Assert.True(parser.TryGetTestDate(data, ref date));
             Assert.Equal(new DateTime(2021, 7, 2, 3, 4, 5), date);
             Assert.Equal(TestType.Tympanometry, parser.TestType);
+        }
+
+        [Fact]
+        public void ATympanogramWithoutCurvesIsStoredComparedAndExported()
+        {
+            TympanogramParser parser = new TympanogramParser();
+            foreach (TympFile file in new[] { Import(Record(11, true, samples: 0)), Import(Record(15, true, reflexes: true, samples: 0)), Import(Record(15, true)) })
+            {
+                Assert.True(parser.TryParse(parser.Serialize(file), out TympFile loaded));
+                Assert.Equal(file.left.tympTest, loaded.left.tympTest);
+                using (XmlTextWriter writer = new XmlTextWriter(new StringWriter()))
+                {
+                    file.left.Export(writer);
+                }
+            }
         }
 
         [Fact]

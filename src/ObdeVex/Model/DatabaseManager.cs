@@ -323,7 +323,7 @@ namespace ObdeVex.Model {
 		  );
 		}
 
-		public void AssignTestToPatient(SessionRecord t, int patientId, DateTime when) {
+		public void AssignTestToPatient(SessionRecord t, Guid patientId, DateTime when) {
 			TransactionManager.RequiresTransaction(() => {
 				ISession session = NHibernateSessionManager.Instance.GetSession();
 
@@ -351,7 +351,7 @@ namespace ObdeVex.Model {
 			});
 		}
 
-		public Patient GetPatientAndDetails(int id) {
+		public Patient GetPatientAndDetails(Guid id) {
 			return TransactionManager.RequiresTransaction(() => {
 				ISession session = NHibernateSessionManager.Instance.GetSession();
 

@@ -145,11 +145,8 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
             {
                 try
                 {
-                    // The chosen path is remembered before reading, so a later Save targets this
-                    // file even if reading fails.
-                    fileName = loadFileDialog.FileName;
                     ApplicationDescryptor? applicationDescryptor;
-                    using (Stream stream = File.OpenRead(fileName))
+                    using (Stream stream = File.OpenRead(loadFileDialog.FileName))
                     {
                         applicationDescryptor =
                             jsonSerializerQueue.DeserializeSignedData<ApplicationDescryptor>(stream);
@@ -158,6 +155,9 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
                     // Any exception while reading, verifying or selecting the first slide ends in
                     // the same "Could not open file" popup.
                     appDescryptorService.ApplicationDescryptor = applicationDescryptor;
+                    // The path is remembered only once the file is read, so a later Save never
+                    // writes another definition over a file that failed to open.
+                    fileName = loadFileDialog.FileName;
                     // Selects the first view in order, or null when the definition has no views.
                     selectedSlideService.SelectedSlide =
                         appDescryptorService.ApplicationDescryptor.ViewsOrder.FirstOrDefault();

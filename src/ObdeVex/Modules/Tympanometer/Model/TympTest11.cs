@@ -107,9 +107,9 @@ namespace ObdeVex.Modules.Tympanometer.Model
             short[] PressureArrayTemp = reader.ReadInt16Array(100);
 
 
-            // allCurves and complCrv are built only when reflexes are enabled; otherwise both stay
-            // null.
-            if (doReflexes != 0)
+            // allCurves and complCrv are built only when reflexes are enabled and samples are
+            // stored; otherwise both stay null.
+            if (doReflexes != 0 && numSamplesStored > 0)
             {
                 allCurves = new ComplCrv[dataFormatVersionInfo.NUM_BASELINE_MODES][];
                 for (int i = 0; i < dataFormatVersionInfo.NUM_BASELINE_MODES; i++)
@@ -409,8 +409,8 @@ namespace ObdeVex.Modules.Tympanometer.Model
                 xtw.WriteEndElement();
             }
 
-            // TympSummaries, BaselineMode and CurveSet are always written, so tympSummaries and
-            // allCurves must be non-null here.
+            // TympSummaries and BaselineMode are always written, so tympSummaries must be non-null
+            // here; CurveSet only when allCurves is set.
             xtw.WriteStartElement("TympSummaries");
             xtw.WriteAttributeString("count", tympSummaries.Length.ToString());
 
@@ -428,6 +428,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
             xtw.WriteString(BaselineModeUsed.ToString());
             xtw.WriteEndElement();
 
+            if (allCurves == null) return;
             xtw.WriteStartElement("CurveSet");
             xtw.WriteAttributeString("count", allCurves.Length.ToString());
 
@@ -457,10 +458,10 @@ namespace ObdeVex.Modules.Tympanometer.Model
         {
             if (!base.Equals(other)) return false;
             if (BaselineModeUsed != other.BaselineModeUsed) return false;
-            if (allCurves.Length != other.allCurves.Length) return false;
+            if (allCurves?.Length != other.allCurves?.Length) return false;
             if (tympSummaries.Length != other.tympSummaries.Length) return false;
 
-            for (var i = 0; i < allCurves.Length; i++)
+            for (var i = 0; i < allCurves?.Length; i++)
             for (int j = 0; j < allCurves[i].Length; j++)
                 if (!Equals(allCurves[i][j], other.allCurves[i][j])) return false;
 

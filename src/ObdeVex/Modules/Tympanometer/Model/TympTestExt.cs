@@ -105,9 +105,9 @@ namespace ObdeVex.Modules.Tympanometer.Model
             // 100 pressures, one per vector read above.
             var PressureArrayTemp = reader.ReadInt16Array(100);
 
-            // Curves are built only when reflexes are stored; otherwise allCurves and complCrv
-            // stay unset, and WriteXml leaves out the CurveSet element.
-            if (NumReflexesStored > 0)
+            // Curves are built only when reflexes and samples are stored; otherwise allCurves and
+            // complCrv stay unset, and WriteXml leaves out the CurveSet element.
+            if (NumReflexesStored > 0 && TympNumberOfSamplesStored > 0)
             {
                 allCurves = new ComplCrv[dataFormatVersionInfo.NUM_BASELINE_MODES][];
                 for (i = 0; i < dataFormatVersionInfo.NUM_BASELINE_MODES; i++)
@@ -134,7 +134,7 @@ namespace ObdeVex.Modules.Tympanometer.Model
                 pressureSpecificResultsByProbeType[1].reflexType = ReflexType.Contralateral;
             }
 
-            if (NumReflexesStored > 0)
+            if (NumReflexesStored > 0 && TympNumberOfSamplesStored > 0)
             {
                 // Tests are added only when the flag for that probe is exactly 1.
                 if (ReflexesPerMode[0] == 1)
@@ -411,13 +411,13 @@ namespace ObdeVex.Modules.Tympanometer.Model
 
         protected bool Equals(TympTestExt other)
         {
-            // Both sides need allCurves and tympSummaries set; the inner curve loop below runs
-            // over this object's lengths.
-            if (!base.Equals(other) ||  BaselineModeUsed != other.BaselineModeUsed || allCurves.Length != other.allCurves.Length || tympSummaries.Length != other.tympSummaries.Length)
+            // Both sides need tympSummaries set; allCurves may be null on both. The inner curve
+            // loop below runs over this object's lengths.
+            if (!base.Equals(other) ||  BaselineModeUsed != other.BaselineModeUsed || allCurves?.Length != other.allCurves?.Length || tympSummaries.Length != other.tympSummaries.Length)
             {
                 return false;
             }
-            for (var i = 0; i < allCurves.Length; i++)
+            for (var i = 0; i < allCurves?.Length; i++)
             {
                 for (var j = 0; j < allCurves[i].Length; j++)
                 {

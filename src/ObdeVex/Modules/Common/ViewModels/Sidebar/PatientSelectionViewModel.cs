@@ -35,13 +35,6 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
 
             this.database.PatientChanged += this.DatabaseOnPatientChanged;
 
-            // With no selected patient, returns before the command is created, so
-            // OpenPatientDetailsCommand stays null.
-            if (this.database.SelectedPatient == null)
-            {
-                return;
-            }
-
             // Guards the command against re-entry while a dialog opens; CanExecute is not
             // re-raised, so bound buttons update only when WPF requery runs.
             bool openPatientCommandRuns = false;

@@ -219,13 +219,13 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
         /// </summary>
         public void ShowAllTestsOnSessionList()
         {
-            // No patient means nothing to list. The current items are left untouched.
+            TestsViewModels.Clear();
+            // No patient means nothing to list.
             if (database.SelectedPatient == null)
             {
                 return;
             }
 
-            TestsViewModels.Clear();
             foreach (ISession session in sessionReader.Get(database.SelectedPatient))
             foreach (ITest test in testReader.Get(session))
             {
@@ -307,7 +307,6 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
         /// </summary>
         private void DatabaseOnPatientChanged(IPatient arg1, IPatient arg2)
         {
-            selectedTestForEachModule.Clear();
             RefreshSessionList();
         }
 
@@ -494,6 +493,8 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
+                // The rebuilt list holds new items, so the remembered ones are dropped.
+                selectedTestForEachModule.Clear();
                 presentedTestService.RemoveAllVisibleTests();
                 ShowAllTestsOnSessionList();
                 CreateEmptyTests();
