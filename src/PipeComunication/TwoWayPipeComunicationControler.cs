@@ -53,8 +53,7 @@ namespace PipeComunication
         }
 
         /// <summary>
-        /// Waits at most 10 seconds; on timeout the polling task keeps running in the background
-        /// until a reply arrives.
+        /// Waits at most 10 seconds; on timeout the polling task ends too.
         /// </summary>
         public async Task<string> EnqueueMessageWaitForResponseAsync(string message)
         {
@@ -67,7 +66,7 @@ namespace PipeComunication
             Task checkRespond = Task.Run(() =>
             {
                 do { Task.Delay(100).Wait(); }
-                while (String.IsNullOrEmpty(responseInterpreter.Message));
+                while (String.IsNullOrEmpty(responseInterpreter.Message) && !timeout.IsCompleted);
             });
             await Task.WhenAny(timeout, checkRespond);
             pipeMessenger.RemoveMessageReceiver(responseInterpreter.OnMessageReceived);

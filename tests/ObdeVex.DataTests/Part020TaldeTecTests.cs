@@ -115,6 +115,10 @@ namespace ObdeVex.Tests
             Assert.Equal(users.Min(x => ((TaldeTecUser)x).Id), ((TaldeTecUser)database.SelectedUser).Id);
             Assert.NotNull(database.SelectedExaminer.Name);
             Assert.Equal("Patient", database.SelectedPatient.FirstName);
+
+            // Once a patient exists, the new session belongs to the examiner that is selected.
+            AmpliDatabase reopened = AmpliDatabase.CreateDatabaseWithSelectedPatient(connection);
+            Assert.Same(reopened.SelectedExaminer, ((TaldeTecSession)reopened.SelectedSession).Examiner);
         }
 
         [Fact]

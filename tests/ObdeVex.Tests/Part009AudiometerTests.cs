@@ -602,6 +602,21 @@ namespace ObdeVex.Tests
         }
 
         [Fact]
+        public void AnAutomaticTestThatFailsOnTheDeviceShowsWhyAndCanRunAgain()
+        {
+            IAutoTestSettingService settings = Store<AutoTestSettingService>();
+            var viewModel = new AutoTestViewModel(null, null, null, null, null, events, null, new TestProgressWatcher(settings, new FrequencyStepMonitor()),
+                new OneDeviceProvider(new CalibratedDevice()), null, settings, null, null, null);
+
+            // The controller has no channels yet, so the run fails on its first device call.
+            viewModel.StartTestCommand.Execute(null);
+
+            Assert.True(WaitUntil(() => !viewModel.IsAutoTestStarted));
+            Assert.NotEmpty(viewModel.TestResult);
+            Assert.True(viewModel.IsRunTestEnabled);
+        }
+
+        [Fact]
         public void APC850ComputerTestSendsItsOptionsAndRecordsTheThresholdsItReports()
         {
             var device = new RecordingPC850();

@@ -175,8 +175,8 @@ namespace Bralera.DataProvider.TaldeTec
         /// <returns>A new instance of <see cref="AmpliDatabase"/>.</returns>
         public static AmpliDatabase CreateDatabaseWithSelectedPatient(ConnectionStringProvider connectionProvider)
         {
-            // Patient setup runs before users are seeded, so any session made there uses the
-            // examiner that is current at that point, not the one chosen below.
+            // Users are seeded and the examiner chosen before patient setup, so a session made
+            // there uses that examiner.
             var ampliDatabase = new AmpliDatabase(connectionProvider);
 
             var sessionFactory = new AmpliSessionFactory(ampliDatabase);
@@ -186,8 +186,8 @@ namespace Bralera.DataProvider.TaldeTec
             var userReader = new UserReader(connectionProvider);
             var patientCreator = new PatientCreator(connectionProvider);
 
-            GetOrCreatePatient(ampliDatabase, patientCreator, patientReader, sessionFactory);
             GetOrCreateExaminer(ampliDatabase, examinerReader, userCreator, userReader);
+            GetOrCreatePatient(ampliDatabase, patientCreator, patientReader, sessionFactory);
             return ampliDatabase;
         }
 

@@ -18,6 +18,8 @@ namespace ObdeVex.Model.Audiometry
 {
     public class AudibaseImporter : IAudibaseImporter
     {
+        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+
         public DatabaseManager Database { get; set; }
 
         public void ImportFromFile(string fileName, Progress<int> prog)
@@ -387,8 +389,8 @@ namespace ObdeVex.Model.Audiometry
                 catch (Exception ex)
                 {
                     // Any failure, in building or in saving, skips just that row and the loop
-                    // carries on; nothing about the error is kept.
-                    ex.ToString();
+                    // carries on; the error is logged.
+                    log.Error("Audibase row " + count + " was not imported", ex);
                 }
                 count++;
             }

@@ -97,6 +97,8 @@ namespace ObdeVex.Modules.Audiometer.Interop
         }
         public void StartTest()
         {
+            // The test it replaces releases its connection first.
+            brat?.Dispose();
             brat = new BackgroundRunAudiometerTest();
             // The host hears StartingTest before Go, so it may also get an Error event if setup
             // throws.

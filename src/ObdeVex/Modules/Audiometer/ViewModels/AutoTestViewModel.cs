@@ -703,6 +703,14 @@ namespace ObdeVex.Modules.Audiometer.ViewModels
                 // call the controller through ?. only.
                 autoTestController = null;
             });
+            // A failure inside the run, such as a device that is gone, is shown and resets the
+            // state so Run is available again.
+            runTestTask.ContinueWith(t =>
+            {
+                TestResult = t.Exception.GetBaseException().Message;
+                ClearAutoTestState();
+                autoTestController = null;
+            }, TaskContinuationOptions.OnlyOnFaulted);
             runTestTask.Start();
         }
 

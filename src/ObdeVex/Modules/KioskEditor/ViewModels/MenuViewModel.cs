@@ -212,6 +212,24 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
                 return false;
             }
 
+            // The definition is signed in memory first, so a failed signing leaves the file as it
+            // was and is reported.
+            var signedDefinition = new MemoryStream();
+            bool signed;
+            try
+            {
+                signed = jsonSerializerQueue.SignAndSerialize(appDescryptorService.ApplicationDescryptor, signedDefinition);
+            }
+            catch
+            {
+                signed = false;
+            }
+            if (!signed)
+            {
+                popupController.Pop(new MessagePopupViewModel("Could not save file"));
+                return false;
+            }
+
             var fileInfo = new FileInfo(fileName);
             // FileMode.Truncate throws on a missing file, so an empty file is created first.
             if (!fileInfo.Exists)
@@ -223,9 +241,8 @@ namespace ObdeVex.Modules.KioskEditor.ViewModels
 
             using (var stream = new FileStream(fileName, FileMode.Truncate))
             {
-                // Returns the serializer's result; the file has already been emptied whatever that
-                // result is.
-                return jsonSerializerQueue.SignAndSerialize(appDescryptorService.ApplicationDescryptor, stream);
+                signedDefinition.WriteTo(stream);
+                return true;
             }
         }
     }

@@ -211,6 +211,9 @@ namespace ObdeVex.Modules.Common.ViewModels.Sidebar
                 TestsViewModels.Add(singleTest);
                 SelectedTest = singleTest;
             }
+            // New tests can turn SaveAllTests on, since it is enabled only while the list is
+            // non-empty.
+            SaveAllTests.RaiseCanExecuteChanged();
         }
 
 
